@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Placeholder component with no members.
+/// </summary>
+public class TqSDKHelper : MonoBehaviour
+{ 
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+/// <summary>
+/// Placeholder type with no members.
+/// </summary>
+public class WelleVelHelper
+{
+}
