@@ -30,7 +30,7 @@ public class AccountItemCtrl : MonoBehaviour {
     /// object's name.
     /// </summary>
     public static AccountItemCtrl Show(GameObject parent, HeroBattleData data, BattleLogic.CardFaction faction,
-        int index,int j = 0, int depth = 0,bool isCanPeiyang = true, bool isShowArrow = false)
+        int index = 0,int j = 0, int depth = 0,bool isCanPeiyang = true, bool isShowArrow = false)
     {
         GameObject go = Instantiate(Resources.Load("ScenePrefabs/battle/AccountItem")) as GameObject;
 

@@ -73,7 +73,7 @@ public class AwardDialogCtrl : MonoBehaviour
         ret.ShowItems(awards, xCount, false, 4, 110);
     }
 
-    public static void Show(List<AwardData> awards, OnAwardDialogClose f, string title_, int xCount = 4, string desc = "")
+    public static void Show(List<AwardData> awards, OnAwardDialogClose f = null, string title_ = "", int xCount = 4, string desc = "")
     {
         _onAwardDialogClose = f;
         if (awards == null || awards.Count == 0)

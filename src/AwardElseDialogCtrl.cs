@@ -55,9 +55,14 @@ public class AwardElseDialogCtrl : MonoBehaviour
     /// <summary>
     /// Defaults to the extra-gain title and two items per grid row.
     /// </summary>
-    public static void Show(List<AwardData> awards, CallBackVoid f, bool isShowBigAward = false, string desc = "")
+    public static void Show(List<AwardData> awards, CallBackVoid f = null, bool isShowBigAward = false, string desc = "")
     {
         Show(awards, f, Strings._(Strings.ExtreGain, true), 2, false, isShowBigAward, desc);
+    }
+
+    public static void Show(List<AwardData> awards, CallBackVoid f, string desc)
+    {
+        Show(awards, f, false, desc);
     }
 
     /// <summary>

@@ -57,7 +57,7 @@ public class AwardItemUICtrl : BaseUICtrl
     }
 
     //adjust center
-    public static GameObject Show(AwardData award, GameObject parent, Vector3 localPos, int depth, float scale, bool cost = false, string layer = Common.LAYER_DEFAULT_NAME, AwardItemType aType = AwardItemType.TypeDefault, bool isNeedShowName = false)
+    public static GameObject Show(AwardData award, GameObject parent, Vector3 localPos = default(Vector3), int depth = 0, float scale = 1f, bool cost = false, string layer = Common.LAYER_DEFAULT_NAME, AwardItemType aType = AwardItemType.TypeDefault, bool isNeedShowName = false)
     {
         if (award == null)
         {
@@ -84,8 +84,12 @@ public class AwardItemUICtrl : BaseUICtrl
         return Show(award, parent, localPos, depth, scale, cost, layer, AwardItemType.TypeTwo);
     }
 
-    public static GameObject ShowCost(AwardData award, GameObject parent, Vector3 localPos, int depth, float scale, bool cost = true, string layer = Common.LAYER_DEFAULT_NAME)
+    /// <summary>
+    /// autoEffect puts the tile above the deepest widget already under parent instead of at depth.
+    /// </summary>
+    public static GameObject ShowCost(AwardData award, GameObject parent, Vector3 localPos = default(Vector3), int depth = 0, float scale = 1f, bool cost = true, string layer = Common.LAYER_DEFAULT_NAME, bool autoEffect = false)
     {
+        if (autoEffect) depth = Common.GetMaxDepthOfChilds(parent);
         return Show(award, parent, localPos, depth, scale, cost, layer, AwardItemType.TypeCost);
     }
 
@@ -111,7 +115,7 @@ public class AwardItemUICtrl : BaseUICtrl
     /// call.
     /// </summary>
     private static List<GameObject> goAwards = new List<GameObject>();
-    public static List<GameObject> ShowGrid(List<AwardData> awards, GameObject anchor, int xCount, int interX, int interY, int depth, float scale, bool center = false, string layer = Common.LAYER_DEFAULT_NAME, AwardItemType aType = AwardItemType.TypeDefault, bool isNeedShowName = false)
+    public static List<GameObject> ShowGrid(List<AwardData> awards, GameObject anchor, int xCount, int interX, int interY, int depth, float scale = 1f, bool center = false, string layer = Common.LAYER_DEFAULT_NAME, AwardItemType aType = AwardItemType.TypeDefault, bool isNeedShowName = false)
     {
         goAwards.Clear();
         Common.ClearAllOldContents(anchor.transform);

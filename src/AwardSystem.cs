@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Object = System.Object;
 
 /// <summary>
 /// Turns award data sent by the server into AwardData lists in three wire formats: flat triples,

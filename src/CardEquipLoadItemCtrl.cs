@@ -16,7 +16,7 @@ public class CardEquipLoadItemCtrl : MonoBehaviour
     public GameObject effect;
     public GameObject focusSprite;
 
-    CardEquipItemIndex _currEquipIndex = CardEquipItemIndex.Barrel;
+    CardEquipItemIndex _currEquipIndex = CardEquipItemIndex.EquipOne;
     CardEquipItemCtrl _tobeRefreshItem;
     int _addDepth = 0;
     CardGroupModel _group;

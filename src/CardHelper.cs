@@ -479,7 +479,7 @@ public class CardHelper
     /// 重新加载场景上的卡牌， 战斗中有布阵加入时，重新加载卡牌, 带入计算完的基础卡牌信息，节省效率使用
     /// </summary>
     /// <param name="group"></param>
-    public static void ReloadCardsInGroupScene(CardGroupModel group, Dictionary<int, String> dicDevelopCardDetail)
+    public static void ReloadCardsInGroupScene(CardGroupModel group, Dictionary<int, String> dicDevelopCardDetail = null)
     {
         // Upgraded cards reload 0.2 s apart. The slide cards start after the whole stagger, so
         // three upgraded cards reload at 0, 0.2 and 0.4 s and the slide starts at 0.6 s.

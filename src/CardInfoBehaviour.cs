@@ -678,7 +678,7 @@ public class CardInfoBehaviour : MonoBehaviour
     /// 卡牌信息界面数据
     /// </summary>
     /// <param name="withNetRst"></param>
-    public void Reload( Dictionary<string, object> withNetRst, bool requestSaveFight = true )
+    public void Reload( Dictionary<string, object> withNetRst = null, bool requestSaveFight = true )
     {
         if ( withNetRst != null )
         {

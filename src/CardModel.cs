@@ -810,7 +810,7 @@ public class CardModel
     /// </summary>
     /// <param name="netCardDetailString"></param>
     /// <returns></returns>
-    public CardModel InitPlayerCardWithNetString(string netCardDetailString, CardFaction faction, bool isNpc)
+    public CardModel InitPlayerCardWithNetString(string netCardDetailString, CardFaction faction, bool isNpc = false)
     {
         if (string.IsNullOrEmpty(netCardDetailString))
         {

@@ -301,7 +301,7 @@ public class CardSystem
 	/// Gets the own cards expect current card list.
 	/// </summary>
 	/// <returns>The own cards expect current card list.</returns>
-	public List<CardModel> GetOwnCardsExceptCurrentCardList(CardGroupModel tempGroupCards)
+	public List<CardModel> GetOwnCardsExceptCurrentCardList(CardGroupModel tempGroupCards = null)
 	{
 		if(tempGroupCards == null)
 			tempGroupCards = _currentCardList;
@@ -865,9 +865,6 @@ public class CardSystem
         SaveOwnCardList(cardList, string.Empty, onFinishSave, switchType, onfinishSwitch);
 	}
 
-	public delegate void OnFinishSaveOwnCardList();
-
-
     public void SaveOwnCardList(CardGroupModel cardList, string pcidRefreshFight, OnFinishSaveOwnCardList onFinishSave, SwitchCardGroupType switchType = SwitchCardGroupType.None, OnFinishSwitchGroup onfinishSwitch = null)
 	{
 		Dictionary<string, object> para = new Dictionary<string, object>();
@@ -1196,7 +1193,7 @@ public class CardSystem
         return CardModel.CreateMonsterCardsByList(lsMonters);
     }
 
-    public static List<CardModel> GetMonstersWithNPC(List<CardModel> monsters, bool withNPC)
+    public static List<CardModel> GetMonstersWithNPC(List<CardModel> monsters, bool withNPC = false)
     {
         List<CardModel> npcs = new List<CardModel>();
         for (int i = 0; i < monsters.Count; ++i)

@@ -374,6 +374,14 @@ public class ChapterController : Controller
     }
 
     /// <summary>
+    /// States of a star box as BoxController.setBoxState draws them: 2 is opened, its reward taken.
+    /// </summary>
+    public static class ThreeState
+    {
+        public const int HaveReward = 2;
+    }
+
+    /// <summary>
     /// 获取类的单例对象
     /// </summary>
     /// <returns></returns>

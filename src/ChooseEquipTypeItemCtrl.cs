@@ -18,7 +18,7 @@ public class ChooseEquipTypeItemCtrl : MonoBehaviour {
 	
 	}
 	public static ChooseEquipTypeItemCtrl Show(Transform anchor,int addDepth,Vector3 pos,int index,
-	                                           EquipTypeInfo data,CallBackTypeInfo  OnChooseSuccess,bool canBeClick=true)
+	                                           EquipTypeInfo data,CallBackTypeInfo  OnChooseSuccess = null,bool canBeClick=true)
 	{
 		GameObject go=GameObject.Instantiate(Resources.Load("ScenePrefabs/Fengdi/ChooseEquipAwardTypeItem")) as GameObject;
 		Transform t=go.transform;

@@ -13,6 +13,9 @@ using Debug = UnityEngine.Debug;
 
 public class Common {
 
+	// The layer of the ordinary 2D interface.
+	public const string LAYER_DEFAULT_NAME = "Default";
+
 	/// <summary>
 	/// Once a reachable network has been accepted, later calls skip the check and go straight to
 	/// the callback until hasCheck is cleared.
@@ -60,7 +63,7 @@ public class Common {
 	public static string GetDownloadRealPath(string resourcesPath){
 		// Swaps the local product root for the current remote root and drops the "BuildOut/"
 		// prefix, e.g. "BuildOut/ui/a" becomes <remote>/12_android_split/ui/a.assetbundle.
-		string fullRPath = GetBundlePath(false).Replace("../Product",RollRemoteManager.inst.getCurrentRemoteFullPath()) + (resourcesPath.Replace("BuildOut/","")) + ".assetbundle";
+		string fullRPath = GetBundlePath(false).Replace("../Product",RollRemoteManager.inst.getCurrentRemoteFullPath("")) + (resourcesPath.Replace("BuildOut/","")) + ".assetbundle";
 		return fullRPath;
 	}
 
@@ -335,7 +338,7 @@ public class Common {
 			{
 				EndLessCardData endlessData = cardInfoDataList[index];
 				int isZhaoJi = endlessData.isChuZhan ? 1 : 0;
-				int isAlive = (endlessData.cardState == EndLessCardData.CardState.gone) ? 0 : 2;
+				int isAlive = (endlessData.cardState == EndLessCardState.dead) ? 0 : 2;
 				string s =endlessData.cardId.ToString() + ","  + endlessData.cardHp.ToString()+"," +endlessData.rankId.ToString()+"," +isAlive.ToString()+ ","+ isZhaoJi.ToString()+"";
 				cardInfostr += s + ",";
 			}
@@ -457,7 +460,7 @@ public class Common {
 		bem.Win_Kill = 65535;
 		
 		CardGroupModel cgm = null;
-		bem.lstEnvironmentCard = endlessNewData.GetCurrentEnemies(out cgm);
+		bem.lstEnvironmentCard = endlessNewData.GetCurrentEnemies(ref cgm);
 		bem.enemyGroup = cgm;
 		bem.BattleScene = BattleEnvModel.BattleSceneType.Map_WJ;
 		
@@ -961,7 +964,7 @@ public class Common {
 	}
 
 	//  随机稀有非稀有
-	public static string RandomName(bool isMan)
+	public static string RandomName(bool isMan = true)
 	{
 		System.Object objData = DataService.GetData("names.json");
 		if (null == objData)
@@ -1464,7 +1467,7 @@ public class Common {
 	#endregion
 
 	public delegate void OnFinishedCreateArmy(GameObject pawn);
-	public static GameObject CreatePrefabByPath(string goPath, Transform anchorT, Vector3 localPos, string layer, float scale = 1, int adddepth = 0) {
+	public static GameObject CreatePrefabByPath(string goPath, Transform anchorT, Vector3 localPos = default(Vector3), string layer = null, float scale = 1, int adddepth = 0) {
 		GameObject go = UnityEngine.Object.Instantiate(Resources.Load(goPath)) as GameObject;
 		Transform t = go.transform;
 		if(!string.IsNullOrEmpty(layer)){

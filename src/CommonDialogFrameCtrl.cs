@@ -67,7 +67,12 @@ public class CommonDialogFrameCtrl : MonoBehaviour {
     void Update () {
     }
     
-    public static CommonDialogFrameCtrl ShowFrame(string contentPath, float frameScaleX, int baseDepth, bool isShowBtnClose = true, float framePosX = 0, float framePosY = 0, float frameScaleY = 0)
+    public static CommonDialogFrameCtrl ShowFrame(string contentPath, int depthInMaxPanelChilds)
+    {
+        return ShowFrame(contentPath, 1f, depthInMaxPanelChilds);
+    }
+
+    public static CommonDialogFrameCtrl ShowFrame(string contentPath, float frameScaleX = 1f, int baseDepth = 200, bool isShowBtnClose = true, float framePosX = 0, float framePosY = 0, float frameScaleY = 0)
     {
         GameObject content  = Resources.Load(contentPath) as GameObject;
         return ShowFrame(content, frameScaleX, baseDepth, isShowBtnClose, framePosX, framePosY, frameScaleY);
@@ -124,7 +129,7 @@ public class CommonDialogFrameCtrl : MonoBehaviour {
     /// This variant scales the whole frame uniformly and skips the bar and close-button
     /// adjustments.
     /// </summary>
-    public static CommonDialogFrameCtrl ShowFrameWithoutCommonBg(string contentPath, float frameScale, int baseDepth)
+    public static CommonDialogFrameCtrl ShowFrameWithoutCommonBg(string contentPath, float frameScale = 1f, int baseDepth = 200)
     {
         //使遮罩层更改为低调暗的背景，将阴影去掉
         GameObject frameObj    = Instantiate(Resources.Load ("ScenePrefabs/Common/CommonDialogFrameWithoutFrame")) as GameObject;
@@ -147,7 +152,7 @@ public class CommonDialogFrameCtrl : MonoBehaviour {
         return dlgFrame;
     }
     
-    public static CommonDialogFrameCtrl ShowFrameTypeTwo(string contentPath, float frameScale, int baseDepth)
+    public static CommonDialogFrameCtrl ShowFrameTypeTwo(string contentPath, float frameScale = 1f, int baseDepth = 200)
     {
         GameObject frameObj    = Instantiate(Resources.Load ("ScenePrefabs/Common/CommonDialogFrameTypeTwo")) as GameObject;
         CommonDialogFrameCtrl dlgFrame = frameObj.GetComponent<CommonDialogFrameCtrl>();
@@ -199,7 +204,7 @@ public class CommonDialogFrameCtrl : MonoBehaviour {
     /// <summary>
     /// Direction and duration are stored so DestoryDialog plays the matching move out.
     /// </summary>
-    public void playShowGradual(ShowGradual.enumDir dir, float duration)
+    public void playShowGradual(ShowGradual.enumDir dir, float duration = 0.3f)
     {
     	_isShowGradual = true;
     	

@@ -220,4 +220,10 @@ public enum CommonReqType
     RequestEquipHangUpGetAward = 2604,   //领取奖励
     RequestEquipHangUpQuicklyFinish = 2605,  //立刻完成
     RequestEquipHangUpUnLock = 2606,         //解锁任务
+
+    /// <summary>
+    /// Sent as the sub command itself (LimitTimeBuyItem): the activity action {"activity_id",
+    /// "param"} that the other activity screens send as 2/241.
+    /// </summary>
+    activity = NetDef.REQ_SUB_GET_DYNAMIC_ACTIVITY,
 }

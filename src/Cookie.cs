@@ -101,20 +101,20 @@ public static class Cookie
 		return isPublic ? _htPublic : _htPrivate;
 	}
 
-	public static bool Exist(string key, bool isPublic){
+	public static bool Exist(string key, bool isPublic = true){
 		init();
 		bool r = getHash(isPublic).ContainsKey(key);
 		return r;
 	}
 
-	public static string Get(string key, bool isPublic){
+	public static string Get(string key, bool isPublic = true){
 		init();
 		// Returns null for a missing key.
 		return (string)getHash(isPublic)[key];
 	}
 
 
-	public static void Set(string key, string _value, bool isPublic){
+	public static void Set(string key, string _value, bool isPublic = true){
 		init();
 		
 		Hashtable ht = getHash(isPublic);

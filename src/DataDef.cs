@@ -394,8 +394,11 @@ public static class DataDef{
     /// Maps a client version string to the central server address for its region, returning an
     /// empty string when the version cannot be mapped.
     /// </summary>
+    public static string CenterUrl = string.Empty;
     public static string GetCenterUrl(string version)
     {
+        // Set by the start's settings, it stands before the regions' fixed addresses.
+        if (!string.IsNullOrEmpty(CenterUrl)) return CenterUrl;
         string[] items = version.Split('.');
 
         if (items.Length != 4)

@@ -14,6 +14,9 @@ using EDJson;
 /// </summary>
 public class DataHelper : FenteNo.INetDelegate
 {
+    /// <summary>Main commands of the game modes; the fief requests go under the player command.</summary>
+    public static class GameTypes { public const ushort GameFiefType = NetDef.MAIN_PLAYER; }
+
     private const int MaxReconnectCount = 2;
 
     private const int _kSplitLength = 2000;
@@ -546,7 +549,7 @@ public class DataHelper : FenteNo.INetDelegate
 
     }
 
-    public void RequestCommonWithoutBack(CommonReqType reqType, string withParam)
+    public void RequestCommonWithoutBack(CommonReqType reqType, string withParam = "")
     {
         RequestCommon(reqType,false,withParam, null, null, false);
     }

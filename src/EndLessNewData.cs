@@ -68,7 +68,7 @@ public class EndLessNewData
         {
             // Assumes every id in enemyPlayerIdList has an entry in groupDic, because roleData is
             // used without a null check.
-            RoleData roleData = groupDic.GetData(enemyPlayerIdList[i]);
+            RoleData roleData = OtherPlayerHelper.GetData(groupDic, enemyPlayerIdList[i]);
             curEnemies = roleData.otherPlayerGroup.GetCardModelList();
             otherPlayerGroup = roleData.otherPlayerGroup;
         }
@@ -174,7 +174,7 @@ public class EndLessNewData
         int i = _curGroupNum - 1;
         if (i < enemyPlayerIdList.Count)
         {
-            RoleData roleData = groupDic.GetData(enemyPlayerIdList[i]);       
+            RoleData roleData = OtherPlayerHelper.GetData(groupDic, enemyPlayerIdList[i]);       
             return ((curGroupNum + curHasBattleNum) + "." + roleData.NickName); 
         }else return ((curGroupNum + curHasBattleNum) + "." + Common.RandomName());
     }

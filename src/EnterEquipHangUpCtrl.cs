@@ -71,7 +71,7 @@ public class EnterEquipHangUpCtrl : MonoBehaviour
         // Each true call makes a new red dot without removing the one held before.
         if (isShow)
         {
-            _hangUpRp = RedPointDialogCtrl.Show(this.tipHangup, 0, 200, is_use_multy_relative_pos:true, sortLayerName: "Default");
+            _hangUpRp = RedPointDialogCtrl.Show(this.tipHangup, 0, 200, depthInMaxPanelChilds:true, pivot: "Default");
         }
         else if (_hangUpRp != null)
         {

@@ -535,6 +535,7 @@ public enum ActivityType
 	CumulativeRecharge = 60001,//累计充值
 	SendLiangCao = 60002,//赠送粮草
 	ActivateGift = 60003,//激活领奖
+	ACT_CHOUJIANG = 12,//探蓝趣屋抽奖 (the server's activity type, as ActivityScene reads it)
 }
 
 #endregion

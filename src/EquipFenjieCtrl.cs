@@ -177,7 +177,7 @@ public class EquipFenjieCtrl : MonoBehaviour
     /// <param name="isMyEquip">是否是我拥有的装备：分解入口</param>
     /// <param name="addDepth">加深度</param>
     /// <returns></returns>
-    public static EquipFenjieCtrl Show(Transform parent, List<EquipModel> itemDatas, bool isMyEquip, int addDepth = 0)
+    public static EquipFenjieCtrl Show(Transform parent, List<EquipModel> itemDatas, bool isMyEquip = true, int addDepth = 0)
     {
         GameObject root = Instantiate(Resources.Load("ScenePrefabs/Equipment/EquipFenjie")) as GameObject;
         Transform form = root.transform;

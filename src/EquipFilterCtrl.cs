@@ -26,7 +26,7 @@ public class EquipFilterCtrl : MonoBehaviour {
 	{
 	}
 
-	public static EquipFilterCtrl Show(Transform parent,List<EquipFilterData> addData,int addDepth,string layer,bool isSortByPropertyDesc = true,float btnGridCellWidth = 120){
+	public static EquipFilterCtrl Show(Transform parent,List<EquipFilterData> addData,int addDepth,string layer = Common.LAYER_DEFAULT_NAME,bool isSortByPropertyDesc = true,float btnGridCellWidth = 120){
 		GameObject go = Object.Instantiate(Resources.Load("ScenePrefabs/Equipment/EquipFilterAnchor")) as GameObject;
 		Transform goTrans = go.transform;
 		Common.ChangeLayerTo(goTrans,layer);

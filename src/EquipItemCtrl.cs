@@ -41,7 +41,7 @@ public class EquipItemCtrl : MonoBehaviour
 	/// getIndex reads back, so index 7 gives "EquipItem.0007".
 	/// </summary>
 	public static EquipItemCtrl Show(EquipModel equip, Transform anchor, Vector3 localPos, float scale, int adddepth, 
-	                                 bool canBeClickOrNot, bool canbeDevelop, string layer = "Default", bool isShowJueXingEffect = false, CallBackGameObject onClickCallBack = null, int index = 0)
+	                                 bool canBeClickOrNot = false, bool canbeDevelop = false, string layer = "Default", bool isShowJueXingEffect = false, CallBackGameObject onClickCallBack = null, int index = 0)
 	{
 		if (equip != null)
 		{

@@ -64,7 +64,7 @@ public class FullLoadingCtrl : MonoBehaviour
 	/// <summary>
 	/// //时间结束后，Loading销毁
 	/// </summary>
-	public static void HideLoading(float delay){
+	public static void HideLoading(float delay = 0f){
 		if(_instance != null){
 			_instance.DestroyLoading(delay);
 		}

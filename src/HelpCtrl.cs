@@ -19,6 +19,16 @@ public class HelpCtrl : MonoBehaviour {
 	public Transform contentGo;
 	
 	private static HelpCtrl _instance = null;
+
+	// help.json ids of the screens that name their help here, and the frame scale those use.
+	public const int HELP_SHOUYOU_PEIYANG = 2;
+	public const int HELP_SHOUYOU_FUJIANG = 3;
+	public const float TIP_TEXT_DIAOLUO_ALPHA = 1f;
+
+	public enum SYSTEM_TYPE
+	{
+		CARD_ACTIVE_SKILL_UP = 4,
+	}
 	
 	void Awake()
 	{
@@ -111,7 +121,7 @@ public class HelpCtrl : MonoBehaviour {
 		return _instance;
 	}
 	
-    public static HelpCtrl GetInstance(bool isNewPrefab, string contentPath, int contendIdIfNotPrefab, float frameScale,
+    public static HelpCtrl GetInstance(bool isNewPrefab, string contentPath, int contendIdIfNotPrefab = -1, float frameScale = 1f,
 		bool canDrag = true, string existInfo = "", float localPosX = 0, float localPoxY = 0 )
     {
         GameObject content  = Resources.Load(contentPath) as GameObject;

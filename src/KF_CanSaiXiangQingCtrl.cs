@@ -131,7 +131,7 @@ public class KF_CanSaiXiangQingCtrl : MonoBehaviour
                     }
                     else
                     {
-                        string empty = stage == KFProGress.ss ? Strings._(Strings.KF_caisaiRank).Replace("#", rankNum.ToString()) : Strings._(Strings.NotCanSai);
+                        string empty = stage == KFProGress.BaoMing ? Strings._(Strings.KF_caisaiRank).Replace("#", rankNum.ToString()) : Strings._(Strings.NotCanSai);
                         KF_PlayerItemData itemData = new KF_PlayerItemData(rankNum, null, empty, false);
                         tempDatas.Add(itemData);
                     }
@@ -143,7 +143,7 @@ public class KF_CanSaiXiangQingCtrl : MonoBehaviour
                 {
                     for (int i = ranks.Count + 1; i <= totalNeed; i++)
                     {
-                        string empty = stage == KFProGress.ss ? Strings._(Strings.TelvarelPaiIng) : Strings._(Strings.NotCanSai);
+                        string empty = stage == KFProGress.BaoMing ? Strings._(Strings.TelvarelPaiIng) : Strings._(Strings.NotCanSai);
                         KF_PlayerItemData itemData = new KF_PlayerItemData(i, null, empty, false);
                         tempDatas.Add(itemData);
                     }

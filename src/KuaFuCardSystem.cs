@@ -194,7 +194,7 @@ public class KuaFuCardSystem
         return equips;
     }
 
-    public List<CardModel> GetGroupZhuJiangByGroupNum(int groupNum, bool isContainsNummCm)
+    public List<CardModel> GetGroupZhuJiangByGroupNum(int groupNum, bool isContainsNummCm = false)
     {
         List<CardModel> cms = new List<CardModel>();
 

@@ -148,7 +148,7 @@ public class KuaFuFaceCtrl : MonoBehaviour
         gameObject.SetActive(isShow);
     }
 
-    public void InitInfo(KuaFuFaceData data,string layer, bool isCanClickFace,CallBackObject OnItemChecked)
+    public void InitInfo(KuaFuFaceData data,string layer, bool isCanClickFace,CallBackObject OnItemChecked = null)
     {
         // This holds the card's own component so refresh can call InitInfo again with the stored
         // layer and callbacks.

@@ -41,7 +41,7 @@ public class KuaFuMainCtrl : UnityEngine.MonoBehaviour {
   public void SetMainBtnStatus()
   {
     var progress = KuaFu_ShouYeCtrl.KuaFuCurrStage;
-    if (progress < KFProGress.SaiKuang)
+    if (progress < KFProGress.StageFirst)
     {
         btnBattleRecord.SetActive(false);
     }

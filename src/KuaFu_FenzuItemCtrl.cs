@@ -110,7 +110,7 @@ public class KuaFu_FenzuItemCtrl : MonoBehaviour
                     yijingTelvarelCai.SetActive(true);
                     setEnable();
                 }
-                else if (_currData.state == TelvarelCaiState.stateNoJingcai)
+                else if (_currData.state == TelvarelCaiState.stateNotJingcai)
                 {
                     // A player may not predict their own group, so the button is replaced by a
                     // tip.

@@ -42,6 +42,15 @@ public class LevelModel
         DuCheng
     }
 
+    /// <summary>
+    /// EnvirType: 1 普通  2 精英
+    /// </summary>
+    public enum LevelModeType
+    {
+        PutongMode = 1,
+        YingxiongMode = 2
+    }
+
     public enum LevelDirectionType
     {
         None = 0,

@@ -16,6 +16,20 @@ public class LevelOpenSystem
     }
     #endregion 属性
 
+    // t_lv_open.json keys of the systems that callers name here rather than by number.
+    public const int guanka_card_develop = 10;
+    public const int guanka_card_assistant = 13;
+
+    public static class LOpenType
+    {
+        public const int ninbeiI = 7;
+    }
+
+    public enum LevelOpenKey
+    {
+        EquipHangUp = 43,
+    }
+
     /// <summary>
     /// Cached on first use; Reset makes the next query reload the table.
     /// </summary>

@@ -105,7 +105,7 @@ public class LoadCard : LoadCardBase
     /// 生成卡片  isNeedShowBtn： 是否有OK按钮  需要看大图时 canBeClickOrNot=true ; 有些界面只显示一个 空卡组格子(一个有边框的卡)的列表 canBeClickOrNot=false  有时候卡图是全局（static）的,不必销毁，就将needLoadFigure = false
     /// </summary>
     /// <param name="isShowEquipInDetail">true:战法界面详情显示装备</param>
-    public static GameObject ShowCard(CardGroupModel group, int cardId, GameObject anchor, Vector3 localPos, float scale, int depth, bool isNeedShowBtn, bool canBeClickOrNot, bool needLoadFigure, Texture exsistedFigure, bool isShowFujiangSymbol = false, string cardLayer = "Default", bool isShowEquipInDetail = false)
+    public static GameObject ShowCard(CardGroupModel group, int cardId, GameObject anchor, Vector3 localPos, float scale, int depth, bool isNeedShowBtn = false, bool canBeClickOrNot = true, bool needLoadFigure = true, Texture exsistedFigure = null, bool isShowFujiangSymbol = false, string cardLayer = "Default", bool isShowEquipInDetail = false)
     {
         // A fresh library card model is built from the id alone, so per-player progress such as
         // level or awakening is whatever InitLibCard sets. isShowEquipInDetail is not passed on,
@@ -120,7 +120,7 @@ public class LoadCard : LoadCardBase
     /// 生成卡片  isNeedShowBtn： 是否有OK按钮  需要看大图时 canBeClickOrNot=true ; 有些界面只显示一个 空卡组格子(一个有边框的卡)的列表 canBeClickOrNot=false  有时候卡图是全局（static）的,不必销毁，就将needLoadFigure = false
     /// </summary>
     /// <param name="isShowEquipInDetail">true:战法界面详情显示装备</param>
-    public static GameObject ShowCard(CardGroupModel group, CardModel cm, GameObject anchor, Vector3 localPos, float scale, int depth, bool isNeedShowBtn, bool canBeClickOrNot, bool needLoadFigure, Texture exsistedFigure, bool isShowFujiangSymbol = false, string cardLayer = "Default", bool isShowEquipInDetail = false)
+    public static GameObject ShowCard(CardGroupModel group, CardModel cm, GameObject anchor, Vector3 localPos, float scale, int depth, bool isNeedShowBtn = false, bool canBeClickOrNot = true, bool needLoadFigure = true, Texture exsistedFigure = null, bool isShowFujiangSymbol = false, string cardLayer = "Default", bool isShowEquipInDetail = false)
     {
         // A null model produces the empty slot prefab instead, with no LoadCard fields set.
         // Callers must not expect a LoadCard to be configured on that object.
@@ -333,7 +333,7 @@ public class LoadCard : LoadCardBase
         spBorder.spriteName = "public_card_" + border;
         // GetKindBig() is used as an index into the icon table, so it must stay inside that
         // table's bounds.
-        spArmyKind.spriteName = DataDef.kImgArmyKindIconsWhite[cm.GetKindBig()].ToString();
+        spArmyKind.spriteName = DataDef.kImgArmyKindIconsWhite[(int)cm.GetKindBig()].ToString();
         spCamp.spriteName = campHash[cm.camp].ToString();
         if (cm.rarity == 4)
         {

@@ -284,7 +284,7 @@ public class LoadCardGrid : MonoBehaviour
 
     public static void ShowGridCard(CardGroupModel group, List<CardModel> cms,
         GameObject anchor, float scale, int depth,
-        int xCount, int interX, int interY, bool isNeedShowBtn, bool canBeClickOrNot, string cardLayer = "Default")
+        int xCount = 5, int interX = 200, int interY = 70, bool isNeedShowBtn = false, bool canBeClickOrNot = true, string cardLayer = "Default")
     {
         ShowGridCard(group,
             cms, anchor, scale, depth,

@@ -106,7 +106,7 @@ public class LoadSimpleCard : LoadCardBase
 	}
 	
 	//---根据MD结构，更新某个UI
-	public void RefreshAwardItemByData (CardGroupModel group,CardModel cm,bool isShowBtn,bool canbeClickorNot,bool isShowCardName = false ,string layer = "",bool isShowJueXingEffect = true , bool isShowEquipInDetail = false)
+	public void RefreshAwardItemByData (CardGroupModel group,CardModel cm,bool isShowBtn = false,bool canbeClickorNot = true,bool isShowCardName = false ,string layer = "",bool isShowJueXingEffect = true , bool isShowEquipInDetail = false)
 	{
 
 		// Passes the current _isNeedLoadBigTexture, so this call keeps the texture setting chosen
@@ -120,7 +120,7 @@ public class LoadSimpleCard : LoadCardBase
 	/// Creates and places a new card view and sets its state; it is drawn in its Start. Returns
 	/// null and creates nothing when cm is null.
 	/// </summary>
-	public static LoadSimpleCard ShowSimpleCard (CardGroupModel group, CardModel cm, GameObject anchor, Vector3 localPos, float scale, int depth,  bool isNeedShowBtn, bool canBeClickOrNot,  bool isNeedLoadBigTexture = true , string layer = "Default" , bool isShowCardName = false ,bool isShowJueXingEffect = true , bool isShowEquipInDetail = false)
+	public static LoadSimpleCard ShowSimpleCard (CardGroupModel group, CardModel cm, GameObject anchor, Vector3 localPos, float scale, int depth = 0,  bool isNeedShowBtn = false, bool canBeClickOrNot = true,  bool isNeedLoadBigTexture = true , string layer = "Default" , bool isShowCardName = false ,bool isShowJueXingEffect = true , bool isShowEquipInDetail = false)
 	{
 		if(cm != null)
 		{

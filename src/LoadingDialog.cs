@@ -234,7 +234,7 @@ public class LoadingDialog : Controller
             CardModel temp_model = new CardModel(item, -1);
             if (item.IsNPC)
                 continue;
-            if (item.faction == FactionType.eFactionType_Players)
+            if (item.faction == BattleLogic.CardFaction.Player)
                 lstred.Add(temp_model);
             else
                 lstblue.Add(temp_model);

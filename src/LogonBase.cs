@@ -756,6 +756,7 @@ public class LogonOrigin : LogonBase
 
 public class LogonWelleVel : LogonBase
 {
+    public static string AccountUrl = "http://account.wellevel.example";
 	
     protected override void Setup3rd()
     {
@@ -765,7 +766,7 @@ public class LogonWelleVel : LogonBase
 
     protected override void Register3rd(string username, string password, CallBackVoid fSuccess, CallBackString fFailed)
     {
-        string svrUrl="http://account.wellevel.example/QuickReg?account=";
+        string svrUrl=AccountUrl + "/QuickReg?account=";
 		string uname = username.Replace("@","#");
 		uname = uname.ToLower();
         string s2 = "&password=";
@@ -837,7 +838,7 @@ public class LogonWelleVel : LogonBase
     protected override void Logon3rd(string username, string password, bool isForChangeUser, OnLogon3rdSuccess fSuccess, CallBackString fFailed, string param)
     {
         string s1 = "YOUR_ACCOUNT_SALT";
-        string svrUrl="http://account.wellevel.example/Login/check_account?user=";
+        string svrUrl=AccountUrl + "/Login/check_account?user=";
 
 		string uname = username.Replace("@","#");
 		uname = uname.ToLower();
@@ -1173,7 +1174,7 @@ public class SdkInterface : AndroidSdkInterfaceBase<SdkInterface>
 {
     public SdkInterface()
     {
-        Data = new CnAndroidSdkData(SdkSource.Android_Downjoy, SdkSource.Android_Downjoy,331);
+        Data = new CnAndroidSdkData(SdkSource.Downjoy, SdkSource.Downjoy,331);
     }
 
     public string LogText { get; set; }

@@ -219,7 +219,7 @@ public class MiniBoxCardFilter : MonoBehaviour
 	
 
 	// order cards, and new cards are in the front
-	public void FilterResult(GameObject goEvent)
+	public void FilterResult(GameObject goEvent = null)
 	{
 		List<CardModel> _originCards = new List<CardModel>();
 		if (onBeforFilterResult != null) {
@@ -290,7 +290,7 @@ public class MiniBoxCardFilter : MonoBehaviour
 	/// chosen. Labels are matched by localized text, so menu strings must match these table entries
 	/// exactly.
 	/// </summary>
-	public List<CardModel> resortCardList(List<CardModel> resultList, bool isNeedResortByNewFilter)
+	public List<CardModel> resortCardList(List<CardModel> resultList, bool isNeedResortByNewFilter = false)
 	{
 		if (isNeedResortByNewFilter) {
 			if (belongs == NowFilter.Rarity) {

@@ -315,7 +315,7 @@ public class NetLoading : MonoBehaviour
 	/// Adds every award to the player, then shows them or calls cb straight away. cb is always
 	/// called once, including for a null or empty list.
 	/// </summary>
-	public static void JudgeAddAndShowAwards( List<AwardData> awards, OnFinishShowAwards cb, bool isShow = true )
+	public static void JudgeAddAndShowAwards( List<AwardData> awards, OnFinishShowAwards cb = null, bool isShow = true )
 	{
 		Debug.Log("get wards by net rst:" + (awards != null ? awards.Count : 0));
 		if( null != awards && awards.Count != 0 )

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Strings = StringUtil;
 
 public class LevelStateModel
 {

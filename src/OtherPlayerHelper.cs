@@ -341,7 +341,7 @@ public class OtherPlayerHelper
 		return cardsPool;
 	}
 
-	public static Dictionary<int,EquipModel> GetOtherPlayerEquipsPool(Dictionary<string,object> sOtherEquipssDic, bool isSimple)
+	public static Dictionary<int,EquipModel> GetOtherPlayerEquipsPool(Dictionary<string,object> sOtherEquipssDic, bool isSimple = false)
 	{
 		Dictionary<int,EquipModel> equipsPool = new Dictionary<int, EquipModel> ();
 

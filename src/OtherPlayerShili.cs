@@ -20,10 +20,20 @@ public class OtherPlayerShili
 {
 	public enum EnumBattleState
 	{
-		Fighting = 0,
+		NoBattle = 0,
 		Defeat = 1,
 		Win = 2,
 		WinPerfect = 3,
+	}
+
+	/// <summary>
+	/// The gates a defence group can guard; the value is the group's bufang.
+	/// </summary>
+	public enum EnumDoor
+	{
+		East = 1,
+		West = 2,
+		Middle = 3,
 	}
 
 	public enum EnumRequestResult

@@ -71,7 +71,7 @@ public class OthersPlayerInfo : MonoBehaviour
             // Cards are drawn at 0.7 scale above the deepest child of this dialog, so they render
             // over its widgets.
             LoadCardGrid.ShowGridCard(group, cardList, cardsAnchor, 0.7f, Common.GetMaxDepthOfChilds(gameObject),
-                spaceX: 200, spaceY: 70, autoResetToNewPos: false,isShowFightForce:true);
+                interX: 200, interY: 70);
         }
         else
         {

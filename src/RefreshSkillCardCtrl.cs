@@ -304,7 +304,7 @@ public class RefreshSkillCardCtrl : MonoBehaviour
             }
             else
             {
-                dicParam.Add("sk" + (i + 1), (int) RefreshSkillType.Unchanged);
+                dicParam.Add("sk" + (i + 1), (int) RefreshSkillType.NoneExist);
             }
         }
         DataHelper.GetInstance().SendDataAsync((ushort) CommandType.Refinery, (ushort)RefineryIdType.RefinerySk,dicParam, false

@@ -49,7 +49,7 @@ public class ResortCardList : MonoBehaviour
     /// Loads the prefab, keeps it inactive while init sets layer, parent, position and scale, then
     /// activates it. The returned object is always named "CardFilter".
     /// </summary>
-    public static GameObject ShowCardFilter(Transform parnet, Vector3 localPos, float localScale,
+    public static GameObject ShowCardFilter(Transform parnet, Vector3 localPos, float localScale = 1f,
         string layer = "Default", bool isNeedShowBtnFujiang = false,bool isNeedShowBtnAsc = false)
     {
         GameObject go = Instantiate(Resources.Load("ScenePrefabs/cardEdit/CardFilter")) as GameObject;

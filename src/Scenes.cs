@@ -17,6 +17,11 @@ public class Scenes
 	public static string None = "0";
 
 	/// <summary>
+	/// Not a screen: the layer that cards shown inside the 3D screens are drawn on.
+	/// </summary>
+	public static string CommonUi3d = "3DUI";
+
+	/// <summary>
 	/// 公司logo场景标识
 	/// </summary>
 	public static string CompanyLogo = "ScenePrefabs/Logo/CompanyLogo";

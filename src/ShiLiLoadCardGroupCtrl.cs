@@ -119,7 +119,7 @@ public class ShiLiLoadCardGroupCtrl : MonoBehaviour {
         CardModel cm = _groupM.groupNormal.cm[i];
         if (cm != null) {
           GameObject _goCard = LoadCard.ShowCard(_groupM.groupNormal, cm, slots[i],
-            Vector3.zero, 1f, 0, true, true, false, null, false, Scenes.CommonUi3d, defaultClickBehaviour: true);
+            Vector3.zero, 1f, 0, true, true, false, null, false, Scenes.CommonUi3d, isShowEquipInDetail: true);
           // This child name is how RefreshCardInfoList and hasSameCard find the loaded card.
           _goCard.name = "shiliGroup_card";
           CardDragBehaviour __cardDragBehav = _goCard.AddComponent<CardDragBehaviour>();

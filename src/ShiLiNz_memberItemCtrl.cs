@@ -181,7 +181,7 @@ public class ShiLiNz_memberItemCtrl : MonoBehaviour
             s2 = Strings._(Strings.Refuse);
         }
 
-        AlertManager.ShowModal(_clickKickOutTip.Replace("#", _currData.nickName), certainKickOut, null,  type: 2, okBtnLabel: s1, cancelBtnLabel: s2, onCancel: refuseKickOut);
+        AlertManager.ShowModal(_clickKickOutTip.Replace("#", _currData.nickName), certainKickOut, null,  type: 2, btnOkLabel: s1, btnCancelLabel: s2, fOnCancelType2: refuseKickOut);
     }
 
     /// <summary>

@@ -96,8 +96,8 @@ public class ShiLiXD_BuFangItemCtrl : MonoBehaviour
             List<CardModel> selfCardList = shiliGroupModel.groupNormal.GetCardModelList(true);
             List<CardModel> helpCardList = shiliGroupModel.groupYuanjun.GetCardModelList(true);
 
-            LoadCardGrid.ShowSimpleCardGrid(shiliGroupModel.groupNormal, selfCardList, SelfCardsAnchor, grid_max_scale: 0.4f, depthStart: 200, grid_column: 5, grid_width: 175, grid_height: 55, autoReposition: false, cameraType: "3DUI");
-            LoadCardGrid.ShowSimpleCardGrid(shiliGroupModel.groupYuanjun, helpCardList, HelpCardAnchor, grid_max_scale: 0.35f, depthStart: 200, grid_column: 3, grid_width: 143, grid_height: 55, autoReposition: false, cameraType: "3DUI");
+            LoadCardGrid.ShowSimpleCardGrid(shiliGroupModel.groupNormal, selfCardList, SelfCardsAnchor, scale: 0.4f, depth: 200, xCount: 5, interX: 175, interY: 55, layer: "3DUI");
+            LoadCardGrid.ShowSimpleCardGrid(shiliGroupModel.groupYuanjun, helpCardList, HelpCardAnchor, scale: 0.35f, depth: 200, xCount: 3, interX: 143, interY: 55, layer: "3DUI");
 
             BtnChooseGroupLabel.text = buFangData.GroupName;
         }

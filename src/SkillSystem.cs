@@ -519,7 +519,7 @@ public class SkillSystem
     /// </summary>
     public static float CalculateAffectValue(NewSkillAffect affect)
     {
-        if (affect.param_type == SkillAffectParamType.Absolute)
+        if (affect.param_type == SkillAffectParamType.AbsoluteValue)
             return affect.real_value;
         else
             return affect.real_value / 100.0f;

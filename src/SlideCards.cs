@@ -126,7 +126,7 @@ public class SlideCards : MonoBehaviour
 	/// <summary>
 	/// 切换语言时，重载卡片
 	/// </summary>
-	public static void ReloadAll(Dictionary<int, string> dicDevelopCardDetail, float delayEffect = 0f)
+	public static void ReloadAll(Dictionary<int, string> dicDevelopCardDetail = null, float delayEffect = 0f)
 	{
 		Debug.Log("SlideCards: ReloadAll!");
 		var slideBarGo = ObjectManage.GetMarkObject("CardsSlideBar");
@@ -147,7 +147,7 @@ public class SlideCards : MonoBehaviour
 					// the others use 0.5.
 					currDelayEffect += (currIndex_Effected++) * 0.2f;
 				}
-				cards[i].ReLoad(delayEffect: currDelayEffect, willOpenShowFromBack: willOpenShowFromBack);
+				cards[i].ReLoad(playEffect: willOpenShowFromBack, delayPlay: currDelayEffect);
 			}
 		}
 	}

@@ -31,6 +31,14 @@ public class StoryGuideDialogCtrl : MonoBehaviour
     /// This is the single live dialog instance. It is set by ShowGuide and cleared by ExitCurGuide.
     /// </summary>
     private static GameObject guideDialog = null;
+    // Guide ids that callers name rather than number: the card develop guide and the tavern's.
+    public const int MENG_ZHU = 3;
+
+    public static class GuideType
+    {
+        public const int GuideXElse = 2;
+    }
+
     //每次引导开始前，只考虑强制引导节点的开进情况
     public static int rstGuideSysId;
     public static int guideID = -1;

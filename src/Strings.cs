@@ -2438,3 +2438,20 @@ public class Strings
         return !(str.CompareTo(invalideString) == 0);
     }
 }
+
+/// <summary>
+/// Lets a key read from Strings be turned into its text in place: key._() and
+/// key.ToLocalizationString() both give what Strings._(key) gives.
+/// </summary>
+public static class StringsExtensions
+{
+    public static string _(this string name, bool debuginfo = true)
+    {
+        return Strings._(name, debuginfo);
+    }
+
+    public static string ToLocalizationString(this string name)
+    {
+        return Strings._(name);
+    }
+}

@@ -137,7 +137,7 @@ public class SweepDialogCtrl : BaseUICtrl
 
         dic.Clear();
         dic.Add("level_id", level.Id);
-        dic.Add("type_battle", (int)BattleType.Saodang);
+        dic.Add("type_battle", (int)LevelModel.BattleType.Sweep);
         dic.Add("explore_id", 0);
         dic.Add("is_victory", 0);
         dic.Add("cur_envir_id", level.BattleEnv.Id);
@@ -162,7 +162,7 @@ public class SweepDialogCtrl : BaseUICtrl
         string reqCustomParam = level.ChapterId + "," +
             level.Id + "," +
             level.BattleEnv.Id + "," +
-            ((int)BattleType.Saodang).ToString() + "," +
+            ((int)LevelModel.BattleType.Sweep).ToString() + "," +
             (type).ToString();
 
         // 扫荡

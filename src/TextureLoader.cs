@@ -144,7 +144,7 @@ public class TextureLoader : MonoBehaviour
         BeginLoad(go,imagePath,false,0,cb,isPermanent,isNeedLoadBigTexture,tag);
     }
 
-    public static void BeginLoad(GameObject go, string imagePath,bool autoDestroy,float durationShowAlpha, OnLoadFinished cb, bool isPermanent = false, bool isNeedLoadBigTexture = false, string tag = "")
+    public static void BeginLoad(GameObject go, string imagePath,bool autoDestroy,float durationShowAlpha = 0, OnLoadFinished cb = null, bool isPermanent = false, bool isNeedLoadBigTexture = false, string tag = "")
     {
         if (isNeedLoadBigTexture)
         {
@@ -218,7 +218,7 @@ public class TextureLoader : MonoBehaviour
     /// </summary>
     /// <param name="isAllOrHalf"></param>
     /// <param name="withoutTags"></param>
-    public static void ClearCache(bool isAllOrHalf, List<string> withoutTags = null) {
+    public static void ClearCache(bool isAllOrHalf = true, List<string> withoutTags = null) {
         if(withoutTags == null) withoutTags = new List<string>();
         if (isAllOrHalf)
         {

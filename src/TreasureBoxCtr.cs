@@ -74,7 +74,7 @@ public class TreasureBoxCtr : MonoBehaviour
 
 				//如果是0表示不可以领箱子，给玩家显示箱子内容
 				if(_dataList[i].chests_state == (int)BoxStatus.no_recieve){
-					AwardDialogCtrl.ShowPreview(_dataList [i].previewAwardData, false, (int)Scenes.TipTask);
+					AwardDialogCtrl.ShowPreview(_dataList [i].previewAwardData, false);
 				}
 			}
 		}

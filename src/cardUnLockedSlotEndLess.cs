@@ -6,7 +6,8 @@ public enum cardSlotType_EndLess
 {
     none,
     bottom,
-    top
+    top,
+    battle
 }
 
 

@@ -51,7 +51,7 @@ public class endLessSetCardSlotCtrl : MonoBehaviour {
 	/// </summary>
 	/// <param name="isLocked"></param>
 	/// <param name="OpenLv"></param>
-	public void SetSlotState(bool isLocked,int OpenLv){
+	public void SetSlotState(bool isLocked,int OpenLv = 0){
 		lockedSprite.gameObject.SetActive(isLocked);
 		openLvReminder.gameObject.SetActive(isLocked);
 		if(isLocked){

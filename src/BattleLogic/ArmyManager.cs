@@ -125,7 +125,7 @@ public class ArmyManager
         SiegeManager siegeArea = GetSiegeArea(CardFaction.Red).GetComponent<SiegeManager>();
         siegeArea.OnBattleStart();
 
-        SiegeManager campArea = GetSiegeArea(CardFaction.Red).GetComponent<SiegeManager>();
+        SiegeManager campArea = GetSiegeArea(CardFaction.Blue).GetComponent<SiegeManager>();
         campArea.OnBattleStart();
         _timer = 0.0f;
     }
@@ -148,7 +148,7 @@ public class ArmyManager
         SiegeManager siegeArea = GetSiegeArea(CardFaction.Red).GetComponent<SiegeManager>();
         siegeArea.OnBattleStop(isVictory);
 
-        SiegeManager campArea = GetSiegeArea(CardFaction.Red).GetComponent<SiegeManager>();
+        SiegeManager campArea = GetSiegeArea(CardFaction.Blue).GetComponent<SiegeManager>();
         campArea.OnBattleStop(isVictory);
     }
 
@@ -537,7 +537,7 @@ public class ArmyManager
         if (targetModel.PhysicalCondition == HealthState.Dead)
             return;
 
-        DamageType damageType = isCrit ? DamageType.Crit : DamageType.Normal;
+        DamageType damageType = isCrit ? DamageType.CritHit : DamageType.Normal;
         // Fractional damage is truncated to int here.
         controller.OnDamageInput(attackerObj, (int)fDamage, damageType, false);
     }

@@ -1262,7 +1262,7 @@ namespace BattleLogic
                 return _originMaxHealthPoint;
             }
         }
-        public void InputDamage(int damage, DamageType type)
+        public void InputDamage(int damage, DamageType type = DamageType.None)
         {
             _view.CreateDamageTips(damage, type);
         }
@@ -3033,7 +3033,7 @@ namespace BattleLogic
         /// and it drops by 96 per second, so it peaks after 0.125 s. Further calls are ignored
         /// while the unit is airborne.
         /// </summary>
-        public void BlowFly(GameObject chaster, float height, float duration)
+        public void BlowFly(GameObject chaster, float height, float duration = 0.5f)
         {
             if (_isBlowFly)
                 return;

@@ -903,7 +903,7 @@ namespace BattleLogic
         public void CreateNpc(List<int> monsterIds)
         {
             LevelModel level = LevelModel.CurrentLevel;
-            EnvironmentNPCs[] list = level.BattleEnv.lstEnvironmentNpcs;
+            List<CardModel> list = level.BattleEnv.lstEnvironmentNpcs;
             List<BattleCardInfo> lstCardInfos = Logic.BattleDataManager.GetInstance().getEnvironmentCard(list, level.BattleEnv,
                                                                                                          level.battleType);
 

@@ -569,7 +569,7 @@ namespace BattleLogic
 		}
 		
 		//记数显示的显示血条逻辑  提供的接口设置更改的值
-		public void SetCardsHpBarValue(CardFaction faction, int healtPoint, int maxHealthPoint, bool isOnlyNumber)
+		public void SetCardsHpBarValue(CardFaction faction, int healtPoint, int maxHealthPoint, bool isOnlyNumber = false)
 		{
             // A maxHealthPoint of 0 makes the ratio infinite or NaN. Red is shown on the left and
             // every other faction on the right.
@@ -1063,7 +1063,7 @@ namespace BattleLogic
 			ShowUIAnim(BottomUI, _originalBottomContentPos, new Vector3(0, _yBottomUIOffset, 0), isShow, isImmediately, false);
 		}
 
-		public void ShowFormationUI(bool isShow, bool isImmediately)
+		public void ShowFormationUI(bool isShow, bool isImmediately = false)
 		{
 			ShowUIAnim(FormationUI, _originalFormationUIPos, new Vector3(0, _yFormUIOffset, 0), isShow, isImmediately, true);
 

@@ -377,7 +377,7 @@ namespace BattleLogic
 			foreach (BattleCardInfo info in infos)
 			{
 				CardModel card = new CardModel(info, -1);
-				if (info.faction == Faction.Red)
+				if (info.faction == CardFaction.Red)
 				{
 					redArmies.Add(card);
 				}

@@ -554,7 +554,7 @@ namespace BattleLogic
         /// </summary>
         /// <param name="attacker"></param>
         /// <param name="damage"></param>
-        public void OnDamageInput(GameObject attacker, int damage, DamageType type,bool isReplay = false)
+        public void OnDamageInput(GameObject attacker, int damage, DamageType type = DamageType.SkillAffect,bool isReplay = false)
         {
             if (_model.HealthPoint <= 0)
             {

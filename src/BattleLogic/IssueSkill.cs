@@ -83,7 +83,7 @@ public class IssueSkill : MonoBehaviour {
 		if(theAffect.atker_restore!=0)
 		{
 			theHealAmount+=theAffect.atker_restore;
-			theBattleCardModel.ChangeAttribute ( ChangeAttributeType.MaxHp , ChangeAttributeValueType.AddValue ,  theAffect.atker_restore );
+			theBattleCardModel.ChangeAttribute ( ChangeAttributeType.MaxHp , ChangeAttributeValueType.Add ,  theAffect.atker_restore );
 
 		}
 		if(theAffect.atker_restoreratio!=0)

@@ -350,7 +350,7 @@ namespace BattleLogic
         public void OnBattleStart()
         {
             Init();
-            if (BattleSystem.viewPoint == FightViewpoint.sideView)
+            if (BattleSystem.viewPoint == BattleSystem.ViewPoint.CeShi)
             {
                 IsOldStyle = true;
             }

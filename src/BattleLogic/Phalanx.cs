@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BattleState;
 
 namespace BattleLogic
 {
@@ -83,6 +82,15 @@ namespace BattleLogic
             {
                 PawnAnimationController actionCtrl = _general.GetComponent<PawnAnimationController>();
                 actionCtrl.Revive();
+            }
+        }
+        public void OnAttacked()
+        {
+            for (int i = 0; i < _pawnUnits.Count; ++i)
+            {
+                PawnAnimationController pawnController = _pawnUnits[i].GetComponent<PawnAnimationController>();
+                if (pawnController.State != ActionState.Dead)
+                    pawnController.State = ActionState.Repel;
             }
         }
         public void OnBattleStarted()
@@ -695,7 +703,7 @@ namespace BattleLogic
                         int j = 0;
                         foreach (UnityEngine.GameObject target in _pawnTargets)
                         {
-                            if (_model.cardKindBig == DataResource.CardKindBig.Infantry)
+                            if (_model.cardKindBig == CardKindBig.Foot)
                                 target.transform.localPosition = _kLineMatrix[j] * widthCorrespondInterval * UnityEngine.Random.Range(0.8f, 1.2f);
                             else
                                 target.transform.localPosition = _kCurveMatrix[j] * widthCorrespondInterval * UnityEngine.Random.Range(0.8f, 1.2f);

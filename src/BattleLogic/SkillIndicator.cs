@@ -13,7 +13,7 @@ namespace BattleLogic {
             Vector3 casterPos = caster.transform.position;
 
             UISprite indi = Indicator.GetComponent<UISprite> ();
-            if (type == SkillIndicatorType.INDICATOR_ELLIPSE) {
+            if (type == SkillIndicatorType.Circle) {
                 indi.spriteName = "skill_ellipse";
                 transform.localPosition = new Vector3 (casterPos.x, 1f, casterPos.z);
 

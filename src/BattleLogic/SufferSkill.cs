@@ -608,13 +608,13 @@ namespace BattleLogic
 	{
 		#region 改变施法者自身属性
 		if (_affectModel.atker_addatk != 0) {
-			_casterModel.ChangeAttack(ChangeAttributeValueType.AddValue, _affectModel.atker_addatk);
+			_casterModel.ChangeAttack(ChangeAttributeValueType.Add, _affectModel.atker_addatk);
 		}
 		if (_affectModel.atker_atkratio != 0) {
 			_casterModel.ChangeAttack(ChangeAttributeValueType.AddPercent, _affectModel.atker_atkratio);
 		}
 		if (_affectModel.atker_restore != 0) {
-			_casterModel.ChangeAttribute(ChangeAttributeType.MaxHp, ChangeAttributeValueType.AddValue, _affectModel.atker_restore);
+			_casterModel.ChangeAttribute(ChangeAttributeType.MaxHp, ChangeAttributeValueType.Add, _affectModel.atker_restore);
 		}
 		if (_affectModel.atker_restoreratio != 0) {
 			_casterModel.ChangeAttribute(ChangeAttributeType.MaxHp, ChangeAttributeValueType.AddPercent, _affectModel.atker_restoreratio);		

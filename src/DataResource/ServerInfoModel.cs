@@ -183,7 +183,7 @@ namespace DataResource
             return 0;
         }
 
-        public static ServerInfoModel GetGameServerById(int id, bool getDefaultIfNull)
+        public static ServerInfoModel GetGameServerById(int id, bool getDefaultIfNull = true)
         {
             // Returns null before the list is loaded, even when getDefaultIfNull is set.
             if (_allSvrs.Count == 0)

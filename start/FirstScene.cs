@@ -1,0 +1,46 @@
+// Stand-in for the Unity player's first scene ("Game"): the objects the scene asset held, built blank.
+using UnityEngine;
+
+/// <summary>
+/// Builds what the first scene held: the NGUI root ("Root") with its camera and the "Panel" that
+/// screens are put under, the 3D camera and the sound-effect object that ObjectManage looks up by
+/// tag and name, the game's App object, and the GameObject carrying the real Init, whose Start
+/// opens the loading screen.
+/// </summary>
+public static class FirstScene
+{
+    public static void Build()
+    {
+        GameObject root = Make("Root", "BaseObject", null);
+        root.AddComponent<UIRoot>();
+
+        // The UI camera is the main camera: Init.QuitGame and BaseUIView use Camera.mainCamera.
+        GameObject camera = Make("Camera", "MainCamera", root);
+        camera.AddComponent<Camera>().orthographic = true;
+        camera.AddComponent<UICamera>();
+
+        GameObject panel = Make("Panel", "BaseObject", camera);
+        panel.AddComponent<UIPanel>();
+
+        // Common.PlayMuSicOnce plays sound effects on this object's AudioSource.
+        Make("CameraEffect", "MarkObject", camera).AddComponent<AudioSource>();
+
+        // SceneManager.InitCamera3D and the chapter map move this camera.
+        Make("Camera3D", "MarkObject", null).AddComponent<Camera>();
+
+        // App keeps itself across level loads; a reloaded scene's copy removes itself in Awake.
+        Make("App", "Untagged", null).AddComponent<App>();
+        Make("Init", "Untagged", null).AddComponent<Init>();
+    }
+
+    static GameObject Make(string name, string tag, GameObject parent)
+    {
+        GameObject go = new GameObject(name);
+        go.tag = tag;
+        if (parent != null)
+        {
+            go.transform.parent = parent.transform;
+        }
+        return go;
+    }
+}

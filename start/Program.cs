@@ -1,0 +1,290 @@
+// Stand-in for the Unity player: builds the first scene, runs frames, and takes typed lines for the touch screen.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+    const string Usage = "commands: click <path>, type <path> <text>, tree, back, wait <seconds>, quit";
+    const double FrameSeconds = 1.0 / 30;
+    // Unity's default Time.maximumDeltaTime: a long frame does not make time jump further.
+    const float MaxDeltaTime = 0.3333333f;
+
+    static readonly Stopwatch clock = Stopwatch.StartNew();
+    static double lastFrame;
+    static double waitUntil;
+
+    public static int Main(string[] args)
+    {
+        ServerSettings.Apply();
+        EngineLoop.LoadScene = delegate(string level) { FirstScene.Build(); };
+        FirstScene.Build();
+
+        BlockingCollection<string> lines = new BlockingCollection<string>();
+        Thread reader = new Thread(delegate()
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                lines.Add(line);
+            }
+            lines.Add("quit");
+        });
+        reader.IsBackground = true;
+        reader.Start();
+
+        // One typed line is acted on between two frames; "wait" holds the next ones back.
+        while (!Application.Quitting)
+        {
+            string line;
+            if (clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out line))
+            {
+                if (!Run(line))
+                {
+                    return 0;
+                }
+            }
+            RunFrame();
+            double rest = lastFrame + FrameSeconds - clock.Elapsed.TotalSeconds;
+            if (rest > 0)
+            {
+                Thread.Sleep(TimeSpan.FromSeconds(rest));
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>One frame with the real time elapsed since the last one; a script's exception is printed and play goes on.</summary>
+    public static void RunFrame()
+    {
+        double now = clock.Elapsed.TotalSeconds;
+        float dt = Math.Min((float) (now - lastFrame), MaxDeltaTime);
+        lastFrame = now;
+        try
+        {
+            EngineLoop.Frame(dt);
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine("exception: " + OneLine(ex.GetType().Name + ": " + ex.Message));
+        }
+    }
+
+    /// <summary>Acts on one typed line; false on quit.</summary>
+    public static bool Run(string line)
+    {
+        string cmd = line.Trim();
+        string rest = string.Empty;
+        int space = cmd.IndexOf(' ');
+        if (space > 0)
+        {
+            rest = cmd.Substring(space + 1).Trim();
+            cmd = cmd.Substring(0, space);
+        }
+        switch (cmd)
+        {
+            case "":
+                return true;
+            case "quit":
+                return false;
+            case "tree":
+                Console.Write(Tree());
+                return true;
+            case "back":
+                Input.SimulateKeyDown(KeyCode.Escape);
+                return true;
+            case "wait":
+                double seconds;
+                if (double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                {
+                    waitUntil = clock.Elapsed.TotalSeconds + seconds;
+                }
+                else
+                {
+                    Console.WriteLine("usage: wait <seconds>");
+                }
+                return true;
+            case "click":
+                Click(rest);
+                return true;
+            case "type":
+                Type(rest);
+                return true;
+            default:
+                Console.WriteLine("unknown command: " + cmd + "; " + Usage);
+                return true;
+        }
+    }
+
+    static void Click(string path)
+    {
+        GameObject go = FindLive(path);
+        if (go != null)
+        {
+            UICamera.Notify(go, "OnClick", null);
+        }
+    }
+
+    /// <summary>"type a/b/input some text": the path is the longest leading part naming an input field.</summary>
+    static void Type(string rest)
+    {
+        for (int i = rest.Length; i > 0; i = rest.LastIndexOf(' ', i - 1))
+        {
+            List<GameObject> found = Matches(rest.Substring(0, i));
+            if (found.Count == 1 && Has<UIInput>(found[0]) != null)
+            {
+                Has<UIInput>(found[0]).text = i < rest.Length ? rest.Substring(i + 1) : string.Empty;
+                return;
+            }
+        }
+        Console.WriteLine("no input field at the start of: " + rest + " (usage: type <path> <text>)");
+    }
+
+    /// <summary>The one live object whose path from a root is, or ends with, the given path.</summary>
+    static GameObject FindLive(string path)
+    {
+        List<GameObject> found = Matches(path);
+        if (found.Count == 1)
+        {
+            return found[0];
+        }
+        if (found.Count == 0)
+        {
+            Console.WriteLine("not found: " + path + " (try tree)");
+        }
+        else
+        {
+            List<string> paths = found.ConvertAll(PathOf);
+            Console.WriteLine("more than one " + path + ": " + string.Join(", ", paths));
+        }
+        return null;
+    }
+
+    static List<GameObject> Matches(string path)
+    {
+        List<GameObject> all = new List<GameObject>();
+        List<GameObject> active = new List<GameObject>();
+        path = path.Trim('/');
+        if (path.Length > 0)
+        {
+            foreach (GameObject root in EngineLoop.Roots)
+            {
+                Collect(root.transform, path, all);
+            }
+        }
+        // Children are walked by hand, not with Find, which would make blank ones on placeholders.
+        foreach (GameObject go in all)
+        {
+            if (go.activeInHierarchy)
+            {
+                active.Add(go);
+            }
+        }
+        return active.Count > 0 ? active : all;
+    }
+
+    static void Collect(Transform t, string path, List<GameObject> found)
+    {
+        string full = PathOf(t.gameObject);
+        if (full == path || full.EndsWith("/" + path))
+        {
+            found.Add(t.gameObject);
+        }
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Collect(t.GetChild(i), path, found);
+        }
+    }
+
+    static string PathOf(GameObject go)
+    {
+        string path = go.name;
+        for (Transform t = go.transform.parent; t != null; t = t.parent)
+        {
+            path = t.name + "/" + path;
+        }
+        return path;
+    }
+
+    /// <summary>Each active object, indented by depth, with its label's or input's text and a mark where a click is heard.</summary>
+    public static string Tree()
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (GameObject root in EngineLoop.Roots)
+        {
+            Print(root.transform, 0, sb);
+        }
+        return sb.ToString();
+    }
+
+    static void Print(Transform t, int depth, StringBuilder sb)
+    {
+        GameObject go = t.gameObject;
+        if (!go.activeSelf)
+        {
+            return;
+        }
+        sb.Append(' ', depth * 2).Append(go.name);
+        UIInput input = Has<UIInput>(go);
+        UILabel label = Has<UILabel>(go);
+        if (input != null)
+        {
+            sb.Append("  [input] \"").Append(OneLine(input.text)).Append('"');
+        }
+        else if (label != null)
+        {
+            sb.Append("  \"").Append(OneLine(label.text)).Append('"');
+        }
+        if (Clickable(go))
+        {
+            sb.Append("  [click]");
+        }
+        sb.Append('\n');
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Print(t.GetChild(i), depth + 1, sb);
+        }
+    }
+
+    /// <summary>A click is heard by a listener's onClick or by a script with an OnClick method.</summary>
+    static bool Clickable(GameObject go)
+    {
+        UIEventListener listener = Has<UIEventListener>(go);
+        if (listener != null && listener.onClick != null)
+        {
+            return true;
+        }
+        foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+        {
+            if (!(mb is UIEventListener) && mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>The component if the object has it; GetComponent would add one to a placeholder.</summary>
+    static T Has<T>(GameObject go) where T : Component
+    {
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            if (c is T)
+            {
+                return (T) c;
+            }
+        }
+        return null;
+    }
+
+    static string OneLine(string s)
+    {
+        return s == null ? string.Empty : s.Replace("\r", string.Empty).Replace("\n", "\\n");
+    }
+}

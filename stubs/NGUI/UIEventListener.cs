@@ -1,0 +1,26 @@
+// Stand-in for NGUI's UIEventListener: keeps delegates on an object and calls them on its NGUI events.
+using UnityEngine;
+
+public class UIEventListener : MonoBehaviour
+{
+    public delegate void VoidDelegate(GameObject go);
+    public delegate void BoolDelegate(GameObject go, bool state);
+    public delegate void VectorDelegate(GameObject go, Vector2 delta);
+
+    public VoidDelegate onClick;
+    public BoolDelegate onHover;
+    public BoolDelegate onPress;
+    public VectorDelegate onDrag;
+
+    void OnClick() { if (onClick != null) onClick(gameObject); }
+    void OnHover(bool isOver) { if (onHover != null) onHover(gameObject, isOver); }
+    void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
+    void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
+
+    public static UIEventListener Get(GameObject go)
+    {
+        UIEventListener listener = go.GetComponent<UIEventListener>();
+        if (listener == null) listener = go.AddComponent<UIEventListener>();
+        return listener;
+    }
+}

@@ -1,0 +1,4 @@
+// Stand-in for Smart Localization: src only imports its namespace (FinallyBoxAwardCtrl) and calls nothing in it.
+namespace SmartLocalization
+{
+}

@@ -1,0 +1,114 @@
+// Stand-in for the Unity engine: Resources.Load of assets as blank placeholders (prefab root classes from data/prefabs.json).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        static Dictionary<string, string[]> prefabs;
+
+        internal static string DataDir { get { return Path.Combine(AppContext.BaseDirectory, "data"); } }
+
+        static Dictionary<string, string[]> Prefabs
+        {
+            get
+            {
+                if (prefabs == null)
+                {
+                    string file = Path.Combine(DataDir, "prefabs.json");
+                    prefabs = File.Exists(file)
+                        ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(file))
+                        : new Dictionary<string, string[]>();
+                }
+                return prefabs;
+            }
+        }
+
+        public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (path == null) return null;
+            string key = systemTypeInstance.FullName + ":" + path;
+            if (cache.TryGetValue(key, out Object found) && found) return found;
+            Object asset = Create(path, systemTypeInstance);
+            if (asset != null) cache[key] = asset;
+            return asset;
+        }
+
+        static Object Create(string path, Type type)
+        {
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            if (type == typeof(TextAsset))
+            {
+                foreach (string ext in new[] { ".txt", ".json", ".bytes", ".xml", ".csv" })
+                {
+                    string file = Path.Combine(DataDir, "Resources", path + ext);
+                    if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = name };
+                }
+                return null;
+            }
+            if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = Placeholders.NewPrefab(name);
+                if (Prefabs.TryGetValue(path, out string[] classes))
+                    foreach (string cls in classes)
+                    {
+                        Type t = EngineLoop.FindType(cls);
+                        if (t == null) Debug.LogError("prefabs.json: no class " + cls + " for " + path);
+                        else go.AddComponent(t);
+                    }
+                return type == typeof(GameObject) || type == typeof(Object) ? go : (Object)go.GetComponent(type);
+            }
+            if (type.IsAbstract) return null;
+            var asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            return asset;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+        internal static void ClearCache() { cache.Clear(); prefabs = null; }
+    }
+
+    // Blank placeholders for what the editor's inspector and scene files held.
+    static class Placeholders
+    {
+        const int MaxAutoDepth = 3;
+
+        internal static GameObject NewPrefab(string name)
+        {
+            return new GameObject(name, false) { placeholder = true };
+        }
+
+        // Only levels made by Fill count towards MaxAutoDepth (a class may hold a field of its own type).
+        internal static GameObject NewChild(GameObject parent, string name, bool filled = false)
+        {
+            var go = new GameObject(name, false) { placeholder = true, autoDepth = parent.autoDepth + (filled ? 1 : 0) };
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        // Gives a fresh component on a placeholder blank objects in its unset public GameObject/Component fields.
+        internal static void Fill(Component c)
+        {
+            GameObject owner = c.gameObject;
+            if (owner.autoDepth >= MaxAutoDepth) return;
+            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (f.DeclaringType.Namespace == "UnityEngine" || f.IsInitOnly) continue;
+                Type ft = f.FieldType;
+                bool isGo = ft == typeof(GameObject);
+                bool isComp = typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract;
+                if (!isGo && !isComp) continue;
+                if (f.GetValue(c) is Object existing && existing) continue;
+                GameObject child = NewChild(owner, f.Name, true);
+                f.SetValue(c, isGo ? (object)child : child.GetComponent(ft));
+            }
+        }
+    }
+}

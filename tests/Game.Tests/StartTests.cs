@@ -1,0 +1,26 @@
+using UnityEngine;
+using Xunit;
+
+// The start as the program runs it: the first scene's real Init, driven by frames, opens the
+// loading screen under the scene's Panel.
+public class StartTests
+{
+    [Fact]
+    public void FirstSceneOpensTheLoadingScreen()
+    {
+        EngineLoop.Reset();
+        ServerSettings.Apply();
+        FirstScene.Build();
+
+        // Long enough for the second splash's 2 seconds.
+        for (int i = 0; i < 30; i++)
+        {
+            EngineLoop.Frame(0.1f);
+        }
+
+        GameObject panel = ObjectManage.GetBaseObject("Panel");
+        Assert.NotNull(Init.instance);
+        Assert.NotNull(panel.GetComponentInChildren<LoadingClientSceneNew>());
+        Assert.Contains("LoadingClientSceneNew", Program.Tree());
+    }
+}
