@@ -9,6 +9,9 @@ using UnityEngine;
 /// </summary>
 public static class FirstScene
 {
+    /// <summary>The level name the game reloads it by (Application.LoadLevel("Game")).</summary>
+    public const string Name = "Game";
+
     public static void Build()
     {
         GameObject root = Make("Root", "BaseObject", null);

@@ -11,7 +11,7 @@ using UnityEngine;
 
 public static class Program
 {
-    const string Usage = "commands: click <path>, type <path> <text>, tree, back, wait <seconds>, quit";
+    const string Usage = "commands: click <path>, type <path> <text>, tree, back, swipe <left|right|up|down>, wait <seconds>, quit";
     const double FrameSeconds = 1.0 / 30;
     // Unity's default Time.maximumDeltaTime: a long frame does not make time jump further.
     const float MaxDeltaTime = 0.3333333f;
@@ -23,7 +23,18 @@ public static class Program
     public static int Main(string[] args)
     {
         ServerSettings.Apply();
-        EngineLoop.LoadScene = delegate(string level) { FirstScene.Build(); };
+        EngineLoop.LoadScene = delegate(string level)
+        {
+            // Only the first scene's objects are known; other levels (the battle maps) are assets.
+            if (level == FirstScene.Name)
+            {
+                FirstScene.Build();
+            }
+            else
+            {
+                Console.WriteLine("level " + level + " is not built by the start (only " + FirstScene.Name + ")");
+            }
+        };
         FirstScene.Build();
 
         BlockingCollection<string> lines = new BlockingCollection<string>();
@@ -108,6 +119,17 @@ public static class Program
                 else
                 {
                     Console.WriteLine("usage: wait <seconds>");
+                }
+                return true;
+            case "swipe":
+                FingerGestures.SwipeDirection direction;
+                if (Enum.TryParse(rest, true, out direction) && Enum.IsDefined(typeof(FingerGestures.SwipeDirection), direction))
+                {
+                    FingerGestures.RaiseFingerSwipe(0, new Vector2(Screen.width / 2f, Screen.height / 2f), direction, 1000f);
+                }
+                else
+                {
+                    Console.WriteLine("usage: swipe <left|right|up|down>");
                 }
                 return true;
             case "click":
