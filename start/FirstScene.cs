@@ -1,11 +1,12 @@
-// Stand-in for the Unity player's first scene ("Game"): the objects the scene asset held, built blank.
+// Stand-in for the Unity player's levels: the first scene ("Game") and the battle maps, their objects built blank.
 using UnityEngine;
 
 /// <summary>
 /// Builds what the first scene held: the NGUI root ("Root") with its camera and the "Panel" that
 /// screens are put under, the 3D camera and the sound-effect object that ObjectManage looks up by
 /// tag and name, the game's App object, and the GameObject carrying the real Init, whose Start
-/// opens the loading screen.
+/// opens the loading screen. A battle map holds the same UI root, its own 3D camera and the map's
+/// field (the map's classes come from data/prefabs.json like a prefab's).
 /// </summary>
 public static class FirstScene
 {
@@ -13,6 +14,12 @@ public static class FirstScene
     public const string Name = "Game";
 
     public static void Build()
+    {
+        Load(Name);
+    }
+
+    /// <summary>Builds the level Application.LoadLevel asks for.</summary>
+    public static void Load(string level)
     {
         GameObject root = Make("Root", "BaseObject", null);
         root.AddComponent<UIRoot>();
@@ -27,6 +34,14 @@ public static class FirstScene
 
         // Common.PlayMuSicOnce plays sound effects on this object's AudioSource.
         Make("CameraEffect", "MarkObject", camera).AddComponent<AudioSource>();
+
+        if (level != Name)
+        {
+            // The battle finds its camera as a base object.
+            Make("Camera3D", "BaseObject", null).AddComponent<Camera>();
+            Object.Instantiate(Resources.Load(level));
+            return;
+        }
 
         // SceneManager.InitCamera3D and the chapter map move this camera.
         Make("Camera3D", "MarkObject", null).AddComponent<Camera>();

@@ -23,18 +23,7 @@ public static class Program
     public static int Main(string[] args)
     {
         ServerSettings.Apply();
-        EngineLoop.LoadScene = delegate(string level)
-        {
-            // Only the first scene's objects are known; other levels (the battle maps) are assets.
-            if (level == FirstScene.Name)
-            {
-                FirstScene.Build();
-            }
-            else
-            {
-                Console.WriteLine("level " + level + " is not built by the start (only " + FirstScene.Name + ")");
-            }
-        };
+        EngineLoop.LoadScene = FirstScene.Load;
         FirstScene.Build();
 
         BlockingCollection<string> lines = new BlockingCollection<string>();

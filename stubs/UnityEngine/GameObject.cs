@@ -170,7 +170,7 @@ namespace UnityEngine
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
 
         public Renderer renderer { get { return (Renderer)Find(typeof(Renderer)); } }
-        public Collider collider { get { return (Collider)Find(typeof(Collider)); } }
+        public Collider collider { get { return (Collider)GetComponent(typeof(Collider)); } }
         public Rigidbody rigidbody { get { return (Rigidbody)Find(typeof(Rigidbody)); } }
         public Animation animation { get { return (Animation)Find(typeof(Animation)); } }
         public AudioSource audio { get { return (AudioSource)Find(typeof(AudioSource)); } }

@@ -102,10 +102,20 @@ namespace UnityEngine
             {
                 if (f.DeclaringType.Namespace == "UnityEngine" || f.IsInitOnly) continue;
                 Type ft = f.FieldType;
+                // Unity's serializer never leaves a public array or list null.
+                if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
+                {
+                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                    continue;
+                }
                 bool isGo = ft == typeof(GameObject);
                 bool isComp = typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract;
                 if (!isGo && !isComp) continue;
                 if (f.GetValue(c) is Object existing && existing) continue;
+                // A field of a type that an object above holds points back at it (e.g. a screen's manager).
+                Component above = null;
+                for (Transform t = owner.transform.parent; isComp && t != null && above == null; t = t.parent) above = t.gameObject.Find(ft);
+                if (above != null) { f.SetValue(c, above); continue; }
                 GameObject child = NewChild(owner, f.Name, true);
                 f.SetValue(c, isGo ? (object)child : child.GetComponent(ft));
             }
