@@ -81,9 +81,9 @@ public class ResourceLoader : MonoBehaviour
     /// <summary>
     /// A copy of the buffered game object, taken from the object pool when pooled.
     /// </summary>
-    public static Object InstantiateFromBuffer(string path, bool pooled, bool active = true)
+    public static Object InstantiateFromBuffer(string path, bool keep, bool pooled, bool active = true)
     {
-        GameObject prefab = LoadFromBuffer(path, typeof(GameObject)) as GameObject;
+        GameObject prefab = LoadFromBuffer(path, typeof(GameObject), keep) as GameObject;
         if (prefab == null)
         {
             return null;

@@ -169,11 +169,11 @@ namespace UnityEngine
         }
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
 
-        public Renderer renderer { get { return (Renderer)Find(typeof(Renderer)); } }
+        public Renderer renderer { get { return (Renderer)GetComponent(typeof(Renderer)); } }
         public Collider collider { get { return (Collider)GetComponent(typeof(Collider)); } }
-        public Rigidbody rigidbody { get { return (Rigidbody)Find(typeof(Rigidbody)); } }
-        public Animation animation { get { return (Animation)Find(typeof(Animation)); } }
-        public AudioSource audio { get { return (AudioSource)Find(typeof(AudioSource)); } }
+        public Rigidbody rigidbody { get { return (Rigidbody)GetComponent(typeof(Rigidbody)); } }
+        public Animation animation { get { return (Animation)GetComponent(typeof(Animation)); } }
+        public AudioSource audio { get { return (AudioSource)GetComponent(typeof(AudioSource)); } }
         public Camera camera { get { return (Camera)Find(typeof(Camera)); } }
 
         public static GameObject Find(string name)
