@@ -47,7 +47,11 @@ public static class FirstScene
         Make("Camera3D", "MarkObject", null).AddComponent<Camera>();
 
         // App keeps itself across level loads; a reloaded scene's copy removes itself in Awake.
-        Make("App", "Untagged", null).AddComponent<App>();
+        // Its LogonBase is the build's account server (LogonBase.inst adds the Android SDK's only
+        // when none is there): the plain account server's, which the servers' stand-in serves.
+        GameObject app = Make("App", "Untagged", null);
+        app.AddComponent<App>();
+        app.AddComponent<LogonWelleVel>();
         Make("Init", "Untagged", null).AddComponent<Init>();
     }
 

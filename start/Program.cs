@@ -11,7 +11,7 @@ using UnityEngine;
 
 public static class Program
 {
-    const string Usage = "commands: click <path>, type <path> <text>, tree, back, swipe <left|right|up|down>, wait <seconds>, quit";
+    const string Usage = "commands: click <path> [function], type <path> <text>, tree, back, swipe <left|right|up|down>, wait <seconds>, quit";
     const double FrameSeconds = 1.0 / 30;
     // Unity's default Time.maximumDeltaTime: a long frame does not make time jump further.
     const float MaxDeltaTime = 0.3333333f;
@@ -133,28 +133,60 @@ public static class Program
         }
     }
 
-    static void Click(string path)
+    /// <summary>
+    /// "click a/b": NGUI's OnClick on a/b. "click a/b OnClickOk": what a UIButtonMessage on a/b
+    /// did, the function sent with a/b as argument to the nearest object at or above a/b having it.
+    /// </summary>
+    static void Click(string rest)
     {
-        GameObject go = FindLive(path);
-        if (go != null)
+        int space = rest.LastIndexOf(' ');
+        if (Matches(rest).Count > 0 || space < 0)
         {
-            UICamera.Notify(go, "OnClick", null);
+            GameObject go = FindLive(rest);
+            if (go != null)
+            {
+                UICamera.Notify(go, "OnClick", null);
+            }
+            return;
         }
+        string function = rest.Substring(space + 1);
+        GameObject button = FindLive(rest.Substring(0, space));
+        if (button == null)
+        {
+            return;
+        }
+        GameObject receiver = ButtonMessages.Receiver(button, function);
+        if (receiver == null)
+        {
+            Console.WriteLine("no script at or above " + PathOf(button) + " has " + function + " (try tree)");
+            return;
+        }
+        receiver.SendMessage(function, button, SendMessageOptions.DontRequireReceiver);
     }
 
-    /// <summary>"type a/b/input some text": the path is the longest leading part naming an input field.</summary>
+    /// <summary>
+    /// "type a/b/input some text": the path is the longest leading part naming an input field, or
+    /// a label: the prefabs' wiring of an input field to the label showing its text is not
+    /// written, so a screen that reads the label is typed into there.
+    /// </summary>
     static void Type(string rest)
     {
         for (int i = rest.Length; i > 0; i = rest.LastIndexOf(' ', i - 1))
         {
             List<GameObject> found = Matches(rest.Substring(0, i));
+            string text = i < rest.Length ? rest.Substring(i + 1) : string.Empty;
             if (found.Count == 1 && Has<UIInput>(found[0]) != null)
             {
-                Has<UIInput>(found[0]).text = i < rest.Length ? rest.Substring(i + 1) : string.Empty;
+                Has<UIInput>(found[0]).text = text;
+                return;
+            }
+            if (found.Count == 1 && Has<UILabel>(found[0]) != null)
+            {
+                Has<UILabel>(found[0]).text = text;
                 return;
             }
         }
-        Console.WriteLine("no input field at the start of: " + rest + " (usage: type <path> <text>)");
+        Console.WriteLine("no input field or label at the start of: " + rest + " (usage: type <path> <text>)");
     }
 
     /// <summary>The one live object whose path from a root is, or ends with, the given path.</summary>
@@ -255,6 +287,11 @@ public static class Program
         if (Clickable(go))
         {
             sb.Append("  [click]");
+        }
+        List<string> handlers = ButtonMessages.Handlers(go);
+        if (handlers.Count > 0)
+        {
+            sb.Append("  [send: ").Append(string.Join(" ", handlers)).Append(']');
         }
         sb.Append('\n');
         for (int i = 0; i < t.childCount; i++)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -33,7 +34,13 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message + " (at " + (exception.StackTrace ?? "").Trim().Split('\n')[0].Trim() + ")"); }
+        // Names the first frame of the game's own code (the library's frames above it say little).
+        public static void LogException(Exception exception)
+        {
+            string[] frames = (exception.StackTrace ?? "").Trim().Split('\n');
+            string at = frames.Select(f => f.Trim()).FirstOrDefault(f => !f.StartsWith("at System.")) ?? frames[0].Trim();
+            Console.Error.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message + " (" + at + ")");
+        }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
     }

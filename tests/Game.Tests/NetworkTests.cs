@@ -44,7 +44,7 @@ public class NetworkTests
 
             Assert.Equal(1, reply.wMainCmd);
             Assert.Equal(30, reply.wSubCmd);
-            Assert.Single(servers);
+            Assert.Equal(2, servers.Count);
             Assert.Equal("127.0.0.1", servers[0].ip);
             Assert.Equal(ServerSettings.TcpPort, servers[0].port);
             Assert.Equal("1:Local", servers[0].svrName);

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,6 +10,8 @@ public class StartTests
     public void FirstSceneOpensTheLoadingScreen()
     {
         EngineLoop.Reset();
+        // A fresh run of the program: Init's first Start opens the loading screen.
+        typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         ServerSettings.Apply();
         FirstScene.Build();
 
