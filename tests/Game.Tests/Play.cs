@@ -1,0 +1,100 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// A fresh run of the program against the servers' stand-in, started in-process, and the player's
+// way from the first scene to the home screen, the buttons' handlers sent as the prefabs' wiring
+// sent them.
+public sealed class Play : IDisposable
+{
+    readonly string runDir = Path.Combine(Path.GetTempPath(), "gs-" + Guid.NewGuid().ToString("N"));
+    readonly GameServer.Server server;
+
+    public Play()
+    {
+        EngineLoop.Reset();
+        // A fresh run: Init's first Start opens the loading screen.
+        typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        ServerSettings.Apply();
+        server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), runDir);
+        server.Start();
+        FirstScene.Build();
+        // The log-in screen is up when the logon server's announcement has come.
+        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>() != null));
+    }
+
+    public LogonManagerCtrl Manager { get { return LogonManagerCtrl.inst; } }
+
+    /// <summary>Registers a new account on the log-in screen; the account server logs it in.</summary>
+    public void Register(string account, string password)
+    {
+        Manager.HideAll();
+        Manager.logonAccountCtrl.Show();
+        Manager.logonAccountCtrl.SendMessage("OnClickBuildNewAccount", Manager.logonAccountCtrl.gameObject);
+        Manager.logonRegisterCtrl.username.text = account;
+        Manager.logonRegisterCtrl.password.text = password;
+        Manager.logonRegisterCtrl.confirmPass.text = password;
+        Manager.logonRegisterCtrl.SendMessage("OnClickRegist", Manager.logonRegisterCtrl.gameObject);
+        Assert.True(Frames(() => LogonBase.inst.HasVerifySuccess));
+    }
+
+    /// <summary>Logs in by account, picks server 1 from the list, creates the role and waits for home.</summary>
+    public void LogInAndCreateRole(string account, string password, string nickName)
+    {
+        Manager.HideAll();
+        Manager.logonAccountCtrl.Show();
+        Manager.logonAccountCtrl.username.text = account;
+        Manager.logonAccountCtrl.password.text = password;
+        Manager.logonAccountCtrl.SendMessage("OnClickConfirm", Manager.logonAccountCtrl.gameObject);
+        Assert.True(Frames(() => LogonBase.inst.HasVerifySuccess));
+
+        Manager.logonQuickCtrl.SendMessage("OnClickChangeServer", Manager.logonQuickCtrl.gameObject);
+        ServerItemCtrl item = null;
+        Assert.True(Frames(() => (item = Array.Find(ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<ServerItemCtrl>(), i => i.svr.id == 1)) != null));
+        UICamera.Notify(item.gameObject, "OnClick", null);
+        Assert.Equal("1:Local", Manager.logonQuickCtrl.lbServer.text);
+
+        Manager.logonQuickCtrl.SendMessage("OnClickLoginQuick", Manager.logonQuickCtrl.gameObject);
+        // No role yet: the log-in screens give way to the role creation.
+        Assert.True(Frames(() => !Manager.logonQuickCtrl.gameObject.activeSelf));
+        Manager.roleCreateCtrl.txtNickname.text = nickName;
+        Manager.roleCreateCtrl.OnClickOk();
+        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>() != null));
+    }
+
+    /// <summary>A new player on the home screen.</summary>
+    public static Play AtHome()
+    {
+        Play play = new Play();
+        string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
+        play.Register(account, "secret1");
+        play.LogInAndCreateRole(account, "secret1", "Hero" + account.Substring(1, 6));
+        return play;
+    }
+
+    // The frame loop with real time passing for the network, for up to 30 seconds.
+    public static bool Frames(Func<bool> done)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (watch.ElapsedMilliseconds < 30000)
+        {
+            EngineLoop.Frame(0.1f);
+            if (done()) return true;
+            Thread.Sleep(10);
+        }
+        return false;
+    }
+
+    public void Dispose()
+    {
+        // Logging out clears the player's data and the connection, as the game does.
+        SceneManager.GetInstance().ClearClient();
+        server.Stop();
+        EngineLoop.Reset();
+        Directory.Delete(runDir, true);
+    }
+}
