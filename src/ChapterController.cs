@@ -193,6 +193,7 @@ public class ChapterController : Controller
         RefreshRedPoint();
 
         judgeAndShowEndlessBtn();
+        isBackFromBattleMethod();
     }
 
     void judgeAndShowEndlessBtn()

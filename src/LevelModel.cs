@@ -1050,6 +1050,7 @@ public class LevelModel
     static List<object> GetLstLevelOb(string id)
     {
         List<object> lstLevels = new List<object>();
+        init();
         foreach (string key in dicCommonChapter.Keys)
         {
             if (key == id)

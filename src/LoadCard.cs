@@ -334,7 +334,7 @@ public class LoadCard : LoadCardBase
         // GetKindBig() is used as an index into the icon table, so it must stay inside that
         // table's bounds.
         spArmyKind.spriteName = DataDef.kImgArmyKindIconsWhite[(int)cm.GetKindBig()].ToString();
-        spCamp.spriteName = campHash[cm.camp].ToString();
+        spCamp.spriteName = campHash[(int)cm.camp].ToString();
         if (cm.rarity == 4)
         {
             BorderEffect.SetActive(false);

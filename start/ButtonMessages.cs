@@ -22,7 +22,7 @@ public static class ButtonMessages
             {
                 foreach (MethodInfo m in Methods(mb.GetType()))
                 {
-                    if (m.Name == function && TakesNothingOrObject(m))
+                    if (m.Name == function && (TakesNothingOrObject(m) || TakesBool(m)))
                     {
                         return t.gameObject;
                     }
@@ -65,6 +65,26 @@ public static class ButtonMessages
                 yield return m;
             }
         }
+    }
+
+    /// <summary>What the function is sent with: a UICheckbox's function (taking a bool) gets the
+    /// state a click that checks it reports, true; a button's gets the button.</summary>
+    public static object Argument(GameObject receiver, string function, GameObject button)
+    {
+        foreach (MonoBehaviour mb in receiver.GetComponents<MonoBehaviour>())
+        {
+            foreach (MethodInfo m in Methods(mb.GetType()))
+            {
+                if (m.Name == function && TakesBool(m)) return true;
+            }
+        }
+        return button;
+    }
+
+    static bool TakesBool(MethodInfo m)
+    {
+        ParameterInfo[] ps = m.GetParameters();
+        return ps.Length == 1 && ps[0].ParameterType == typeof(bool);
     }
 
     static bool TakesNothingOrObject(MethodInfo m)

@@ -161,7 +161,7 @@ public static class Program
             Console.WriteLine("no script at or above " + PathOf(button) + " has " + function + " (try tree)");
             return;
         }
-        receiver.SendMessage(function, button, SendMessageOptions.DontRequireReceiver);
+        receiver.SendMessage(function, ButtonMessages.Argument(receiver, function, button), SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>
@@ -189,9 +189,16 @@ public static class Program
         Console.WriteLine("no input field or label at the start of: " + rest + " (usage: type <path> <text>)");
     }
 
-    /// <summary>The one live object whose path from a root is, or ends with, the given path.</summary>
+    /// <summary>The one live object whose path from a root is, or ends with, the given path
+    /// ("path#n": the n-th of several, in tree order).</summary>
     static GameObject FindLive(string path)
     {
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int nth))
+        {
+            List<GameObject> all = Matches(path.Substring(0, hash));
+            if (nth >= 1 && nth <= all.Count) return all[nth - 1];
+        }
         List<GameObject> found = Matches(path);
         if (found.Count == 1)
         {

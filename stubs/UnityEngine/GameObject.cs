@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -68,7 +69,12 @@ namespace UnityEngine
 
         internal Component RawAdd(Type type)
         {
-            var c = (Component)Activator.CreateInstance(type, true);
+            // A class with only constructors that take arguments is made as Unity makes it: none of
+            // its own constructors runs, the nearest base class's parameterless one does.
+            Type made = type;
+            while (made.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) made = made.BaseType;
+            var c = (Component)(made == type ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
+            if (made != type) made.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(c, null);
             c.go = this;
             components.Add(c);
             return c;

@@ -56,19 +56,33 @@ namespace UnityEngine
             if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject go = Placeholders.NewPrefab(name);
-                if (Prefabs.TryGetValue(path, out string[] classes))
-                    foreach (string cls in classes)
-                    {
-                        Type t = EngineLoop.FindType(cls);
-                        if (t == null) Debug.LogError("prefabs.json: no class " + cls + " for " + path);
-                        else go.AddComponent(t);
-                    }
+                AddClasses(go, path);
                 return type == typeof(GameObject) || type == typeof(Object) ? go : (Object)go.GetComponent(type);
             }
             if (type.IsAbstract) return null;
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;
             return asset;
+        }
+
+        // The classes (and "tag:<tag>") prefabs.json gives a prefab path, or "<Class>.<field>" for an object a field held.
+        internal static bool HasClasses(string key) { return Prefabs.TryGetValue(key, out string[] classes) && !classes[0].StartsWith("length:"); }
+
+        internal static int? ArrayLength(string key)
+        {
+            return Prefabs.TryGetValue(key, out string[] entry) && entry[0].StartsWith("length:") ? int.Parse(entry[0].Substring(7)) : (int?)null;
+        }
+
+        internal static void AddClasses(GameObject go, string key)
+        {
+            if (Prefabs.TryGetValue(key, out string[] classes))
+                foreach (string cls in classes)
+                {
+                    Type t = EngineLoop.FindType(cls);
+                    if (cls.StartsWith("tag:")) go.tag = cls.Substring(4);
+                    else if (t == null) Debug.LogError("prefabs.json: no class " + cls + " for " + key);
+                    else go.AddComponent(t);
+                }
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
@@ -102,6 +116,20 @@ namespace UnityEngine
             {
                 if (f.DeclaringType.Namespace == "UnityEngine" || f.IsInitOnly) continue;
                 Type ft = f.FieldType;
+                // An array of objects the inspector held, as long as prefabs.json says ("length:<n>").
+                if (ft.IsArray && ((Array)f.GetValue(c) == null || ((Array)f.GetValue(c)).Length == 0) && Resources.ArrayLength(c.GetType().Name + "." + f.Name) is int n)
+                {
+                    Type et = ft.GetElementType();
+                    if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) continue;
+                    Array items = Array.CreateInstance(et, n);
+                    for (int i = 0; i < n; i++)
+                    {
+                        GameObject item = NewChild(owner, f.Name + i, true);
+                        items.SetValue(et == typeof(GameObject) ? (object)item : item.GetComponent(et), i);
+                    }
+                    f.SetValue(c, items);
+                    continue;
+                }
                 // Unity's serializer never leaves a public array or list null.
                 if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
                 {
@@ -116,7 +144,10 @@ namespace UnityEngine
                 Component above = null;
                 for (Transform t = owner.transform.parent; isComp && t != null && above == null; t = t.parent) above = t.gameObject.Find(ft);
                 if (above != null) { f.SetValue(c, above); continue; }
-                GameObject child = NewChild(owner, f.Name, true);
+                // A field prefabs.json names held a prefab (an asset, not in the scene).
+                string key = c.GetType().Name + "." + f.Name;
+                GameObject child = Resources.HasClasses(key) ? NewPrefab(f.Name) : NewChild(owner, f.Name, true);
+                Resources.AddClasses(child, key);
                 f.SetValue(c, isGo ? (object)child : child.GetComponent(ft));
             }
         }

@@ -27,6 +27,8 @@ public sealed class Play : IDisposable
         Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>() != null));
     }
 
+    public GameServer.Server Server { get { return server; } }
+
     public LogonManagerCtrl Manager { get { return LogonManagerCtrl.inst; } }
 
     /// <summary>Registers a new account on the log-in screen; the account server logs it in.</summary>

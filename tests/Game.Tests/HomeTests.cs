@@ -1,0 +1,51 @@
+using UnityEngine;
+using Xunit;
+
+// The home job as a player goes through it: the home screen with its header, red points and roll
+// notice, the settings menu and its music switch, the way back home, and the exit confirmation.
+public class HomeTests
+{
+    static T Find<T>() where T : Component
+    {
+        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
+    }
+
+    [Fact]
+    public void HomeShowsRedPointsAndNoticesSettingsKeepMusicSwitchBackKeyAsksToExit()
+    {
+        using (Play play = Play.AtHome())
+        {
+            HomeScene home = Find<HomeScene>();
+            // A new player has not signed in today: the sign-in red point comes with the player's state.
+            Assert.True(Play.Frames(() => home.RPSignBonus.GetComponentInChildren<RedPointDialogCtrl>() != null));
+            Assert.Equal("1", HeadFrameBehaviour.GetInstance().lbLv.text);
+
+            // The roll notices the game server pushed at log-in scroll in the banner.
+            Assert.True(Play.Frames(() => Find<RollNoticeCtrl>().lbText.text.StartsWith("Welcome to the local test server!")));
+
+            // Settings: music off is kept, and the menu shows it when opened again.
+            UICamera.Notify(home.btnOption, "OnClick", null);
+            MenuNew menu = null;
+            Assert.True(Play.Frames(() => (menu = Find<MenuNew>()) != null));
+            menu.SendMessage("OnclickGameMusicOff", menu.goGameMusicOff);
+            Assert.False(SoundSystem.GetInstance().IsEnableBackgroundMusic);
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => (home = Find<HomeScene>()) != null));
+            UICamera.Notify(home.btnOption, "OnClick", null);
+            Assert.True(Play.Frames(() => (menu = Find<MenuNew>()) != null));
+            Assert.True(menu.goGameMusicOff.GetComponent<UICheckbox>().isChecked);
+            menu.SendMessage("OnclickGameMusicOn", menu.goGameMusicOn);
+            Assert.True(SoundSystem.GetInstance().IsEnableBackgroundMusic);
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => Find<HomeScene>() != null));
+
+            // The back key asks whether to exit; cancel keeps the game on.
+            Input.SimulateKeyDown(KeyCode.Escape);
+            AlertBox box = null;
+            Assert.True(Play.Frames(() => (box = Find<AlertBox>()) != null));
+            Assert.Equal(Strings.IsExit, box.labelContent.text);
+            UICamera.Notify(box.BtnCancel, "OnClick", null);
+            Assert.False(box.gameObject.activeSelf);
+        }
+    }
+}
