@@ -37,8 +37,10 @@ public static class FirstScene
 
         if (level != Name)
         {
-            // The battle finds its camera as a base object.
-            Make("Camera3D", "BaseObject", null).AddComponent<Camera>();
+            // The battle finds its camera as a base object; its Animator plays the intro clips.
+            GameObject camera3D = Make("Camera3D", "BaseObject", null);
+            camera3D.AddComponent<Camera>();
+            camera3D.AddComponent<Animator>();
             Object.Instantiate(Resources.Load(level));
             return;
         }

@@ -316,6 +316,9 @@ namespace FenteNo
 			case Def.MDM_RECHARGE_SUCCUSS_PUSH:
 				DataHelper.GetInstance().RechargeSuccussPush(text);
 				return;
+			case NetDef.MAIN_CHAT:
+				ChatSystem.GetInstance().RecvMsg(wSubCmdID, text);
+				return;
 			}
 			if (NetJsonRead != null)
 			{

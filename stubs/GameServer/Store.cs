@@ -121,6 +121,16 @@ namespace GameServer
             }
         }
 
+        public List<Dictionary<string, object>> Players()
+        {
+            lock (this)
+            {
+                List<Dictionary<string, object>> players = new List<Dictionary<string, object>>();
+                foreach (object p in _players.Values) players.Add((Dictionary<string, object>)p);
+                return players;
+            }
+        }
+
         public bool NickNameUsed(string nickName)
         {
             lock (this)

@@ -116,8 +116,15 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed { get; set; } = 1f;
-        public void Play(string stateName) { }
-        public void Play(string stateName, int layer) { }
+        // A state's clip is an engine asset: its animation events, in order, are "Animator.<state>" in
+        // prefabs.json; one is sent each second to the object's scripts, as the clip reached it.
+        public void Play(string stateName)
+        {
+            string[] events = Resources.Listed("Animator." + stateName);
+            for (int i = 0; events != null && i < events.Length; i++)
+                foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>()) EngineLoop.AddInvoke(mb, events[i], i + 1f, 0f);
+        }
+        public void Play(string stateName, int layer) { Play(stateName); }
     }
 
     public class Shader : Object

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Resources.Load of assets as blank placeholders (prefab root classes from data/prefabs.json).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -68,6 +69,8 @@ namespace UnityEngine
         // The classes (and "tag:<tag>") prefabs.json gives a prefab path, or "<Class>.<field>" for an object a field held.
         internal static bool HasClasses(string key) { return Prefabs.TryGetValue(key, out string[] classes) && !classes[0].StartsWith("length:"); }
 
+        internal static string[] Listed(string key) { return Prefabs.TryGetValue(key, out string[] entry) ? entry : null; }
+
         internal static int? ArrayLength(string key)
         {
             return Prefabs.TryGetValue(key, out string[] entry) && entry[0].StartsWith("length:") ? int.Parse(entry[0].Substring(7)) : (int?)null;
@@ -107,6 +110,12 @@ namespace UnityEngine
             return go;
         }
 
+        static object Blank(Type type)
+        {
+            if (type == typeof(string)) return "";
+            return type.IsValueType || typeof(Object).IsAssignableFrom(type) ? Activator.CreateInstance(type, true) : null;
+        }
+
         // Gives a fresh component on a placeholder blank objects in its unset public GameObject/Component fields.
         internal static void Fill(Component c)
         {
@@ -120,14 +129,28 @@ namespace UnityEngine
                 if (ft.IsArray && ((Array)f.GetValue(c) == null || ((Array)f.GetValue(c)).Length == 0) && Resources.ArrayLength(c.GetType().Name + "." + f.Name) is int n)
                 {
                     Type et = ft.GetElementType();
-                    if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) continue;
                     Array items = Array.CreateInstance(et, n);
+                    // Other assets (sounds, textures) and values (sprite names, colours) are blank ones.
+                    if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et))
+                    {
+                        for (int i = 0; i < n; i++) items.SetValue(Blank(et), i);
+                        f.SetValue(c, items);
+                        continue;
+                    }
                     for (int i = 0; i < n; i++)
                     {
                         GameObject item = NewChild(owner, f.Name + i, true);
                         items.SetValue(et == typeof(GameObject) ? (object)item : item.GetComponent(et), i);
                     }
                     f.SetValue(c, items);
+                    continue;
+                }
+                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && (f.GetValue(c) == null || ((IList)f.GetValue(c)).Count == 0)
+                    && Resources.ArrayLength(c.GetType().Name + "." + f.Name) is int count)
+                {
+                    IList list = (IList)Activator.CreateInstance(ft);
+                    for (int i = 0; i < count; i++) list.Add(Blank(ft.GetGenericArguments()[0]));
+                    f.SetValue(c, list);
                     continue;
                 }
                 // Unity's serializer never leaves a public array or list null.

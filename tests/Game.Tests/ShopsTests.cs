@@ -1,0 +1,70 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The shops job as a player goes through it: the tavern's card packs, a paid draw, a free draw
+// when the pack's countdown has run out, a draw the player cannot pay for; and the header's
+// shortcut buy of copper for gold; a trade in the mystery shop.
+public class ShopsTests
+{
+    static T Find<T>() where T : Component
+    {
+        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
+    }
+
+    [Fact]
+    public void ShortcutBuyMysteryTradeAndTavernDrawsPaidAndFreeRefusingWhatThePlayerCannotPay()
+    {
+        using (Play play = Play.AtHome())
+        {
+            // The header's shortcut buy: 10000 copper for 10 gold.
+            int copper = RoleData.Own().Tongqian, gold = RoleData.Own().YuanBao;
+            HeadFrameBehaviour.GetInstance().SendMessage("BuyTongQian");
+            ShortcutBuyCtrl shortcut = null;
+            Assert.True(Play.Frames(() => (shortcut = Find<ShortcutBuyCtrl>()) != null));
+            shortcut.SendMessage("OnClickBuy");
+            Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 10000));
+            Assert.Equal(gold - 10, RoleData.Own().YuanBao);
+            shortcut.SendMessage("OnClickClose");
+
+            // The mystery shop: 5000 copper for 10 gold, marked exchanged until a refresh.
+            UICamera.Notify(Find<HomeScene>().btnMystery, "OnClick", null);
+            MysteryShopItemCtrl goods = null;
+            Assert.True(Play.Frames(() => (goods = Find<MysteryShopItemCtrl>()) != null));
+            goods.SendMessage("OnClickDuiHuan");
+            Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 15000));
+            Assert.Equal(gold - 20, RoleData.Own().YuanBao);
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => Find<HomeScene>() != null));
+
+            UICamera.Notify(Find<HomeScene>().btnTavernShop, "OnClick", null);
+            TavernShopItemCtrl[] packs = null;
+            Assert.True(Play.Frames(() => (packs = ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<TavernShopItemCtrl>()).Length == 3));
+            TavernShopItemCtrl recruit = Array.Find(packs, p => p.name == "Item00000001");
+            TavernShopItemCtrl famous = Array.Find(packs, p => p.name == "Item00000002");
+            TavernShopItemCtrl divine = Array.Find(packs, p => p.name == "Item00000003");
+
+            // One recruit card for 1000 copper: the drawn card is shown and the copper is gone.
+            copper = RoleData.Own().Tongqian;
+            recruit.SendMessage("OnClickBtnBuy1");
+            BonuGoodsDialogCtrl dialog = null;
+            Assert.True(Play.Frames(() => (dialog = Find<BonuGoodsDialogCtrl>()) != null && dialog.awardsAnchor.childCount > 0));
+            Assert.Equal(copper - 1000, RoleData.Own().Tongqian);
+            dialog.SendMessage("OnClickClose");
+
+            // A new player's famous pack is free: the draw costs no gold and the countdown restarts.
+            gold = RoleData.Own().YuanBao;
+            Assert.True(Play.Frames(() => famous.btnFree.activeSelf));
+            famous.SendMessage("OnClickBtnFree");
+            Assert.True(Play.Frames(() => !famous.btnFree.activeSelf && Find<BonuGoodsDialogCtrl>() != null));
+            Assert.Equal(gold, RoleData.Own().YuanBao);
+
+            // Ten divine cards cost 450 gold, more than the player has: the game asks to recharge.
+            divine.SendMessage("OnClickBtnBuy10");
+            AlertBox box = null;
+            Assert.True(Play.Frames(() => (box = Find<AlertBox>()) != null));
+            Assert.Equal(Strings.@_(Strings.MoreDaobiRequired), box.labelContent.text);
+            Assert.Equal(gold, RoleData.Own().YuanBao);
+        }
+    }
+}
