@@ -41,6 +41,8 @@ public static class FirstScene
             GameObject camera3D = Make("Camera3D", "BaseObject", null);
             camera3D.AddComponent<Camera>();
             camera3D.AddComponent<Animator>();
+            // The anchor the pawns stand under.
+            Make("PawnAnchors", "MarkObject", null);
             Object.Instantiate(Resources.Load(level));
             return;
         }

@@ -125,6 +125,12 @@ namespace UnityEngine
             {
                 if (f.DeclaringType.Namespace == "UnityEngine" || f.IsInitOnly) continue;
                 Type ft = f.FieldType;
+                // A number the inspector set ("value:<n>").
+                if (ft.IsPrimitive && Resources.Listed(c.GetType().Name + "." + f.Name) is string[] v && v[0].StartsWith("value:"))
+                {
+                    f.SetValue(c, Convert.ChangeType(v[0].Substring(6), ft, System.Globalization.CultureInfo.InvariantCulture));
+                    continue;
+                }
                 // An array of objects the inspector held, as long as prefabs.json says ("length:<n>").
                 if (ft.IsArray && ((Array)f.GetValue(c) == null || ((Array)f.GetValue(c)).Length == 0) && Resources.ArrayLength(c.GetType().Name + "." + f.Name) is int n)
                 {
