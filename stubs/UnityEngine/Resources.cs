@@ -67,13 +67,14 @@ namespace UnityEngine
         }
 
         // The classes (and "tag:<tag>") prefabs.json gives a prefab path, or "<Class>.<field>" for an object a field held.
-        internal static bool HasClasses(string key) { return Prefabs.TryGetValue(key, out string[] classes) && !classes[0].StartsWith("length:"); }
+        internal static bool HasClasses(string key) { string[] entry = Listed(key); return entry != null && !entry[0].StartsWith("length:"); }
 
         internal static string[] Listed(string key) { return Prefabs.TryGetValue(key, out string[] entry) ? entry : null; }
 
         internal static int? ArrayLength(string key)
         {
-            return Prefabs.TryGetValue(key, out string[] entry) && entry[0].StartsWith("length:") ? int.Parse(entry[0].Substring(7)) : (int?)null;
+            string[] entry = Listed(key);
+            return entry != null && entry[0].StartsWith("length:") ? int.Parse(entry[0].Substring(7)) : (int?)null;
         }
 
         internal static void AddClasses(GameObject go, string key)
