@@ -78,6 +78,18 @@ public sealed class Play : IDisposable
         return play;
     }
 
+    /// <summary>The test's own setup of the player's stored record; the client reloads it (2,220).</summary>
+    public void ChangePlayer(Action<System.Collections.Generic.Dictionary<string, object>> change)
+    {
+        long uid = RoleData.Own().UserID;
+        System.Collections.Generic.Dictionary<string, object> player = server.Store.GetPlayer(uid);
+        change(player);
+        server.Store.SavePlayer(uid, player);
+        bool done = false;
+        DataHelper.GetInstance().UpdatePlayerInfoAsync((m, s, rst) => done = true);
+        Assert.True(Frames(() => done));
+    }
+
     // The frame loop with real time passing for the network, for up to 30 seconds.
     public static bool Frames(Func<bool> done)
     {
