@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The general shop, VIP and recharge jobs from the home screen, and the shortcut buy of every
+// kind of goods the client asks for: goods, a counter, a card group, an unknown kind.
+public class ShopVipRechargeTests
+{
+    static T Find<T>() where T : Component
+    {
+        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
+    }
+
+    // The shortcut buy dialog the screens open for a kind of goods, once the server has answered.
+    static ShortcutBuyCtrl OpenShortcutBuy(ShortBuyType type, bool isAwardType = true)
+    {
+        ShortcutBuyCtrl.ShortcutBuy(type, null, null, isAwardType);
+        ShortcutBuyCtrl dialog = null;
+        Assert.True(Play.Frames(() => (dialog = Find<ShortcutBuyCtrl>()) != null && dialog.desc.text.Length > 0));
+        return dialog;
+    }
+
+    static void Close(ShortcutBuyCtrl dialog)
+    {
+        dialog.SendMessage("OnClickClose");
+        Assert.True(Play.Frames(() => Find<ShortcutBuyCtrl>() == null));
+    }
+
+    [Fact]
+    public void ShortcutBuyGivesGoodsAndCountersAndAnswersAnUnknownKindWithAnError()
+    {
+        using (Play play = Play.AtHome())
+        {
+            play.ChangePlayer(p => p["daobi"] = 1000L);
+            long uid = RoleData.Own().PlayerID;
+
+            // Gems: 10 for 20 gold.
+            int gems = RoleData.Own().Baoshi;
+            ShortcutBuyCtrl dialog = OpenShortcutBuy(ShortBuyType.BaoShi);
+            dialog.SendMessage("OnClickBuy");
+            Assert.True(Play.Frames(() => RoleData.Own().Baoshi == gems + 10));
+            Assert.Equal(980, RoleData.Own().YuanBao);
+            Close(dialog);
+
+            // Rebirth pills are a resource kept in the record's sparam: still there after a reload.
+            dialog = OpenShortcutBuy(ShortBuyType.JinJieDan);
+            dialog.SendMessage("OnClickBuy");
+            Assert.True(Play.Frames(() => RoleData.Own().GetResource(AwardType.Rebirth, 0) == 5));
+            Close(dialog);
+            play.ChangePlayer(p => { });
+            Assert.Equal(5, RoleData.Own().GetResource(AwardType.Rebirth, 0));
+
+            // Sparring matches, a counter of what is used: five more to fight.
+            dialog = OpenShortcutBuy(ShortBuyType.QieCuo, false);
+            dialog.SendMessage("OnClickBuy");
+            Assert.True(Play.Frames(() => RoleData.Own().qcCount == -5));
+            Assert.Equal(-5L, Convert.ToInt64(play.Server.Store.GetPlayer(uid)["qc_count"]));
+            Close(dialog);
+
+            // A kind the server has no goods of: the dialog says so, nothing can be bought.
+            dialog = OpenShortcutBuy((ShortBuyType)999);
+            Assert.StartsWith("Nothing of this kind is for sale", dialog.desc.text);
+            Close(dialog);
+
+            // The connection stays: a card group is bought next, the dialog closes by itself.
+            dialog = OpenShortcutBuy(ShortBuyType.CardGroup, false);
+            dialog.SendMessage("OnClickBuy");
+            Assert.True(Play.Frames(() => Find<ShortcutBuyCtrl>() == null));
+            Dictionary<string, object> player = play.Server.Store.GetPlayer(uid);
+            Assert.Equal(3, ((Dictionary<string, object>)player["groups"]).Count);
+            Assert.Equal(1000L - 20 - 30 - 20 - 50, Convert.ToInt64(player["daobi"]));
+        }
+    }
+}
