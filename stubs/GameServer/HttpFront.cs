@@ -1,7 +1,7 @@
 // Stand-in for the game's HTTP servers: the centre (POST /center), the resource server
 // (GET /res/jsons/<file>: update_control.json, version.json, logon_server.json and the tables in
 // data/tables; asset bundles empty), the server list (GET /info.php) and the account server (GET /QuickReg,
-// GET /Login/check_account).
+// GET /Login/check_account) and the billing service's payment page (GET /pay).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -87,6 +87,7 @@ namespace GameServer
             if (path == "/info.php") return Text(JsonText.Write(_server.ServerList()));
             if (path == "/QuickReg") return Text(QuickReg(request.QueryString));
             if (path == "/Login/check_account") return Text(CheckAccount(request.QueryString));
+            if (path == "/pay") return Text(_server.PayPage(request.QueryString));
             if (path.StartsWith("/res/jsons/")) return ResJson(path.Substring("/res/jsons/".Length));
             // Asset bundles hold engine assets (prefabs, art), which are not rebuilt: served empty.
             if (path.StartsWith("/res/") && path.EndsWith(".assetbundle")) return new byte[0];

@@ -1,5 +1,5 @@
-// Stand-in for the game server's shops: the shortcut buy's counters and unknown goods, the
-// resources kept in sparam, the general shop's prop prices and purchases.
+// Stand-in for the game server's shops: the general shop's prop prices and purchases, the shortcut
+// buy's counters and unknown goods, the resources kept in sparam.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +7,62 @@ namespace GameServer
 {
     public partial class Server
     {
+        // 2,200,1048: the general shop's props (data/server/shop_goods.json), each at the price of
+        // the player's next purchase of it: {"<goods id>": price}.
+        [Command("2,200,1048")]
+        Reply PropPrices(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            return new Reply { Body = NextPropPrices(player) };
+        }
+
+        Dictionary<string, object> NextPropPrices(Dictionary<string, object> player)
+        {
+            Dictionary<string, object> prices = new Dictionary<string, object>();
+            foreach (KeyValuePair<string, object> kv in (Dictionary<string, object>)ReadData("shop_goods.json"))
+            {
+                Dictionary<string, object> goods = (Dictionary<string, object>)kv.Value;
+                List<object> list = (List<object>)goods["prices"];
+                long count = player.TryGetValue(goods["count_key"].ToString(), out object c) ? Convert.ToInt64(c) : 0;
+                prices[kv.Key] = list[(int)Math.Min(count, list.Count - 1)];
+            }
+            return prices;
+        }
+
+        // 5,530: buys prop "good_id" at its price in its currency (card_package.json), at most the
+        // config's daily count (limit_key) plus the player's VIP level's (vip.json, vip_key) times;
+        // "player_info" and the new prices ("expend", a JSON string) go back. result_out 1: none
+        // left, 2: the player cannot pay.
+        [Command("5,530")]
+        Reply BuyProp(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            string id = req["good_id"].ToString();
+            Dictionary<string, object> goods = (Dictionary<string, object>)((Dictionary<string, object>)ReadData("shop_goods.json"))[id];
+            string countKey = goods["count_key"].ToString();
+            long count = player.TryGetValue(countKey, out object c) ? Convert.ToInt64(c) : 0;
+            Dictionary<string, object> vip = (Dictionary<string, object>)ReadTable("vip.json")[player["vip"].ToString()];
+            long limit = Convert.ToInt64(((Dictionary<string, object>)ReadTable("config.json")[goods["limit_key"].ToString()])["param1"]) + Convert.ToInt64(vip[goods["vip_key"].ToString()]);
+            long price = Convert.ToInt64(NextPropPrices(player)[id]);
+            string field = ((Dictionary<string, object>)ReadTable("card_package.json")[id])["currency"].ToString() == "tongqian" ? "tongqian" : "daobi";
+            int result = 0;
+            if (count >= limit) result = 1;
+            else if (Convert.ToInt64(player[field]) < price) result = 2;
+            else
+            {
+                player[field] = Convert.ToInt64(player[field]) - price;
+                player[countKey] = count + 1;
+                Give(player, "new#" + goods["goods"]);
+                Save(player);
+            }
+            Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", result } };
+            body["player_info"] = PlayerInfoJson(player);
+            body["expend"] = JsonText.Write(NextPropPrices(player));
+            return new Reply { Body = body };
+        }
+
         // The sparam field (RoleData.LoadPlayInfo) holding the resources from type 14 on, as
         // "type,id,num,..." triples.
         const int SparamResources = 12;

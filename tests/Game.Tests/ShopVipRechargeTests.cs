@@ -72,4 +72,50 @@ public class ShopVipRechargeTests
             Assert.Equal(1000L - 20 - 30 - 20 - 50, Convert.ToInt64(player["daobi"]));
         }
     }
+
+    [Fact]
+    public void VipScreenShowsTheChosenLevelsPrivileges()
+    {
+        using (Play play = Play.AtHome())
+        {
+            // The header's VIP button: a button a level, level 1's privileges for a player without VIP.
+            HeadFrameBehaviour.GetInstance().SendMessage("OnClickVip");
+            VipDialogCtrl vip = null;
+            Assert.True(Play.Frames(() => (vip = Find<VipDialogCtrl>()) != null && vip.labelVipLv.text == "VIP1"));
+            VipBtnCtroller[] buttons = vip.btnGrid.GetComponentsInChildren<VipBtnCtroller>();
+            Assert.Equal(10, buttons.Length);
+            Assert.Contains("Recharge 60 gold in total", vip.labelPrivileges.text);
+
+            Array.Find(buttons, b => b.name == "VipBtn03").SendMessage("GetAllPrivilegeByVipLv");
+            Assert.True(Play.Frames(() => vip.labelVipLv.text == "VIP3"));
+            Assert.Contains("Recharge 1000 gold in total", vip.labelPrivileges.text);
+            Assert.Contains("Buy provisions 3 more times a day", vip.labelPrivileges.text);
+        }
+    }
+
+    [Fact]
+    public void RechargeListsItsGoodsAndAnOrderStaysUnpaid()
+    {
+        using (Play play = Play.AtHome())
+        {
+            int gold = RoleData.Own().YuanBao;
+            HeadFrameBehaviour.GetInstance().SendMessage("BuyYuanBao");
+            RechangeItemCtrl[] items = null;
+            Assert.True(Play.Frames(() => (items = ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<RechangeItemCtrl>()).Length == 4));
+            RechangeItemCtrl sixty = Array.Find(items, i => i.name == "000002");
+            Assert.Equal("60 gold and 60 more the first time", sixty.ItemDes.text);
+
+            // The order is placed and the payment page opened; the billing service leaves it unpaid.
+            sixty.SendMessage("OnclickBuyThisItem");
+            AlertBox box = null;
+            Assert.True(Play.Frames(() => (box = Find<AlertBox>()) != null));
+            Assert.Equal(Strings._(Strings.RechargePleaseWait), box.labelContent.text);
+            List<object> orders = (List<object>)play.Server.Store.GetPlayer(RoleData.Own().PlayerID)["recharge_orders"];
+            Dictionary<string, object> order = (Dictionary<string, object>)Assert.Single(orders);
+            Assert.Equal("2", order["goods_id"]);
+            Assert.Equal("unpaid", order["state"]);
+            play.ChangePlayer(p => { });
+            Assert.Equal(gold, RoleData.Own().YuanBao);
+        }
+    }
 }
