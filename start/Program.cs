@@ -11,7 +11,7 @@ using UnityEngine;
 
 public static class Program
 {
-    const string Usage = "commands: click <path> [function], type <path> <text>, tree, back, swipe <left|right|up|down>, wait <seconds>, quit";
+    const string Usage = "commands: click <path> [function], type <path> <text>, drag <from> <to>, tree, back, swipe <left|right|up|down>, wait <seconds>, quit";
     const double FrameSeconds = 1.0 / 30;
     // Unity's default Time.maximumDeltaTime: a long frame does not make time jump further.
     const float MaxDeltaTime = 0.3333333f;
@@ -127,6 +127,9 @@ public static class Program
             case "type":
                 Type(rest);
                 return true;
+            case "drag":
+                Drag(rest);
+                return true;
             default:
                 Console.WriteLine("unknown command: " + cmd + "; " + Usage);
                 return true;
@@ -187,6 +190,69 @@ public static class Program
             }
         }
         Console.WriteLine("no input field or label at the start of: " + rest + " (usage: type <path> <text>)");
+    }
+
+    /// <summary>
+    /// "drag a b": a finger pressed on a, moved up and then onto b, and lifted over b, a frame between
+    /// steps: NGUI's OnPress, OnDrag and OnDrop, FingerGestures' finger and drag events, and b as what
+    /// a ray from the finger hits.
+    /// </summary>
+    static void Drag(string rest)
+    {
+        for (int i = rest.IndexOf(' '); i > 0; i = rest.IndexOf(' ', i + 1))
+        {
+            if (!Names(rest.Substring(0, i)) || !Names(rest.Substring(i + 1)))
+            {
+                continue;
+            }
+            GameObject from = FindLive(rest.Substring(0, i));
+            GameObject to = FindLive(rest.Substring(i + 1));
+            if (from == null || to == null)
+            {
+                return;
+            }
+            Vector2 start = ScreenPoint(from);
+            Vector2 end = ScreenPoint(to);
+            Vector2 lifted = start + new Vector2(0f, Screen.height / 4f);
+            Input.mousePosition = start;
+            FingerGestures.RaiseFingerDown(0, start);
+            UICamera.Notify(from, "OnPress", true);
+            RunFrame();
+            FingerGestures.RaiseFingerDragBegin(0, start, start);
+            MoveFinger(from, start, lifted);
+            MoveFinger(from, lifted, end);
+            Physics.underFinger = to;
+            UICamera.Notify(to, "OnDrop", from);
+            FingerGestures.RaiseFingerDragEnd(0, end);
+            UICamera.Notify(from, "OnPress", false);
+            FingerGestures.RaiseFingerUp(0, end, 1f);
+            Physics.underFinger = null;
+            RunFrame();
+            return;
+        }
+        Console.WriteLine("usage: drag <from> <to> (two objects, try tree)");
+    }
+
+    /// <summary>Whether the path (or "path#n") names a live object.</summary>
+    static bool Names(string path)
+    {
+        int hash = path.LastIndexOf('#');
+        return Matches(hash > 0 && int.TryParse(path.Substring(hash + 1), out _) ? path.Substring(0, hash) : path).Count > 0;
+    }
+
+    static void MoveFinger(GameObject go, Vector2 from, Vector2 to)
+    {
+        Input.mousePosition = to;
+        FingerGestures.RaiseFingerDragMove(0, to, to - from);
+        UICamera.Notify(go, "OnDrag", to - from);
+        RunFrame();
+    }
+
+    /// <summary>Where the main camera shows the object on the screen.</summary>
+    static Vector2 ScreenPoint(GameObject go)
+    {
+        Camera camera = Camera.main;
+        return camera != null ? (Vector2) camera.WorldToScreenPoint(go.transform.position) : new Vector2(Screen.width / 2f, Screen.height / 2f);
     }
 
     /// <summary>The one live object whose path from a root is, or ends with, the given path

@@ -16,6 +16,7 @@ namespace UnityEngine
         internal bool live, wasActive, dontDestroyOnLoad;
         internal bool placeholder;   // made by Resources.Load (or a copy/child of one)
         internal int autoDepth;      // depth of inspector-like auto filling
+        internal bool closed;        // its children are the ones prefabs.json declares: a lookup makes none
         public string tag = "Untagged";
         public int layer;
 
@@ -180,7 +181,7 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return (Rigidbody)GetComponent(typeof(Rigidbody)); } }
         public Animation animation { get { return (Animation)GetComponent(typeof(Animation)); } }
         public AudioSource audio { get { return (AudioSource)GetComponent(typeof(AudioSource)); } }
-        public Camera camera { get { return (Camera)Find(typeof(Camera)); } }
+        public Camera camera { get { return (Camera)GetComponent(typeof(Camera)); } }
 
         public static GameObject Find(string name)
         {

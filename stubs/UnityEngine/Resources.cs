@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 
@@ -57,7 +58,7 @@ namespace UnityEngine
             if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject go = Placeholders.NewPrefab(name);
-                AddClasses(go, path);
+                Build(go, path);
                 return type == typeof(GameObject) || type == typeof(Object) ? go : (Object)go.GetComponent(type);
             }
             if (type.IsAbstract) return null;
@@ -66,44 +67,135 @@ namespace UnityEngine
             return asset;
         }
 
-        // The classes (and "tag:<tag>") prefabs.json gives a prefab path, or "<Class>.<field>" for an object a field held.
-        internal static bool HasClasses(string key) { string[] entry = Listed(key); return entry != null && !entry[0].StartsWith("length:"); }
-
+        // A prefabs.json entry: class names, "tag:<tag>", "length:<n>", "value:<n>", "at:<path>", "unset" and
+        // "<member>=<value>"; "<key>/<child path>" entries are the children of the object made for <key>.
         internal static string[] Listed(string key) { return Prefabs.TryGetValue(key, out string[] entry) ? entry : null; }
 
-        internal static int? ArrayLength(string key)
+        internal static string Item(string key, string prefix)
         {
             string[] entry = Listed(key);
-            return entry != null && entry[0].StartsWith("length:") ? int.Parse(entry[0].Substring(7)) : (int?)null;
+            if (entry != null)
+                foreach (string item in entry)
+                    if (item.StartsWith(prefix)) return item.Substring(prefix.Length);
+            return null;
         }
 
-        internal static void AddClasses(GameObject go, string key)
+        static bool IsClass(string item) { return item.IndexOf(':') < 0 && item.IndexOf('=') < 0 && item != "unset"; }
+
+        // A field that prefabs.json gives classes held a prefab (an asset, not in the scene), unless "at:" places it.
+        internal static bool HoldsPrefab(string key) { string[] entry = Listed(key); return entry != null && Item(key, "at:") == null && Array.Exists(entry, IsClass); }
+
+        internal static int? ArrayLength(string key) { string n = Item(key, "length:"); return n == null ? (int?)null : int.Parse(n); }
+
+        // The object made for a key (a prefab path, or "<Class>.<field>" with the field's type): its
+        // declared children, its tag and own members, the field's component and the classes, then
+        // the members its components got from the inspector.
+        internal static void Build(GameObject go, string key, Type fieldType = null)
         {
-            if (Prefabs.TryGetValue(key, out string[] classes))
-                foreach (string cls in classes)
+            foreach (string name in ChildNames(key))
+            {
+                go.closed = true;
+                Transform child = go.transform.FindPath(name, false) ?? Placeholders.NewChild(go, name).transform;
+                Build(child.gameObject, key + "/" + name);
+            }
+            string tag = Item(key, "tag:");
+            if (tag != null) go.tag = tag;
+            SetMembers(go, key, true);
+            if (fieldType != null && typeof(Component).IsAssignableFrom(fieldType)) go.GetComponent(fieldType);
+            string[] entry = Listed(key);
+            if (entry != null)
+                foreach (string cls in entry)
                 {
+                    if (!IsClass(cls)) continue;
                     Type t = EngineLoop.FindType(cls);
-                    if (cls.StartsWith("tag:")) go.tag = cls.Substring(4);
-                    else if (t == null) Debug.LogError("prefabs.json: no class " + cls + " for " + key);
-                    else go.AddComponent(t);
+                    if (t == null) Debug.LogError("prefabs.json: no class " + cls + " for " + key);
+                    else if (go.Find(t) == null) go.AddComponent(t);
                 }
+            SetMembers(go, key, false);
+        }
+
+        static IEnumerable<string> ChildNames(string key)
+        {
+            if (!childNames.TryGetValue(key, out List<string> names))
+            {
+                names = new List<string>();
+                foreach (string k in Prefabs.Keys)
+                    if (k.StartsWith(key + "/"))
+                    {
+                        string name = k.Substring(key.Length + 1).Split('/')[0];
+                        if (!names.Contains(name)) names.Add(name);
+                    }
+                childNames[key] = names;
+            }
+            return names;
+        }
+        static readonly Dictionary<string, List<string>> childNames = new Dictionary<string, List<string>>();
+
+        // "<member>=<value>": the object's own (active, layer), else its components' public fields or
+        // properties; "@<Class>" is the nearest object at or above that has that class.
+        static void SetMembers(GameObject go, string key, bool ofObject)
+        {
+            string[] entry = Listed(key);
+            if (entry == null) return;
+            foreach (string item in entry)
+            {
+                int eq = item.IndexOf('=');
+                if (eq < 0 || !IsClass(item.Substring(0, eq))) continue;
+                string member = item.Substring(0, eq), text = item.Substring(eq + 1);
+                // The object's own members are set in the first pass, before its scripts wake.
+                bool own = Member(typeof(GameObject), member, out _) != null;
+                if (own != ofObject) continue;
+                bool found = false;
+                foreach (object target in own ? new object[] { go } : go.components.Where(c => !(c is Transform)).ToArray())
+                {
+                    MemberInfo m = Member(target.GetType(), member, out Type type);
+                    if (m == null) continue;
+                    object value = ValueOf(text, type, go);
+                    if (m is PropertyInfo p) p.SetValue(target, value); else ((FieldInfo)m).SetValue(target, value);
+                    found = true;
+                }
+                if (!found) Debug.LogError("prefabs.json: no member " + member + " for " + key);
+            }
+        }
+
+        static MemberInfo Member(Type type, string name, out Type memberType)
+        {
+            PropertyInfo p = type.GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
+            FieldInfo f = type.GetField(name, BindingFlags.Instance | BindingFlags.Public);
+            memberType = p != null && p.CanWrite ? p.PropertyType : f?.FieldType;
+            return p != null && p.CanWrite ? p : (MemberInfo)f;
+        }
+
+        static object ValueOf(string text, Type type, GameObject go)
+        {
+            if (text.StartsWith("@"))
+            {
+                Type cls = EngineLoop.FindType(text.Substring(1));
+                for (Transform t = go.transform; t != null; t = t.parent)
+                {
+                    Component c = t.gameObject.Find(cls);
+                    if (c != null) return type == typeof(GameObject) ? c.gameObject : type.IsInstanceOfType(c) ? c : c.GetComponent(type);
+                }
+                return null;
+            }
+            if (type.IsEnum) return Enum.Parse(type, text);
+            if (type == typeof(string)) return text;
+            return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-        internal static void ClearCache() { cache.Clear(); prefabs = null; }
+        internal static void ClearCache() { cache.Clear(); prefabs = null; childNames.Clear(); }
     }
 
     // Blank placeholders for what the editor's inspector and scene files held.
     static class Placeholders
     {
-        const int MaxAutoDepth = 3;
-
         internal static GameObject NewPrefab(string name)
         {
             return new GameObject(name, false) { placeholder = true };
         }
 
-        // Only levels made by Fill count towards MaxAutoDepth (a class may hold a field of its own type).
+        // autoDepth counts the levels made by Fill.
         internal static GameObject NewChild(GameObject parent, string name, bool filled = false)
         {
             var go = new GameObject(name, false) { placeholder = true, autoDepth = parent.autoDepth + (filled ? 1 : 0) };
@@ -117,53 +209,73 @@ namespace UnityEngine
             return type.IsValueType || typeof(Object).IsAssignableFrom(type) ? Activator.CreateInstance(type, true) : null;
         }
 
+        // The types Unity's serializer keeps in a public array or List.
+        static bool Serialized(Type type)
+        {
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
+                || type.IsSerializable || type.IsValueType && type.Namespace == "UnityEngine";
+        }
+
+        // An asset the inspector held (a sound, a texture): a blank one.
+        static bool IsAsset(Type type)
+        {
+            return typeof(Object).IsAssignableFrom(type) && type.Namespace == "UnityEngine" && !type.IsAbstract && type != typeof(Object)
+                && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type) && !typeof(ScriptableObject).IsAssignableFrom(type)
+                && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+        }
+
         // Gives a fresh component on a placeholder blank objects in its unset public GameObject/Component fields.
         internal static void Fill(Component c)
         {
             GameObject owner = c.gameObject;
-            if (owner.autoDepth >= MaxAutoDepth) return;
+            // Unity fills a prefab's fields however deep; filling stops where a class would hold its own kind again.
+            for (Transform t = owner.transform.parent; t != null && owner.autoDepth > 0; t = t.parent)
+            {
+                if (t.gameObject.Find(c.GetType()) != null) return;
+                if (t.gameObject.autoDepth == 0) break;
+            }
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
                 if (f.DeclaringType.Namespace == "UnityEngine" || f.IsInitOnly) continue;
                 Type ft = f.FieldType;
+                string key = c.GetType().Name + "." + f.Name;
                 // A number the inspector set ("value:<n>").
-                if (ft.IsPrimitive && Resources.Listed(c.GetType().Name + "." + f.Name) is string[] v && v[0].StartsWith("value:"))
+                if (ft.IsPrimitive && Resources.Item(key, "value:") is string v)
                 {
-                    f.SetValue(c, Convert.ChangeType(v[0].Substring(6), ft, System.Globalization.CultureInfo.InvariantCulture));
+                    f.SetValue(c, Convert.ChangeType(v, ft, System.Globalization.CultureInfo.InvariantCulture));
                     continue;
                 }
-                // An array of objects the inspector held, as long as prefabs.json says ("length:<n>").
-                if (ft.IsArray && ((Array)f.GetValue(c) == null || ((Array)f.GetValue(c)).Length == 0) && Resources.ArrayLength(c.GetType().Name + "." + f.Name) is int n)
+                bool isList = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
+                Type et = ft.IsArray ? ft.GetElementType() : isList ? ft.GetGenericArguments()[0] : null;
+                // An array or List the inspector filled, as long as prefabs.json says ("length:<n>").
+                if (et != null && (f.GetValue(c) == null || ((IList)f.GetValue(c)).Count == 0) && Resources.ArrayLength(key) is int n)
                 {
-                    Type et = ft.GetElementType();
-                    Array items = Array.CreateInstance(et, n);
-                    // Other assets (sounds, textures) and values (sprite names, colours) are blank ones.
-                    if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et))
-                    {
-                        for (int i = 0; i < n; i++) items.SetValue(Blank(et), i);
-                        f.SetValue(c, items);
-                        continue;
-                    }
+                    IList items = ft.IsArray ? Array.CreateInstance(et, n) : (IList)Activator.CreateInstance(ft);
                     for (int i = 0; i < n; i++)
                     {
-                        GameObject item = NewChild(owner, f.Name + i, true);
-                        items.SetValue(et == typeof(GameObject) ? (object)item : item.GetComponent(et), i);
+                        object item;
+                        // Other assets (sounds, textures) and values (sprite names, colours) are blank ones.
+                        if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) item = Blank(et);
+                        else
+                        {
+                            GameObject made = NewChild(owner, f.Name + i, true);
+                            Resources.Build(made, key, et);
+                            item = et == typeof(GameObject) ? (object)made : made.GetComponent(et);
+                        }
+                        if (ft.IsArray) items[i] = item; else items.Add(item);
                     }
                     f.SetValue(c, items);
                     continue;
                 }
-                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && (f.GetValue(c) == null || ((IList)f.GetValue(c)).Count == 0)
-                    && Resources.ArrayLength(c.GetType().Name + "." + f.Name) is int count)
+                // Unity's serializer never leaves a public array or List of a type it keeps null.
+                if (et != null && f.GetValue(c) == null)
                 {
-                    IList list = (IList)Activator.CreateInstance(ft);
-                    for (int i = 0; i < count; i++) list.Add(Blank(ft.GetGenericArguments()[0]));
-                    f.SetValue(c, list);
+                    if (Serialized(et)) f.SetValue(c, ft.IsArray ? Array.CreateInstance(et, 0) : Activator.CreateInstance(ft));
                     continue;
                 }
-                // Unity's serializer never leaves a public array or list null.
-                if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
+                if (IsAsset(ft) && f.GetValue(c) == null)
                 {
-                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                    f.SetValue(c, Blank(ft));
                     continue;
                 }
                 bool isGo = ft == typeof(GameObject);
@@ -174,10 +286,20 @@ namespace UnityEngine
                 Component above = null;
                 for (Transform t = owner.transform.parent; isComp && t != null && above == null; t = t.parent) above = t.gameObject.Find(ft);
                 if (above != null) { f.SetValue(c, above); continue; }
-                // A field prefabs.json names held a prefab (an asset, not in the scene).
-                string key = c.GetType().Name + "." + f.Name;
-                GameObject child = Resources.HasClasses(key) ? NewPrefab(f.Name) : NewChild(owner, f.Name, true);
-                Resources.AddClasses(child, key);
+                // A field the inspector left empty ("unset"): the code sets it.
+                if (Resources.Item(key, "unset") != null) continue;
+                // A field prefabs.json names held a prefab (an asset, not in the scene), or an object at a path below.
+                GameObject child;
+                if (Resources.HoldsPrefab(key)) child = NewPrefab(f.Name);
+                else if (Resources.Item(key, "at:") is string at)
+                {
+                    child = owner;
+                    string[] parts = at.Split('/');
+                    for (int i = 0; i < parts.Length; i++)
+                        child = (child.transform.FindPath(parts[i], false) ?? NewChild(child, parts[i], i == parts.Length - 1).transform).gameObject;
+                }
+                else child = NewChild(owner, f.Name, true);
+                Resources.Build(child, key, ft);
                 f.SetValue(c, isGo ? (object)child : child.GetComponent(ft));
             }
         }

@@ -59,7 +59,7 @@ namespace UnityEngine
                 foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
                 if (next == null)
                 {
-                    if (!create) return null;
+                    if (!create || t.gameObject.closed) return null;
                     next = Placeholders.NewChild(t.gameObject, part).transform;
                 }
                 t = next;
