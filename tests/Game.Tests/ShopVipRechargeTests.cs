@@ -3,13 +3,40 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The general shop, VIP and recharge jobs from the home screen, and the shortcut buy of every
-// kind of goods the client asks for: goods, a counter, a card group, an unknown kind.
+// The general shop, VIP and recharge jobs from the home screen; the shop's daily limits of props
+// and VIP's extra purchases; the shortcut buy of every kind of goods the client asks for: goods, a
+// counter, a card group, an unknown kind.
 public class ShopVipRechargeTests
 {
     static T Find<T>() where T : Component
     {
         return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
+    }
+
+    // The shop's goods now listed, by name ("Item" and the goods id).
+    static string[] Goods()
+    {
+        return Array.ConvertAll(ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<LoadGoods>(), g => g.name);
+    }
+
+    static LoadGoods Goods(string name)
+    {
+        return Array.Find(ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<LoadGoods>(), g => g.name == name);
+    }
+
+    static string Text(GameObject go)
+    {
+        return go.GetComponent<UILabel>().text;
+    }
+
+    // The home screen's shop button: the shop on its props.
+    static LoadGoodsInfor OpenShop()
+    {
+        UICamera.Notify(Find<HomeScene>().btns.GetComponentInChildren<BtnGotoShop>().gameObject, "OnClick", null);
+        LoadGoodsInfor shop = null;
+        Assert.True(Play.Frames(() => (shop = Find<LoadGoodsInfor>()) != null && Goods().Length == 3));
+        Assert.Equal(new[] { "Item00000041", "Item00000042", "Item00000043" }, Goods());
+        return shop;
     }
 
     // The shortcut buy dialog the screens open for a kind of goods, once the server has answered.
@@ -25,6 +52,73 @@ public class ShopVipRechargeTests
     {
         dialog.SendMessage("OnClickClose");
         Assert.True(Play.Frames(() => Find<ShortcutBuyCtrl>() == null));
+    }
+
+    [Fact]
+    public void GeneralShopListsEachTabsGoodsAndSellsAPropAndAMaterialCard()
+    {
+        using (Play play = Play.AtHome())
+        {
+            long uid = RoleData.Own().PlayerID;
+            LoadGoodsInfor shop = OpenShop();
+
+            // Copper: 10000 for 10 gold; the next costs 15 and one fewer is left today.
+            LoadGoods copper = Goods("Item00000042");
+            Assert.Equal("10次", Text(copper.Num));
+            int tongqian = RoleData.Own().Tongqian, gold = RoleData.Own().YuanBao;
+            UICamera.Notify(copper.btnBuy, "OnClick", null);
+            Assert.True(Play.Frames(() => RoleData.Own().Tongqian == tongqian + 10000));
+            Assert.Equal(gold - 10, RoleData.Own().YuanBao);
+            Assert.Equal("9次", Text(copper.Num));
+            Assert.Equal("15", Text(copper.goPrice.transform.FindChild("Value").gameObject));
+            Assert.Equal(1L, Convert.ToInt64(play.Server.Store.GetPlayer(uid)["buy_tq_count"]));
+
+            UICamera.Notify(shop.checkCardPackage.gameObject, "OnClick", null);
+            Assert.True(Play.Frames(() => string.Join(",", Goods()) == "Item00000001,Item00000002,Item00000003"));
+
+            // The material tab, wired in the prefab: one phoenix card for 30 gold.
+            shop.SendMessage("CheckMaterialCardFunction", true);
+            Assert.True(Play.Frames(() => string.Join(",", Goods()) == "Item00000031"));
+            UICamera.Notify(Goods("Item00000031").btnBuy, "OnClick", null);
+            Assert.True(Play.Frames(() => RoleData.Own().YuanBao == gold - 40));
+            List<object> cards = (List<object>)play.Server.Store.GetPlayer(uid)["cards"];
+            Assert.Equal(4, cards.Count);
+            Assert.StartsWith("4,10001,", cards[3].ToString());
+
+            // Gold for money: the payment page opens, the billing service leaves it unpaid.
+            UICamera.Notify(shop.checkRecharge.gameObject, "OnClick", null);
+            Assert.True(Play.Frames(() => string.Join(",", Goods()) == "Item00000020,Item00000021,Item00000022"));
+            UICamera.Notify(Goods("Item00000020").btnBuy, "OnClick", null);
+            Assert.True(Play.Frames(() => Find<AlertBox>() != null));
+            Assert.Equal(gold - 40, RoleData.Own().YuanBao);
+            Assert.Equal(gold - 40L, Convert.ToInt64(play.Server.Store.GetPlayer(uid)["daobi"]));
+        }
+    }
+
+    [Fact]
+    public void PropsPastTheDailyLimitAreRefusedAndVipRaisesTheLimit()
+    {
+        using (Play play = Play.AtHome())
+        {
+            long uid = RoleData.Own().PlayerID;
+            play.ChangePlayer(p => p["buy_tq_count"] = 10L);
+            LoadGoodsInfor shop = OpenShop();
+            LoadGoods copper = Goods("Item00000042");
+            Assert.Equal("0次", Text(copper.Num));
+            Assert.Equal("30", Text(copper.goPrice.transform.FindChild("Value").gameObject));
+            int gold = RoleData.Own().YuanBao;
+            UICamera.Notify(copper.btnBuy, "OnClick", null);
+            string refused = Strings._(Strings.BuyCountError, true);
+            Assert.True(Play.Frames(() => Array.Exists(ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<AlertBoxMini>(), a => a.labelText.text == refused)));
+            Assert.Equal(10L, Convert.ToInt64(play.Server.Store.GetPlayer(uid)["buy_tq_count"]));
+
+            // VIP 2 buys copper twice more a day, at the last price.
+            play.ChangePlayer(p => p["vip"] = 2L);
+            UICamera.Notify(copper.btnBuy, "OnClick", null);
+            Assert.True(Play.Frames(() => RoleData.Own().YuanBao == gold - 30));
+            Assert.Equal(11L, Convert.ToInt64(play.Server.Store.GetPlayer(uid)["buy_tq_count"]));
+            Assert.Equal("1次", Text(copper.Num));
+        }
     }
 
     [Fact]
