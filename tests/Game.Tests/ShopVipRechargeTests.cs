@@ -183,7 +183,7 @@ public class ShopVipRechargeTests
             Array.Find(buttons, b => b.name == "VipBtn03").SendMessage("GetAllPrivilegeByVipLv");
             Assert.True(Play.Frames(() => vip.labelVipLv.text == "VIP3"));
             Assert.Contains("Recharge 1000 gold in total", vip.labelPrivileges.text);
-            Assert.Contains("Buy provisions 3 more times a day", vip.labelPrivileges.text);
+            Assert.Contains("Provisions purchases a day: +3", vip.labelPrivileges.text);
         }
     }
 
