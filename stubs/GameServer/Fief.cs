@@ -24,7 +24,8 @@ namespace GameServer
 
         // The player's fief (player["fief"]): the buildings' levels, the main city's exp, the hero
         // hall's bosses and the records of the bosses fought. Made on the first look; the treasury
-        // fills from then on (revenue_time: the last harvest, fief_tongqian: what it held then).
+        // fills from then on (revenue_time: the last harvest or raid, fief_tongqian: what it held
+        // then).
         Dictionary<string, object> Fief(Dictionary<string, object> player)
         {
             if (!player.ContainsKey("fief"))
@@ -35,8 +36,7 @@ namespace GameServer
                     { "explore_done", new Dictionary<string, object>() }, { "restore_begin_time", UnixNow() },
                     { "bosses", new Dictionary<string, object>() }, { "records", new List<object>() }, { "next_event", 1L },
                 };
-                player["revenue_time"] = UnixNow();
-                player["fief_tongqian"] = 0L;
+                if (RecordNum(player, "revenue_time") == 0) player["revenue_time"] = UnixNow();
             }
             return AsDict(player["fief"]);
         }
@@ -557,6 +557,167 @@ namespace GameServer
                 record.AddRange(new[] { one["monster_id"], one["name"], one["rank"], one["awards"], one["time"] });
             }
             return new Reply { Body = new Dictionary<string, object> { { "record", record } } };
+        }
+
+        // 7,711: a raid's search, for the raid's copper (tongqian_expend): the next other player's
+        // fief in turn, what a won raid takes (gain_percent of its treasury: fief_tongqian) and its
+        // lord with his group (OtherPlayersInfo). result 0 found, 1000 the player cannot pay, 2000
+        // no other fief.
+        [Command("7,711")]
+        Reply RaidSearch(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            Dictionary<string, object> data = AsDict(ReadData("fief.json"));
+            Dictionary<string, object> raid = AsDict(data["raid"]);
+            List<Dictionary<string, object>> rivals = Store.Players().FindAll(p => p["player_id"].ToString() != player["player_id"].ToString());
+            Dictionary<string, object> body = new Dictionary<string, object> { { "result", 0 } };
+            if (rivals.Count == 0) body["result"] = 2000;
+            else if (!Pay(player, "1,0," + raid["tongqian_expend"])) body["result"] = 1000;
+            if (Convert.ToInt32(body["result"]) != 0) return new Reply { Body = body };
+
+            long next = RecordNum(player, "raid_next");
+            Dictionary<string, object> enemy = rivals[(int)(next % rivals.Count)];
+            player["raid_next"] = next + 1;
+            player["raid_enemy"] = enemy["player_id"];
+            Save(player);
+            Fief(enemy);
+            body["enemy_id"] = enemy["player_id"];
+            body["tongqian_expend"] = raid["tongqian_expend"];
+            body["fief_tongqian"] = TreasuryCopper(enemy, data) * RecordNum(raid, "gain_percent") / 100;
+            body["exchangecost"] = raid["exchange_cost"];
+            foreach (KeyValuePair<string, object> kv in OtherPlayersInfo(new List<Dictionary<string, object>> { enemy })) body[kv.Key] = kv.Value;
+            return new Reply { Body = body };
+        }
+
+        // 7,716: the raids on the player's fief that he may revenge (revenges, by id: the raider
+        // (enemyId), whether revenged, what a revenge takes from the raider's treasury, when, the
+        // raider's win and the copper taken), with the raiders and their groups.
+        [Command("7,716")]
+        Reply Revenges(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            Dictionary<string, object> data = AsDict(ReadData("fief.json"));
+            Dictionary<string, object> body = new Dictionary<string, object>();
+            if (!player.ContainsKey("revenges") || AsDict(player["revenges"]).Count == 0) return new Reply { Body = body };
+            Dictionary<string, object> revenges = new Dictionary<string, object>();
+            List<Dictionary<string, object>> raiders = new List<Dictionary<string, object>>();
+            foreach (KeyValuePair<string, object> kv in AsDict(player["revenges"]))
+            {
+                Dictionary<string, object> row = new Dictionary<string, object>(AsDict(kv.Value));
+                Dictionary<string, object> raider = Store.GetPlayer(RecordNum(row, "enemyId"));
+                if (raider == null) continue;
+                if (!raiders.Exists(r => r["player_id"].ToString() == raider["player_id"].ToString())) raiders.Add(raider);
+                Fief(raider);
+                row["fief_tongqian"] = TreasuryCopper(raider, data) * RecordNum(AsDict(data["raid"]), "gain_percent") / 100;
+                revenges[kv.Key] = row;
+            }
+            player["revenge_count"] = 0L;
+            Save(player);
+            body["revenges"] = revenges;
+            foreach (KeyValuePair<string, object> kv in OtherPlayersInfo(raiders)) body[kv.Key] = kv.Value;
+            return new Reply { Body = body };
+        }
+
+        // 4,410 of a raid (type_battle 5) on enemy_player_id, or of a revenge (revenge_id): a win
+        // takes gain_percent of the enemy's treasury. A raid is kept among the enemy's revenges; a
+        // revenge is marked done.
+        Reply RaidResult(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            Dictionary<string, object> data = AsDict(ReadData("fief.json"));
+            long percent = RecordNum(AsDict(data["raid"]), "gain_percent");
+            Dictionary<string, object> enemy = Store.GetPlayer(Convert.ToInt64(req["enemy_player_id"]));
+            string revengeId = req["revenge_id"].ToString();
+            bool victory = req["is_victory"].ToString() == "1";
+            Dictionary<string, object> revenges = player.TryGetValue("revenges", out object r) ? AsDict(r) : new Dictionary<string, object>();
+            bool allowed = enemy != null && (revengeId == "0" ? RecordNum(player, "raid_enemy") == RecordNum(enemy, "player_id")
+                : revenges.TryGetValue(revengeId, out object rv) && RecordNum(AsDict(rv), "has_revenge") == 0 && RecordNum(AsDict(rv), "enemyId") == RecordNum(enemy, "player_id"));
+            string awards = "";
+            if (allowed)
+            {
+                long gain = 0;
+                if (victory)
+                {
+                    long treasury = TreasuryCopper(enemy, data);
+                    gain = treasury * percent / 100;
+                    enemy["fief_tongqian"] = treasury - gain;
+                    enemy["revenue_time"] = UnixNow();
+                    if (gain > 0)
+                    {
+                        awards = "new#1,0," + gain;
+                        Give(player, awards);
+                    }
+                }
+                if (revengeId == "0")
+                {
+                    player.Remove("raid_enemy");
+                    if (!enemy.ContainsKey("revenges")) enemy["revenges"] = new Dictionary<string, object>();
+                    Dictionary<string, object> theirs = AsDict(enemy["revenges"]);
+                    long id = 1;
+                    foreach (string key in theirs.Keys) id = Math.Max(id, Convert.ToInt64(key) + 1);
+                    theirs[id.ToString()] = new Dictionary<string, object>
+                    {
+                        { "enemyId", player["player_id"] }, { "has_revenge", 0L }, { "time", DateTime.Now.ToString("yyyy-MM-dd HH:mm") },
+                        { "is_victory", victory ? 1L : 0L }, { "raven_tongqian", gain },
+                    };
+                    enemy["revenge_count"] = RecordNum(enemy, "revenge_count") + 1;
+                }
+                else AsDict(revenges[revengeId])["has_revenge"] = 1L;
+                Save(enemy);
+                Save(player);
+            }
+            return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "is_victory", victory ? 1 : 0 },
+                { "is_open_yyhl", 0 }, { "is_open_nhlx", 0 }, { "s_awards", awards.Length > 0 ? "[\"" + awards + "\"]" : "" }, { "caidan_awards", "" } } };
+        }
+
+        // Other players as the client's OtherPlayerHelper.GetOtherRoles reads them: each player's 13
+        // fields, his cards and current group with his pc ids (and equipment ids) made distinct
+        // among players (player id * 1000 + pc id).
+        Dictionary<string, object> OtherPlayersInfo(List<Dictionary<string, object>> players)
+        {
+            List<string> roles = new List<string>(), cards = new List<string>(), groups = new List<string>();
+            Dictionary<string, object> equipment = new Dictionary<string, object>();
+            foreach (Dictionary<string, object> p in players)
+            {
+                long pid = RecordNum(p, "player_id");
+                Func<string, string> other = id => id == "0" || id.Length == 0 ? id : (pid * 1000 + Convert.ToInt64(id)).ToString();
+                roles.Add(string.Join(",", new object[] { pid, p["face_id"], p["nick_name"], p["vip"], p["lv"], p["fight_capacity"], 0, 0, "", "", 0, 0, 0 }));
+                foreach (object c in (List<object>)p["cards"])
+                {
+                    string[] fields = c.ToString().Split(',');
+                    fields[0] = other(fields[0]);
+                    cards.Add(string.Join(",", fields));
+                }
+                if (p.TryGetValue("equipments", out object eq))
+                {
+                    foreach (object e in (List<object>)eq)
+                    {
+                        string[] fields = e.ToString().Split(',');
+                        equipment[other(fields[0])] = fields[1] + "," + fields[2] + "," + fields[3];
+                    }
+                }
+                foreach (KeyValuePair<string, object> g in AsDict(p["groups"]))
+                {
+                    List<object> row = (List<object>)AsDict(g.Value)["cards"];
+                    if (row[0].ToString() != "1") continue;
+                    List<string> slots = new List<string>();
+                    for (int axis = 0; axis < 3; axis++)
+                    {
+                        for (int i = 0; i < 5; i++) slots.Add(axis == 0 ? other(row[3 + i * 3].ToString()) : Convert.ToInt64(row[3 + i * 3 + axis]).ToString());
+                    }
+                    string deputies = string.Join(",", Array.ConvertAll(row[1].ToString().Split(','), new Converter<string, string>(other)));
+                    string equips = row.Count > 20 ? string.Join("*", Array.ConvertAll(row[20].ToString().Split('*'), e => string.Join(",", Array.ConvertAll(e.Split(','), new Converter<string, string>(other))))) : "";
+                    groups.Add(pid + ";" + deputies + ";" + row[2] + ";" + string.Join(",", slots) + ";0;" + g.Key + ";" + equips);
+                }
+            }
+            return new Dictionary<string, object>
+            {
+                { "is_simple", "0" }, { "other_players", string.Join(",", roles) }, { "other_cards", string.Join("#", cards) },
+                { "other_groups", string.Join("#", groups) }, { "other_equipment", equipment },
+            };
         }
     }
 }

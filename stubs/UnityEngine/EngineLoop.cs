@@ -216,7 +216,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject root in Roots) root.DestroyNow();
+            // What the destroyed objects' OnDestroy makes (a loader they ask for) goes as well.
+            for (int pass = 0; pass < 3 && Roots.Any(); pass++)
+                foreach (GameObject root in Roots) root.DestroyNow();
             pendingLevel = null;
             live.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroys.Clear();
             Resources.ClearCache();
