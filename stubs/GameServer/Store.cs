@@ -62,10 +62,12 @@ namespace GameServer
 
     /// <summary>
     /// accounts.json: account name to {user_id, pwd (md5 of the lower-cased password)};
-    /// players.json: user_id to the player's record (see data/server/player_new.json).
+    /// players.json: user_id to the player's record (see data/server/player_new.json); the server's
+    /// own state that is no player's (e.g. arena battles) as &lt;name&gt;.json.
     /// </summary>
     public class Store
     {
+        readonly string _runDir;
         readonly string _accountsPath;
         readonly string _playersPath;
         readonly Dictionary<string, object> _accounts;
@@ -74,6 +76,7 @@ namespace GameServer
         public Store(string runDir)
         {
             Directory.CreateDirectory(runDir);
+            _runDir = runDir;
             _accountsPath = Path.Combine(runDir, "accounts.json");
             _playersPath = Path.Combine(runDir, "players.json");
             _accounts = Load(_accountsPath);
@@ -149,6 +152,25 @@ namespace GameServer
             {
                 _players[userId.ToString()] = player;
                 File.WriteAllText(_playersPath, JsonText.Write(_players));
+            }
+        }
+
+        /// <summary>
+        /// The server's own state kept as &lt;name&gt;.json in the run folder, empty if there is none yet.
+        /// </summary>
+        public Dictionary<string, object> GetState(string name)
+        {
+            lock (this)
+            {
+                return Load(Path.Combine(_runDir, name + ".json"));
+            }
+        }
+
+        public void SaveState(string name, Dictionary<string, object> state)
+        {
+            lock (this)
+            {
+                File.WriteAllText(Path.Combine(_runDir, name + ".json"), JsonText.Write(state));
             }
         }
     }

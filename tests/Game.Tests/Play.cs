@@ -23,6 +23,8 @@ public sealed class Play : IDisposable
         server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), runDir);
         server.Start();
         FirstScene.Build();
+        // Application.LoadLevel builds the level asked for (a battle map), as the start does.
+        EngineLoop.LoadScene = FirstScene.Load;
         // The log-in screen is up when the logon server's announcement has come.
         Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>() != null));
     }
