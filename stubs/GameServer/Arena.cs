@@ -113,14 +113,15 @@ namespace GameServer
             return pcIds;
         }
 
-        // A card's pc id as other players are shown it. Every player's pc ids count from 1 here, and
-        // a battle keeps both sides' cards by pc id, so another's are set apart by their player id.
+        // A card's pc id as other players are shown it: every player's pc ids count from 1 here, and a
+        // battle keeps both sides' cards by pc id, so another's carry their player id (pc ids below
+        // OtherPcIdBase).
         static long OtherPcId(Dictionary<string, object> player, long pcId)
         {
             return pcId == 0 ? 0 : Num(player, "player_id") * OtherPcIdBase + pcId;
         }
 
-        const long OtherPcIdBase = 100000;
+        const long OtherPcIdBase = 1000;
 
         // The group as the client's other group string (CardGroupModel.CreateOtherGroup): player id;
         // deputies; tactics; five pc ids, five x, five y; current; group number; equipment.
@@ -211,9 +212,9 @@ namespace GameServer
         }
 
         // 2,200,2303: an opponent for the player: the stored player with a defence group nearest in
-        // rank and points, or the server's own (data/server/arena.json "robot") where there is none.
-        // Its group comes in the simple form (is_simple 1: "pc id,card id,level,rebirth,awakening"
-        // cards); 2,200,2002 gives the full cards. The player's record comes as player_info.
+        // rank and points, or the server's own (data/server/arena.json "robot") where there is none,
+        // with the full cards of its group (is_simple 0: the battle fights these cards as they come,
+        // and a simple card has no side). The player's record comes as player_info.
         [Command("2,200,2303")]
         Reply ArenaMatching(Dictionary<string, object> req)
         {
@@ -227,38 +228,32 @@ namespace GameServer
                 .OrderBy(p => Math.Abs(Num(ArenaState(p), "rank_lv") * 1000 + Num(ArenaState(p), "points") - score))
                 .FirstOrDefault() ?? (Dictionary<string, object>)data["robot"];
             arena["enemy"] = enemy["player_id"];
-            player["other_player"] = enemy["player_id"];
             Save(player);
 
             KeyValuePair<string, List<object>> group = GuardGroup(enemy);
-            List<string> cards = new List<string>();
-            foreach (string card in OtherCards(enemy, GroupPcIds(group.Value)))
-            {
-                string[] f = card.Split(',');
-                cards.Add(string.Join(",", f[0], f[1], f[2], f[3], f[21]));
-            }
             Dictionary<string, object> enemyRank = ArenaRank(data, Num(ArenaState(enemy), "rank_lv"));
             Dictionary<string, object> body = new Dictionary<string, object>
             {
                 { "player_info", PlayerInfoJson(player) }, { "current_time_stamp", DateTimeOffset.UtcNow.ToUnixTimeSeconds() }, { "wait_time", data["wait_time"] },
-                { "enemy_player_rank_lv", ArenaState(enemy)["rank_lv"] }, { "enemy_player_rank_lv_img", enemyRank["img"] }, { "is_simple", 1 },
-                { "other_players", RoleString(data, enemy) }, { "other_cards", string.Join("#", cards) }, { "other_groups", GroupString(enemy, group) },
+                { "enemy_player_rank_lv", ArenaState(enemy)["rank_lv"] }, { "enemy_player_rank_lv_img", enemyRank["img"] }, { "is_simple", 0 },
+                { "other_players", RoleString(data, enemy) }, { "other_cards", string.Join("#", OtherCards(enemy, GroupPcIds(group.Value))) }, { "other_groups", GroupString(enemy, group) },
                 { "other_equipment", new Dictionary<string, object>() },
             };
             return new Reply { Body = body };
         }
 
-        // 2,200,2002: the full cards ("cards") of pc ids "pcid,pcid,..." of the other player whose
-        // group the player was last shown in the simple form.
+        // 2,200,2002: the full cards ("cards") of other players' pc ids "pcid,pcid,..." (OtherPcId),
+        // for a group shown in the simple form.
         [Command("2,200,2002")]
         Reply OtherPlayerCards(Dictionary<string, object> req)
         {
-            Dictionary<string, object> player = Player(req);
-            if (player == null) return null;
-            Dictionary<string, object> other = player.TryGetValue("other_player", out object id) ? ArenaPlayer(ArenaData(), Convert.ToInt64(id)) : null;
-            HashSet<long> pcIds = new HashSet<long>(req["with_param"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(long.Parse)
-                .Where(pcId => other != null && pcId / OtherPcIdBase == Num(other, "player_id")).Select(pcId => pcId % OtherPcIdBase));
-            List<object> cards = other == null ? new List<object>() : OtherCards(other, pcIds).Cast<object>().ToList();
+            Dictionary<string, object> data = ArenaData();
+            List<object> cards = new List<object>();
+            foreach (IGrouping<long, long> owned in req["with_param"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(long.Parse).GroupBy(pcId => pcId / OtherPcIdBase))
+            {
+                Dictionary<string, object> other = ArenaPlayer(data, owned.Key);
+                if (other != null) cards.AddRange(OtherCards(other, owned.Select(pcId => pcId % OtherPcIdBase).ToList()));
+            }
             return new Reply { Body = new Dictionary<string, object> { { "cards", cards } } };
         }
 
