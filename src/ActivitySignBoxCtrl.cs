@@ -102,11 +102,11 @@ public class ActivitySignBoxCtrl : MonoBehaviour {
         // set sign btn status
         if (commData.signStatus == 1)
         {
-            this.setBtnStatus(Strings._(Strings.Sign), false);
+            this.setBtnStatus(Strings._(Strings.HasSign), false);
         }
         else if (commData.signStatus == 2)
         {
-            this.setBtnStatus(Strings._(Strings.HasSign), true);
+            this.setBtnStatus(Strings._(Strings.Sign), true);
         }
 
         // otherParams is a ';'-separated list whose first entry names the title image; an empty or
@@ -332,7 +332,7 @@ public class ActivitySignBoxCtrl : MonoBehaviour {
     private void setBtnStatus(string label, bool canSign)
     {
         this.btnGray.SetActive(!canSign);
-        this.btnLabel.text = Strings._(Strings.HasSign);
+        this.btnLabel.text = label;
     }
 
 }

@@ -1100,6 +1100,7 @@ public class CardModel
         // skilllv设置为１
         this.develop_level = 1;
         this.active_skill_lv = 1;
+        this.card_kind_lv = 1;
         this.initWithLocalInfoByCardId(cardId, 1, false, false, false);
         return this;
     }
