@@ -115,6 +115,7 @@ public class ActivitiesTests
         {
             int gold = RoleData.Own().YuanBao, copper = RoleData.Own().Tongqian;
             UICamera.Notify(Find<HomeScene>().btnPromotion, "OnClick", null);
+            Assert.True(Play.Frames(() => Find<ActivitySignBoxCtrl>() != null));
             Tab(60003);
             ActivateGiftCtrl gift = null;
             Assert.True(Play.Frames(() => (gift = Find<ActivateGiftCtrl>()) != null));
@@ -193,6 +194,11 @@ public class ActivitiesTests
             Assert.Equal("2", Common(CommonReqType.GetReChargeBonus, "1")["resutltMsg"].ToString());
             Assert.Equal("0", Common(CommonReqType.GetReChargeBonus, "2")["resutltMsg"].ToString());
             Assert.Equal(copper + 10000 + 20000, Stored(play, "tongqian"));
+            play.ChangePlayer(p => p["first_recharge_num"] = 60L);
+            gold = Stored(play, "daobi");
+            Assert.Equal("0", Send(5, 590, new Dictionary<string, object>())["resultMsg"].ToString());
+            Assert.Equal("1", Send(5, 590, new Dictionary<string, object>())["resultMsg"].ToString());
+            Assert.Equal(gold + 100, Stored(play, "daobi"));
 
             // Tip-bag draw: too little copper; gold for a bag that is not on offer.
             string bags = Record(play)["jinnang"].ToString();
