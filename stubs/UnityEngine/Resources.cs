@@ -92,6 +92,7 @@ namespace UnityEngine
         // the members its components got from the inspector.
         internal static void Build(GameObject go, string key, Type fieldType = null)
         {
+            building++;
             foreach (string name in ChildNames(key))
             {
                 go.closed = true;
@@ -112,7 +113,16 @@ namespace UnityEngine
                     else if (go.Find(t) == null) go.AddComponent(t);
                 }
             SetMembers(go, key, false);
+            // "@<Class>" values are found when the whole object is built, its root's classes too.
+            if (--building == 0)
+            {
+                List<Action> found = new List<Action>(references);
+                references.Clear();
+                foreach (Action set in found) set();
+            }
         }
+        static int building;
+        static readonly List<Action> references = new List<Action>();
 
         static IEnumerable<string> ChildNames(string key)
         {
@@ -150,8 +160,9 @@ namespace UnityEngine
                 {
                     MemberInfo m = Member(target.GetType(), member, out Type type);
                     if (m == null) continue;
-                    object value = ValueOf(text, type, go);
-                    if (m is PropertyInfo p) p.SetValue(target, value); else ((FieldInfo)m).SetValue(target, value);
+                    object t = target;
+                    Action set = () => { object value = ValueOf(text, type, go); if (m is PropertyInfo p) p.SetValue(t, value); else ((FieldInfo)m).SetValue(t, value); };
+                    if (text.StartsWith("@")) references.Add(set); else set();
                     found = true;
                 }
                 if (!found) Debug.LogError("prefabs.json: no member " + member + " for " + key);

@@ -77,7 +77,7 @@ public class ShopVipRechargeTests
             Assert.True(Play.Frames(() => string.Join(",", Goods()) == "Item00000001,Item00000002,Item00000003"));
 
             // The material tab, wired in the prefab: one phoenix card for 30 gold.
-            shop.SendMessage("CheckMaterialCardFunction", true);
+            UICamera.Notify(shop.transform.Find("Tabs/checkMaterialCard").gameObject, "OnClick", null);
             Assert.True(Play.Frames(() => string.Join(",", Goods()) == "Item00000031"));
             UICamera.Notify(Goods("Item00000031").btnBuy, "OnClick", null);
             Assert.True(Play.Frames(() => RoleData.Own().YuanBao == gold - 40));
