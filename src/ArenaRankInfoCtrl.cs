@@ -502,6 +502,6 @@ public class ArenaRankInfoCtrl : MonoBehaviour
         ShortcutBuyCtrl.ShortcutBuy (ShortBuyType.ArenaBattleCount, (ShortBuyData data, Dictionary<string, object> rst) => {
 			_has_fight_count += data.getCountVale;
             refreshMySelfInfo ();
-        });
+        }, null, false);
     }
 }

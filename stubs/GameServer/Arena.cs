@@ -259,7 +259,7 @@ namespace GameServer
 
         // 2,200,2308: a battle begun with the matched opponent (with_param its player id): one of the
         // day's fights used, the battle kept with a new battleId. resultCode 1 when the opponent is not
-        // the one matched, 2 when no fights are left.
+        // the one matched (a match is fought once), 2 when no fights are left.
         [Command("2,200,2308")]
         Reply ArenaBeginBattle(Dictionary<string, object> req)
         {
@@ -284,6 +284,7 @@ namespace GameServer
                     state["next_id"] = id;
                     Store.SaveState(ArenaBattles, state);
                     arena["battle"] = id;
+                    arena["enemy"] = 0L;
                     body["battleId"] = id;
                 }
                 player["arena_fight_count"] = Num(player, "arena_fight_count") + 1;
@@ -531,12 +532,12 @@ namespace GameServer
         }
 
         // How much of an award kind ("type,id") the player has: a number of the record, or a resource
-        // from type 14 on kept in sparam (field 12, "type,id,num,...").
+        // from type 14 on kept in sparam (GiveResource).
         static long Owned(Dictionary<string, object> player, string type, string id)
         {
             if (NumberFields.TryGetValue(type, out string field)) return player.TryGetValue(field, out object n) ? Convert.ToInt64(n) : 0;
             string[] sparam = player["sparam"].ToString().Split('#');
-            string[] items = sparam.Length > 12 ? sparam[12].Split(',') : new string[0];
+            string[] items = sparam.Length > SparamResources ? sparam[SparamResources].Split(',') : new string[0];
             for (int i = 0; i + 2 < items.Length; i += 3)
             {
                 if (items[i] == type && items[i + 1] == id) return Convert.ToInt64(items[i + 2]);
