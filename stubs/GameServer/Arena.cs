@@ -155,13 +155,16 @@ namespace GameServer
         }
 
         // 2,200,2301: the arena's title, texts and the season awards by rank (the award preview);
-        // s_awards the season awards waiting for the player (none: the season runs).
+        // s_awards the season awards waiting for the player (none: the season runs). The player's
+        // rank is kept in its sparam from here on.
         [Command("2,200,2301")]
         Reply ArenaInit(Dictionary<string, object> req)
         {
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             Dictionary<string, object> data = ArenaData();
+            SetArenaSparam(data, player);
+            Save(player);
             Dictionary<string, object> body = new Dictionary<string, object>
             {
                 { "arena_title", data["title"] }, { "arena_desc", data["desc"] }, { "arena_season_time_desc", data["season_time_desc"] },
