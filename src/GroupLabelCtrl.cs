@@ -89,7 +89,7 @@ public class GroupLabelCtrl : MonoBehaviour {
                             _onChooseSuccess(_currData);
                         }
                     }
-                });
+                }, null, false);
             return;
         }
         //child callback

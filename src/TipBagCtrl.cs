@@ -121,7 +121,19 @@ public class TipBagCtrl : MonoBehaviour
 
     void SetJinnang(int id)
     {
-        _group.jinnangs[_slot] = id;
+        // The group's card system marks the group changed, so that it is saved on return.
+        if (_type == GroupModelType.ShiLi)
+        {
+            ShiLiCardSystem.inst.ModifiedJinnang(_group, _slot, id);
+        }
+        else if (_type == GroupModelType.KuaFu)
+        {
+            KuaFuCardSystem.inst.ModifiedJinnang(_group, _slot, id);
+        }
+        else
+        {
+            CardSystem.GetInstance().ModifiedJinnang(_slot, id);
+        }
         Refresh();
         CardModel cm = _group.cm[_slot];
         if (cm != null && AIChanged != null)
