@@ -1,4 +1,4 @@
-// Stand-in for the game server's card jobs: develop and skill upgrade, rebirth, skill refresh, melt, awakening, the enhance screen's queries and a bought card group.
+// Stand-in for the game server's card jobs: develop and skill upgrade, rebirth, skill refresh, melt, awakening and the enhance screen's queries.
 using System;
 using System.Collections.Generic;
 
@@ -36,11 +36,6 @@ namespace GameServer
             return ((Dictionary<string, object>)config[key])["param1"].ToString();
         }
 
-        static long Number(Dictionary<string, object> player, string field)
-        {
-            return player.TryGetValue(field, out object v) ? Convert.ToInt64(v) : 0;
-        }
-
         // The player's resources kept in sparam field 12 ("type,id,num,..."), as RoleData reads them.
         static long Resource(Dictionary<string, object> player, int type)
         {
@@ -50,23 +45,6 @@ namespace GameServer
                 if (items[i] == type.ToString()) return long.Parse(items[i + 2]);
             }
             return 0;
-        }
-
-        static void AddResource(Dictionary<string, object> player, int type, long num)
-        {
-            List<string> items = new List<string>(Sparam(player, 12).Split(',', StringSplitOptions.RemoveEmptyEntries));
-            int at = -1;
-            for (int i = 0; i + 2 < items.Count; i += 3)
-            {
-                if (items[i] == type.ToString()) at = i;
-            }
-            if (at < 0)
-            {
-                items.AddRange(new[] { type.ToString(), "0", "0" });
-                at = items.Count - 3;
-            }
-            items[at + 2] = (long.Parse(items[at + 2]) + num).ToString();
-            SetSparam(player, 12, string.Join(",", items));
         }
 
         static string Sparam(Dictionary<string, object> player, int index)
@@ -208,7 +186,7 @@ namespace GameServer
                 if (material < 0 || materialId == fields[0] || GroupPcIds(player).Contains(materialId)
                     || (matFields[1] != fields[1] && matFields[1] != Config(config, "card_id_material"))) return new Reply { Body = body };
             }
-            AddResource(player, 23, -cost);
+            GiveResource(player, "23", "0", -cost);
             fields[FieldRebirth] = next.ToString();
             for (int i = 0; i < 6; i++)
             {
@@ -384,21 +362,6 @@ namespace GameServer
             if (player == null) return null;
             string pcIds = string.Join(",", PlayerList(player, "cross_pcids"));
             return new Reply { Body = new Dictionary<string, object> { { "rst", new Dictionary<string, object> { { "sPcids", pcIds } } } } };
-        }
-
-        // A bought card group (shortcut buy 201): an empty group numbered after the player's last,
-        // named by its number; the player's groups as 3,312 sends them.
-        Dictionary<string, object> AddCardGroup(Dictionary<string, object> player)
-        {
-            Dictionary<string, object> groups = (Dictionary<string, object>)player["groups"];
-            int num = 1;
-            foreach (string key in groups.Keys) num = Math.Max(num, int.Parse(key) + 1);
-            List<object> row = new List<object> { 0L, string.Empty, string.Empty };
-            for (int i = 0; i < 15; i++) row.Add(0L);
-            row.Add(num.ToString());
-            row.Add(string.Empty);
-            groups[num.ToString()] = new Dictionary<string, object> { { "cards", row } };
-            return groups;
         }
     }
 }
