@@ -113,6 +113,12 @@ namespace GameServer
             return pcIds;
         }
 
+        // The pc ids of the group's deputies ("card,deputy,deputy,deputy,..."), as they are kept.
+        static IEnumerable<long> DeputyPcIds(List<object> row)
+        {
+            return row[1].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(long.Parse).Where(pcId => pcId != 0);
+        }
+
         // A card's pc id as other players are shown it: every player's pc ids count from 1 here, and a
         // battle keeps both sides' cards by pc id, so another's carry their player id (pc ids below
         // OtherPcIdBase).
@@ -137,7 +143,8 @@ namespace GameServer
                     slots.Add((part == 0 ? OtherPcId(player, value) : value).ToString());
                 }
             }
-            return string.Join(";", player["player_id"], row[1], row[2], string.Join(",", slots), 1, group.Key, string.Empty);
+            string deputies = string.Join(",", row[1].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(pcId => OtherPcId(player, long.Parse(pcId))));
+            return string.Join(";", player["player_id"], deputies, row[2], string.Join(",", slots), 1, group.Key, string.Empty);
         }
 
         // The player's cards of those pc ids as other players are shown them.
@@ -234,12 +241,13 @@ namespace GameServer
             Save(player);
 
             KeyValuePair<string, List<object>> group = GuardGroup(enemy);
+            List<string> cards = OtherCards(enemy, GroupPcIds(group.Value).Concat(DeputyPcIds(group.Value)).ToList());
             Dictionary<string, object> enemyRank = ArenaRank(data, Num(ArenaState(enemy), "rank_lv"));
             Dictionary<string, object> body = new Dictionary<string, object>
             {
                 { "player_info", PlayerInfoJson(player) }, { "current_time_stamp", DateTimeOffset.UtcNow.ToUnixTimeSeconds() }, { "wait_time", data["wait_time"] },
                 { "enemy_player_rank_lv", ArenaState(enemy)["rank_lv"] }, { "enemy_player_rank_lv_img", enemyRank["img"] }, { "is_simple", 0 },
-                { "other_players", RoleString(data, enemy) }, { "other_cards", string.Join("#", OtherCards(enemy, GroupPcIds(group.Value))) }, { "other_groups", GroupString(enemy, group) },
+                { "other_players", RoleString(data, enemy) }, { "other_cards", string.Join("#", cards) }, { "other_groups", GroupString(enemy, group) },
                 { "other_equipment", new Dictionary<string, object>() },
             };
             return new Reply { Body = body };
