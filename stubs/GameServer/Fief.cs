@@ -2,6 +2,7 @@
 // and their events, the hero hall with the bosses found there, their challenges, ranks and records.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -185,8 +186,9 @@ namespace GameServer
             return new Reply { Body = new Dictionary<string, object> { { "tongqian", copper } } };
         }
 
-        // Pays "type,id,num,..." (the kinds Give gives) if the player has it all: true when taken.
-        bool Pay(Dictionary<string, object> player, string cost)
+        // Pays "type,id,num,..." (numbers of the record and resources kept in sparam) if the player
+        // has it all: true when taken.
+        static bool PayCost(Dictionary<string, object> player, string cost)
         {
             if (string.IsNullOrEmpty(cost)) return true;
             string[] items = cost.Split(',');
@@ -201,20 +203,6 @@ namespace GameServer
                 else GiveResource(player, items[i], items[i + 1], -num);
             }
             return true;
-        }
-
-        // How much of award type/id the player has: a number of the record, or a resource kept in sparam.
-        static long Owned(Dictionary<string, object> player, string type, string id)
-        {
-            if (NumberFields.TryGetValue(type, out string field)) return RecordNum(player, field);
-            string[] fields = player["sparam"].ToString().Split('#');
-            if (fields.Length <= SparamResources || fields[SparamResources].Length == 0) return 0;
-            string[] items = fields[SparamResources].Split(',');
-            for (int i = 0; i + 2 < items.Length; i += 3)
-            {
-                if (items[i] == type && items[i + 1] == id) return Convert.ToInt64(items[i + 2]);
-            }
-            return 0;
         }
 
         // 2,200,1092 and 1095: the treasury or the hero hall one level up, for its level's cost,
@@ -244,7 +232,7 @@ namespace GameServer
             Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 } };
             string cost = FiefData(data, building, lv)["update"].ToString();
             if (lv >= levels.Count || RecordNum(fief, "majorcity_lv") < RecordNum(FiefData(data, building, lv + 1), "need_majorcity_lv")) body["result_out"] = 1000;
-            else if (!Pay(player, cost)) body["result_out"] = 1;
+            else if (!PayCost(player, cost)) body["result_out"] = 1;
             else
             {
                 if (building == "silverstore")
@@ -281,7 +269,7 @@ namespace GameServer
             Dictionary<string, object> body = new Dictionary<string, object> { { "resultMsg", 1 } };
             if (RecordNum(player, "lv") < RecordNum(kind, "open_lv")) body["resultMsg"] = 2;
             else if (RecordNum(player, "explore_count_remain") <= 0) body["resultMsg"] = 3;
-            else if (!Pay(player, kind["price"].ToString())) body["resultMsg"] = 4;
+            else if (!PayCost(player, kind["price"].ToString())) body["resultMsg"] = 4;
             if (Convert.ToInt32(body["resultMsg"]) != 1) return new Reply { Body = body };
 
             if (RecordNum(player, "explore_count_remain") >= RecordNum(explore, "count_total")) fief["restore_begin_time"] = UnixNow();
@@ -535,7 +523,7 @@ namespace GameServer
             Dictionary<string, object> boss = HallBoss(player, data, req["with_param"].ToString(), out Dictionary<string, object> row);
             int result = 0;
             if (boss == null) result = 1000;
-            else if (!Pay(player, row["refresh_cast"].ToString())) result = 1;
+            else if (!PayCost(player, row["refresh_cast"].ToString())) result = 1;
             else
             {
                 boss["challenge_time"] = 0L;
@@ -573,7 +561,7 @@ namespace GameServer
             List<Dictionary<string, object>> rivals = Store.Players().FindAll(p => p["player_id"].ToString() != player["player_id"].ToString());
             Dictionary<string, object> body = new Dictionary<string, object> { { "result", 0 } };
             if (rivals.Count == 0) body["result"] = 2000;
-            else if (!Pay(player, "1,0," + raid["tongqian_expend"])) body["result"] = 1000;
+            else if (!PayCost(player, "1,0," + raid["tongqian_expend"])) body["result"] = 1000;
             if (Convert.ToInt32(body["result"]) != 0) return new Reply { Body = body };
 
             long next = RecordNum(player, "raid_next");
@@ -674,49 +662,25 @@ namespace GameServer
         }
 
         // Other players as the client's OtherPlayerHelper.GetOtherRoles reads them: each player's 13
-        // fields, his cards and current group with his pc ids (and equipment ids) made distinct
-        // among players (player id * 1000 + pc id).
+        // fields, the cards and current group, their pc ids as others are shown them (Arena.cs).
         Dictionary<string, object> OtherPlayersInfo(List<Dictionary<string, object>> players)
         {
             List<string> roles = new List<string>(), cards = new List<string>(), groups = new List<string>();
-            Dictionary<string, object> equipment = new Dictionary<string, object>();
             foreach (Dictionary<string, object> p in players)
             {
-                long pid = RecordNum(p, "player_id");
-                Func<string, string> other = id => id == "0" || id.Length == 0 ? id : (pid * 1000 + Convert.ToInt64(id)).ToString();
-                roles.Add(string.Join(",", new object[] { pid, p["face_id"], p["nick_name"], p["vip"], p["lv"], p["fight_capacity"], 0, 0, "", "", 0, 0, 0 }));
-                foreach (object c in (List<object>)p["cards"])
-                {
-                    string[] fields = c.ToString().Split(',');
-                    fields[0] = other(fields[0]);
-                    cards.Add(string.Join(",", fields));
-                }
-                if (p.TryGetValue("equipments", out object eq))
-                {
-                    foreach (object e in (List<object>)eq)
-                    {
-                        string[] fields = e.ToString().Split(',');
-                        equipment[other(fields[0])] = fields[1] + "," + fields[2] + "," + fields[3];
-                    }
-                }
+                roles.Add(string.Join(",", p["player_id"], p["face_id"], p["nick_name"].ToString().Replace(",", " "), p["vip"], p["lv"], p["fight_capacity"], 0, 0, "", "", 0, 0, 0));
                 foreach (KeyValuePair<string, object> g in AsDict(p["groups"]))
                 {
                     List<object> row = (List<object>)AsDict(g.Value)["cards"];
                     if (row[0].ToString() != "1") continue;
-                    List<string> slots = new List<string>();
-                    for (int axis = 0; axis < 3; axis++)
-                    {
-                        for (int i = 0; i < 5; i++) slots.Add(axis == 0 ? other(row[3 + i * 3].ToString()) : Convert.ToInt64(row[3 + i * 3 + axis]).ToString());
-                    }
-                    string deputies = string.Join(",", Array.ConvertAll(row[1].ToString().Split(','), new Converter<string, string>(other)));
-                    string equips = row.Count > 20 ? string.Join("*", Array.ConvertAll(row[20].ToString().Split('*'), e => string.Join(",", Array.ConvertAll(e.Split(','), new Converter<string, string>(other))))) : "";
-                    groups.Add(pid + ";" + deputies + ";" + row[2] + ";" + string.Join(",", slots) + ";0;" + g.Key + ";" + equips);
+                    cards.AddRange(OtherCards(p, GroupPcIds(row).Concat(DeputyPcIds(row)).ToList()));
+                    groups.Add(GroupString(p, new KeyValuePair<string, List<object>>(g.Key, row)));
                 }
             }
             return new Dictionary<string, object>
             {
                 { "is_simple", "0" }, { "other_players", string.Join(",", roles) }, { "other_cards", string.Join("#", cards) },
-                { "other_groups", string.Join("#", groups) }, { "other_equipment", equipment },
+                { "other_groups", string.Join("#", groups) }, { "other_equipment", new Dictionary<string, object>() },
             };
         }
     }
