@@ -683,5 +683,138 @@ namespace GameServer
                 { "other_groups", string.Join("#", groups) }, { "other_equipment", new Dictionary<string, object>() },
             };
         }
+
+        // The player's fief cities that are open (player["fief_cities"]: level and when their
+        // copper was last collected), the first opening at the start.
+        Dictionary<string, object> FiefCities(Dictionary<string, object> player, Dictionary<string, object> data)
+        {
+            if (!player.ContainsKey("fief_cities"))
+            {
+                Dictionary<string, object> open = new Dictionary<string, object>();
+                foreach (KeyValuePair<string, object> kv in data)
+                {
+                    if (RecordNum(AsDict(kv.Value), "open_at_start") == 1) open[kv.Key] = new Dictionary<string, object> { { "lv", 1L }, { "time", UnixNow() } };
+                }
+                player["fief_cities"] = open;
+            }
+            return AsDict(player["fief_cities"]);
+        }
+
+        // The copper an open city has made since it was last collected: its level's speed an hour,
+        // up to its capacity.
+        static long CityCopper(Dictionary<string, object> city, Dictionary<string, object> row)
+        {
+            Dictionary<string, object> level = AsDict(AsDict(row["levels"])[city["lv"].ToString()]);
+            return Math.Min(RecordNum(level, "capacity"), (UnixNow() - RecordNum(city, "time")) * RecordNum(level, "speed") / 3600);
+        }
+
+        // 2,292: the fief's cities (data/server/fief_cities.json) by id, as the client's
+        // FiefUIModel reads them: an open city [1, copper made, level, top level, capacity, speed,
+        // copper and gold to upgrade, next speed, next capacity, top speed, top capacity, name, x,
+        // y, image], a closed one [0, copper and gold to open, name, x, y, image]; and the raid's
+        // search cost.
+        [Command("2,292")]
+        Reply FiefCitiesInfo(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            Dictionary<string, object> data = AsDict(ReadData("fief_cities.json"));
+            Dictionary<string, object> open = FiefCities(player, data);
+            Dictionary<string, object> cities = new Dictionary<string, object>();
+            foreach (KeyValuePair<string, object> kv in data)
+            {
+                Dictionary<string, object> row = AsDict(kv.Value);
+                List<object> info;
+                if (open.TryGetValue(kv.Key, out object c))
+                {
+                    Dictionary<string, object> city = AsDict(c);
+                    Dictionary<string, object> levels = AsDict(row["levels"]);
+                    long lv = RecordNum(city, "lv");
+                    Dictionary<string, object> level = AsDict(levels[lv.ToString()]), top = AsDict(levels[levels.Count.ToString()]);
+                    Dictionary<string, object> next = lv < levels.Count ? AsDict(levels[(lv + 1).ToString()]) : top;
+                    info = new List<object> { 1, CityCopper(city, row), lv, lv >= levels.Count ? 1 : 0, level["capacity"], level["speed"],
+                        RecordNum(level, "up_tongqian"), RecordNum(level, "up_yuanbao"), next["speed"], next["capacity"], top["speed"], top["capacity"] };
+                }
+                else info = new List<object> { 0, row["open_tongqian"], row["open_yuanbao"] };
+                info.AddRange(new[] { row["name"], row["x"], row["y"], row["img"] });
+                cities[kv.Key] = info;
+            }
+            Save(player);
+            return new Reply { Body = new Dictionary<string, object> { { "fief_cities", cities }, { "pvp_search_expend", AsDict(AsDict(ReadData("fief.json"))["raid"])["tongqian_expend"] } } };
+        }
+
+        // 2,293 and 2,294: city fief_id opened or upgraded for its copper (is_tongqian 1) or gold,
+        // which the client takes off itself (tongqian_expend, yuanbao_expend). code 0 done, 1000
+        // too little copper, 2000 too little gold, 3000 already open (opening) or not open
+        // (upgrading), 4000 at its top level.
+        [Command("2,293")]
+        Reply OpenFiefCity(Dictionary<string, object> req)
+        {
+            return ChangeFiefCity(req, true);
+        }
+
+        [Command("2,294")]
+        Reply UpFiefCity(Dictionary<string, object> req)
+        {
+            return ChangeFiefCity(req, false);
+        }
+
+        Reply ChangeFiefCity(Dictionary<string, object> req, bool opening)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            Dictionary<string, object> data = AsDict(ReadData("fief_cities.json"));
+            Dictionary<string, object> open = FiefCities(player, data);
+            string id = req["fief_id"].ToString();
+            bool byCopper = req["is_tongqian"].ToString() == "1";
+            Dictionary<string, object> row = AsDict(data[id]);
+            Dictionary<string, object> body = new Dictionary<string, object> { { "code", 0 }, { "tongqian_expend", 0 }, { "yuanbao_expend", 0 } };
+            Dictionary<string, object> city = open.TryGetValue(id, out object c) ? AsDict(c) : null;
+            Dictionary<string, object> price = row;
+            string prefix = "open_";
+            if (opening && city != null || !opening && city == null) body["code"] = 3000;
+            else if (!opening)
+            {
+                price = AsDict(AsDict(row["levels"])[city["lv"].ToString()]);
+                prefix = "up_";
+                if (!price.ContainsKey("up_tongqian")) body["code"] = 4000;
+            }
+            if (Convert.ToInt32(body["code"]) != 0) return new Reply { Body = body };
+            long cost = RecordNum(price, prefix + (byCopper ? "tongqian" : "yuanbao"));
+            if (!PayCost(player, (byCopper ? "1" : "3") + ",0," + cost))
+            {
+                body["code"] = byCopper ? 1000 : 2000;
+                return new Reply { Body = body };
+            }
+            if (opening) open[id] = new Dictionary<string, object> { { "lv", 1L }, { "time", UnixNow() } };
+            else
+            {
+                // What the city made so far is kept by moving its time on to the new speed.
+                long made = CityCopper(city, row);
+                city["lv"] = RecordNum(city, "lv") + 1;
+                long speed = RecordNum(AsDict(AsDict(row["levels"])[city["lv"].ToString()]), "speed");
+                city["time"] = UnixNow() - made * 3600 / speed;
+            }
+            Save(player);
+            body[byCopper ? "tongqian_expend" : "yuanbao_expend"] = cost;
+            return new Reply { Body = body };
+        }
+
+        // 2,295: the copper city fief_id has made, collected.
+        [Command("2,295")]
+        Reply FiefCityBonus(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            Dictionary<string, object> data = AsDict(ReadData("fief_cities.json"));
+            string id = req["fief_id"].ToString();
+            if (!FiefCities(player, data).TryGetValue(id, out object c)) return new Reply { Body = new Dictionary<string, object> { { "s_awards", "" } } };
+            long copper = CityCopper(AsDict(c), AsDict(data[id]));
+            AsDict(c)["time"] = UnixNow();
+            string awards = "new#1,0," + copper;
+            if (copper > 0) Give(player, awards);
+            Save(player);
+            return new Reply { Body = new Dictionary<string, object> { { "s_awards", copper > 0 ? "[\"" + awards + "\"]" : "" } } };
+        }
     }
 }

@@ -106,9 +106,18 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             Component c = Find(type);
-            if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
+            if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !HeldAbove(type))
                 c = AddComponent(type);
             return c;
+        }
+        // A kind of script that an object above holds, asked of a placeholder, is the code looking
+        // for its own kind above it (a controller's manager): the placeholder does not get one.
+        bool HeldAbove(Type type)
+        {
+            if (!typeof(MonoBehaviour).IsAssignableFrom(type) || type.Namespace == "UnityEngine") return false;
+            for (Transform t = transformComponent.parent; t != null; t = t.parent)
+                if (t.gameObject.Find(type) is Component above && above.GetType() != type) return true;
+            return false;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(string type)
