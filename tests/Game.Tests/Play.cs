@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -47,6 +48,17 @@ public sealed class Play : IDisposable
     /// <summary>Logs in by account, picks server 1 from the list, creates the role and waits for home.</summary>
     public void LogInAndCreateRole(string account, string password, string nickName)
     {
+        LogIn(account, password);
+        // No role yet: the log-in screens give way to the role creation.
+        Assert.True(Frames(() => !Manager.logonQuickCtrl.gameObject.activeSelf));
+        Manager.roleCreateCtrl.txtNickname.text = nickName;
+        Manager.roleCreateCtrl.OnClickOk();
+        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>() != null));
+    }
+
+    /// <summary>Logs in by account, picks server 1 from the list and logs in to it.</summary>
+    public void LogIn(string account, string password)
+    {
         Manager.HideAll();
         Manager.logonAccountCtrl.Show();
         Manager.logonAccountCtrl.username.text = account;
@@ -61,28 +73,34 @@ public sealed class Play : IDisposable
         Assert.Equal("1:Local", Manager.logonQuickCtrl.lbServer.text);
 
         Manager.logonQuickCtrl.SendMessage("OnClickLoginQuick", Manager.logonQuickCtrl.gameObject);
-        // No role yet: the log-in screens give way to the role creation.
-        Assert.True(Frames(() => !Manager.logonQuickCtrl.gameObject.activeSelf));
-        Manager.roleCreateCtrl.txtNickname.text = nickName;
-        Manager.roleCreateCtrl.OnClickOk();
-        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>() != null));
     }
 
-    /// <summary>A new player on the home screen.</summary>
+    /// <summary>
+    /// A player on the home screen with the new-player guide behind him: the test's own setup
+    /// stores the record of a role made in an earlier session whose guided first battle gave him
+    /// experience (the guide is for a level 1 player without any), and he logs in to it.
+    /// </summary>
     public static Play AtHome()
     {
         Play play = new Play();
         string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
         play.Register(account, "secret1");
-        play.LogInAndCreateRole(account, "secret1", "Hero" + account.Substring(1, 6));
+        long uid = RoleData.Own().UserID;
+        Dictionary<string, object> player = (Dictionary<string, object>)GameServer.JsonText.Read(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "server", "player_new.json")));
+        player["player_id"] = uid;
+        player["nick_name"] = "Hero" + account.Substring(1, 6);
+        player["exp"] = 10L;
+        play.server.Store.SavePlayer(uid, player);
+        play.LogIn(account, "secret1");
+        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>() != null));
         return play;
     }
 
     /// <summary>The test's own setup of the player's stored record; the client reloads it (2,220).</summary>
-    public void ChangePlayer(Action<System.Collections.Generic.Dictionary<string, object>> change)
+    public void ChangePlayer(Action<Dictionary<string, object>> change)
     {
         long uid = RoleData.Own().UserID;
-        System.Collections.Generic.Dictionary<string, object> player = server.Store.GetPlayer(uid);
+        Dictionary<string, object> player = server.Store.GetPlayer(uid);
         change(player);
         server.Store.SavePlayer(uid, player);
         bool done = false;
