@@ -51,7 +51,9 @@ public class ChaptersTests
                 && BaseController.autoLevel.GetComponent<LevelModelController>().tab.activeSelf));
             Assert.Equal(1002, BaseController.level.Id);
 
-            // Sweeping it costs its provisions and gives its hang-up exp and soul.
+            // Sweeping it costs its provisions and gives its hang-up exp and soul; the sweep
+            // opens at level 3 (t_lv_open.json 30).
+            play.ChangePlayer(p => p["lv"] = 3L);
             LevelModelController won = Array.Find(panel.GetComponentsInChildren<LevelModelController>(), l => l.Level.Id == 1001);
             UICamera.Notify(won.btnImageButton, "OnClick", null);
             CityInfoDialogCtrl info = null;

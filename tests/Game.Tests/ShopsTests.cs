@@ -17,6 +17,8 @@ public class ShopsTests
     {
         using (Play play = Play.AtHome())
         {
+            // The tavern opens at level 2 and the mystery shop at 3 (t_lv_open.json 7, 37).
+            play.ChangePlayer(p => p["lv"] = 3L);
             // The header's shortcut buy: 10000 copper for 10 gold.
             int copper = RoleData.Own().Tongqian, gold = RoleData.Own().YuanBao;
             HeadFrameBehaviour.GetInstance().SendMessage("BuyTongQian");

@@ -57,7 +57,9 @@ public class TasksTests
             Assert.True(Play.Frames(() => chat.labelMessages.text.Contains("[" + own.NickName + "][-]：hello all")));
             UICamera.Notify(chat.btnClose, "OnClick", null);
 
-            // Ranks: the level board lists the players the server keeps, the player among them.
+            // Ranks: the level board lists the players the server keeps, the player among them;
+            // ranks open at level 3 (t_lv_open.json 36).
+            play.ChangePlayer(p => p["lv"] = 3L);
             UICamera.Notify(Find<HomeScene>().btnRank, "OnClick", null);
             RankController rank = null;
             Assert.True(Play.Frames(() => (rank = Find<RankController>()) != null));
