@@ -194,8 +194,8 @@ public static class Program
 
     /// <summary>
     /// "drag a b": a finger pressed on a, moved up and then onto b, and lifted over b, a frame between
-    /// steps: NGUI's OnPress, OnDrag and OnDrop, FingerGestures' finger and drag events, and b as what
-    /// a ray from the finger hits.
+    /// steps: NGUI's OnPress, OnDrag and OnDrop, FingerGestures' finger and drag events, and a, then b,
+    /// as what a ray from the finger hits.
     /// </summary>
     static void Drag(string rest)
     {
@@ -215,9 +215,12 @@ public static class Program
             Vector2 end = ScreenPoint(to);
             Vector2 lifted = start + new Vector2(0f, Screen.height / 4f);
             Input.mousePosition = start;
+            // Pressed on a: a ray from the finger hits it (a card picked up in the battle's formation).
+            Physics.underFinger = from;
             FingerGestures.RaiseFingerDown(0, start);
             UICamera.Notify(from, "OnPress", true);
             RunFrame();
+            Physics.underFinger = null;
             FingerGestures.RaiseFingerDragBegin(0, start, start);
             MoveFinger(from, start, lifted);
             MoveFinger(from, lifted, end);

@@ -21,6 +21,8 @@ public sealed class Play : IDisposable
         // A fresh run: Init's first Start opens the loading screen.
         typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         ServerSettings.Apply();
+        // As the start does: a scene the game loads (a battle's map) is built.
+        EngineLoop.LoadScene = FirstScene.Load;
         server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), runDir);
         server.Start();
         FirstScene.Build();
