@@ -21,11 +21,11 @@ public sealed class Play : IDisposable
         // A fresh run: Init's first Start opens the loading screen.
         typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         ServerSettings.Apply();
-        // As the start does: a scene the game loads (a battle's map) is built.
-        EngineLoop.LoadScene = FirstScene.Load;
         server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), runDir);
         server.Start();
         FirstScene.Build();
+        // Application.LoadLevel builds the level asked for (a battle map), as the start does.
+        EngineLoop.LoadScene = FirstScene.Load;
         // The log-in screen is up when the logon server's announcement has come.
         Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>() != null));
     }
