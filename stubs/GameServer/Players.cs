@@ -1,6 +1,7 @@
 // Stand-in for the game server's players: a rename (2,230), another player's info (7,717) and a spar with a ranked player (4,493 and its result).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -43,40 +44,25 @@ namespace GameServer
         }
 
         // 7,717: the stored record of player "search_player_id" as the other-player parser reads
-        // it: his 13 role fields, the cards of his current group (full card strings, '#'-joined),
-        // the group ("id;deputies;tactics;5 pc ids,5 x,5 y;index;0;") and no equipment.
+        // it: his 13 role fields, his current group and its cards as other players are shown them
+        // (the arena's GroupString and OtherCards), no equipment.
         [Command("7,717")]
         Reply OtherPlayer(Dictionary<string, object> req)
         {
             Dictionary<string, object> other = Store.GetPlayer(Convert.ToInt64(req["search_player_id"]));
             if (other == null) return null;
-            string id = other["player_id"].ToString();
-            string role = string.Join(",", id, other["face_id"], other["nick_name"], other["vip"], other["lv"], other["fight_capacity"],
-                other["protected_time"], 0, string.Empty, string.Empty, 0, 0, 0);
-            List<object> row = null;
-            string num = string.Empty;
+            string role = string.Join(",", other["player_id"], other["face_id"], other["nick_name"].ToString().Replace(",", " "), other["vip"], other["lv"],
+                other["fight_capacity"], other["protected_time"], 0, string.Empty, string.Empty, 0, 0, 0);
+            KeyValuePair<string, List<object>> group = new KeyValuePair<string, List<object>>();
             foreach (KeyValuePair<string, object> g in (Dictionary<string, object>)other["groups"])
             {
-                List<object> cards = (List<object>)((Dictionary<string, object>)g.Value)["cards"];
-                if (row == null || Convert.ToInt64(cards[0]) == 1)
-                {
-                    row = cards;
-                    num = g.Key;
-                }
+                List<object> row = (List<object>)((Dictionary<string, object>)g.Value)["cards"];
+                if (Convert.ToInt64(row[0]) == 1) group = new KeyValuePair<string, List<object>>(g.Key, row);
             }
-            List<string> pcIds = new List<string>(), xs = new List<string>(), ys = new List<string>(), groupCards = new List<string>();
-            for (int i = 0; i < 5; i++)
-            {
-                string pcId = row[3 + i * 3].ToString();
-                pcIds.Add(pcId);
-                xs.Add(row[4 + i * 3].ToString());
-                ys.Add(row[5 + i * 3].ToString());
-                string card = ((List<object>)other["cards"]).Find(c => c.ToString().StartsWith(pcId + ","))?.ToString();
-                if (pcId != "0" && card != null) groupCards.Add(card);
-            }
-            string group = string.Join(";", id, row[1], row[2], string.Join(",", pcIds) + "," + string.Join(",", xs) + "," + string.Join(",", ys), num, 0, string.Empty);
-            return new Reply { Body = new Dictionary<string, object> { { "enemy_id", Convert.ToInt64(id) }, { "is_simple", 0 }, { "other_players", role },
-                { "other_cards", string.Join("#", groupCards) }, { "other_groups", group }, { "other_equipment", new Dictionary<string, object>() } } };
+            List<long> pcIds = group.Value == null ? new List<long>() : GroupPcIds(group.Value).Concat(DeputyPcIds(group.Value)).ToList();
+            return new Reply { Body = new Dictionary<string, object> { { "enemy_id", other["player_id"] }, { "is_simple", 0 }, { "other_players", role },
+                { "other_cards", string.Join("#", OtherCards(other, pcIds)) }, { "other_groups", group.Value == null ? string.Empty : GroupString(other, group) },
+                { "other_equipment", new Dictionary<string, object>() } } };
         }
 
         // 4,493 type 9: a spar with ranked player "enemy_player_id", counted in the player's
