@@ -71,9 +71,15 @@ namespace GameServer
         readonly Dictionary<string, object> _accounts;
         readonly Dictionary<string, object> _players;
 
+        /// <summary>
+        /// The run folder: state that isn't a player's is kept in JSON files of its own there.
+        /// </summary>
+        public readonly string Dir;
+
         public Store(string runDir)
         {
             Directory.CreateDirectory(runDir);
+            Dir = runDir;
             _accountsPath = Path.Combine(runDir, "accounts.json");
             _playersPath = Path.Combine(runDir, "players.json");
             _accounts = Load(_accountsPath);

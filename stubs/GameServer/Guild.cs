@@ -1,0 +1,733 @@
+// Stand-in for the game servers' guilds (ShiLi): the guilds kept in guilds.json in the run folder and
+// the guild's common requests (2,200,2400-2443) answered from them and data/server/guild.json.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace GameServer
+{
+    /// <summary>
+    /// guilds.json in the run folder: "next_id" and "guilds", guild id to the guild's record (id,
+    /// name, flag, notice, announcement, king, level, exp, populace, members: player id to the
+    /// member's record, applicants: player id to the time of the application, posts: post type to
+    /// player id, kicks: player id to the officers who voted to kick them, the day's sign-ins and
+    /// the populace by hour).
+    /// </summary>
+    public class GuildStore
+    {
+        readonly string _path;
+        readonly Dictionary<string, object> _data;
+
+        public GuildStore(string dir)
+        {
+            _path = Path.Combine(dir, "guilds.json");
+            _data = File.Exists(_path) ? (Dictionary<string, object>)JsonText.Read(File.ReadAllText(_path))
+                : new Dictionary<string, object> { { "next_id", 1001L }, { "guilds", new Dictionary<string, object>() } };
+        }
+
+        Dictionary<string, object> All
+        {
+            get { return (Dictionary<string, object>)_data["guilds"]; }
+        }
+
+        public Dictionary<string, object> Get(long id)
+        {
+            lock (this)
+            {
+                return All.TryGetValue(id.ToString(), out object g) ? (Dictionary<string, object>)g : null;
+            }
+        }
+
+        public List<Dictionary<string, object>> Guilds()
+        {
+            lock (this)
+            {
+                List<Dictionary<string, object>> guilds = new List<Dictionary<string, object>>();
+                foreach (object g in All.Values) guilds.Add((Dictionary<string, object>)g);
+                return guilds;
+            }
+        }
+
+        public long NextId()
+        {
+            lock (this)
+            {
+                long id = Convert.ToInt64(_data["next_id"]);
+                _data["next_id"] = id + 1;
+                return id;
+            }
+        }
+
+        public void Save(Dictionary<string, object> guild)
+        {
+            lock (this)
+            {
+                All[guild["id"].ToString()] = guild;
+                File.WriteAllText(_path, JsonText.Write(_data));
+            }
+        }
+
+        public void Remove(long id)
+        {
+            lock (this)
+            {
+                All.Remove(id.ToString());
+                File.WriteAllText(_path, JsonText.Write(_data));
+            }
+        }
+    }
+
+    public partial class Server
+    {
+        GuildStore _guilds;
+
+        public GuildStore Guilds
+        {
+            get
+            {
+                lock (this)
+                {
+                    if (_guilds == null) _guilds = new GuildStore(Store.Dir);
+                    return _guilds;
+                }
+            }
+        }
+
+        static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        static long Today()
+        {
+            return Now() / 86400;
+        }
+
+        // Weeks start on Monday (day 0 of the epoch was a Thursday).
+        static long Week()
+        {
+            return (Today() + 3) / 7;
+        }
+
+        static Reply Result(long code)
+        {
+            return new Reply { Body = new Dictionary<string, object> { { "result_out", code } } };
+        }
+
+        static Dictionary<string, object> Dic(Dictionary<string, object> d, string key)
+        {
+            return (Dictionary<string, object>)d[key];
+        }
+
+        static long Num(Dictionary<string, object> d, string key)
+        {
+            return d.TryGetValue(key, out object v) && v != null ? Convert.ToInt64(v) : 0;
+        }
+
+        Dictionary<string, object> GuildData()
+        {
+            return (Dictionary<string, object>)ReadData("guild.json");
+        }
+
+        // The player's guild, or null.
+        Dictionary<string, object> GuildOf(Dictionary<string, object> player)
+        {
+            long id = Num(player, "guild");
+            return id == 0 ? null : Guilds.Get(id);
+        }
+
+        static Dictionary<string, object> Member(Dictionary<string, object> guild, object playerId)
+        {
+            Dictionary<string, object> members = Dic(guild, "members");
+            return members.TryGetValue(playerId.ToString(), out object m) ? (Dictionary<string, object>)m : null;
+        }
+
+        // The player's post type in the guild, 0 for none.
+        static long PostOf(Dictionary<string, object> guild, object playerId)
+        {
+            foreach (KeyValuePair<string, object> kv in Dic(guild, "posts"))
+            {
+                if (kv.Value.ToString() == playerId.ToString()) return Convert.ToInt64(kv.Key);
+            }
+            return 0;
+        }
+
+        // 1 the king, 2 an officer (a post holder), 0 a member.
+        static long ManageGrade(Dictionary<string, object> guild, object playerId)
+        {
+            if (guild["king"].ToString() == playerId.ToString()) return 1;
+            return PostOf(guild, playerId) != 0 ? 2 : 0;
+        }
+
+        Dictionary<string, object> LevelRow(Dictionary<string, object> guild)
+        {
+            return Dic(Dic(GuildData(), "levels"), guild["level"].ToString());
+        }
+
+        // "guild id,guild level" (and the player's manage grade) that the client keeps with
+        // RoleData.ResetShiLiInfo.
+        static string Headdef(Dictionary<string, object> guild, object playerId, bool withGrade)
+        {
+            string s = guild["id"] + "," + guild["level"];
+            return withGrade ? s + "," + ManageGrade(guild, playerId) : s;
+        }
+
+        // The member's contribution counted today and yesterday, moved on when the day changes.
+        static void RollDay(Dictionary<string, object> member)
+        {
+            long today = Today(), day = Num(member, "gx_day");
+            if (day == today) return;
+            member["yesterday"] = day == today - 1 ? Num(member, "today") : 0L;
+            member["today"] = 0L;
+            member["gx_day"] = today;
+        }
+
+        // The rank (juewei) the member's total contribution reaches: its id and row.
+        KeyValuePair<string, Dictionary<string, object>> Juewei(Dictionary<string, object> member)
+        {
+            KeyValuePair<string, Dictionary<string, object>> best = default(KeyValuePair<string, Dictionary<string, object>>);
+            foreach (KeyValuePair<string, object> kv in Dic(GuildData(), "juewei"))
+            {
+                Dictionary<string, object> row = (Dictionary<string, object>)kv.Value;
+                if (Num(member, "contribution") >= Num(row, "gongxian") && (best.Value == null || Num(row, "gongxian") > Num(best.Value, "gongxian")))
+                {
+                    best = new KeyValuePair<string, Dictionary<string, object>>(kv.Key, row);
+                }
+            }
+            return best;
+        }
+
+        // The contribution the next rank needs (the top rank's own when there is none above).
+        long NextJueweiNeed(Dictionary<string, object> member)
+        {
+            long need = -1, top = 0;
+            foreach (object o in Dic(GuildData(), "juewei").Values)
+            {
+                long g = Num((Dictionary<string, object>)o, "gongxian");
+                top = Math.Max(top, g);
+                if (g > Num(member, "contribution") && (need < 0 || g < need)) need = g;
+            }
+            return need < 0 ? top : need;
+        }
+
+        // A rank award the member reaches and has not claimed.
+        bool HasJueweiAward(Dictionary<string, object> member)
+        {
+            List<object> got = member.TryGetValue("juewei_got", out object g) ? (List<object>)g : new List<object>();
+            foreach (KeyValuePair<string, object> kv in Dic(GuildData(), "juewei"))
+            {
+                if (Num(member, "contribution") >= Num((Dictionary<string, object>)kv.Value, "gongxian") && !got.Contains(kv.Key)) return true;
+            }
+            return false;
+        }
+
+        // Guilds by rank: level, then exp.
+        static int ByRank(Dictionary<string, object> a, Dictionary<string, object> b)
+        {
+            return Num(a, "level") != Num(b, "level") ? Num(b, "level").CompareTo(Num(a, "level")) : Num(b, "exp").CompareTo(Num(a, "exp"));
+        }
+
+        // The guild's place among all guilds.
+        long GuildRank(Dictionary<string, object> guild)
+        {
+            List<Dictionary<string, object>> all = Guilds.Guilds();
+            all.Sort(ByRank);
+            return all.FindIndex(g => g["id"].ToString() == guild["id"].ToString()) + 1;
+        }
+
+        // The player's resources of type 14 and up (AwardType: orders, merit, contribution,
+        // populace), kept as "type,id,num,..." in sparam field 12, which RoleData reads as its
+        // resource list.
+        static void AddResource(Dictionary<string, object> player, long type, long id, long num)
+        {
+            List<string> fields = new List<string>(player["sparam"].ToString().Split('#'));
+            string[] items = fields.Count > 12 && fields[12].Length > 0 ? fields[12].Split(',') : new string[0];
+            List<string> result = new List<string>();
+            bool found = false;
+            for (int i = 0; i + 2 < items.Length; i += 3)
+            {
+                long n = Convert.ToInt64(items[i + 2]);
+                if (items[i] == type.ToString() && items[i + 1] == id.ToString())
+                {
+                    n += num;
+                    found = true;
+                }
+                result.Add(items[i] + "," + items[i + 1] + "," + n);
+            }
+            if (!found) result.Add(type + "," + id + "," + num);
+            SetSparam(player, 12, string.Join(",", result));
+        }
+
+        static long Resource(Dictionary<string, object> player, long type, long id)
+        {
+            string[] fields = player["sparam"].ToString().Split('#');
+            string[] items = fields.Length > 12 && fields[12].Length > 0 ? fields[12].Split(',') : new string[0];
+            for (int i = 0; i + 2 < items.Length; i += 3)
+            {
+                if (items[i] == type.ToString() && items[i + 1] == id.ToString()) return Convert.ToInt64(items[i + 2]);
+            }
+            return 0;
+        }
+
+        // Gives "type,id,num,..." awards: the numbers, cards and debris through Give, the
+        // resources of type 14 and up through AddResource. The "new#..." award string.
+        string GiveAwards(Dictionary<string, object> player, string awards)
+        {
+            string[] items = awards.Split(',');
+            List<string> given = new List<string>();
+            for (int i = 0; i + 2 < items.Length; i += 3)
+            {
+                if (Convert.ToInt64(items[i]) >= 14) AddResource(player, Convert.ToInt64(items[i]), Convert.ToInt64(items[i + 1]), Convert.ToInt64(items[i + 2]));
+                else given.Add(items[i] + "," + items[i + 1] + "," + items[i + 2]);
+            }
+            if (given.Count > 0) Give(player, "new#" + string.Join(",", given));
+            return "new#" + awards;
+        }
+
+        // Whether the player can pay the "type,id,num" cost; paying takes it.
+        static bool CanPay(Dictionary<string, object> player, string cost)
+        {
+            string[] c = cost.Split(',');
+            long type = Convert.ToInt64(c[0]), num = Convert.ToInt64(c[2]);
+            if (type >= 14) return Resource(player, type, Convert.ToInt64(c[1])) >= num;
+            return NumberFields.TryGetValue(c[0], out string field) && Num(player, field) >= num;
+        }
+
+        static void Pay(Dictionary<string, object> player, string cost)
+        {
+            string[] c = cost.Split(',');
+            long type = Convert.ToInt64(c[0]), num = Convert.ToInt64(c[2]);
+            if (type >= 14) AddResource(player, type, Convert.ToInt64(c[1]), -num);
+            else player[NumberFields[c[0]]] = Num(player, NumberFields[c[0]]) - num;
+        }
+
+        // The guild fields of the player's sparam: 14 guild id, 15 guild level, 16 the red points
+        // (sign, sign award, donate, members, applicants, officers, history, treasury, defence),
+        // 17 the guild's name.
+        void SyncSparam(Dictionary<string, object> player)
+        {
+            Dictionary<string, object> guild = GuildOf(player);
+            if (guild == null)
+            {
+                SetSparam(player, 14, "0");
+                SetSparam(player, 15, "0");
+                SetSparam(player, 16, "0,0,0,0,0,0,0,0,0");
+                SetSparam(player, 17, string.Empty);
+                return;
+            }
+            Dictionary<string, object> member = Member(guild, player["player_id"]);
+            long grade = ManageGrade(guild, player["player_id"]);
+            string sign = Num(member, "sign_day") != Today() ? "1" : "0";
+            string donate = Num(member, "donate_day") != Today() ? "1" : "0";
+            string check = grade > 0 && Dic(guild, "applicants").Count > 0 ? "1" : "0";
+            string treasury = Num(member, "guoku_week") != Week() && Num(guild, "populace") > 0 ? "1" : "0";
+            SetSparam(player, 14, guild["id"].ToString());
+            SetSparam(player, 15, guild["level"].ToString());
+            SetSparam(player, 16, sign + ",0," + donate + ",0," + check + ",0,0," + treasury + ",0");
+            SetSparam(player, 17, guild["name"].ToString());
+        }
+
+        void SyncAndSave(long playerId)
+        {
+            Dictionary<string, object> player = Store.GetPlayer(playerId);
+            if (player == null) return;
+            SyncSparam(player);
+            Save(player);
+        }
+
+        // The player joins the guild: applications elsewhere are withdrawn.
+        void Join(Dictionary<string, object> guild, long playerId)
+        {
+            foreach (Dictionary<string, object> g in Guilds.Guilds())
+            {
+                if (Dic(g, "applicants").Remove(playerId.ToString()) && g != guild) Guilds.Save(g);
+            }
+            Dic(guild, "members")[playerId.ToString()] = new Dictionary<string, object>
+            {
+                { "contribution", 0L }, { "today", 0L }, { "yesterday", 0L }, { "gx_day", Today() }, { "populace", 0L }, { "joined", Now() },
+                { "juewei_got", new List<object>() },
+            };
+            Guilds.Save(guild);
+            Dictionary<string, object> player = Store.GetPlayer(playerId);
+            player["guild"] = guild["id"];
+            SyncSparam(player);
+            Save(player);
+        }
+
+        // The player leaves the guild (quits or is kicked); the last member's leaving ends it, and
+        // a king who leaves hands the guild to the member who contributed most.
+        void Leave(Dictionary<string, object> guild, long playerId)
+        {
+            string pid = playerId.ToString();
+            Dic(guild, "members").Remove(pid);
+            Dic(guild, "kicks").Remove(pid);
+            long post = PostOf(guild, pid);
+            if (post != 0) Dic(guild, "posts").Remove(post.ToString());
+            if (Dic(guild, "members").Count == 0) Guilds.Remove(Num(guild, "id"));
+            else
+            {
+                if (guild["king"].ToString() == pid)
+                {
+                    string heir = null;
+                    foreach (KeyValuePair<string, object> kv in Dic(guild, "members"))
+                    {
+                        if (heir == null || Num((Dictionary<string, object>)kv.Value, "contribution") > Num(Member(guild, heir), "contribution")) heir = kv.Key;
+                    }
+                    guild["king"] = Convert.ToInt64(heir);
+                    long heirPost = PostOf(guild, heir);
+                    if (heirPost != 0) Dic(guild, "posts").Remove(heirPost.ToString());
+                }
+                Guilds.Save(guild);
+            }
+            Dictionary<string, object> player = Store.GetPlayer(playerId);
+            player["guild"] = 0L;
+            SyncSparam(player);
+            Save(player);
+        }
+
+        // Exp for the guild: it levels up while the level's exp is reached (exp 0: the top level).
+        void AddGuildExp(Dictionary<string, object> guild, long exp)
+        {
+            guild["exp"] = Num(guild, "exp") + exp;
+            bool up = false;
+            Dictionary<string, object> levels = Dic(GuildData(), "levels");
+            while (true)
+            {
+                long need = Num(Dic(levels, guild["level"].ToString()), "exp");
+                if (need == 0 || Num(guild, "exp") < need || !levels.ContainsKey((Num(guild, "level") + 1).ToString())) break;
+                guild["exp"] = Num(guild, "exp") - need;
+                guild["level"] = Num(guild, "level") + 1;
+                up = true;
+            }
+            if (up)
+            {
+                foreach (string pid in new List<string>(Dic(guild, "members").Keys)) SyncAndSave(Convert.ToInt64(pid));
+            }
+        }
+
+        // The guild's populace, recorded by the hour for the treasury's charts.
+        static void AddPopulace(Dictionary<string, object> guild, long populace)
+        {
+            guild["populace"] = Num(guild, "populace") + populace;
+            Dic(guild, "history")[(Now() / 3600).ToString()] = guild["populace"];
+        }
+
+        // 2,200,2400: entering the guild: result_out 2 in a guild, else 1 with the costs of
+        // creating one ("Create": cost type to {"s_awards_yl": cost}).
+        [Command("2,200,2400")]
+        Reply GuildEnter(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                if (GuildOf(player) != null) return Result(2);
+                Dictionary<string, object> costs = new Dictionary<string, object>();
+                foreach (KeyValuePair<string, object> kv in Dic(GuildData(), "create"))
+                {
+                    costs[kv.Key] = new Dictionary<string, object> { { "s_awards_yl", kv.Value } };
+                }
+                return new Reply { Body = new Dictionary<string, object> { { "result_out", 1 }, { "Create", costs } } };
+            }
+        }
+
+        // The row of the join list: name, king, level, members, most members, flag, motto, created,
+        // king's name and vip, applied, fight, populace, king's level.
+        List<object> GuildRow(Dictionary<string, object> guild, object playerId)
+        {
+            Dictionary<string, object> king = Store.GetPlayer(Num(guild, "king"));
+            long fight = 0;
+            foreach (string pid in Dic(guild, "members").Keys)
+            {
+                Dictionary<string, object> p = Store.GetPlayer(Convert.ToInt64(pid));
+                if (p != null) fight += Num(p, "fight_capacity");
+            }
+            return new List<object>
+            {
+                guild["name"], guild["king"], guild["level"], (long)Dic(guild, "members").Count, Num(LevelRow(guild), "members"), guild["flag"],
+                guild["notice"], guild["create_time"], king["nick_name"], king["vip"], Dic(guild, "applicants").ContainsKey(playerId.ToString()) ? 1L : 0L,
+                fight, guild["populace"], king["lv"],
+            };
+        }
+
+        // 2,200,2401: the guilds to join, "1#<page>" a page of them by rank, "2#<text>" those whose
+        // name or id holds the text (no body when none do).
+        [Command("2,200,2401")]
+        Reply GuildList(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                string[] param = req["with_param"].ToString().Split(new[] { '#' }, 2);
+                List<Dictionary<string, object>> all = Guilds.Guilds();
+                all.Sort(ByRank);
+                int size = (int)Num(GuildData(), "page_size");
+                List<Dictionary<string, object>> shown = new List<Dictionary<string, object>>();
+                if (param[0] == "2")
+                {
+                    foreach (Dictionary<string, object> g in all)
+                    {
+                        if (g["name"].ToString().Contains(param[1]) || g["id"].ToString() == param[1]) shown.Add(g);
+                    }
+                    if (shown.Count == 0) return new Reply();
+                }
+                else
+                {
+                    int page = Math.Max(1, int.Parse(param[1]));
+                    for (int i = (page - 1) * size; i < all.Count && i < page * size; i++) shown.Add(all[i]);
+                }
+                Dictionary<string, object> unions = new Dictionary<string, object>();
+                foreach (Dictionary<string, object> g in shown) unions[g["id"].ToString()] = GuildRow(g, player["player_id"]);
+                return new Reply { Body = new Dictionary<string, object> { { "unions", unions }, { "GroupsPageMax", (long)Math.Max(1, (all.Count + size - 1) / size) } } };
+            }
+        }
+
+        // 2,200,2402: "cost type#name#flag#motto" creates a guild with the player as its king, paid
+        // in that cost; result_out 1001 already in a guild, 1002 the name is taken, 1004 the
+        // player cannot pay, 1005 no name.
+        [Command("2,200,2402")]
+        Reply GuildCreate(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                string[] param = req["with_param"].ToString().Split(new[] { '#' }, 4);
+                Dictionary<string, object> costs = Dic(GuildData(), "create");
+                if (GuildOf(player) != null) return Result(1001);
+                if (param.Length < 4 || param[1].Trim().Length == 0 || !costs.ContainsKey(param[0])) return Result(1005);
+                foreach (Dictionary<string, object> g in Guilds.Guilds())
+                {
+                    if (g["name"].ToString() == param[1]) return Result(1002);
+                }
+                string cost = costs[param[0]].ToString();
+                if (!CanPay(player, cost)) return Result(1004);
+                Pay(player, cost);
+                long id = Guilds.NextId();
+                Dictionary<string, object> guild = new Dictionary<string, object>
+                {
+                    { "id", id }, { "name", param[1] }, { "flag", param[2] }, { "notice", param[3] }, { "announcement", string.Empty },
+                    { "king", player["player_id"] }, { "level", 1L }, { "exp", 0L }, { "populace", 0L }, { "create_time", Now() },
+                    { "members", new Dictionary<string, object>() }, { "applicants", new Dictionary<string, object>() }, { "no_verify", 0L },
+                    { "posts", new Dictionary<string, object>() }, { "kicks", new Dictionary<string, object>() },
+                    { "sign_day", Today() }, { "sign_count", 0L }, { "history", new Dictionary<string, object>() },
+                };
+                Save(player);
+                Join(guild, Convert.ToInt64(player["player_id"]));
+                return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_subawards", cost } } };
+            }
+        }
+
+        // 2,200,2403: "<guild id>" applies to the guild, or withdraws the application (1000);
+        // a guild that takes members without a check takes the player in (1). 1001 no such guild,
+        // 1002 already in a guild, 1004 the guild is full.
+        [Command("2,200,2403")]
+        Reply GuildApply(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = Guilds.Get(Convert.ToInt64(req["with_param"]));
+                if (guild == null) return Result(1001);
+                if (GuildOf(player) != null) return Result(1002);
+                Dictionary<string, object> applicants = Dic(guild, "applicants");
+                string pid = player["player_id"].ToString();
+                if (applicants.Remove(pid))
+                {
+                    Guilds.Save(guild);
+                    return Result(1000);
+                }
+                if (Dic(guild, "members").Count >= Num(LevelRow(guild), "members")) return Result(1004);
+                if (Num(guild, "no_verify") == 1)
+                {
+                    Join(guild, Convert.ToInt64(pid));
+                    return Result(1);
+                }
+                applicants[pid] = Now();
+                Guilds.Save(guild);
+                foreach (string officer in Officers(guild)) SyncAndSave(Convert.ToInt64(officer));
+                return Result(0);
+            }
+        }
+
+        // The king's and the post holders' player ids.
+        static List<string> Officers(Dictionary<string, object> guild)
+        {
+            List<string> ids = new List<string> { guild["king"].ToString() };
+            foreach (object pid in Dic(guild, "posts").Values) ids.Add(pid.ToString());
+            return ids;
+        }
+
+        // 2,200,2404: the guild's hall: the guild, the player's contribution, merit, rank and post.
+        [Command("2,200,2404")]
+        Reply GuildHall(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                object pid = player["player_id"];
+                Dictionary<string, object> member = Member(guild, pid);
+                KeyValuePair<string, Dictionary<string, object>> juewei = Juewei(member);
+                long post = PostOf(guild, pid), grade = ManageGrade(guild, pid);
+                Dictionary<string, object> posts = Dic(GuildData(), "posts");
+                Dictionary<string, object> body = new Dictionary<string, object>
+                {
+                    { "result_out", 0 }, { "headdef", Headdef(guild, pid, false) }, { "uid", guild["id"] }, { "name", guild["name"] },
+                    { "groups_level", guild["level"] }, { "players_now", (long)Dic(guild, "members").Count }, { "players_max", Num(LevelRow(guild), "members") },
+                    { "flag_img", guild["flag"] }, { "notice", guild["notice"] }, { "create_time", guild["create_time"] },
+                    { "nick_name", Store.GetPlayer(Num(guild, "king"))["nick_name"] }, { "populace", guild["populace"] }, { "floder", GuildRank(guild) },
+                    { "exp", guild["exp"] }, { "exp_max", Num(LevelRow(guild), "exp") }, { "announcement", guild["announcement"] },
+                    { "contribution", Num(member, "contribution") }, { "exploit", Resource(player, 19, 0) }, { "juewei", juewei.Value["name"] },
+                    { "jueweiImg", juewei.Value["img"] }, { "juewei_type", Convert.ToInt64(juewei.Key) },
+                    { "guanzhi_desc", grade == 1 ? GuildData()["king"] : post != 0 ? Dic(posts, post.ToString())["name"] : string.Empty },
+                    { "guanzhi_right", grade }, { "guanzhi_id", post }, { "ourPopulace", Num(member, "populace") },
+                    { "conUp", NextJueweiNeed(member) }, { "hasbonus", HasJueweiAward(member) ? 1 : 0 },
+                };
+                return new Reply { Body = body };
+            }
+        }
+
+        // The member row of 2406, as ShiLiMemBerInfo takes it: rank id and name, post type, manage
+        // grade, post name, nick name, vip, level, face, total contribution, yesterday's and
+        // today's, voted to kick, being kicked.
+        List<object> MemberRow(Dictionary<string, object> guild, string pid, object viewer)
+        {
+            Dictionary<string, object> member = Member(guild, pid);
+            Dictionary<string, object> p = Store.GetPlayer(Convert.ToInt64(pid));
+            RollDay(member);
+            KeyValuePair<string, Dictionary<string, object>> juewei = Juewei(member);
+            long post = PostOf(guild, pid), grade = ManageGrade(guild, pid);
+            string postName = grade == 1 ? GuildData()["king"].ToString() : post != 0 ? Dic(Dic(GuildData(), "posts"), post.ToString())["name"].ToString() : string.Empty;
+            List<object> votes = Dic(guild, "kicks").TryGetValue(pid, out object v) ? (List<object>)v : null;
+            return new List<object>
+            {
+                Convert.ToInt64(juewei.Key), juewei.Value["name"], post, grade, postName, p["nick_name"], p["vip"], p["lv"], p["face_id"],
+                Num(member, "contribution"), Num(member, "yesterday"), Num(member, "today"),
+                votes != null && votes.Contains(Convert.ToInt64(viewer)) ? 1L : 0L, votes != null ? 1L : 0L,
+            };
+        }
+
+        // 2,200,2406: the guild's members, with the player's manage grade (PlayerRight) and whether
+        // every post is filled (managerhaveall).
+        [Command("2,200,2406")]
+        Reply GuildMembers(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                object pid = player["player_id"];
+                Dictionary<string, object> members = new Dictionary<string, object>();
+                foreach (string id in Dic(guild, "members").Keys) members[id] = MemberRow(guild, id, pid);
+                Guilds.Save(guild);
+                return new Reply
+                {
+                    Body = new Dictionary<string, object>
+                    {
+                        { "result_out", 0 }, { "headdef", Headdef(guild, pid, false) }, { "PlayerNumMax", Num(LevelRow(guild), "members") },
+                        { "PlayerNumNow", (long)Dic(guild, "members").Count }, { "PlayerRight", ManageGrade(guild, pid) },
+                        { "managerhaveall", Dic(guild, "posts").Count >= Dic(GuildData(), "posts").Count ? "1" : "0" }, { "members", members },
+                    }
+                };
+            }
+        }
+
+        // 2,200,2407: the player leaves the guild.
+        [Command("2,200,2407")]
+        Reply GuildQuit(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Leave(guild, Convert.ToInt64(player["player_id"]));
+                return Result(0);
+            }
+        }
+
+        // 2,200,2408: the applicants ("0"), and an officer's answer to them: "1,<player id>"
+        // takes the player in (1), "2,<player id>" turns them away (2), "3" turns all away (3).
+        // 1001 no guild, 1002 no such applicant, 1004 the guild is full, 1005 not an officer.
+        [Command("2,200,2408")]
+        Reply GuildApplicants(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                object pid = player["player_id"];
+                string[] param = req["with_param"].ToString().Split(',');
+                Dictionary<string, object> applicants = Dic(guild, "applicants");
+                long grade = ManageGrade(guild, pid);
+                if (param[0] == "0")
+                {
+                    Dictionary<string, object> list = new Dictionary<string, object>();
+                    foreach (KeyValuePair<string, object> kv in applicants)
+                    {
+                        Dictionary<string, object> p = Store.GetPlayer(Convert.ToInt64(kv.Key));
+                        list[kv.Key] = new List<object> { 0L, 0L, kv.Value, p["nick_name"], p["lv"], p["vip"], p["face_id"], p["fight_capacity"], 0L };
+                    }
+                    return new Reply
+                    {
+                        Body = new Dictionary<string, object>
+                        {
+                            { "result_out", 0 }, { "headdef", Headdef(guild, pid, true) }, { "PlayerRight", grade },
+                            { "NotVerify", Num(guild, "no_verify") }, { "apply_members", list.Count > 0 ? (object)list : string.Empty },
+                        }
+                    };
+                }
+                if (grade == 0) return Result(1005);
+                if (param[0] == "3")
+                {
+                    applicants.Clear();
+                    Guilds.Save(guild);
+                    foreach (string officer in Officers(guild)) SyncAndSave(Convert.ToInt64(officer));
+                    return Result(3);
+                }
+                if (param.Length < 2 || !applicants.ContainsKey(param[1])) return Result(1002);
+                if (param[0] == "1")
+                {
+                    if (Dic(guild, "members").Count >= Num(LevelRow(guild), "members")) return Result(1004);
+                    Join(guild, Convert.ToInt64(param[1]));
+                }
+                else
+                {
+                    applicants.Remove(param[1]);
+                    Guilds.Save(guild);
+                }
+                foreach (string officer in Officers(guild)) SyncAndSave(Convert.ToInt64(officer));
+                return Result(param[0] == "1" ? 1 : 2);
+            }
+        }
+
+        // 2,200,2418: "1" takes applicants in without a check from now on (1), "2" checks them
+        // again (2); 1002 not an officer.
+        [Command("2,200,2418")]
+        Reply GuildNoVerify(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                if (ManageGrade(guild, player["player_id"]) == 0) return Result(1002);
+                bool open = req["with_param"].ToString() == "1";
+                guild["no_verify"] = open ? 1L : 0L;
+                Guilds.Save(guild);
+                return Result(open ? 1 : 2);
+            }
+        }
+    }
+}
