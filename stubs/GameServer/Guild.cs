@@ -729,5 +729,234 @@ namespace GameServer
                 return Result(open ? 1 : 2);
             }
         }
+        // The guild's sign-in day (1-7, from the day it was made) and today's sign-ins.
+        long SignDay(Dictionary<string, object> guild)
+        {
+            if (Num(guild, "sign_day") != Today())
+            {
+                guild["sign_day"] = Today();
+                guild["sign_count"] = 0L;
+            }
+            return (Today() - Num(guild, "create_time") / 86400) % Dic(GuildData(), "sign").Count + 1;
+        }
+
+        // 2,200,2431: the guild's sign-in: today's day, whether the player signed and claimed
+        // today, today's sign-ins, and each day's sign-ins needed and award.
+        [Command("2,200,2431")]
+        Reply GuildSignData(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> member = Member(guild, player["player_id"]);
+                long day = SignDay(guild);
+                Guilds.Save(guild);
+                return new Reply
+                {
+                    Body = new Dictionary<string, object>
+                    {
+                        { "result_out", 0 }, { "DayIndex", day }, { "HasSign", Num(member, "sign_day") == Today() ? 1 : 0 },
+                        { "TodaySignCount", guild["sign_count"] }, { "GetBonus", Num(member, "sign_award_day") == Today() ? 1 : 0 },
+                        { "award", Dic(GuildData(), "sign") },
+                    }
+                };
+            }
+        }
+
+        // 2,200,2432: the player signs in for the guild, once a day (1002 signed already).
+        [Command("2,200,2432")]
+        Reply GuildSign(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> member = Member(guild, player["player_id"]);
+                SignDay(guild);
+                Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 1002 } };
+                if (Num(member, "sign_day") != Today())
+                {
+                    member["sign_day"] = Today();
+                    guild["sign_count"] = Num(guild, "sign_count") + 1;
+                    body["result_out"] = 0;
+                    Guilds.Save(guild);
+                    SyncAndSave(Convert.ToInt64(player["player_id"]));
+                }
+                body["TodaySignCount"] = guild["sign_count"];
+                return new Reply { Body = body };
+            }
+        }
+
+        // 2,200,2433: today's sign-in award, once the guild's sign-ins reach the day's need (1002
+        // not yet) and once a day (1003 claimed).
+        [Command("2,200,2433")]
+        Reply GuildSignAward(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> member = Member(guild, player["player_id"]);
+                List<object> row = (List<object>)Dic(GuildData(), "sign")[SignDay(guild).ToString()];
+                if (Num(member, "sign_award_day") == Today()) return Result(1003);
+                if (Num(guild, "sign_count") < Convert.ToInt64(row[0])) return Result(1002);
+                member["sign_award_day"] = Today();
+                Guilds.Save(guild);
+                string awards = GiveAwards(player, row[1].ToString());
+                Save(player);
+                return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" } } };
+            }
+        }
+
+        // 2,200,2405: the donations ("0": each one's gain, cost, picture and name, the donations
+        // left today and the general's token exp), or a donation ("<id>"): its cost paid, its
+        // contribution, merit and populace gained, exp for the guild and for the token, a token
+        // when that exp is full. result_out 1 the player cannot pay, 1001 no donations left.
+        [Command("2,200,2405")]
+        Reply GuildDonate(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1002);
+                Dictionary<string, object> data = GuildData();
+                Dictionary<string, object> member = Member(guild, player["player_id"]);
+                if (Num(member, "donate_day") != Today())
+                {
+                    member["donate_day"] = Today();
+                    member["donate_count"] = 0L;
+                }
+                long left = Num(data, "donate_daily") - Num(member, "donate_count");
+                string id = req["with_param"].ToString();
+                Dictionary<string, object> donations = Dic(data, "donate");
+                if (id == "0")
+                {
+                    Dictionary<string, object> info = new Dictionary<string, object>();
+                    foreach (KeyValuePair<string, object> kv in donations)
+                    {
+                        Dictionary<string, object> row = (Dictionary<string, object>)kv.Value;
+                        info[kv.Key] = new Dictionary<string, object> { { "resource_gain_yl", row["gain"] }, { "s_awards_yl", row["cost"] }, { "img", row["img"] }, { "desc", row["desc"] } };
+                    }
+                    return new Reply
+                    {
+                        Body = new Dictionary<string, object>
+                        {
+                            { "con_info", info }, { "has_contributed", left }, { "sjlExp", Num(member, "sjl_exp") }, { "sjlExpMax", Num(data, "sjl_exp_max") },
+                        }
+                    };
+                }
+                Dictionary<string, object> donation = Dic(donations, id);
+                if (left <= 0) return Result(1001);
+                if (!CanPay(player, donation["cost"].ToString())) return Result(1);
+                Pay(player, donation["cost"].ToString());
+                member["donate_count"] = Num(member, "donate_count") + 1;
+                string[] gain = donation["gain"].ToString().Split(',');
+                RollDay(member);
+                for (int i = 0; i + 2 < gain.Length; i += 3)
+                {
+                    long n = Convert.ToInt64(gain[i + 2]);
+                    if (gain[i] == "20")
+                    {
+                        member["contribution"] = Num(member, "contribution") + n;
+                        member["today"] = Num(member, "today") + n;
+                    }
+                    else if (gain[i] == "21")
+                    {
+                        member["populace"] = Num(member, "populace") + n;
+                        AddPopulace(guild, n);
+                    }
+                }
+                string awards = GiveAwards(player, donation["gain"].ToString());
+                Dictionary<string, object> body = new Dictionary<string, object>
+                {
+                    { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" }, { "s_subawards", donation["cost"] }, { "sjlExp", Num(donation, "sjl_exp") },
+                };
+                member["sjl_exp"] = Num(member, "sjl_exp") + Num(donation, "sjl_exp");
+                if (Num(member, "sjl_exp") >= Num(data, "sjl_exp_max"))
+                {
+                    member["sjl_exp"] = Num(member, "sjl_exp") - Num(data, "sjl_exp_max");
+                    body["sjlAward"] = "[\"" + GiveAwards(player, data["sjl_award"].ToString()) + "\"]";
+                }
+                AddGuildExp(guild, Num(donation, "exp"));
+                Guilds.Save(guild);
+                SyncSparam(player);
+                Save(player);
+                KeyValuePair<string, Dictionary<string, object>> juewei = Juewei(member);
+                body["juewei"] = juewei.Value["name"];
+                body["juewei_id"] = Convert.ToInt64(juewei.Key);
+                body["jueweiImg"] = juewei.Value["img"];
+                body["ourPopulace"] = member["populace"];
+                body["conUp"] = NextJueweiNeed(member);
+                body["has_contributed"] = Num(data, "donate_daily") - Num(member, "donate_count");
+                body["exp"] = guild["exp"];
+                body["expmax"] = Num(LevelRow(guild), "exp");
+                body["groups_level"] = guild["level"];
+                return new Reply { Body = body };
+            }
+        }
+
+        // 2,200,2441: the rank awards: each rank's name, contribution, award and whether the
+        // player claimed it, with the player's contribution and rank.
+        [Command("2,200,2441")]
+        Reply GuildRankAwards(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> member = Member(guild, player["player_id"]);
+                List<object> got = (List<object>)member["juewei_got"];
+                Dictionary<string, object> libao = new Dictionary<string, object>();
+                foreach (KeyValuePair<string, object> kv in Dic(GuildData(), "juewei"))
+                {
+                    Dictionary<string, object> row = (Dictionary<string, object>)kv.Value;
+                    libao[kv.Key] = new List<object> { row["name"], row["gongxian"], Convert.ToInt64(kv.Key), row["img"], row["awards"], got.Contains(kv.Key) ? 1L : 0L, row["img"] };
+                }
+                return new Reply
+                {
+                    Body = new Dictionary<string, object>
+                    {
+                        { "result_out", 0 }, { "desc_now", Juewei(member).Value["name"] }, { "PlayerGongxian", Num(member, "contribution") },
+                        { "expUp", NextJueweiNeed(member) }, { "libao", libao },
+                    }
+                };
+            }
+        }
+
+        // 2,200,2442: "<rank id>" claims the rank's award once (1002 claimed) when the player's
+        // contribution reaches it (1003 not yet).
+        [Command("2,200,2442")]
+        Reply GuildRankAward(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> member = Member(guild, player["player_id"]);
+                string id = req["with_param"].ToString();
+                Dictionary<string, object> row = Dic(Dic(GuildData(), "juewei"), id);
+                List<object> got = (List<object>)member["juewei_got"];
+                if (got.Contains(id)) return Result(1002);
+                if (Num(member, "contribution") < Num(row, "gongxian")) return Result(1003);
+                got.Add(id);
+                Guilds.Save(guild);
+                string awards = GiveAwards(player, row["awards"].ToString());
+                Save(player);
+                return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" } } };
+            }
+        }
     }
 }
