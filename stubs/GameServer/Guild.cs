@@ -958,5 +958,188 @@ namespace GameServer
                 return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" } } };
             }
         }
+        // The member's shop for today: the goods' places in data/server/guild.json's list, those
+        // bought and the refreshes used; a new day starts from the list's first goods.
+        Dictionary<string, object> MemberShop(Dictionary<string, object> member, Dictionary<string, object> shop)
+        {
+            if (!member.TryGetValue("shop", out object o) || Num((Dictionary<string, object>)o, "day") != Today())
+            {
+                List<object> goods = new List<object>();
+                for (long i = 0; i < Num(shop, "slots"); i++) goods.Add(i);
+                member["shop"] = o = new Dictionary<string, object> { { "day", Today() }, { "goods", goods }, { "bought", new List<object>() }, { "refreshed", 0L } };
+            }
+            return (Dictionary<string, object>)o;
+        }
+
+        // The shop as ShiLiShopCtrl reads it: the player's merit, the refresh cost and those left,
+        // the time of the next day's goods, and each place's goods, cost and whether bought.
+        Dictionary<string, object> ShopBody(Dictionary<string, object> player, Dictionary<string, object> shop, Dictionary<string, object> mine)
+        {
+            List<object> list = (List<object>)shop["goods"];
+            Dictionary<string, object> places = new Dictionary<string, object>();
+            List<object> goods = (List<object>)mine["goods"], bought = (List<object>)mine["bought"];
+            for (int i = 0; i < goods.Count; i++)
+            {
+                Dictionary<string, object> row = (Dictionary<string, object>)list[(int)Convert.ToInt64(goods[i])];
+                places[(i + 1).ToString()] = new Dictionary<string, object> { { "s_awards_yl", row["award"] }, { "cost_yl", row["cost"] }, { "has_buy", bought.Contains((long)(i + 1)) ? 1 : 0 } };
+            }
+            return new Dictionary<string, object>
+            {
+                { "result_out", 0 }, { "PlayerGongxun", Resource(player, 19, 0) }, { "ref_cost", shop["refresh_cost"] },
+                { "ref_count_remain", Num(shop, "refresh_count") - Num(mine, "refreshed") }, { "shop_name", shop["name"] },
+                { "update_time", (Today() + 1) * 86400 }, { "shop", places },
+            };
+        }
+
+        // 2,200,2413: the guild shop.
+        [Command("2,200,2413")]
+        Reply GuildShop(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> shop = Dic(GuildData(), "shop");
+                Dictionary<string, object> mine = MemberShop(Member(guild, player["player_id"]), shop);
+                Guilds.Save(guild);
+                return new Reply { Body = ShopBody(player, shop, mine) };
+            }
+        }
+
+        // 2,200,2414: new goods for the refresh cost; result_out 1 the player cannot pay, 1002 no
+        // refreshes left today.
+        [Command("2,200,2414")]
+        Reply GuildShopRefresh(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> shop = Dic(GuildData(), "shop");
+                Dictionary<string, object> mine = MemberShop(Member(guild, player["player_id"]), shop);
+                string cost = shop["refresh_cost"].ToString();
+                if (Num(mine, "refreshed") >= Num(shop, "refresh_count")) return Result(1002);
+                if (!CanPay(player, cost)) return Result(1);
+                Pay(player, cost);
+                List<object> all = (List<object>)shop["goods"];
+                List<long> places = new List<long>();
+                for (long i = 0; i < all.Count; i++) places.Add(i);
+                List<object> goods = new List<object>();
+                while (goods.Count < Num(shop, "slots") && places.Count > 0)
+                {
+                    int pick = Random.Shared.Next(places.Count);
+                    goods.Add(places[pick]);
+                    places.RemoveAt(pick);
+                }
+                mine["goods"] = goods;
+                mine["bought"] = new List<object>();
+                mine["refreshed"] = Num(mine, "refreshed") + 1;
+                Guilds.Save(guild);
+                Save(player);
+                Dictionary<string, object> body = ShopBody(player, shop, mine);
+                body["s_subawards"] = cost;
+                return new Reply { Body = body };
+            }
+        }
+
+        // 2,200,2415: "<place>" trades the goods there for their merit, once; result_out 1 too
+        // little merit, 1002 bought already.
+        [Command("2,200,2415")]
+        Reply GuildShopTrade(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> shop = Dic(GuildData(), "shop");
+                Dictionary<string, object> mine = MemberShop(Member(guild, player["player_id"]), shop);
+                int place = int.Parse(req["with_param"].ToString());
+                List<object> goods = (List<object>)mine["goods"], bought = (List<object>)mine["bought"];
+                if (place < 1 || place > goods.Count || bought.Contains((long)place)) return Result(1002);
+                Dictionary<string, object> row = (Dictionary<string, object>)((List<object>)shop["goods"])[(int)Convert.ToInt64(goods[place - 1])];
+                if (!CanPay(player, row["cost"].ToString())) return Result(1);
+                Pay(player, row["cost"].ToString());
+                bought.Add((long)place);
+                Guilds.Save(guild);
+                string awards = GiveAwards(player, row["award"].ToString());
+                Save(player);
+                return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" }, { "s_subawards", row["cost"] } } };
+            }
+        }
+
+        // The treasury's award for the guild's populace: data/server/guild.json's "treasury"
+        // ("type,id,num" a head of populace) times the populace.
+        string TreasuryAward(Dictionary<string, object> guild)
+        {
+            string[] rate = GuildData()["treasury"].ToString().Split(',');
+            return rate[0] + "," + rate[1] + "," + Convert.ToInt64(rate[2]) * Num(guild, "populace");
+        }
+
+        // 2,200,2417: the treasury: whether the player's share of this week waits to be claimed,
+        // the populace, the time to the next week, the populace by hour today and by day this week.
+        [Command("2,200,2417")]
+        Reply GuildTreasury(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> member = Member(guild, player["player_id"]);
+                Dictionary<string, object> history = Dic(guild, "history");
+                Dictionary<string, object> day = new Dictionary<string, object>(), week = new Dictionary<string, object>();
+                long hour = Now() / 3600, populace = 0;
+                List<long> hours = new List<long>();
+                foreach (string h in history.Keys) hours.Add(Convert.ToInt64(h));
+                hours.Sort();
+                // The populace at the end of each hour of today and of each day of this week.
+                for (long h = (Week() * 7 - 3) * 24; h <= hour; h++)
+                {
+                    if (history.TryGetValue(h.ToString(), out object p)) populace = Convert.ToInt64(p);
+                    if (h >= Today() * 24) day[(day.Count + 1).ToString()] = new List<object> { h % 24, populace };
+                    if (h % 24 == 23 || h == hour) week[(week.Count + 1).ToString()] = new List<object> { (long)week.Count + 1, populace };
+                }
+                string award = TreasuryAward(guild);
+                return new Reply
+                {
+                    Body = new Dictionary<string, object>
+                    {
+                        { "result_out", 0 }, { "GetGuoku", Num(member, "guoku_week") != Week() && Num(guild, "populace") > 0 ? 1 : 0 },
+                        { "PopulaceTotal", guild["populace"] }, { "next_gaintime", (Week() + 1) * 7 * 86400 - 3 * 86400 - Now() },
+                        { "day", day }, { "week", week }, { "ResourceLastWeek", award }, { "gain_yl", award }, { "thisweek_resource", award },
+                    }
+                };
+            }
+        }
+
+        // 2,200,2419: the player's share of the treasury, once a week (1002 claimed); 1003 the
+        // guild has no populace yet.
+        [Command("2,200,2419")]
+        Reply GuildTreasuryClaim(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> member = Member(guild, player["player_id"]);
+                if (Num(member, "guoku_week") == Week()) return Result(1002);
+                if (Num(guild, "populace") == 0) return Result(1003);
+                member["guoku_week"] = Week();
+                Guilds.Save(guild);
+                string awards = GiveAwards(player, TreasuryAward(guild));
+                SyncSparam(player);
+                Save(player);
+                return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" } } };
+            }
+        }
     }
 }
