@@ -1141,5 +1141,149 @@ namespace GameServer
                 return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" } } };
             }
         }
+        // 2,200,2412: the posts, each with its holder as ShiliNZ_ManageCtrl reads them (post
+        // grade and name, holder's id, rank id and name, post type, manage grade, post name,
+        // picture, nick name, level, vip, face, contribution), with the motto and the notice.
+        [Command("2,200,2412")]
+        Reply GuildPosts(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1001);
+                Dictionary<string, object> posts = Dic(guild, "posts");
+                Dictionary<string, object> guanzhi = new Dictionary<string, object>();
+                foreach (KeyValuePair<string, object> kv in Dic(GuildData(), "posts"))
+                {
+                    Dictionary<string, object> post = (Dictionary<string, object>)kv.Value;
+                    List<object> row = new List<object> { 2L, post["name"] };
+                    if (posts.TryGetValue(kv.Key, out object holder))
+                    {
+                        Dictionary<string, object> member = Member(guild, holder);
+                        Dictionary<string, object> p = Store.GetPlayer(Convert.ToInt64(holder));
+                        KeyValuePair<string, Dictionary<string, object>> juewei = Juewei(member);
+                        row.AddRange(new object[] { Convert.ToInt64(holder), Convert.ToInt64(juewei.Key), juewei.Value["name"], Convert.ToInt64(kv.Key), 2L, post["name"], post["img"],
+                            p["nick_name"], p["lv"], p["vip"], p["face_id"], Num(member, "contribution") });
+                    }
+                    else row.AddRange(new object[] { 0L, 0L, string.Empty, Convert.ToInt64(kv.Key), 0L, string.Empty, post["img"], string.Empty, 0L, 0L, 0L, 0L });
+                    guanzhi[kv.Key] = row;
+                }
+                return new Reply
+                {
+                    Body = new Dictionary<string, object>
+                    {
+                        { "result_out", 0 }, { "headdef", Headdef(guild, player["player_id"], true) }, { "notice", guild["notice"] },
+                        { "announcement", guild["announcement"] }, { "guanzhi", guanzhi },
+                    }
+                };
+            }
+        }
+
+        // 2,200,2411: the king gives a member a post, "1,<player id>,<post type>" (1), or takes it
+        // back, "2,<player id>,<post type>" (2); 1000 no such member or post, 1001 not the king,
+        // 1002 the post is held.
+        [Command("2,200,2411")]
+        Reply GuildAppoint(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(1000);
+                string[] param = req["with_param"].ToString().Split(',');
+                if (ManageGrade(guild, player["player_id"]) != 1) return Result(1001);
+                Dictionary<string, object> posts = Dic(guild, "posts");
+                if (param.Length < 3 || Member(guild, param[1]) == null || !Dic(GuildData(), "posts").ContainsKey(param[2])) return Result(1000);
+                if (param[0] == "1")
+                {
+                    if (posts.ContainsKey(param[2]) || ManageGrade(guild, param[1]) != 0) return Result(1002);
+                    posts[param[2]] = Convert.ToInt64(param[1]);
+                }
+                else
+                {
+                    if (!posts.TryGetValue(param[2], out object holder) || holder.ToString() != param[1]) return Result(1000);
+                    posts.Remove(param[2]);
+                }
+                Guilds.Save(guild);
+                SyncAndSave(Convert.ToInt64(param[1]));
+                return Result(param[0] == "1" ? 1 : 2);
+            }
+        }
+
+        // 2,200,2409: kicking a member out, "1,<player id>": the king does it (1); an officer,
+        // when every post is held, votes for it (0), and the member is out when the votes reach
+        // data/server/guild.json's "kick_votes" (1). "2,<player id>" turns the vote down (2).
+        // 3 no right, 4 oneself, 5 the king, 6 voted already.
+        [Command("2,200,2409")]
+        Reply GuildKick(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null) return Result(3);
+                string[] param = req["with_param"].ToString().Split(',');
+                object pid = player["player_id"];
+                long grade = ManageGrade(guild, pid);
+                bool full = Dic(guild, "posts").Count >= Dic(GuildData(), "posts").Count;
+                if (param.Length < 2 || Member(guild, param[1]) == null || grade == 0 || (grade == 2 && !full)) return Result(3);
+                if (param[1] == pid.ToString()) return Result(4);
+                if (ManageGrade(guild, param[1]) == 1) return Result(5);
+                if (grade == 2 && ManageGrade(guild, param[1]) != 0) return Result(3);
+                Dictionary<string, object> kicks = Dic(guild, "kicks");
+                if (param[0] == "2")
+                {
+                    kicks.Remove(param[1]);
+                    Guilds.Save(guild);
+                    return Result(2);
+                }
+                if (grade == 2)
+                {
+                    if (!kicks.TryGetValue(param[1], out object v)) kicks[param[1]] = v = new List<object>();
+                    List<object> votes = (List<object>)v;
+                    if (votes.Contains(Convert.ToInt64(pid))) return Result(6);
+                    votes.Add(Convert.ToInt64(pid));
+                    if (votes.Count < Num(GuildData(), "kick_votes"))
+                    {
+                        Guilds.Save(guild);
+                        return Result(0);
+                    }
+                }
+                Leave(guild, Convert.ToInt64(param[1]));
+                return Result(1);
+            }
+        }
+
+        // 2,200,2410: the king or an officer changes the guild's motto (1001 no right).
+        [Command("2,200,2410")]
+        Reply GuildMotto(Dictionary<string, object> req)
+        {
+            return GuildText(req, "notice");
+        }
+
+        // 2,200,2443: the king or an officer changes the guild's notice (1001 no right).
+        [Command("2,200,2443")]
+        Reply GuildNotice(Dictionary<string, object> req)
+        {
+            return GuildText(req, "announcement");
+        }
+
+        Reply GuildText(Dictionary<string, object> req, string key)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            lock (Guilds)
+            {
+                Dictionary<string, object> guild = GuildOf(player);
+                if (guild == null || ManageGrade(guild, player["player_id"]) == 0) return Result(1001);
+                guild[key] = req["with_param"].ToString();
+                Guilds.Save(guild);
+                return Result(0);
+            }
+        }
     }
 }
