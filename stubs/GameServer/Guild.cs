@@ -323,7 +323,8 @@ namespace GameServer
             string treasury = Num(member, "guoku_week") != Week() && Num(guild, "populace") > 0 ? "1" : "0";
             SetSparam(player, 14, guild["id"].ToString());
             SetSparam(player, 15, guild["level"].ToString());
-            SetSparam(player, 16, sign + ",0," + donate + ",0," + check + ",0,0," + treasury + ",0");
+            string history = Num(member, "attacked") != 0 ? "1" : "0";
+            SetSparam(player, 16, sign + ",0," + donate + ",0," + check + ",0," + history + "," + treasury + ",0");
             SetSparam(player, 17, guild["name"].ToString());
         }
 

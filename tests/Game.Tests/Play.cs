@@ -13,6 +13,7 @@ public sealed class Play : IDisposable
 {
     readonly string runDir = Path.Combine(Path.GetTempPath(), "gs-" + Guid.NewGuid().ToString("N"));
     readonly GameServer.Server server;
+    string account;
 
     public Play()
     {
@@ -47,6 +48,17 @@ public sealed class Play : IDisposable
     /// <summary>Logs in by account, picks server 1 from the list, creates the role and waits for home.</summary>
     public void LogInAndCreateRole(string account, string password, string nickName)
     {
+        LogIn(account, password);
+        // No role yet: the log-in screens give way to the role creation.
+        Assert.True(Frames(() => !Manager.logonQuickCtrl.gameObject.activeSelf));
+        Manager.roleCreateCtrl.txtNickname.text = nickName;
+        Manager.roleCreateCtrl.OnClickOk();
+        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>() != null));
+    }
+
+    // Logs in by account and enters server 1 from the list.
+    void LogIn(string account, string password)
+    {
         Manager.HideAll();
         Manager.logonAccountCtrl.Show();
         Manager.logonAccountCtrl.username.text = account;
@@ -61,10 +73,20 @@ public sealed class Play : IDisposable
         Assert.Equal("1:Local", Manager.logonQuickCtrl.lbServer.text);
 
         Manager.logonQuickCtrl.SendMessage("OnClickLoginQuick", Manager.logonQuickCtrl.gameObject);
-        // No role yet: the log-in screens give way to the role creation.
-        Assert.True(Frames(() => !Manager.logonQuickCtrl.gameObject.activeSelf));
-        Manager.roleCreateCtrl.txtNickname.text = nickName;
-        Manager.roleCreateCtrl.OnClickOk();
+    }
+
+    /// <summary>
+    /// The player logs out and starts the game again, the servers' stand-in still running, and logs
+    /// in to the home screen with the role made by AtHome.
+    /// </summary>
+    public void NextSession()
+    {
+        SceneManager.GetInstance().ClearClient();
+        EngineLoop.Reset();
+        typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        FirstScene.Build();
+        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>() != null));
+        LogIn(account, "secret1");
         Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>() != null));
     }
 
@@ -72,9 +94,9 @@ public sealed class Play : IDisposable
     public static Play AtHome()
     {
         Play play = new Play();
-        string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
-        play.Register(account, "secret1");
-        play.LogInAndCreateRole(account, "secret1", "Hero" + account.Substring(1, 6));
+        play.account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
+        play.Register(play.account, "secret1");
+        play.LogInAndCreateRole(play.account, "secret1", "Hero" + play.account.Substring(1, 6));
         return play;
     }
 
