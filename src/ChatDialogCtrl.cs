@@ -46,7 +46,9 @@ public class ChatDialogCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the channel oldest first, one line a message, and marks it read.
+    /// Shows the channel oldest first, one line a message, and marks it read. In the guild channel
+    /// another member's request for support is a line of its own under the messages, which opens
+    /// the support screen for its sender.
     /// </summary>
     private void RefreshMessages()
     {
@@ -54,6 +56,7 @@ public class ChatDialogCtrl : MonoBehaviour
         HeadFrameBehaviour.hasNewMsgsDic[_type] = false;
         List<ChatMsgData> msgs = ChatSystem.GetInstance().GetMessages(_type);
         string text = string.Empty;
+        Common.ClearAllOldContents(labelMessages.transform, true);
         if (msgs != null)
         {
             foreach (ChatMsgData msg in msgs)
@@ -61,7 +64,11 @@ public class ChatDialogCtrl : MonoBehaviour
                 if (_type == ChatMessageType.ShiLiMessage)
                 {
                     ChatShiLiData d = msg.GetShiliData();
-                    if (d != null)
+                    if (d != null && d.isQYInfo)
+                    {
+                        ShowSupportRequest(d);
+                    }
+                    else if (d != null)
                     {
                         text += d.nickNameToChat + d.msg + "\n";
                     }
@@ -73,6 +80,22 @@ public class ChatDialogCtrl : MonoBehaviour
             }
         }
         labelMessages.text = text;
+    }
+
+    private void ShowSupportRequest(ChatShiLiData d)
+    {
+        GameObject line = new GameObject("support" + d.playerId);
+        line.transform.parent = labelMessages.transform;
+        line.transform.localPosition = Vector3.zero;
+        line.transform.localScale = Vector3.one;
+        line.AddComponent<UILabel>().text = d.nickNameToChat + d.msg;
+        line.AddComponent<BoxCollider>();
+        UIEventListener.Get(line).onClick = delegate(GameObject go)
+        {
+            OnClickClose(go);
+            ShiLiSupportFriendsCtrl.currPlayerInfo = d;
+            App.Forward(Scenes.ShiLiSupportFriends);
+        };
     }
 
     /// <summary>

@@ -93,9 +93,9 @@ public class ShiLiXiaDiCtrl : MonoBehaviour
         if (isChecked)
         {
             Common.ClearAllOldContents(itemContentAnchor, false);
-            // _netRst is filled only by the campaign tab's request, so the defence tab needs that
-            // reply to be loaded first.
-            int leftTime = int.Parse(_netRst["endtime"].ToString());
+            // _netRst is filled only by the campaign tab's request; opened first, the defence tab
+            // has no end time yet (the defence page asks for its protection itself).
+            int leftTime = _netRst != null ? int.Parse(_netRst["endtime"].ToString()) : 0;
             ShiliXD_BuFangCtrl.Show(this, itemContentAnchor, leftTime);
             RefreshRedpoints();
             // Hides the dot and clears the flag on the player side once the player opens the tab.
