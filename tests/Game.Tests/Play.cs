@@ -13,7 +13,6 @@ public sealed class Play : IDisposable
 {
     readonly string runDir = Path.Combine(Path.GetTempPath(), "gs-" + Guid.NewGuid().ToString("N"));
     readonly GameServer.Server server;
-    string account;
 
     public Play()
     {
@@ -65,7 +64,12 @@ public sealed class Play : IDisposable
         Manager.logonAccountCtrl.password.text = password;
         Manager.logonAccountCtrl.SendMessage("OnClickConfirm", Manager.logonAccountCtrl.gameObject);
         Assert.True(Frames(() => LogonBase.inst.HasVerifySuccess));
+        EnterServer1();
+    }
 
+    // Picks server 1 from the list on the quick log-in screen and logs in.
+    void EnterServer1()
+    {
         Manager.logonQuickCtrl.SendMessage("OnClickChangeServer", Manager.logonQuickCtrl.gameObject);
         ServerItemCtrl item = null;
         Assert.True(Frames(() => (item = Array.Find(ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<ServerItemCtrl>(), i => i.svr.id == 1)) != null));
@@ -76,8 +80,9 @@ public sealed class Play : IDisposable
     }
 
     /// <summary>
-    /// The player logs out and starts the game again, the servers' stand-in still running, and logs
-    /// in to the home screen with the role made by AtHome.
+    /// The player logs out and starts the game again, the servers' stand-in still running: the
+    /// game logs in with the account it keeps once the announcement is read, and the player enters
+    /// server 1 to the home screen.
     /// </summary>
     public void NextSession()
     {
@@ -85,8 +90,11 @@ public sealed class Play : IDisposable
         EngineLoop.Reset();
         typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         FirstScene.Build();
-        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>() != null));
-        LogIn(account, "secret1");
+        AnnouncementCtrl announcement = null;
+        Assert.True(Frames(() => (announcement = ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>()) != null));
+        announcement.SendMessage("OnClickConfirm");
+        Assert.True(Frames(() => LogonBase.inst.HasVerifySuccess));
+        EnterServer1();
         Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>() != null));
     }
 
@@ -94,9 +102,9 @@ public sealed class Play : IDisposable
     public static Play AtHome()
     {
         Play play = new Play();
-        play.account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
-        play.Register(play.account, "secret1");
-        play.LogInAndCreateRole(play.account, "secret1", "Hero" + play.account.Substring(1, 6));
+        string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
+        play.Register(account, "secret1");
+        play.LogInAndCreateRole(account, "secret1", "Hero" + account.Substring(1, 6));
         return play;
     }
 
