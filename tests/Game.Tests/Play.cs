@@ -22,6 +22,8 @@ public sealed class Play : IDisposable
         ServerSettings.Apply();
         server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), runDir);
         server.Start();
+        // Levels (the battle maps, the first scene again) load as the start loads them.
+        EngineLoop.LoadScene = FirstScene.Load;
         FirstScene.Build();
         // The log-in screen is up when the logon server's announcement has come.
         Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>() != null));
@@ -89,6 +91,7 @@ public sealed class Play : IDisposable
         SceneManager.GetInstance().ClearClient();
         EngineLoop.Reset();
         typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        EngineLoop.LoadScene = FirstScene.Load;
         FirstScene.Build();
         AnnouncementCtrl announcement = null;
         Assert.True(Frames(() => (announcement = ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>()) != null));
