@@ -1,5 +1,4 @@
-// Stand-in for the game servers' guilds (ShiLi): the guilds kept in guilds.json in the run folder and
-// the guild's common requests (2,200,2400-2443) answered from them and data/server/guild.json.
+// Stand-in for the game servers' guilds (ShiLi): the guilds (guilds.json in the run folder) and their requests.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -730,6 +729,7 @@ namespace GameServer
                 return Result(open ? 1 : 2);
             }
         }
+
         // The guild's sign-in day (1-7, from the day it was made) and today's sign-ins.
         long SignDay(Dictionary<string, object> guild)
         {
@@ -959,6 +959,7 @@ namespace GameServer
                 return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" } } };
             }
         }
+
         // The member's shop for today: the goods' places in data/server/guild.json's list, those
         // bought and the refreshes used; a new day starts from the list's first goods.
         Dictionary<string, object> MemberShop(Dictionary<string, object> member, Dictionary<string, object> shop)
@@ -1142,6 +1143,7 @@ namespace GameServer
                 return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" } } };
             }
         }
+
         // 2,200,2412: the posts, each with its holder as ShiliNZ_ManageCtrl reads them (post
         // grade and name, holder's id, rank id and name, post type, manage grade, post name,
         // picture, nick name, level, vip, face, contribution), with the motto and the notice.

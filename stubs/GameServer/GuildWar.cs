@@ -1,6 +1,4 @@
-// Stand-in for the game servers' guild war: each member's three guild card groups and their gates,
-// cards lent in support, the war's tokens and protection, matching an enemy guild, the fights
-// against one of its members and their results (2,200,2422-2445; 4,491 for the guild battle).
+// Stand-in for the game servers' guild war: guild card groups, support, tokens, matches, guild battles.
 using System;
 using System.Collections.Generic;
 
@@ -312,6 +310,7 @@ namespace GameServer
                 return new Reply { Body = body };
             }
         }
+
         // The guild's members' fight (their guild groups'), for the match.
         long GuildFight(Dictionary<string, object> guild)
         {
