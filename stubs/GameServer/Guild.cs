@@ -92,20 +92,20 @@ namespace GameServer
             }
         }
 
-        static long Now()
+        static long UnixNow()
         {
             return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
-        static long Today()
+        static long DayNow()
         {
-            return Now() / 86400;
+            return UnixNow() / 86400;
         }
 
         // Weeks start on Monday (day 0 of the epoch was a Thursday).
-        static long Week()
+        static long WeekNow()
         {
-            return (Today() + 3) / 7;
+            return (DayNow() + 3) / 7;
         }
 
         static Reply Result(long code)
@@ -174,7 +174,7 @@ namespace GameServer
         // The member's contribution counted today and yesterday, moved on when the day changes.
         static void RollDay(Dictionary<string, object> member)
         {
-            long today = Today(), day = Num(member, "gx_day");
+            long today = DayNow(), day = Num(member, "gx_day");
             if (day == today) return;
             member["yesterday"] = day == today - 1 ? Num(member, "today") : 0L;
             member["today"] = 0L;
@@ -234,33 +234,12 @@ namespace GameServer
             return all.FindIndex(g => g["id"].ToString() == guild["id"].ToString()) + 1;
         }
 
-        // The player's resources of type 14 and up (AwardType: orders, merit, contribution,
-        // populace), kept as "type,id,num,..." in sparam field 12, which RoleData reads as its
-        // resource list.
-        static void AddResource(Dictionary<string, object> player, long type, long id, long num)
-        {
-            List<string> fields = new List<string>(player["sparam"].ToString().Split('#'));
-            string[] items = fields.Count > 12 && fields[12].Length > 0 ? fields[12].Split(',') : new string[0];
-            List<string> result = new List<string>();
-            bool found = false;
-            for (int i = 0; i + 2 < items.Length; i += 3)
-            {
-                long n = Convert.ToInt64(items[i + 2]);
-                if (items[i] == type.ToString() && items[i + 1] == id.ToString())
-                {
-                    n += num;
-                    found = true;
-                }
-                result.Add(items[i] + "," + items[i + 1] + "," + n);
-            }
-            if (!found) result.Add(type + "," + id + "," + num);
-            SetSparam(player, 12, string.Join(",", result));
-        }
-
-        static long Resource(Dictionary<string, object> player, long type, long id)
+        // The player's resource of type 14 and up (merit, contribution, populace, orders), of the
+        // "type,id,num,..." triples in sparam that GiveResource keeps.
+        static long ResourceOf(Dictionary<string, object> player, long type, long id)
         {
             string[] fields = player["sparam"].ToString().Split('#');
-            string[] items = fields.Length > 12 && fields[12].Length > 0 ? fields[12].Split(',') : new string[0];
+            string[] items = fields.Length > SparamResources && fields[SparamResources].Length > 0 ? fields[SparamResources].Split(',') : new string[0];
             for (int i = 0; i + 2 < items.Length; i += 3)
             {
                 if (items[i] == type.ToString() && items[i + 1] == id.ToString()) return Convert.ToInt64(items[i + 2]);
@@ -268,35 +247,27 @@ namespace GameServer
             return 0;
         }
 
-        // Gives "type,id,num,..." awards: the numbers, cards and debris through Give, the
-        // resources of type 14 and up through AddResource. The "new#..." award string.
-        string GiveAwards(Dictionary<string, object> player, string awards)
+        // Gives "type,id,num,..." awards (Give); the "new#..." award string.
+        string GiveGuildAwards(Dictionary<string, object> player, string awards)
         {
-            string[] items = awards.Split(',');
-            List<string> given = new List<string>();
-            for (int i = 0; i + 2 < items.Length; i += 3)
-            {
-                if (Convert.ToInt64(items[i]) >= 14) AddResource(player, Convert.ToInt64(items[i]), Convert.ToInt64(items[i + 1]), Convert.ToInt64(items[i + 2]));
-                else given.Add(items[i] + "," + items[i + 1] + "," + items[i + 2]);
-            }
-            if (given.Count > 0) Give(player, "new#" + string.Join(",", given));
+            Give(player, "new#" + awards);
             return "new#" + awards;
         }
 
         // Whether the player can pay the "type,id,num" cost; paying takes it.
-        static bool CanPay(Dictionary<string, object> player, string cost)
+        static bool CanPayCost(Dictionary<string, object> player, string cost)
         {
             string[] c = cost.Split(',');
             long type = Convert.ToInt64(c[0]), num = Convert.ToInt64(c[2]);
-            if (type >= 14) return Resource(player, type, Convert.ToInt64(c[1])) >= num;
+            if (type >= 14) return ResourceOf(player, type, Convert.ToInt64(c[1])) >= num;
             return NumberFields.TryGetValue(c[0], out string field) && Num(player, field) >= num;
         }
 
-        static void Pay(Dictionary<string, object> player, string cost)
+        static void PayCost(Dictionary<string, object> player, string cost)
         {
             string[] c = cost.Split(',');
             long type = Convert.ToInt64(c[0]), num = Convert.ToInt64(c[2]);
-            if (type >= 14) AddResource(player, type, Convert.ToInt64(c[1]), -num);
+            if (type >= 14) GiveResource(player, c[0], c[1], -num);
             else player[NumberFields[c[0]]] = Num(player, NumberFields[c[0]]) - num;
         }
 
@@ -316,10 +287,10 @@ namespace GameServer
             }
             Dictionary<string, object> member = Member(guild, player["player_id"]);
             long grade = ManageGrade(guild, player["player_id"]);
-            string sign = Num(member, "sign_day") != Today() ? "1" : "0";
-            string donate = Num(member, "donate_day") != Today() ? "1" : "0";
+            string sign = Num(member, "sign_day") != DayNow() ? "1" : "0";
+            string donate = Num(member, "donate_day") != DayNow() ? "1" : "0";
             string check = grade > 0 && Dic(guild, "applicants").Count > 0 ? "1" : "0";
-            string treasury = Num(member, "guoku_week") != Week() && Num(guild, "populace") > 0 ? "1" : "0";
+            string treasury = Num(member, "guoku_week") != WeekNow() && Num(guild, "populace") > 0 ? "1" : "0";
             SetSparam(player, 14, guild["id"].ToString());
             SetSparam(player, 15, guild["level"].ToString());
             string history = Num(member, "attacked") != 0 ? "1" : "0";
@@ -344,7 +315,7 @@ namespace GameServer
             }
             Dic(guild, "members")[playerId.ToString()] = new Dictionary<string, object>
             {
-                { "contribution", 0L }, { "today", 0L }, { "yesterday", 0L }, { "gx_day", Today() }, { "populace", 0L }, { "joined", Now() },
+                { "contribution", 0L }, { "today", 0L }, { "yesterday", 0L }, { "gx_day", DayNow() }, { "populace", 0L }, { "joined", UnixNow() },
                 { "juewei_got", new List<object>() },
             };
             Guilds.Save(guild);
@@ -409,7 +380,7 @@ namespace GameServer
         static void AddPopulace(Dictionary<string, object> guild, long populace)
         {
             guild["populace"] = Num(guild, "populace") + populace;
-            Dic(guild, "history")[(Now() / 3600).ToString()] = guild["populace"];
+            Dic(guild, "history")[(UnixNow() / 3600).ToString()] = guild["populace"];
         }
 
         // 2,200,2400: entering the guild: result_out 2 in a guild, else 1 with the costs of
@@ -502,16 +473,16 @@ namespace GameServer
                     if (g["name"].ToString() == param[1]) return Result(1002);
                 }
                 string cost = costs[param[0]].ToString();
-                if (!CanPay(player, cost)) return Result(1004);
-                Pay(player, cost);
+                if (!CanPayCost(player, cost)) return Result(1004);
+                PayCost(player, cost);
                 long id = Guilds.NextId();
                 Dictionary<string, object> guild = new Dictionary<string, object>
                 {
                     { "id", id }, { "name", param[1] }, { "flag", param[2] }, { "notice", param[3] }, { "announcement", string.Empty },
-                    { "king", player["player_id"] }, { "level", 1L }, { "exp", 0L }, { "populace", 0L }, { "create_time", Now() },
+                    { "king", player["player_id"] }, { "level", 1L }, { "exp", 0L }, { "populace", 0L }, { "create_time", UnixNow() },
                     { "members", new Dictionary<string, object>() }, { "applicants", new Dictionary<string, object>() }, { "no_verify", 0L },
                     { "posts", new Dictionary<string, object>() }, { "kicks", new Dictionary<string, object>() },
-                    { "sign_day", Today() }, { "sign_count", 0L }, { "history", new Dictionary<string, object>() },
+                    { "sign_day", DayNow() }, { "sign_count", 0L }, { "history", new Dictionary<string, object>() },
                 };
                 Save(player);
                 Join(guild, Convert.ToInt64(player["player_id"]));
@@ -545,7 +516,7 @@ namespace GameServer
                     Join(guild, Convert.ToInt64(pid));
                     return Result(1);
                 }
-                applicants[pid] = Now();
+                applicants[pid] = UnixNow();
                 Guilds.Save(guild);
                 foreach (string officer in Officers(guild)) SyncAndSave(Convert.ToInt64(officer));
                 return Result(0);
@@ -582,7 +553,7 @@ namespace GameServer
                     { "flag_img", guild["flag"] }, { "notice", guild["notice"] }, { "create_time", guild["create_time"] },
                     { "nick_name", Store.GetPlayer(Num(guild, "king"))["nick_name"] }, { "populace", guild["populace"] }, { "floder", GuildRank(guild) },
                     { "exp", guild["exp"] }, { "exp_max", Num(LevelRow(guild), "exp") }, { "announcement", guild["announcement"] },
-                    { "contribution", Num(member, "contribution") }, { "exploit", Resource(player, 19, 0) }, { "juewei", juewei.Value["name"] },
+                    { "contribution", Num(member, "contribution") }, { "exploit", ResourceOf(player, 19, 0) }, { "juewei", juewei.Value["name"] },
                     { "jueweiImg", juewei.Value["img"] }, { "juewei_type", Convert.ToInt64(juewei.Key) },
                     { "guanzhi_desc", grade == 1 ? GuildData()["king"] : post != 0 ? Dic(posts, post.ToString())["name"] : string.Empty },
                     { "guanzhi_right", grade }, { "guanzhi_id", post }, { "ourPopulace", Num(member, "populace") },
@@ -733,12 +704,12 @@ namespace GameServer
         // The guild's sign-in day (1-7, from the day it was made) and today's sign-ins.
         long SignDay(Dictionary<string, object> guild)
         {
-            if (Num(guild, "sign_day") != Today())
+            if (Num(guild, "sign_day") != DayNow())
             {
-                guild["sign_day"] = Today();
+                guild["sign_day"] = DayNow();
                 guild["sign_count"] = 0L;
             }
-            return (Today() - Num(guild, "create_time") / 86400) % Dic(GuildData(), "sign").Count + 1;
+            return (DayNow() - Num(guild, "create_time") / 86400) % Dic(GuildData(), "sign").Count + 1;
         }
 
         // 2,200,2431: the guild's sign-in: today's day, whether the player signed and claimed
@@ -759,8 +730,8 @@ namespace GameServer
                 {
                     Body = new Dictionary<string, object>
                     {
-                        { "result_out", 0 }, { "DayIndex", day }, { "HasSign", Num(member, "sign_day") == Today() ? 1 : 0 },
-                        { "TodaySignCount", guild["sign_count"] }, { "GetBonus", Num(member, "sign_award_day") == Today() ? 1 : 0 },
+                        { "result_out", 0 }, { "DayIndex", day }, { "HasSign", Num(member, "sign_day") == DayNow() ? 1 : 0 },
+                        { "TodaySignCount", guild["sign_count"] }, { "GetBonus", Num(member, "sign_award_day") == DayNow() ? 1 : 0 },
                         { "award", Dic(GuildData(), "sign") },
                     }
                 };
@@ -780,9 +751,9 @@ namespace GameServer
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 SignDay(guild);
                 Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 1002 } };
-                if (Num(member, "sign_day") != Today())
+                if (Num(member, "sign_day") != DayNow())
                 {
-                    member["sign_day"] = Today();
+                    member["sign_day"] = DayNow();
                     guild["sign_count"] = Num(guild, "sign_count") + 1;
                     body["result_out"] = 0;
                     Guilds.Save(guild);
@@ -806,11 +777,11 @@ namespace GameServer
                 if (guild == null) return Result(1001);
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 List<object> row = (List<object>)Dic(GuildData(), "sign")[SignDay(guild).ToString()];
-                if (Num(member, "sign_award_day") == Today()) return Result(1003);
+                if (Num(member, "sign_award_day") == DayNow()) return Result(1003);
                 if (Num(guild, "sign_count") < Convert.ToInt64(row[0])) return Result(1002);
-                member["sign_award_day"] = Today();
+                member["sign_award_day"] = DayNow();
                 Guilds.Save(guild);
-                string awards = GiveAwards(player, row[1].ToString());
+                string awards = GiveGuildAwards(player, row[1].ToString());
                 Save(player);
                 return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" } } };
             }
@@ -831,9 +802,9 @@ namespace GameServer
                 if (guild == null) return Result(1002);
                 Dictionary<string, object> data = GuildData();
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
-                if (Num(member, "donate_day") != Today())
+                if (Num(member, "donate_day") != DayNow())
                 {
-                    member["donate_day"] = Today();
+                    member["donate_day"] = DayNow();
                     member["donate_count"] = 0L;
                 }
                 long left = Num(data, "donate_daily") - Num(member, "donate_count");
@@ -857,8 +828,8 @@ namespace GameServer
                 }
                 Dictionary<string, object> donation = Dic(donations, id);
                 if (left <= 0) return Result(1001);
-                if (!CanPay(player, donation["cost"].ToString())) return Result(1);
-                Pay(player, donation["cost"].ToString());
+                if (!CanPayCost(player, donation["cost"].ToString())) return Result(1);
+                PayCost(player, donation["cost"].ToString());
                 member["donate_count"] = Num(member, "donate_count") + 1;
                 string[] gain = donation["gain"].ToString().Split(',');
                 RollDay(member);
@@ -876,7 +847,7 @@ namespace GameServer
                         AddPopulace(guild, n);
                     }
                 }
-                string awards = GiveAwards(player, donation["gain"].ToString());
+                string awards = GiveGuildAwards(player, donation["gain"].ToString());
                 Dictionary<string, object> body = new Dictionary<string, object>
                 {
                     { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" }, { "s_subawards", donation["cost"] }, { "sjlExp", Num(donation, "sjl_exp") },
@@ -885,7 +856,7 @@ namespace GameServer
                 if (Num(member, "sjl_exp") >= Num(data, "sjl_exp_max"))
                 {
                     member["sjl_exp"] = Num(member, "sjl_exp") - Num(data, "sjl_exp_max");
-                    body["sjlAward"] = "[\"" + GiveAwards(player, data["sjl_award"].ToString()) + "\"]";
+                    body["sjlAward"] = "[\"" + GiveGuildAwards(player, data["sjl_award"].ToString()) + "\"]";
                 }
                 AddGuildExp(guild, Num(donation, "exp"));
                 Guilds.Save(guild);
@@ -954,7 +925,7 @@ namespace GameServer
                 if (Num(member, "contribution") < Num(row, "gongxian")) return Result(1003);
                 got.Add(id);
                 Guilds.Save(guild);
-                string awards = GiveAwards(player, row["awards"].ToString());
+                string awards = GiveGuildAwards(player, row["awards"].ToString());
                 Save(player);
                 return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" } } };
             }
@@ -964,11 +935,11 @@ namespace GameServer
         // bought and the refreshes used; a new day starts from the list's first goods.
         Dictionary<string, object> MemberShop(Dictionary<string, object> member, Dictionary<string, object> shop)
         {
-            if (!member.TryGetValue("shop", out object o) || Num((Dictionary<string, object>)o, "day") != Today())
+            if (!member.TryGetValue("shop", out object o) || Num((Dictionary<string, object>)o, "day") != DayNow())
             {
                 List<object> goods = new List<object>();
                 for (long i = 0; i < Num(shop, "slots"); i++) goods.Add(i);
-                member["shop"] = o = new Dictionary<string, object> { { "day", Today() }, { "goods", goods }, { "bought", new List<object>() }, { "refreshed", 0L } };
+                member["shop"] = o = new Dictionary<string, object> { { "day", DayNow() }, { "goods", goods }, { "bought", new List<object>() }, { "refreshed", 0L } };
             }
             return (Dictionary<string, object>)o;
         }
@@ -987,9 +958,9 @@ namespace GameServer
             }
             return new Dictionary<string, object>
             {
-                { "result_out", 0 }, { "PlayerGongxun", Resource(player, 19, 0) }, { "ref_cost", shop["refresh_cost"] },
+                { "result_out", 0 }, { "PlayerGongxun", ResourceOf(player, 19, 0) }, { "ref_cost", shop["refresh_cost"] },
                 { "ref_count_remain", Num(shop, "refresh_count") - Num(mine, "refreshed") }, { "shop_name", shop["name"] },
-                { "update_time", (Today() + 1) * 86400 }, { "shop", places },
+                { "update_time", (DayNow() + 1) * 86400 }, { "shop", places },
             };
         }
 
@@ -1025,8 +996,8 @@ namespace GameServer
                 Dictionary<string, object> mine = MemberShop(Member(guild, player["player_id"]), shop);
                 string cost = shop["refresh_cost"].ToString();
                 if (Num(mine, "refreshed") >= Num(shop, "refresh_count")) return Result(1002);
-                if (!CanPay(player, cost)) return Result(1);
-                Pay(player, cost);
+                if (!CanPayCost(player, cost)) return Result(1);
+                PayCost(player, cost);
                 List<object> all = (List<object>)shop["goods"];
                 List<long> places = new List<long>();
                 for (long i = 0; i < all.Count; i++) places.Add(i);
@@ -1065,11 +1036,11 @@ namespace GameServer
                 List<object> goods = (List<object>)mine["goods"], bought = (List<object>)mine["bought"];
                 if (place < 1 || place > goods.Count || bought.Contains((long)place)) return Result(1002);
                 Dictionary<string, object> row = (Dictionary<string, object>)((List<object>)shop["goods"])[(int)Convert.ToInt64(goods[place - 1])];
-                if (!CanPay(player, row["cost"].ToString())) return Result(1);
-                Pay(player, row["cost"].ToString());
+                if (!CanPayCost(player, row["cost"].ToString())) return Result(1);
+                PayCost(player, row["cost"].ToString());
                 bought.Add((long)place);
                 Guilds.Save(guild);
-                string awards = GiveAwards(player, row["award"].ToString());
+                string awards = GiveGuildAwards(player, row["award"].ToString());
                 Save(player);
                 return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" }, { "s_subawards", row["cost"] } } };
             }
@@ -1097,15 +1068,15 @@ namespace GameServer
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 Dictionary<string, object> history = Dic(guild, "history");
                 Dictionary<string, object> day = new Dictionary<string, object>(), week = new Dictionary<string, object>();
-                long hour = Now() / 3600, populace = 0;
+                long hour = UnixNow() / 3600, populace = 0;
                 List<long> hours = new List<long>();
                 foreach (string h in history.Keys) hours.Add(Convert.ToInt64(h));
                 hours.Sort();
                 // The populace at the end of each hour of today and of each day of this week.
-                for (long h = (Week() * 7 - 3) * 24; h <= hour; h++)
+                for (long h = (WeekNow() * 7 - 3) * 24; h <= hour; h++)
                 {
                     if (history.TryGetValue(h.ToString(), out object p)) populace = Convert.ToInt64(p);
-                    if (h >= Today() * 24) day[(day.Count + 1).ToString()] = new List<object> { h % 24, populace };
+                    if (h >= DayNow() * 24) day[(day.Count + 1).ToString()] = new List<object> { h % 24, populace };
                     if (h % 24 == 23 || h == hour) week[(week.Count + 1).ToString()] = new List<object> { (long)week.Count + 1, populace };
                 }
                 string award = TreasuryAward(guild);
@@ -1113,8 +1084,8 @@ namespace GameServer
                 {
                     Body = new Dictionary<string, object>
                     {
-                        { "result_out", 0 }, { "GetGuoku", Num(member, "guoku_week") != Week() && Num(guild, "populace") > 0 ? 1 : 0 },
-                        { "PopulaceTotal", guild["populace"] }, { "next_gaintime", (Week() + 1) * 7 * 86400 - 3 * 86400 - Now() },
+                        { "result_out", 0 }, { "GetGuoku", Num(member, "guoku_week") != WeekNow() && Num(guild, "populace") > 0 ? 1 : 0 },
+                        { "PopulaceTotal", guild["populace"] }, { "next_gaintime", (WeekNow() + 1) * 7 * 86400 - 3 * 86400 - UnixNow() },
                         { "day", day }, { "week", week }, { "ResourceLastWeek", award }, { "gain_yl", award }, { "thisweek_resource", award },
                     }
                 };
@@ -1133,11 +1104,11 @@ namespace GameServer
                 Dictionary<string, object> guild = GuildOf(player);
                 if (guild == null) return Result(1001);
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
-                if (Num(member, "guoku_week") == Week()) return Result(1002);
+                if (Num(member, "guoku_week") == WeekNow()) return Result(1002);
                 if (Num(guild, "populace") == 0) return Result(1003);
-                member["guoku_week"] = Week();
+                member["guoku_week"] = WeekNow();
                 Guilds.Save(guild);
-                string awards = GiveAwards(player, TreasuryAward(guild));
+                string awards = GiveGuildAwards(player, TreasuryAward(guild));
                 SyncSparam(player);
                 Save(player);
                 return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" } } };

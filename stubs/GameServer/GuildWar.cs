@@ -28,7 +28,7 @@ namespace GameServer
         {
             if (!guild.ContainsKey("support")) guild["support"] = new List<object>();
             List<object> list = (List<object>)guild["support"];
-            list.RemoveAll(s => Num((Dictionary<string, object>)s, "end") <= Now());
+            list.RemoveAll(s => Num((Dictionary<string, object>)s, "end") <= UnixNow());
             return list;
         }
 
@@ -120,17 +120,16 @@ namespace GameServer
             }
         }
 
-        // The war tokens left today: data/server/guild.json's war "tokens", with those bought today
-        // (the shortcut buy's count, buy_taofa_count) and less those spent.
+        // The war tokens the player has: data/server/guild.json's war "tokens" at each day's start,
+        // and those bought (the shortcut buy's left_field, taofa_count).
         long Tokens(Dictionary<string, object> player)
         {
-            if (Num(player, "taofa_day") != Today())
+            if (Num(player, "taofa_day") != DayNow())
             {
-                player["taofa_day"] = Today();
-                player["taofa_used"] = 0L;
-                player["taofa_seen"] = Num(player, "buy_taofa_count");
+                player["taofa_day"] = DayNow();
+                player["taofa_count"] = Math.Max(Num(player, "taofa_count"), Num(Dic(GuildData(), "war"), "tokens"));
             }
-            return Num(Dic(GuildData(), "war"), "tokens") - Num(player, "taofa_used") + Num(player, "buy_taofa_count") - Num(player, "taofa_seen");
+            return Num(player, "taofa_count");
         }
 
         // The protection options: option id to [cost, hours, picture].
@@ -141,7 +140,7 @@ namespace GameServer
 
         static long ProtectLeft(Dictionary<string, object> member)
         {
-            return Math.Max(0, Num(member, "protect_end") - Now());
+            return Math.Max(0, Num(member, "protect_end") - UnixNow());
         }
 
         // 2,200,2437: the war's page: protection and its options, tokens, the support received.
@@ -197,9 +196,9 @@ namespace GameServer
                 if (guild == null) return Result(1001);
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 List<object> option = (List<object>)ProtectOptions()[req["with_param"].ToString()];
-                if (!CanPay(player, option[0].ToString())) return Result(1);
-                Pay(player, option[0].ToString());
-                member["protect_end"] = Now() + ProtectLeft(member) + Convert.ToInt64(option[1]) * 3600;
+                if (!CanPayCost(player, option[0].ToString())) return Result(1);
+                PayCost(player, option[0].ToString());
+                member["protect_end"] = UnixNow() + ProtectLeft(member) + Convert.ToInt64(option[1]) * 3600;
                 Guilds.Save(guild);
                 Save(player);
                 return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "protect_time", ProtectLeft(member) }, { "s_subawards", option[0] } } };
@@ -301,11 +300,11 @@ namespace GameServer
                 }
                 for (int i = 1; i < param.Length; i++)
                 {
-                    supports.Add(new Dictionary<string, object> { { "from", pid }, { "pcid", Convert.ToInt64(param[i]) }, { "to", Convert.ToInt64(param[0]) }, { "end", Now() + Num(GuildData(), "support_hours") * 3600 } });
+                    supports.Add(new Dictionary<string, object> { { "from", pid }, { "pcid", Convert.ToInt64(param[i]) }, { "to", Convert.ToInt64(param[0]) }, { "end", UnixNow() + Num(GuildData(), "support_hours") * 3600 } });
                 }
                 Guilds.Save(guild);
                 Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 }, { "zhiyuan_info", LentOut(guild, pid) } };
-                if (awards.Count > 0) body["s_awards"] = "[\"" + GiveAwards(player, string.Join(",", awards)) + "\"]";
+                if (awards.Count > 0) body["s_awards"] = "[\"" + GiveGuildAwards(player, string.Join(",", awards)) + "\"]";
                 Save(player);
                 return new Reply { Body = body };
             }
@@ -342,13 +341,13 @@ namespace GameServer
                 if (req["with_param"].ToString() == "1" || enemy == null)
                 {
                     List<Dictionary<string, object>> others = Guilds.Guilds().FindAll(g => g["id"].ToString() != guild["id"].ToString());
-                    if (req["with_param"].ToString() == "1" && !CanPay(player, war["change_cost"].ToString())) body["result_out"] = 1;
+                    if (req["with_param"].ToString() == "1" && !CanPayCost(player, war["change_cost"].ToString())) body["result_out"] = 1;
                     else if (others.Count == 0) body["result_out"] = 1002;
                     else
                     {
                         if (req["with_param"].ToString() == "1")
                         {
-                            Pay(player, war["change_cost"].ToString());
+                            PayCost(player, war["change_cost"].ToString());
                             body["s_subawards"] = war["change_cost"];
                         }
                         enemy = others[Random.Shared.Next(others.Count)];
@@ -416,7 +415,7 @@ namespace GameServer
                 if (enemy == null || enemy["id"].ToString() == guild["id"].ToString()) return Result(1003);
                 if (Member(enemy, target) == null) return Result(1004);
                 if (Tokens(player) <= 0) return Result(1005);
-                player["taofa_used"] = Num(player, "taofa_used") + 1;
+                player["taofa_count"] = Num(player, "taofa_count") - 1;
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 member["protect_end"] = 0L;
                 member["war"] = new Dictionary<string, object> { { "guild", enemy["id"] }, { "target", target }, { "fights", new List<object>() } };
@@ -536,7 +535,7 @@ namespace GameServer
                 Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 } };
                 if (param[0] == "2")
                 {
-                    body["s_awards"] = "[\"" + GiveAwards(player, Dic(GuildData(), "war")["gate_award"].ToString()) + "\"]";
+                    body["s_awards"] = "[\"" + GiveGuildAwards(player, Dic(GuildData(), "war")["gate_award"].ToString()) + "\"]";
                     Save(player);
                 }
                 return new Reply { Body = body };
@@ -571,16 +570,16 @@ namespace GameServer
                     AddPopulace(enemy, -plunder);
                     member["populace"] = Num(member, "populace") + plunder;
                     AddPopulace(guild, plunder);
-                    body["s_awards"] = "[\"" + GiveAwards(player, data[state == 3 ? "perfect_award" : "win_award"].ToString()) + "\"]";
+                    body["s_awards"] = "[\"" + GiveGuildAwards(player, data[state == 3 ? "perfect_award" : "win_award"].ToString()) + "\"]";
                 }
                 if (target != null)
                 {
-                    target["protect_end"] = Now() + Num(data, "protect_after_attack");
+                    target["protect_end"] = UnixNow() + Num(data, "protect_after_attack");
                     if (!enemy.ContainsKey("attacks")) enemy["attacks"] = new Dictionary<string, object>();
                     Dictionary<string, object> attacks = Dic(enemy, "attacks");
                     attacks[(attacks.Count + 1).ToString()] = new Dictionary<string, object>
                     {
-                        { "attacker_guild", guild["id"] }, { "attacker", player["player_id"] }, { "target", war["target"] }, { "result", state }, { "time", Now() }, { "populace", plunder },
+                        { "attacker_guild", guild["id"] }, { "attacker", player["player_id"] }, { "target", war["target"] }, { "result", state }, { "time", UnixNow() }, { "populace", plunder },
                     };
                     target["attacked"] = 1L;
                     Guilds.Save(enemy);
