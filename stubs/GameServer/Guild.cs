@@ -1,27 +1,30 @@
 // Stand-in for the game servers' guilds (ShiLi): the guilds (guilds.json in the run folder) and their requests.
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace GameServer
 {
     /// <summary>
-    /// guilds.json in the run folder: "next_id" and "guilds", guild id to the guild's record (id,
-    /// name, flag, notice, announcement, king, level, exp, populace, members: player id to the
-    /// member's record, applicants: player id to the time of the application, posts: post type to
-    /// player id, kicks: player id to the officers who voted to kick them, the day's sign-ins and
-    /// the populace by hour).
+    /// The server's guilds state (Store's guilds.json in the run folder): "next_id" and "guilds",
+    /// guild id to the guild's record (id, name, flag, notice, announcement, king, level, exp,
+    /// populace, members: player id to the member's record, applicants: player id to the time of
+    /// the application, posts: post type to player id, kicks: player id to the officers who voted
+    /// to kick them, the day's sign-ins and the populace by hour).
     /// </summary>
     public class GuildStore
     {
-        readonly string _path;
+        readonly Store _store;
         readonly Dictionary<string, object> _data;
 
-        public GuildStore(string dir)
+        public GuildStore(Store store)
         {
-            _path = Path.Combine(dir, "guilds.json");
-            _data = File.Exists(_path) ? (Dictionary<string, object>)JsonText.Read(File.ReadAllText(_path))
-                : new Dictionary<string, object> { { "next_id", 1001L }, { "guilds", new Dictionary<string, object>() } };
+            _store = store;
+            _data = store.GetState("guilds");
+            if (!_data.ContainsKey("guilds"))
+            {
+                _data["next_id"] = 1001L;
+                _data["guilds"] = new Dictionary<string, object>();
+            }
         }
 
         Dictionary<string, object> All
@@ -62,7 +65,7 @@ namespace GameServer
             lock (this)
             {
                 All[guild["id"].ToString()] = guild;
-                File.WriteAllText(_path, JsonText.Write(_data));
+                _store.SaveState("guilds", _data);
             }
         }
 
@@ -71,7 +74,7 @@ namespace GameServer
             lock (this)
             {
                 All.Remove(id.ToString());
-                File.WriteAllText(_path, JsonText.Write(_data));
+                _store.SaveState("guilds", _data);
             }
         }
     }
@@ -86,7 +89,7 @@ namespace GameServer
             {
                 lock (this)
                 {
-                    if (_guilds == null) _guilds = new GuildStore(Store.Dir);
+                    if (_guilds == null) _guilds = new GuildStore(Store);
                     return _guilds;
                 }
             }
@@ -113,12 +116,12 @@ namespace GameServer
             return new Reply { Body = new Dictionary<string, object> { { "result_out", code } } };
         }
 
-        static Dictionary<string, object> Dic(Dictionary<string, object> d, string key)
+        static Dictionary<string, object> DicOf(Dictionary<string, object> d, string key)
         {
             return (Dictionary<string, object>)d[key];
         }
 
-        static long Num(Dictionary<string, object> d, string key)
+        static long NumOf(Dictionary<string, object> d, string key)
         {
             return d.TryGetValue(key, out object v) && v != null ? Convert.ToInt64(v) : 0;
         }
@@ -131,20 +134,20 @@ namespace GameServer
         // The player's guild, or null.
         Dictionary<string, object> GuildOf(Dictionary<string, object> player)
         {
-            long id = Num(player, "guild");
+            long id = NumOf(player, "guild");
             return id == 0 ? null : Guilds.Get(id);
         }
 
         static Dictionary<string, object> Member(Dictionary<string, object> guild, object playerId)
         {
-            Dictionary<string, object> members = Dic(guild, "members");
+            Dictionary<string, object> members = DicOf(guild, "members");
             return members.TryGetValue(playerId.ToString(), out object m) ? (Dictionary<string, object>)m : null;
         }
 
         // The player's post type in the guild, 0 for none.
         static long PostOf(Dictionary<string, object> guild, object playerId)
         {
-            foreach (KeyValuePair<string, object> kv in Dic(guild, "posts"))
+            foreach (KeyValuePair<string, object> kv in DicOf(guild, "posts"))
             {
                 if (kv.Value.ToString() == playerId.ToString()) return Convert.ToInt64(kv.Key);
             }
@@ -160,7 +163,7 @@ namespace GameServer
 
         Dictionary<string, object> LevelRow(Dictionary<string, object> guild)
         {
-            return Dic(Dic(GuildData(), "levels"), guild["level"].ToString());
+            return DicOf(DicOf(GuildData(), "levels"), guild["level"].ToString());
         }
 
         // "guild id,guild level" (and the player's manage grade) that the client keeps with
@@ -174,9 +177,9 @@ namespace GameServer
         // The member's contribution counted today and yesterday, moved on when the day changes.
         static void RollDay(Dictionary<string, object> member)
         {
-            long today = DayNow(), day = Num(member, "gx_day");
+            long today = DayNow(), day = NumOf(member, "gx_day");
             if (day == today) return;
-            member["yesterday"] = day == today - 1 ? Num(member, "today") : 0L;
+            member["yesterday"] = day == today - 1 ? NumOf(member, "today") : 0L;
             member["today"] = 0L;
             member["gx_day"] = today;
         }
@@ -185,10 +188,10 @@ namespace GameServer
         KeyValuePair<string, Dictionary<string, object>> Juewei(Dictionary<string, object> member)
         {
             KeyValuePair<string, Dictionary<string, object>> best = default(KeyValuePair<string, Dictionary<string, object>>);
-            foreach (KeyValuePair<string, object> kv in Dic(GuildData(), "juewei"))
+            foreach (KeyValuePair<string, object> kv in DicOf(GuildData(), "juewei"))
             {
                 Dictionary<string, object> row = (Dictionary<string, object>)kv.Value;
-                if (Num(member, "contribution") >= Num(row, "gongxian") && (best.Value == null || Num(row, "gongxian") > Num(best.Value, "gongxian")))
+                if (NumOf(member, "contribution") >= NumOf(row, "gongxian") && (best.Value == null || NumOf(row, "gongxian") > NumOf(best.Value, "gongxian")))
                 {
                     best = new KeyValuePair<string, Dictionary<string, object>>(kv.Key, row);
                 }
@@ -200,11 +203,11 @@ namespace GameServer
         long NextJueweiNeed(Dictionary<string, object> member)
         {
             long need = -1, top = 0;
-            foreach (object o in Dic(GuildData(), "juewei").Values)
+            foreach (object o in DicOf(GuildData(), "juewei").Values)
             {
-                long g = Num((Dictionary<string, object>)o, "gongxian");
+                long g = NumOf((Dictionary<string, object>)o, "gongxian");
                 top = Math.Max(top, g);
-                if (g > Num(member, "contribution") && (need < 0 || g < need)) need = g;
+                if (g > NumOf(member, "contribution") && (need < 0 || g < need)) need = g;
             }
             return need < 0 ? top : need;
         }
@@ -213,9 +216,9 @@ namespace GameServer
         bool HasJueweiAward(Dictionary<string, object> member)
         {
             List<object> got = member.TryGetValue("juewei_got", out object g) ? (List<object>)g : new List<object>();
-            foreach (KeyValuePair<string, object> kv in Dic(GuildData(), "juewei"))
+            foreach (KeyValuePair<string, object> kv in DicOf(GuildData(), "juewei"))
             {
-                if (Num(member, "contribution") >= Num((Dictionary<string, object>)kv.Value, "gongxian") && !got.Contains(kv.Key)) return true;
+                if (NumOf(member, "contribution") >= NumOf((Dictionary<string, object>)kv.Value, "gongxian") && !got.Contains(kv.Key)) return true;
             }
             return false;
         }
@@ -223,7 +226,7 @@ namespace GameServer
         // Guilds by rank: level, then exp.
         static int ByRank(Dictionary<string, object> a, Dictionary<string, object> b)
         {
-            return Num(a, "level") != Num(b, "level") ? Num(b, "level").CompareTo(Num(a, "level")) : Num(b, "exp").CompareTo(Num(a, "exp"));
+            return NumOf(a, "level") != NumOf(b, "level") ? NumOf(b, "level").CompareTo(NumOf(a, "level")) : NumOf(b, "exp").CompareTo(NumOf(a, "exp"));
         }
 
         // The guild's place among all guilds.
@@ -260,7 +263,7 @@ namespace GameServer
             string[] c = cost.Split(',');
             long type = Convert.ToInt64(c[0]), num = Convert.ToInt64(c[2]);
             if (type >= 14) return ResourceOf(player, type, Convert.ToInt64(c[1])) >= num;
-            return NumberFields.TryGetValue(c[0], out string field) && Num(player, field) >= num;
+            return NumberFields.TryGetValue(c[0], out string field) && NumOf(player, field) >= num;
         }
 
         static void PayCost(Dictionary<string, object> player, string cost)
@@ -268,7 +271,7 @@ namespace GameServer
             string[] c = cost.Split(',');
             long type = Convert.ToInt64(c[0]), num = Convert.ToInt64(c[2]);
             if (type >= 14) GiveResource(player, c[0], c[1], -num);
-            else player[NumberFields[c[0]]] = Num(player, NumberFields[c[0]]) - num;
+            else player[NumberFields[c[0]]] = NumOf(player, NumberFields[c[0]]) - num;
         }
 
         // The guild fields of the player's sparam: 14 guild id, 15 guild level, 16 the red points
@@ -287,13 +290,13 @@ namespace GameServer
             }
             Dictionary<string, object> member = Member(guild, player["player_id"]);
             long grade = ManageGrade(guild, player["player_id"]);
-            string sign = Num(member, "sign_day") != DayNow() ? "1" : "0";
-            string donate = Num(member, "donate_day") != DayNow() ? "1" : "0";
-            string check = grade > 0 && Dic(guild, "applicants").Count > 0 ? "1" : "0";
-            string treasury = Num(member, "guoku_week") != WeekNow() && Num(guild, "populace") > 0 ? "1" : "0";
+            string sign = NumOf(member, "sign_day") != DayNow() ? "1" : "0";
+            string donate = NumOf(member, "donate_day") != DayNow() ? "1" : "0";
+            string check = grade > 0 && DicOf(guild, "applicants").Count > 0 ? "1" : "0";
+            string treasury = NumOf(member, "guoku_week") != WeekNow() && NumOf(guild, "populace") > 0 ? "1" : "0";
             SetSparam(player, 14, guild["id"].ToString());
             SetSparam(player, 15, guild["level"].ToString());
-            string history = Num(member, "attacked") != 0 ? "1" : "0";
+            string history = NumOf(member, "attacked") != 0 ? "1" : "0";
             SetSparam(player, 16, sign + ",0," + donate + ",0," + check + ",0," + history + "," + treasury + ",0");
             SetSparam(player, 17, guild["name"].ToString());
         }
@@ -311,9 +314,9 @@ namespace GameServer
         {
             foreach (Dictionary<string, object> g in Guilds.Guilds())
             {
-                if (Dic(g, "applicants").Remove(playerId.ToString()) && g != guild) Guilds.Save(g);
+                if (DicOf(g, "applicants").Remove(playerId.ToString()) && g != guild) Guilds.Save(g);
             }
-            Dic(guild, "members")[playerId.ToString()] = new Dictionary<string, object>
+            DicOf(guild, "members")[playerId.ToString()] = new Dictionary<string, object>
             {
                 { "contribution", 0L }, { "today", 0L }, { "yesterday", 0L }, { "gx_day", DayNow() }, { "populace", 0L }, { "joined", UnixNow() },
                 { "juewei_got", new List<object>() },
@@ -330,23 +333,23 @@ namespace GameServer
         void Leave(Dictionary<string, object> guild, long playerId)
         {
             string pid = playerId.ToString();
-            Dic(guild, "members").Remove(pid);
-            Dic(guild, "kicks").Remove(pid);
+            DicOf(guild, "members").Remove(pid);
+            DicOf(guild, "kicks").Remove(pid);
             long post = PostOf(guild, pid);
-            if (post != 0) Dic(guild, "posts").Remove(post.ToString());
-            if (Dic(guild, "members").Count == 0) Guilds.Remove(Num(guild, "id"));
+            if (post != 0) DicOf(guild, "posts").Remove(post.ToString());
+            if (DicOf(guild, "members").Count == 0) Guilds.Remove(NumOf(guild, "id"));
             else
             {
                 if (guild["king"].ToString() == pid)
                 {
                     string heir = null;
-                    foreach (KeyValuePair<string, object> kv in Dic(guild, "members"))
+                    foreach (KeyValuePair<string, object> kv in DicOf(guild, "members"))
                     {
-                        if (heir == null || Num((Dictionary<string, object>)kv.Value, "contribution") > Num(Member(guild, heir), "contribution")) heir = kv.Key;
+                        if (heir == null || NumOf((Dictionary<string, object>)kv.Value, "contribution") > NumOf(Member(guild, heir), "contribution")) heir = kv.Key;
                     }
                     guild["king"] = Convert.ToInt64(heir);
                     long heirPost = PostOf(guild, heir);
-                    if (heirPost != 0) Dic(guild, "posts").Remove(heirPost.ToString());
+                    if (heirPost != 0) DicOf(guild, "posts").Remove(heirPost.ToString());
                 }
                 Guilds.Save(guild);
             }
@@ -359,28 +362,28 @@ namespace GameServer
         // Exp for the guild: it levels up while the level's exp is reached (exp 0: the top level).
         void AddGuildExp(Dictionary<string, object> guild, long exp)
         {
-            guild["exp"] = Num(guild, "exp") + exp;
+            guild["exp"] = NumOf(guild, "exp") + exp;
             bool up = false;
-            Dictionary<string, object> levels = Dic(GuildData(), "levels");
+            Dictionary<string, object> levels = DicOf(GuildData(), "levels");
             while (true)
             {
-                long need = Num(Dic(levels, guild["level"].ToString()), "exp");
-                if (need == 0 || Num(guild, "exp") < need || !levels.ContainsKey((Num(guild, "level") + 1).ToString())) break;
-                guild["exp"] = Num(guild, "exp") - need;
-                guild["level"] = Num(guild, "level") + 1;
+                long need = NumOf(DicOf(levels, guild["level"].ToString()), "exp");
+                if (need == 0 || NumOf(guild, "exp") < need || !levels.ContainsKey((NumOf(guild, "level") + 1).ToString())) break;
+                guild["exp"] = NumOf(guild, "exp") - need;
+                guild["level"] = NumOf(guild, "level") + 1;
                 up = true;
             }
             if (up)
             {
-                foreach (string pid in new List<string>(Dic(guild, "members").Keys)) SyncAndSave(Convert.ToInt64(pid));
+                foreach (string pid in new List<string>(DicOf(guild, "members").Keys)) SyncAndSave(Convert.ToInt64(pid));
             }
         }
 
         // The guild's populace, recorded by the hour for the treasury's charts.
         static void AddPopulace(Dictionary<string, object> guild, long populace)
         {
-            guild["populace"] = Num(guild, "populace") + populace;
-            Dic(guild, "history")[(UnixNow() / 3600).ToString()] = guild["populace"];
+            guild["populace"] = NumOf(guild, "populace") + populace;
+            DicOf(guild, "history")[(UnixNow() / 3600).ToString()] = guild["populace"];
         }
 
         // 2,200,2400: entering the guild: result_out 2 in a guild, else 1 with the costs of
@@ -394,7 +397,7 @@ namespace GameServer
             {
                 if (GuildOf(player) != null) return Result(2);
                 Dictionary<string, object> costs = new Dictionary<string, object>();
-                foreach (KeyValuePair<string, object> kv in Dic(GuildData(), "create"))
+                foreach (KeyValuePair<string, object> kv in DicOf(GuildData(), "create"))
                 {
                     costs[kv.Key] = new Dictionary<string, object> { { "s_awards_yl", kv.Value } };
                 }
@@ -406,17 +409,17 @@ namespace GameServer
         // king's name and vip, applied, fight, populace, king's level.
         List<object> GuildRow(Dictionary<string, object> guild, object playerId)
         {
-            Dictionary<string, object> king = Store.GetPlayer(Num(guild, "king"));
+            Dictionary<string, object> king = Store.GetPlayer(NumOf(guild, "king"));
             long fight = 0;
-            foreach (string pid in Dic(guild, "members").Keys)
+            foreach (string pid in DicOf(guild, "members").Keys)
             {
                 Dictionary<string, object> p = Store.GetPlayer(Convert.ToInt64(pid));
-                if (p != null) fight += Num(p, "fight_capacity");
+                if (p != null) fight += NumOf(p, "fight_capacity");
             }
             return new List<object>
             {
-                guild["name"], guild["king"], guild["level"], (long)Dic(guild, "members").Count, Num(LevelRow(guild), "members"), guild["flag"],
-                guild["notice"], guild["create_time"], king["nick_name"], king["vip"], Dic(guild, "applicants").ContainsKey(playerId.ToString()) ? 1L : 0L,
+                guild["name"], guild["king"], guild["level"], (long)DicOf(guild, "members").Count, NumOf(LevelRow(guild), "members"), guild["flag"],
+                guild["notice"], guild["create_time"], king["nick_name"], king["vip"], DicOf(guild, "applicants").ContainsKey(playerId.ToString()) ? 1L : 0L,
                 fight, guild["populace"], king["lv"],
             };
         }
@@ -433,7 +436,7 @@ namespace GameServer
                 string[] param = req["with_param"].ToString().Split(new[] { '#' }, 2);
                 List<Dictionary<string, object>> all = Guilds.Guilds();
                 all.Sort(ByRank);
-                int size = (int)Num(GuildData(), "page_size");
+                int size = (int)NumOf(GuildData(), "page_size");
                 List<Dictionary<string, object>> shown = new List<Dictionary<string, object>>();
                 if (param[0] == "2")
                 {
@@ -465,7 +468,7 @@ namespace GameServer
             lock (Guilds)
             {
                 string[] param = req["with_param"].ToString().Split(new[] { '#' }, 4);
-                Dictionary<string, object> costs = Dic(GuildData(), "create");
+                Dictionary<string, object> costs = DicOf(GuildData(), "create");
                 if (GuildOf(player) != null) return Result(1001);
                 if (param.Length < 4 || param[1].Trim().Length == 0 || !costs.ContainsKey(param[0])) return Result(1005);
                 foreach (Dictionary<string, object> g in Guilds.Guilds())
@@ -503,15 +506,15 @@ namespace GameServer
                 Dictionary<string, object> guild = Guilds.Get(Convert.ToInt64(req["with_param"]));
                 if (guild == null) return Result(1001);
                 if (GuildOf(player) != null) return Result(1002);
-                Dictionary<string, object> applicants = Dic(guild, "applicants");
+                Dictionary<string, object> applicants = DicOf(guild, "applicants");
                 string pid = player["player_id"].ToString();
                 if (applicants.Remove(pid))
                 {
                     Guilds.Save(guild);
                     return Result(1000);
                 }
-                if (Dic(guild, "members").Count >= Num(LevelRow(guild), "members")) return Result(1004);
-                if (Num(guild, "no_verify") == 1)
+                if (DicOf(guild, "members").Count >= NumOf(LevelRow(guild), "members")) return Result(1004);
+                if (NumOf(guild, "no_verify") == 1)
                 {
                     Join(guild, Convert.ToInt64(pid));
                     return Result(1);
@@ -527,7 +530,7 @@ namespace GameServer
         static List<string> Officers(Dictionary<string, object> guild)
         {
             List<string> ids = new List<string> { guild["king"].ToString() };
-            foreach (object pid in Dic(guild, "posts").Values) ids.Add(pid.ToString());
+            foreach (object pid in DicOf(guild, "posts").Values) ids.Add(pid.ToString());
             return ids;
         }
 
@@ -545,18 +548,18 @@ namespace GameServer
                 Dictionary<string, object> member = Member(guild, pid);
                 KeyValuePair<string, Dictionary<string, object>> juewei = Juewei(member);
                 long post = PostOf(guild, pid), grade = ManageGrade(guild, pid);
-                Dictionary<string, object> posts = Dic(GuildData(), "posts");
+                Dictionary<string, object> posts = DicOf(GuildData(), "posts");
                 Dictionary<string, object> body = new Dictionary<string, object>
                 {
                     { "result_out", 0 }, { "headdef", Headdef(guild, pid, false) }, { "uid", guild["id"] }, { "name", guild["name"] },
-                    { "groups_level", guild["level"] }, { "players_now", (long)Dic(guild, "members").Count }, { "players_max", Num(LevelRow(guild), "members") },
+                    { "groups_level", guild["level"] }, { "players_now", (long)DicOf(guild, "members").Count }, { "players_max", NumOf(LevelRow(guild), "members") },
                     { "flag_img", guild["flag"] }, { "notice", guild["notice"] }, { "create_time", guild["create_time"] },
-                    { "nick_name", Store.GetPlayer(Num(guild, "king"))["nick_name"] }, { "populace", guild["populace"] }, { "floder", GuildRank(guild) },
-                    { "exp", guild["exp"] }, { "exp_max", Num(LevelRow(guild), "exp") }, { "announcement", guild["announcement"] },
-                    { "contribution", Num(member, "contribution") }, { "exploit", ResourceOf(player, 19, 0) }, { "juewei", juewei.Value["name"] },
+                    { "nick_name", Store.GetPlayer(NumOf(guild, "king"))["nick_name"] }, { "populace", guild["populace"] }, { "floder", GuildRank(guild) },
+                    { "exp", guild["exp"] }, { "exp_max", NumOf(LevelRow(guild), "exp") }, { "announcement", guild["announcement"] },
+                    { "contribution", NumOf(member, "contribution") }, { "exploit", ResourceOf(player, 19, 0) }, { "juewei", juewei.Value["name"] },
                     { "jueweiImg", juewei.Value["img"] }, { "juewei_type", Convert.ToInt64(juewei.Key) },
-                    { "guanzhi_desc", grade == 1 ? GuildData()["king"] : post != 0 ? Dic(posts, post.ToString())["name"] : string.Empty },
-                    { "guanzhi_right", grade }, { "guanzhi_id", post }, { "ourPopulace", Num(member, "populace") },
+                    { "guanzhi_desc", grade == 1 ? GuildData()["king"] : post != 0 ? DicOf(posts, post.ToString())["name"] : string.Empty },
+                    { "guanzhi_right", grade }, { "guanzhi_id", post }, { "ourPopulace", NumOf(member, "populace") },
                     { "conUp", NextJueweiNeed(member) }, { "hasbonus", HasJueweiAward(member) ? 1 : 0 },
                 };
                 return new Reply { Body = body };
@@ -573,12 +576,12 @@ namespace GameServer
             RollDay(member);
             KeyValuePair<string, Dictionary<string, object>> juewei = Juewei(member);
             long post = PostOf(guild, pid), grade = ManageGrade(guild, pid);
-            string postName = grade == 1 ? GuildData()["king"].ToString() : post != 0 ? Dic(Dic(GuildData(), "posts"), post.ToString())["name"].ToString() : string.Empty;
-            List<object> votes = Dic(guild, "kicks").TryGetValue(pid, out object v) ? (List<object>)v : null;
+            string postName = grade == 1 ? GuildData()["king"].ToString() : post != 0 ? DicOf(DicOf(GuildData(), "posts"), post.ToString())["name"].ToString() : string.Empty;
+            List<object> votes = DicOf(guild, "kicks").TryGetValue(pid, out object v) ? (List<object>)v : null;
             return new List<object>
             {
                 Convert.ToInt64(juewei.Key), juewei.Value["name"], post, grade, postName, p["nick_name"], p["vip"], p["lv"], p["face_id"],
-                Num(member, "contribution"), Num(member, "yesterday"), Num(member, "today"),
+                NumOf(member, "contribution"), NumOf(member, "yesterday"), NumOf(member, "today"),
                 votes != null && votes.Contains(Convert.ToInt64(viewer)) ? 1L : 0L, votes != null ? 1L : 0L,
             };
         }
@@ -596,15 +599,15 @@ namespace GameServer
                 if (guild == null) return Result(1001);
                 object pid = player["player_id"];
                 Dictionary<string, object> members = new Dictionary<string, object>();
-                foreach (string id in Dic(guild, "members").Keys) members[id] = MemberRow(guild, id, pid);
+                foreach (string id in DicOf(guild, "members").Keys) members[id] = MemberRow(guild, id, pid);
                 Guilds.Save(guild);
                 return new Reply
                 {
                     Body = new Dictionary<string, object>
                     {
-                        { "result_out", 0 }, { "headdef", Headdef(guild, pid, false) }, { "PlayerNumMax", Num(LevelRow(guild), "members") },
-                        { "PlayerNumNow", (long)Dic(guild, "members").Count }, { "PlayerRight", ManageGrade(guild, pid) },
-                        { "managerhaveall", Dic(guild, "posts").Count >= Dic(GuildData(), "posts").Count ? "1" : "0" }, { "members", members },
+                        { "result_out", 0 }, { "headdef", Headdef(guild, pid, false) }, { "PlayerNumMax", NumOf(LevelRow(guild), "members") },
+                        { "PlayerNumNow", (long)DicOf(guild, "members").Count }, { "PlayerRight", ManageGrade(guild, pid) },
+                        { "managerhaveall", DicOf(guild, "posts").Count >= DicOf(GuildData(), "posts").Count ? "1" : "0" }, { "members", members },
                     }
                 };
             }
@@ -639,7 +642,7 @@ namespace GameServer
                 if (guild == null) return Result(1001);
                 object pid = player["player_id"];
                 string[] param = req["with_param"].ToString().Split(',');
-                Dictionary<string, object> applicants = Dic(guild, "applicants");
+                Dictionary<string, object> applicants = DicOf(guild, "applicants");
                 long grade = ManageGrade(guild, pid);
                 if (param[0] == "0")
                 {
@@ -654,7 +657,7 @@ namespace GameServer
                         Body = new Dictionary<string, object>
                         {
                             { "result_out", 0 }, { "headdef", Headdef(guild, pid, true) }, { "PlayerRight", grade },
-                            { "NotVerify", Num(guild, "no_verify") }, { "apply_members", list.Count > 0 ? (object)list : string.Empty },
+                            { "NotVerify", NumOf(guild, "no_verify") }, { "apply_members", list.Count > 0 ? (object)list : string.Empty },
                         }
                     };
                 }
@@ -669,7 +672,7 @@ namespace GameServer
                 if (param.Length < 2 || !applicants.ContainsKey(param[1])) return Result(1002);
                 if (param[0] == "1")
                 {
-                    if (Dic(guild, "members").Count >= Num(LevelRow(guild), "members")) return Result(1004);
+                    if (DicOf(guild, "members").Count >= NumOf(LevelRow(guild), "members")) return Result(1004);
                     Join(guild, Convert.ToInt64(param[1]));
                 }
                 else
@@ -704,12 +707,12 @@ namespace GameServer
         // The guild's sign-in day (1-7, from the day it was made) and today's sign-ins.
         long SignDay(Dictionary<string, object> guild)
         {
-            if (Num(guild, "sign_day") != DayNow())
+            if (NumOf(guild, "sign_day") != DayNow())
             {
                 guild["sign_day"] = DayNow();
                 guild["sign_count"] = 0L;
             }
-            return (DayNow() - Num(guild, "create_time") / 86400) % Dic(GuildData(), "sign").Count + 1;
+            return (DayNow() - NumOf(guild, "create_time") / 86400) % DicOf(GuildData(), "sign").Count + 1;
         }
 
         // 2,200,2431: the guild's sign-in: today's day, whether the player signed and claimed
@@ -730,9 +733,9 @@ namespace GameServer
                 {
                     Body = new Dictionary<string, object>
                     {
-                        { "result_out", 0 }, { "DayIndex", day }, { "HasSign", Num(member, "sign_day") == DayNow() ? 1 : 0 },
-                        { "TodaySignCount", guild["sign_count"] }, { "GetBonus", Num(member, "sign_award_day") == DayNow() ? 1 : 0 },
-                        { "award", Dic(GuildData(), "sign") },
+                        { "result_out", 0 }, { "DayIndex", day }, { "HasSign", NumOf(member, "sign_day") == DayNow() ? 1 : 0 },
+                        { "TodaySignCount", guild["sign_count"] }, { "GetBonus", NumOf(member, "sign_award_day") == DayNow() ? 1 : 0 },
+                        { "award", DicOf(GuildData(), "sign") },
                     }
                 };
             }
@@ -751,10 +754,10 @@ namespace GameServer
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 SignDay(guild);
                 Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 1002 } };
-                if (Num(member, "sign_day") != DayNow())
+                if (NumOf(member, "sign_day") != DayNow())
                 {
                     member["sign_day"] = DayNow();
-                    guild["sign_count"] = Num(guild, "sign_count") + 1;
+                    guild["sign_count"] = NumOf(guild, "sign_count") + 1;
                     body["result_out"] = 0;
                     Guilds.Save(guild);
                     SyncAndSave(Convert.ToInt64(player["player_id"]));
@@ -776,9 +779,9 @@ namespace GameServer
                 Dictionary<string, object> guild = GuildOf(player);
                 if (guild == null) return Result(1001);
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
-                List<object> row = (List<object>)Dic(GuildData(), "sign")[SignDay(guild).ToString()];
-                if (Num(member, "sign_award_day") == DayNow()) return Result(1003);
-                if (Num(guild, "sign_count") < Convert.ToInt64(row[0])) return Result(1002);
+                List<object> row = (List<object>)DicOf(GuildData(), "sign")[SignDay(guild).ToString()];
+                if (NumOf(member, "sign_award_day") == DayNow()) return Result(1003);
+                if (NumOf(guild, "sign_count") < Convert.ToInt64(row[0])) return Result(1002);
                 member["sign_award_day"] = DayNow();
                 Guilds.Save(guild);
                 string awards = GiveGuildAwards(player, row[1].ToString());
@@ -802,14 +805,14 @@ namespace GameServer
                 if (guild == null) return Result(1002);
                 Dictionary<string, object> data = GuildData();
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
-                if (Num(member, "donate_day") != DayNow())
+                if (NumOf(member, "donate_day") != DayNow())
                 {
                     member["donate_day"] = DayNow();
                     member["donate_count"] = 0L;
                 }
-                long left = Num(data, "donate_daily") - Num(member, "donate_count");
+                long left = NumOf(data, "donate_daily") - NumOf(member, "donate_count");
                 string id = req["with_param"].ToString();
-                Dictionary<string, object> donations = Dic(data, "donate");
+                Dictionary<string, object> donations = DicOf(data, "donate");
                 if (id == "0")
                 {
                     Dictionary<string, object> info = new Dictionary<string, object>();
@@ -822,15 +825,15 @@ namespace GameServer
                     {
                         Body = new Dictionary<string, object>
                         {
-                            { "con_info", info }, { "has_contributed", left }, { "sjlExp", Num(member, "sjl_exp") }, { "sjlExpMax", Num(data, "sjl_exp_max") },
+                            { "con_info", info }, { "has_contributed", left }, { "sjlExp", NumOf(member, "sjl_exp") }, { "sjlExpMax", NumOf(data, "sjl_exp_max") },
                         }
                     };
                 }
-                Dictionary<string, object> donation = Dic(donations, id);
+                Dictionary<string, object> donation = DicOf(donations, id);
                 if (left <= 0) return Result(1001);
                 if (!CanPayCost(player, donation["cost"].ToString())) return Result(1);
                 PayCost(player, donation["cost"].ToString());
-                member["donate_count"] = Num(member, "donate_count") + 1;
+                member["donate_count"] = NumOf(member, "donate_count") + 1;
                 string[] gain = donation["gain"].ToString().Split(',');
                 RollDay(member);
                 for (int i = 0; i + 2 < gain.Length; i += 3)
@@ -838,27 +841,27 @@ namespace GameServer
                     long n = Convert.ToInt64(gain[i + 2]);
                     if (gain[i] == "20")
                     {
-                        member["contribution"] = Num(member, "contribution") + n;
-                        member["today"] = Num(member, "today") + n;
+                        member["contribution"] = NumOf(member, "contribution") + n;
+                        member["today"] = NumOf(member, "today") + n;
                     }
                     else if (gain[i] == "21")
                     {
-                        member["populace"] = Num(member, "populace") + n;
+                        member["populace"] = NumOf(member, "populace") + n;
                         AddPopulace(guild, n);
                     }
                 }
                 string awards = GiveGuildAwards(player, donation["gain"].ToString());
                 Dictionary<string, object> body = new Dictionary<string, object>
                 {
-                    { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" }, { "s_subawards", donation["cost"] }, { "sjlExp", Num(donation, "sjl_exp") },
+                    { "result_out", 0 }, { "s_awards", "[\"" + awards + "\"]" }, { "s_subawards", donation["cost"] }, { "sjlExp", NumOf(donation, "sjl_exp") },
                 };
-                member["sjl_exp"] = Num(member, "sjl_exp") + Num(donation, "sjl_exp");
-                if (Num(member, "sjl_exp") >= Num(data, "sjl_exp_max"))
+                member["sjl_exp"] = NumOf(member, "sjl_exp") + NumOf(donation, "sjl_exp");
+                if (NumOf(member, "sjl_exp") >= NumOf(data, "sjl_exp_max"))
                 {
-                    member["sjl_exp"] = Num(member, "sjl_exp") - Num(data, "sjl_exp_max");
+                    member["sjl_exp"] = NumOf(member, "sjl_exp") - NumOf(data, "sjl_exp_max");
                     body["sjlAward"] = "[\"" + GiveGuildAwards(player, data["sjl_award"].ToString()) + "\"]";
                 }
-                AddGuildExp(guild, Num(donation, "exp"));
+                AddGuildExp(guild, NumOf(donation, "exp"));
                 Guilds.Save(guild);
                 SyncSparam(player);
                 Save(player);
@@ -868,9 +871,9 @@ namespace GameServer
                 body["jueweiImg"] = juewei.Value["img"];
                 body["ourPopulace"] = member["populace"];
                 body["conUp"] = NextJueweiNeed(member);
-                body["has_contributed"] = Num(data, "donate_daily") - Num(member, "donate_count");
+                body["has_contributed"] = NumOf(data, "donate_daily") - NumOf(member, "donate_count");
                 body["exp"] = guild["exp"];
-                body["expmax"] = Num(LevelRow(guild), "exp");
+                body["expmax"] = NumOf(LevelRow(guild), "exp");
                 body["groups_level"] = guild["level"];
                 return new Reply { Body = body };
             }
@@ -890,7 +893,7 @@ namespace GameServer
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 List<object> got = (List<object>)member["juewei_got"];
                 Dictionary<string, object> libao = new Dictionary<string, object>();
-                foreach (KeyValuePair<string, object> kv in Dic(GuildData(), "juewei"))
+                foreach (KeyValuePair<string, object> kv in DicOf(GuildData(), "juewei"))
                 {
                     Dictionary<string, object> row = (Dictionary<string, object>)kv.Value;
                     libao[kv.Key] = new List<object> { row["name"], row["gongxian"], Convert.ToInt64(kv.Key), row["img"], row["awards"], got.Contains(kv.Key) ? 1L : 0L, row["img"] };
@@ -899,7 +902,7 @@ namespace GameServer
                 {
                     Body = new Dictionary<string, object>
                     {
-                        { "result_out", 0 }, { "desc_now", Juewei(member).Value["name"] }, { "PlayerGongxian", Num(member, "contribution") },
+                        { "result_out", 0 }, { "desc_now", Juewei(member).Value["name"] }, { "PlayerGongxian", NumOf(member, "contribution") },
                         { "expUp", NextJueweiNeed(member) }, { "libao", libao },
                     }
                 };
@@ -919,10 +922,10 @@ namespace GameServer
                 if (guild == null) return Result(1001);
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 string id = req["with_param"].ToString();
-                Dictionary<string, object> row = Dic(Dic(GuildData(), "juewei"), id);
+                Dictionary<string, object> row = DicOf(DicOf(GuildData(), "juewei"), id);
                 List<object> got = (List<object>)member["juewei_got"];
                 if (got.Contains(id)) return Result(1002);
-                if (Num(member, "contribution") < Num(row, "gongxian")) return Result(1003);
+                if (NumOf(member, "contribution") < NumOf(row, "gongxian")) return Result(1003);
                 got.Add(id);
                 Guilds.Save(guild);
                 string awards = GiveGuildAwards(player, row["awards"].ToString());
@@ -935,10 +938,10 @@ namespace GameServer
         // bought and the refreshes used; a new day starts from the list's first goods.
         Dictionary<string, object> MemberShop(Dictionary<string, object> member, Dictionary<string, object> shop)
         {
-            if (!member.TryGetValue("shop", out object o) || Num((Dictionary<string, object>)o, "day") != DayNow())
+            if (!member.TryGetValue("shop", out object o) || NumOf((Dictionary<string, object>)o, "day") != DayNow())
             {
                 List<object> goods = new List<object>();
-                for (long i = 0; i < Num(shop, "slots"); i++) goods.Add(i);
+                for (long i = 0; i < NumOf(shop, "slots"); i++) goods.Add(i);
                 member["shop"] = o = new Dictionary<string, object> { { "day", DayNow() }, { "goods", goods }, { "bought", new List<object>() }, { "refreshed", 0L } };
             }
             return (Dictionary<string, object>)o;
@@ -959,7 +962,7 @@ namespace GameServer
             return new Dictionary<string, object>
             {
                 { "result_out", 0 }, { "PlayerGongxun", ResourceOf(player, 19, 0) }, { "ref_cost", shop["refresh_cost"] },
-                { "ref_count_remain", Num(shop, "refresh_count") - Num(mine, "refreshed") }, { "shop_name", shop["name"] },
+                { "ref_count_remain", NumOf(shop, "refresh_count") - NumOf(mine, "refreshed") }, { "shop_name", shop["name"] },
                 { "update_time", (DayNow() + 1) * 86400 }, { "shop", places },
             };
         }
@@ -974,7 +977,7 @@ namespace GameServer
             {
                 Dictionary<string, object> guild = GuildOf(player);
                 if (guild == null) return Result(1001);
-                Dictionary<string, object> shop = Dic(GuildData(), "shop");
+                Dictionary<string, object> shop = DicOf(GuildData(), "shop");
                 Dictionary<string, object> mine = MemberShop(Member(guild, player["player_id"]), shop);
                 Guilds.Save(guild);
                 return new Reply { Body = ShopBody(player, shop, mine) };
@@ -992,17 +995,17 @@ namespace GameServer
             {
                 Dictionary<string, object> guild = GuildOf(player);
                 if (guild == null) return Result(1001);
-                Dictionary<string, object> shop = Dic(GuildData(), "shop");
+                Dictionary<string, object> shop = DicOf(GuildData(), "shop");
                 Dictionary<string, object> mine = MemberShop(Member(guild, player["player_id"]), shop);
                 string cost = shop["refresh_cost"].ToString();
-                if (Num(mine, "refreshed") >= Num(shop, "refresh_count")) return Result(1002);
+                if (NumOf(mine, "refreshed") >= NumOf(shop, "refresh_count")) return Result(1002);
                 if (!CanPayCost(player, cost)) return Result(1);
                 PayCost(player, cost);
                 List<object> all = (List<object>)shop["goods"];
                 List<long> places = new List<long>();
                 for (long i = 0; i < all.Count; i++) places.Add(i);
                 List<object> goods = new List<object>();
-                while (goods.Count < Num(shop, "slots") && places.Count > 0)
+                while (goods.Count < NumOf(shop, "slots") && places.Count > 0)
                 {
                     int pick = Random.Shared.Next(places.Count);
                     goods.Add(places[pick]);
@@ -1010,7 +1013,7 @@ namespace GameServer
                 }
                 mine["goods"] = goods;
                 mine["bought"] = new List<object>();
-                mine["refreshed"] = Num(mine, "refreshed") + 1;
+                mine["refreshed"] = NumOf(mine, "refreshed") + 1;
                 Guilds.Save(guild);
                 Save(player);
                 Dictionary<string, object> body = ShopBody(player, shop, mine);
@@ -1030,7 +1033,7 @@ namespace GameServer
             {
                 Dictionary<string, object> guild = GuildOf(player);
                 if (guild == null) return Result(1001);
-                Dictionary<string, object> shop = Dic(GuildData(), "shop");
+                Dictionary<string, object> shop = DicOf(GuildData(), "shop");
                 Dictionary<string, object> mine = MemberShop(Member(guild, player["player_id"]), shop);
                 int place = int.Parse(req["with_param"].ToString());
                 List<object> goods = (List<object>)mine["goods"], bought = (List<object>)mine["bought"];
@@ -1051,7 +1054,7 @@ namespace GameServer
         string TreasuryAward(Dictionary<string, object> guild)
         {
             string[] rate = GuildData()["treasury"].ToString().Split(',');
-            return rate[0] + "," + rate[1] + "," + Convert.ToInt64(rate[2]) * Num(guild, "populace");
+            return rate[0] + "," + rate[1] + "," + Convert.ToInt64(rate[2]) * NumOf(guild, "populace");
         }
 
         // 2,200,2417: the treasury: whether the player's share of this week waits to be claimed,
@@ -1066,7 +1069,7 @@ namespace GameServer
                 Dictionary<string, object> guild = GuildOf(player);
                 if (guild == null) return Result(1001);
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
-                Dictionary<string, object> history = Dic(guild, "history");
+                Dictionary<string, object> history = DicOf(guild, "history");
                 Dictionary<string, object> day = new Dictionary<string, object>(), week = new Dictionary<string, object>();
                 long hour = UnixNow() / 3600, populace = 0;
                 List<long> hours = new List<long>();
@@ -1084,7 +1087,7 @@ namespace GameServer
                 {
                     Body = new Dictionary<string, object>
                     {
-                        { "result_out", 0 }, { "GetGuoku", Num(member, "guoku_week") != WeekNow() && Num(guild, "populace") > 0 ? 1 : 0 },
+                        { "result_out", 0 }, { "GetGuoku", NumOf(member, "guoku_week") != WeekNow() && NumOf(guild, "populace") > 0 ? 1 : 0 },
                         { "PopulaceTotal", guild["populace"] }, { "next_gaintime", (WeekNow() + 1) * 7 * 86400 - 3 * 86400 - UnixNow() },
                         { "day", day }, { "week", week }, { "ResourceLastWeek", award }, { "gain_yl", award }, { "thisweek_resource", award },
                     }
@@ -1104,8 +1107,8 @@ namespace GameServer
                 Dictionary<string, object> guild = GuildOf(player);
                 if (guild == null) return Result(1001);
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
-                if (Num(member, "guoku_week") == WeekNow()) return Result(1002);
-                if (Num(guild, "populace") == 0) return Result(1003);
+                if (NumOf(member, "guoku_week") == WeekNow()) return Result(1002);
+                if (NumOf(guild, "populace") == 0) return Result(1003);
                 member["guoku_week"] = WeekNow();
                 Guilds.Save(guild);
                 string awards = GiveGuildAwards(player, TreasuryAward(guild));
@@ -1127,9 +1130,9 @@ namespace GameServer
             {
                 Dictionary<string, object> guild = GuildOf(player);
                 if (guild == null) return Result(1001);
-                Dictionary<string, object> posts = Dic(guild, "posts");
+                Dictionary<string, object> posts = DicOf(guild, "posts");
                 Dictionary<string, object> guanzhi = new Dictionary<string, object>();
-                foreach (KeyValuePair<string, object> kv in Dic(GuildData(), "posts"))
+                foreach (KeyValuePair<string, object> kv in DicOf(GuildData(), "posts"))
                 {
                     Dictionary<string, object> post = (Dictionary<string, object>)kv.Value;
                     List<object> row = new List<object> { 2L, post["name"] };
@@ -1139,7 +1142,7 @@ namespace GameServer
                         Dictionary<string, object> p = Store.GetPlayer(Convert.ToInt64(holder));
                         KeyValuePair<string, Dictionary<string, object>> juewei = Juewei(member);
                         row.AddRange(new object[] { Convert.ToInt64(holder), Convert.ToInt64(juewei.Key), juewei.Value["name"], Convert.ToInt64(kv.Key), 2L, post["name"], post["img"],
-                            p["nick_name"], p["lv"], p["vip"], p["face_id"], Num(member, "contribution") });
+                            p["nick_name"], p["lv"], p["vip"], p["face_id"], NumOf(member, "contribution") });
                     }
                     else row.AddRange(new object[] { 0L, 0L, string.Empty, Convert.ToInt64(kv.Key), 0L, string.Empty, post["img"], string.Empty, 0L, 0L, 0L, 0L });
                     guanzhi[kv.Key] = row;
@@ -1169,8 +1172,8 @@ namespace GameServer
                 if (guild == null) return Result(1000);
                 string[] param = req["with_param"].ToString().Split(',');
                 if (ManageGrade(guild, player["player_id"]) != 1) return Result(1001);
-                Dictionary<string, object> posts = Dic(guild, "posts");
-                if (param.Length < 3 || Member(guild, param[1]) == null || !Dic(GuildData(), "posts").ContainsKey(param[2])) return Result(1000);
+                Dictionary<string, object> posts = DicOf(guild, "posts");
+                if (param.Length < 3 || Member(guild, param[1]) == null || !DicOf(GuildData(), "posts").ContainsKey(param[2])) return Result(1000);
                 if (param[0] == "1")
                 {
                     if (posts.ContainsKey(param[2]) || ManageGrade(guild, param[1]) != 0) return Result(1002);
@@ -1203,12 +1206,12 @@ namespace GameServer
                 string[] param = req["with_param"].ToString().Split(',');
                 object pid = player["player_id"];
                 long grade = ManageGrade(guild, pid);
-                bool full = Dic(guild, "posts").Count >= Dic(GuildData(), "posts").Count;
+                bool full = DicOf(guild, "posts").Count >= DicOf(GuildData(), "posts").Count;
                 if (param.Length < 2 || Member(guild, param[1]) == null || grade == 0 || (grade == 2 && !full)) return Result(3);
                 if (param[1] == pid.ToString()) return Result(4);
                 if (ManageGrade(guild, param[1]) == 1) return Result(5);
                 if (grade == 2 && ManageGrade(guild, param[1]) != 0) return Result(3);
-                Dictionary<string, object> kicks = Dic(guild, "kicks");
+                Dictionary<string, object> kicks = DicOf(guild, "kicks");
                 if (param[0] == "2")
                 {
                     kicks.Remove(param[1]);
@@ -1221,7 +1224,7 @@ namespace GameServer
                     List<object> votes = (List<object>)v;
                     if (votes.Contains(Convert.ToInt64(pid))) return Result(6);
                     votes.Add(Convert.ToInt64(pid));
-                    if (votes.Count < Num(GuildData(), "kick_votes"))
+                    if (votes.Count < NumOf(GuildData(), "kick_votes"))
                     {
                         Guilds.Save(guild);
                         return Result(0);

@@ -12,7 +12,7 @@ namespace GameServer
         // the guild's members only.
         object GuildChat(Dictionary<string, object> player, object msg)
         {
-            return player != null ? msg + "$" + Num(player, "guild") + "$" + player["player_id"] : msg;
+            return player != null ? msg + "$" + NumOf(player, "guild") + "$" + player["player_id"] : msg;
         }
 
         // The player's guild groups: group number to its string as ShiliGroupModel.CreateShiliGroup
@@ -20,7 +20,7 @@ namespace GameServer
         static Dictionary<string, object> GuildGroups(Dictionary<string, object> player)
         {
             if (!player.ContainsKey("guild_groups")) player["guild_groups"] = new Dictionary<string, object>();
-            return Dic(player, "guild_groups");
+            return DicOf(player, "guild_groups");
         }
 
         // The guild's support records still running (lender, card, receiver, end time).
@@ -28,7 +28,7 @@ namespace GameServer
         {
             if (!guild.ContainsKey("support")) guild["support"] = new List<object>();
             List<object> list = (List<object>)guild["support"];
-            list.RemoveAll(s => Num((Dictionary<string, object>)s, "end") <= UnixNow());
+            list.RemoveAll(s => NumOf((Dictionary<string, object>)s, "end") <= UnixNow());
             return list;
         }
 
@@ -39,7 +39,7 @@ namespace GameServer
             foreach (Dictionary<string, object> s in Supports(guild))
             {
                 if (s["from"].ToString() != playerId.ToString()) continue;
-                items.Add(s["pcid"] + "," + s["end"] + "," + s["to"] + "," + Store.GetPlayer(Num(s, "to"))["nick_name"]);
+                items.Add(s["pcid"] + "," + s["end"] + "," + s["to"] + "," + Store.GetPlayer(NumOf(s, "to"))["nick_name"]);
             }
             return string.Join(",", items);
         }
@@ -52,9 +52,9 @@ namespace GameServer
             foreach (Dictionary<string, object> s in Supports(guild))
             {
                 if (s["to"].ToString() != playerId.ToString()) continue;
-                string card = CardOf(Store.GetPlayer(Num(s, "from")), s["pcid"].ToString());
+                string card = CardOf(Store.GetPlayer(NumOf(s, "from")), s["pcid"].ToString());
                 if (card == null) continue;
-                items.Add(Num(s, "from") * 1000 + Num(s, "pcid") + card.Substring(card.IndexOf(',')) + "%" + s["end"]);
+                items.Add(NumOf(s, "from") * 1000 + NumOf(s, "pcid") + card.Substring(card.IndexOf(',')) + "%" + s["end"]);
             }
             return string.Join("#", items);
         }
@@ -75,7 +75,7 @@ namespace GameServer
             long slots = 0;
             foreach (string key in new[] { "SHiLiSlotOneOpenShiLiLv", "SHiLiSlotTwoOpenShiLiLv", "SHiLiSlotThreeOpenShiLiLv" })
             {
-                if (Num(guild, "level") >= Convert.ToInt64(Dic(config, key)["param1"])) slots++;
+                if (NumOf(guild, "level") >= Convert.ToInt64(DicOf(config, key)["param1"])) slots++;
             }
             return slots;
         }
@@ -124,23 +124,23 @@ namespace GameServer
         // and those bought (the shortcut buy's left_field, taofa_count).
         long Tokens(Dictionary<string, object> player)
         {
-            if (Num(player, "taofa_day") != DayNow())
+            if (NumOf(player, "taofa_day") != DayNow())
             {
                 player["taofa_day"] = DayNow();
-                player["taofa_count"] = Math.Max(Num(player, "taofa_count"), Num(Dic(GuildData(), "war"), "tokens"));
+                player["taofa_count"] = Math.Max(NumOf(player, "taofa_count"), NumOf(DicOf(GuildData(), "war"), "tokens"));
             }
-            return Num(player, "taofa_count");
+            return NumOf(player, "taofa_count");
         }
 
         // The protection options: option id to [cost, hours, picture].
         Dictionary<string, object> ProtectOptions()
         {
-            return Dic(Dic(GuildData(), "war"), "protect");
+            return DicOf(DicOf(GuildData(), "war"), "protect");
         }
 
         static long ProtectLeft(Dictionary<string, object> member)
         {
-            return Math.Max(0, Num(member, "protect_end") - UnixNow());
+            return Math.Max(0, NumOf(member, "protect_end") - UnixNow());
         }
 
         // 2,200,2437: the war's page: protection and its options, tokens, the support received.
@@ -159,8 +159,8 @@ namespace GameServer
                 foreach (Dictionary<string, object> s in Supports(guild)) if (s["to"].ToString() == pid.ToString()) received++;
                 Dictionary<string, object> body = new Dictionary<string, object>
                 {
-                    { "result_out", 0 }, { "cost_info", ProtectOptions() }, { "protect_time", ProtectLeft(member) }, { "endtime", Num(member, "protect_end") },
-                    { "TaofaCountMax", Num(Dic(GuildData(), "war"), "tokens") }, { "TaofaCountNow", Tokens(player) },
+                    { "result_out", 0 }, { "cost_info", ProtectOptions() }, { "protect_time", ProtectLeft(member) }, { "endtime", NumOf(member, "protect_end") },
+                    { "TaofaCountMax", NumOf(DicOf(GuildData(), "war"), "tokens") }, { "TaofaCountNow", Tokens(player) },
                     { "YuanjunMax", SupportSlots(guild) * 3 }, { "YuanjunNow", received }, { "CardsRecv", CardsReceived(guild, pid) },
                 };
                 Save(player);
@@ -255,7 +255,7 @@ namespace GameServer
             string[] c = card.Split(',');
             List<object> row = (List<object>)ReadTable("card.json")[c[1]];
             Dictionary<string, object> config = ReadTable("config.json");
-            Func<string, long> rate = key => Convert.ToInt64(Dic(config, key)["param1"]);
+            Func<string, long> rate = key => Convert.ToInt64(DicOf(config, key)["param1"]);
             long grade = Convert.ToInt64(row[row.Count - 1]), level = Convert.ToInt64(c[2]), rebirths = Convert.ToInt64(c[3]);
             long gradeRate = rate(grade == 3 ? "ShiliZhiyuanRandOfRarity3" : grade == 2 ? "ShiliZhiyuanRandOfRarity2" : "ShiliZhiyuanRandOfRarity1");
             Dictionary<string, object> bases = ReadTable("zhiyuan_award.json");
@@ -300,7 +300,7 @@ namespace GameServer
                 }
                 for (int i = 1; i < param.Length; i++)
                 {
-                    supports.Add(new Dictionary<string, object> { { "from", pid }, { "pcid", Convert.ToInt64(param[i]) }, { "to", Convert.ToInt64(param[0]) }, { "end", UnixNow() + Num(GuildData(), "support_hours") * 3600 } });
+                    supports.Add(new Dictionary<string, object> { { "from", pid }, { "pcid", Convert.ToInt64(param[i]) }, { "to", Convert.ToInt64(param[0]) }, { "end", UnixNow() + NumOf(GuildData(), "support_hours") * 3600 } });
                 }
                 Guilds.Save(guild);
                 Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 }, { "zhiyuan_info", LentOut(guild, pid) } };
@@ -314,10 +314,10 @@ namespace GameServer
         long GuildFight(Dictionary<string, object> guild)
         {
             long fight = 0;
-            foreach (string pid in Dic(guild, "members").Keys)
+            foreach (string pid in DicOf(guild, "members").Keys)
             {
                 Dictionary<string, object> p = Store.GetPlayer(Convert.ToInt64(pid));
-                for (int n = 1; n <= 3; n++) fight += Num(p, "guild_fight_" + n);
+                for (int n = 1; n <= 3; n++) fight += NumOf(p, "guild_fight_" + n);
             }
             return fight;
         }
@@ -334,7 +334,7 @@ namespace GameServer
             {
                 Dictionary<string, object> guild = GuildOf(player);
                 if (guild == null) return Result(1001);
-                Dictionary<string, object> war = Dic(GuildData(), "war");
+                Dictionary<string, object> war = DicOf(GuildData(), "war");
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 } };
                 Dictionary<string, object> enemy = member.TryGetValue("match", out object m) ? Guilds.Get(Convert.ToInt64(m)) : null;
@@ -351,7 +351,7 @@ namespace GameServer
                             body["s_subawards"] = war["change_cost"];
                         }
                         enemy = others[Random.Shared.Next(others.Count)];
-                        List<string> ids = new List<string>(Dic(enemy, "members").Keys);
+                        List<string> ids = new List<string>(DicOf(enemy, "members").Keys);
                         member["match"] = enemy["id"];
                         member["match_target"] = Convert.ToInt64(ids[Random.Shared.Next(ids.Count)]);
                         Guilds.Save(guild);
@@ -360,7 +360,7 @@ namespace GameServer
                 }
                 if (Convert.ToInt64(body["result_out"]) == 0)
                 {
-                    Dictionary<string, object> king = Store.GetPlayer(Num(enemy, "king"));
+                    Dictionary<string, object> king = Store.GetPlayer(NumOf(enemy, "king"));
                     body["enemyId"] = member["match_target"];
                     body["shili_id"] = enemy["id"];
                     body["shili_name"] = enemy["name"];
@@ -370,13 +370,13 @@ namespace GameServer
                     body["nick_name"] = king["nick_name"];
                     body["groups_level"] = enemy["level"];
                     body["notice"] = enemy["notice"];
-                    body["players_now"] = (long)Dic(enemy, "members").Count;
-                    body["players_max"] = Num(LevelRow(enemy), "members");
+                    body["players_now"] = (long)DicOf(enemy, "members").Count;
+                    body["players_max"] = NumOf(LevelRow(enemy), "members");
                     body["fight_capacity"] = GuildFight(enemy);
                     body["populace"] = enemy["populace"];
                 }
                 body["TaofaCountNow"] = Tokens(player);
-                body["TaofaCountMax"] = Num(war, "tokens");
+                body["TaofaCountMax"] = NumOf(war, "tokens");
                 body["cost_yl"] = war["token_cost"];
                 Save(player);
                 return new Reply { Body = body };
@@ -402,10 +402,10 @@ namespace GameServer
                 long target;
                 if (param.Length > 2 && param[2] == "1")
                 {
-                    Dictionary<string, object> record = Dic(guild, "attacks").TryGetValue(param[0], out object r) ? (Dictionary<string, object>)r : null;
+                    Dictionary<string, object> record = DicOf(guild, "attacks").TryGetValue(param[0], out object r) ? (Dictionary<string, object>)r : null;
                     if (record == null) return Result(1002);
-                    enemy = Guilds.Get(Num(record, "attacker_guild"));
-                    target = Num(record, "attacker");
+                    enemy = Guilds.Get(NumOf(record, "attacker_guild"));
+                    target = NumOf(record, "attacker");
                 }
                 else
                 {
@@ -415,7 +415,7 @@ namespace GameServer
                 if (enemy == null || enemy["id"].ToString() == guild["id"].ToString()) return Result(1003);
                 if (Member(enemy, target) == null) return Result(1004);
                 if (Tokens(player) <= 0) return Result(1005);
-                player["taofa_count"] = Num(player, "taofa_count") - 1;
+                player["taofa_count"] = NumOf(player, "taofa_count") - 1;
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 member["protect_end"] = 0L;
                 member["war"] = new Dictionary<string, object> { { "guild", enemy["id"] }, { "target", target }, { "fights", new List<object>() } };
@@ -423,7 +423,7 @@ namespace GameServer
                 Save(player);
                 Dictionary<string, object> places = new Dictionary<string, object>();
                 int i = 0;
-                foreach (string pid in Dic(enemy, "members").Keys)
+                foreach (string pid in DicOf(enemy, "members").Keys)
                 {
                     places[(i + 1).ToString()] = new List<object> { Convert.ToInt64(pid), ProtectLeft(Member(enemy, pid)), (double)(-240 + 120 * (i % 5)), (double)(80 - 120 * (i / 5)), 1L, 1L };
                     i++;
@@ -466,10 +466,10 @@ namespace GameServer
             {
                 Dictionary<string, object> guild = GuildOf(player);
                 Dictionary<string, object> war = guild == null ? null : WarOf(Member(guild, player["player_id"]));
-                Dictionary<string, object> enemy = war == null ? null : Guilds.Get(Num(war, "guild"));
+                Dictionary<string, object> enemy = war == null ? null : Guilds.Get(NumOf(war, "guild"));
                 Dictionary<string, object> member = enemy == null ? null : Member(enemy, war["target"]);
                 if (member == null) return Result(1001);
-                Dictionary<string, object> target = Store.GetPlayer(Num(war, "target"));
+                Dictionary<string, object> target = Store.GetPlayer(NumOf(war, "target"));
                 List<string> groups = new List<string>();
                 foreach (object g in GuildGroups(target).Values) groups.Add(g.ToString());
                 List<string> details = new List<string>();
@@ -482,7 +482,7 @@ namespace GameServer
                 {
                     Body = new Dictionary<string, object>
                     {
-                        { "result_out", 0 }, { "EnemyPopulace", Num(member, "populace") }, { "BattleResult", WarState(war) }, { "ohter_players", role },
+                        { "result_out", 0 }, { "EnemyPopulace", NumOf(member, "populace") }, { "BattleResult", WarState(war) }, { "ohter_players", role },
                         { "EnemyCardGroup", string.Join("#", groups) }, { "EnemyCards", target["cards"] }, { "fight_detail", string.Join(",", details) },
                         { "other_equip", new Dictionary<string, object>() },
                     }
@@ -535,7 +535,7 @@ namespace GameServer
                 Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 } };
                 if (param[0] == "2")
                 {
-                    body["s_awards"] = "[\"" + GiveGuildAwards(player, Dic(GuildData(), "war")["gate_award"].ToString()) + "\"]";
+                    body["s_awards"] = "[\"" + GiveGuildAwards(player, DicOf(GuildData(), "war")["gate_award"].ToString()) + "\"]";
                     Save(player);
                 }
                 return new Reply { Body = body };
@@ -556,34 +556,34 @@ namespace GameServer
                 Dictionary<string, object> member = guild == null ? null : Member(guild, player["player_id"]);
                 Dictionary<string, object> war = WarOf(member);
                 if (war == null || WarState(war) == 0) return Result(1002);
-                Dictionary<string, object> data = Dic(GuildData(), "war");
+                Dictionary<string, object> data = DicOf(GuildData(), "war");
                 long state = WarState(war), won = 0;
                 foreach (object f in (List<object>)war["fights"]) if (Convert.ToInt64(((List<object>)f)[3]) == 2) won++;
-                Dictionary<string, object> enemy = Guilds.Get(Num(war, "guild"));
+                Dictionary<string, object> enemy = Guilds.Get(NumOf(war, "guild"));
                 Dictionary<string, object> target = enemy == null ? null : Member(enemy, war["target"]);
                 long plunder = 0;
                 Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 } };
                 if (state != 1 && target != null)
                 {
-                    plunder = Num(target, "populace") * Num(data, "plunder_percent") * won / 300;
-                    target["populace"] = Num(target, "populace") - plunder;
+                    plunder = NumOf(target, "populace") * NumOf(data, "plunder_percent") * won / 300;
+                    target["populace"] = NumOf(target, "populace") - plunder;
                     AddPopulace(enemy, -plunder);
-                    member["populace"] = Num(member, "populace") + plunder;
+                    member["populace"] = NumOf(member, "populace") + plunder;
                     AddPopulace(guild, plunder);
                     body["s_awards"] = "[\"" + GiveGuildAwards(player, data[state == 3 ? "perfect_award" : "win_award"].ToString()) + "\"]";
                 }
                 if (target != null)
                 {
-                    target["protect_end"] = UnixNow() + Num(data, "protect_after_attack");
+                    target["protect_end"] = UnixNow() + NumOf(data, "protect_after_attack");
                     if (!enemy.ContainsKey("attacks")) enemy["attacks"] = new Dictionary<string, object>();
-                    Dictionary<string, object> attacks = Dic(enemy, "attacks");
+                    Dictionary<string, object> attacks = DicOf(enemy, "attacks");
                     attacks[(attacks.Count + 1).ToString()] = new Dictionary<string, object>
                     {
                         { "attacker_guild", guild["id"] }, { "attacker", player["player_id"] }, { "target", war["target"] }, { "result", state }, { "time", UnixNow() }, { "populace", plunder },
                     };
                     target["attacked"] = 1L;
                     Guilds.Save(enemy);
-                    SyncAndSave(Num(war, "target"));
+                    SyncAndSave(NumOf(war, "target"));
                 }
                 member.Remove("war");
                 Guilds.Save(guild);
@@ -607,24 +607,24 @@ namespace GameServer
                 Dictionary<string, object> guild = GuildOf(player);
                 if (guild == null) return new Reply();
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
-                if (Num(member, "attacked") != 0)
+                if (NumOf(member, "attacked") != 0)
                 {
                     member["attacked"] = 0L;
                     Guilds.Save(guild);
                     SyncAndSave(Convert.ToInt64(player["player_id"]));
                 }
-                if (!guild.ContainsKey("attacks") || Dic(guild, "attacks").Count == 0) return new Reply();
+                if (!guild.ContainsKey("attacks") || DicOf(guild, "attacks").Count == 0) return new Reply();
                 Dictionary<string, object> history = new Dictionary<string, object>();
-                foreach (KeyValuePair<string, object> kv in Dic(guild, "attacks"))
+                foreach (KeyValuePair<string, object> kv in DicOf(guild, "attacks"))
                 {
                     Dictionary<string, object> record = (Dictionary<string, object>)kv.Value;
-                    Dictionary<string, object> attacker = Store.GetPlayer(Num(record, "attacker"));
-                    Dictionary<string, object> attackerGuild = Guilds.Get(Num(record, "attacker_guild"));
+                    Dictionary<string, object> attacker = Store.GetPlayer(NumOf(record, "attacker"));
+                    Dictionary<string, object> attackerGuild = Guilds.Get(NumOf(record, "attacker_guild"));
                     Dictionary<string, object> attackerMember = attackerGuild == null ? null : Member(attackerGuild, record["attacker"]);
                     history[kv.Key] = new List<object>
                     {
-                        attacker["nick_name"], Store.GetPlayer(Num(record, "target"))["nick_name"], record["result"], 1L, record["time"],
-                        Num(record, "populace") > 0 ? "21,0," + record["populace"] : string.Empty, attackerGuild != null ? attackerGuild["name"] : string.Empty,
+                        attacker["nick_name"], Store.GetPlayer(NumOf(record, "target"))["nick_name"], record["result"], 1L, record["time"],
+                        NumOf(record, "populace") > 0 ? "21,0," + record["populace"] : string.Empty, attackerGuild != null ? attackerGuild["name"] : string.Empty,
                         attackerGuild != null ? attackerGuild["level"] : 0L, attackerGuild != null ? attackerGuild["flag"] : string.Empty, attacker["face_id"], attacker["lv"],
                         attackerMember != null ? ProtectLeft(attackerMember) : 0L,
                     };
@@ -645,9 +645,9 @@ namespace GameServer
                 bool byContribution = req["with_param"].ToString() == "1";
                 Func<Dictionary<string, object>, long> value = g =>
                 {
-                    if (!byContribution) return Num(g, "populace");
+                    if (!byContribution) return NumOf(g, "populace");
                     long sum = 0;
-                    foreach (object m in Dic(g, "members").Values) sum += Num((Dictionary<string, object>)m, "contribution");
+                    foreach (object m in DicOf(g, "members").Values) sum += NumOf((Dictionary<string, object>)m, "contribution");
                     return sum;
                 };
                 List<Dictionary<string, object>> all = Guilds.Guilds();
@@ -658,7 +658,7 @@ namespace GameServer
                     Dictionary<string, object> g = all[i];
                     rank[(i + 1).ToString()] = new List<object>
                     {
-                        g["level"], g["name"], (long)Dic(g, "members").Count, value(g), Store.GetPlayer(Num(g, "king"))["nick_name"], (long)(i + 1), g["id"], 0L,
+                        g["level"], g["name"], (long)DicOf(g, "members").Count, value(g), Store.GetPlayer(NumOf(g, "king"))["nick_name"], (long)(i + 1), g["id"], 0L,
                     };
                 }
                 return new Reply { Body = new Dictionary<string, object> { { "rank", rank } } };

@@ -22,9 +22,12 @@ public sealed class Play : IDisposable
         ServerSettings.Apply();
         server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), runDir);
         server.Start();
-        // Levels (the battle maps, the first scene again) load as the start loads them.
-        EngineLoop.LoadScene = FirstScene.Load;
+        // A fresh run keeps no account from an earlier run (the game would log in with it at once).
+        Cookie.Set("Username", string.Empty);
+        Cookie.Set("Password", string.Empty);
         FirstScene.Build();
+        // Application.LoadLevel builds the level asked for (a battle map), as the start does.
+        EngineLoop.LoadScene = FirstScene.Load;
         // The log-in screen is up when the logon server's announcement has come.
         Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>() != null));
     }
