@@ -490,15 +490,10 @@ namespace GameServer
             }
         }
 
-        // 4,491: a battle begins. A guild battle (type_battle 17) needs the player's war going on
-        // (1002 none, or it is over); the others are answered by data/server/replies/4_491.json.
-        [Command("4,491")]
-        Reply BattleBegin(Dictionary<string, object> req)
+        // 4,491 for a guild battle (type_battle 17; Stories.cs's BattleStart hands it here): it
+        // needs the player's war going on (1002 none, or it is over).
+        Reply GuildBattleBegin(Dictionary<string, object> req)
         {
-            if (Convert.ToInt64(req["type_battle"]) != 17)
-            {
-                return new Reply { Body = Fill(((Dictionary<string, object>)ReadData("replies/4_491.json"))["body"], req, Player(req)) };
-            }
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             lock (Guilds)
