@@ -66,6 +66,8 @@ namespace GameServer
     /// </summary>
     public class Store
     {
+        /// <summary>The run folder, where state that is not a player's is kept too.</summary>
+        public readonly string RunDir;
         readonly string _accountsPath;
         readonly string _playersPath;
         readonly Dictionary<string, object> _accounts;
@@ -74,6 +76,7 @@ namespace GameServer
         public Store(string runDir)
         {
             Directory.CreateDirectory(runDir);
+            RunDir = runDir;
             _accountsPath = Path.Combine(runDir, "accounts.json");
             _playersPath = Path.Combine(runDir, "players.json");
             _accounts = Load(_accountsPath);
