@@ -579,8 +579,7 @@ public class KuaFu_KaiZhanCtrl : MonoBehaviour {
                 env.enemyGroup = enemyRole.otherPlayerGroup;
                 env.lstEnvironmentCard = enemyRole.otherPlayerGroup.GetCardModelList();
                 //改变crossCards 的 pcid
-                for(int i = 0; i < env.lstEnvironmentCard.Count; i++) {
-                    CardModel card = env.lstEnvironmentCard[i];
+                foreach(CardModel card in enemyRole.otherPlayerGroup.GetCardModelList(false)) {
                     card.pcId = 100000000 + card.pcId;
                 }
 

@@ -459,7 +459,7 @@ public class KuaFu_ShouYeCtrl : MonoBehaviour {
 		
 	public void RefreshShouYe()
 	{
-		
+		_parentCtrl.RefreshShouYe();
 	}
 	
 	private void OnCheckThisItem(bool isChecked)
