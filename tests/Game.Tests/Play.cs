@@ -20,6 +20,8 @@ public sealed class Play : IDisposable
         // A fresh run: Init's first Start opens the loading screen.
         typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         ServerSettings.Apply();
+        // Application.LoadLevel builds the level the game asks for (a battle map), as the start does.
+        EngineLoop.LoadScene = FirstScene.Load;
         server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), runDir);
         server.Start();
         FirstScene.Build();
