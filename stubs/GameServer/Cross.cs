@@ -58,19 +58,19 @@ namespace GameServer
             return (Dictionary<string, object>)ReadData("cross.json");
         }
 
-        static Dictionary<string, object> Dic(Dictionary<string, object> d, string key)
+        static Dictionary<string, object> CrossDic(Dictionary<string, object> d, string key)
         {
             if (!d.TryGetValue(key, out object o) || o == null) d[key] = o = new Dictionary<string, object>();
             return (Dictionary<string, object>)o;
         }
 
-        static List<object> Lst(Dictionary<string, object> d, string key)
+        static List<object> CrossList(Dictionary<string, object> d, string key)
         {
             if (!d.TryGetValue(key, out object o) || o == null) d[key] = o = new List<object>();
             return (List<object>)o;
         }
 
-        static long Num(Dictionary<string, object> d, string key)
+        static long CrossNum(Dictionary<string, object> d, string key)
         {
             return d.TryGetValue(key, out object o) && o != null && o.ToString().Length > 0 ? Convert.ToInt64(o) : 0;
         }
@@ -81,7 +81,7 @@ namespace GameServer
             lock (_gameServers) return _gameServers.TryGetValue(Convert.ToInt64(player["player_id"]), out long gsid) ? gsid : 1;
         }
 
-        string GpId(Dictionary<string, object> player)
+        string CrossGpId(Dictionary<string, object> player)
         {
             return GameServerOf(player) + "-" + player["player_id"];
         }
@@ -101,21 +101,21 @@ namespace GameServer
         }
 
         // The round of a stage 1-10 (1-4, 5 the final); 0 for sign-up and the hall of fame.
-        static int RoundOf(long stage)
+        static int CrossRoundOf(long stage)
         {
             return stage >= 1 && stage <= 10 ? (int)(stage + 1) / 2 : 0;
         }
 
         // The groups of a round's draw: [{groupid, name, players: [gpId, ...]}].
-        static List<object> Draw(Dictionary<string, object> cross, int round)
+        static List<object> RoundDraw(Dictionary<string, object> cross, int round)
         {
-            Dictionary<string, object> draws = Dic(cross, "draws");
+            Dictionary<string, object> draws = CrossDic(cross, "draws");
             return draws.TryGetValue(round.ToString(), out object d) ? (List<object>)d : new List<object>();
         }
 
-        static Dictionary<string, object> GroupOf(Dictionary<string, object> cross, int round, string gpId)
+        static Dictionary<string, object> CrossGroupOf(Dictionary<string, object> cross, int round, string gpId)
         {
-            foreach (object g in Draw(cross, round))
+            foreach (object g in RoundDraw(cross, round))
             {
                 if (((List<object>)((Dictionary<string, object>)g)["players"]).Contains(gpId)) return (Dictionary<string, object>)g;
             }
@@ -125,8 +125,8 @@ namespace GameServer
         // A player's card strings (the pool of the saved groups) or a rival's, joined by '#'.
         string CrossCards(Dictionary<string, object> cross, string gpId)
         {
-            Dictionary<string, object> entrant = Dic(cross, "entrants").TryGetValue(gpId, out object e) ? (Dictionary<string, object>)e : null;
-            if (entrant != null && Num(entrant, "user_id") == 0) return string.Join("#", (List<object>)entrant["cards"]);
+            Dictionary<string, object> entrant = CrossDic(cross, "entrants").TryGetValue(gpId, out object e) ? (Dictionary<string, object>)e : null;
+            if (entrant != null && CrossNum(entrant, "user_id") == 0) return string.Join("#", (List<object>)entrant["cards"]);
             Dictionary<string, object> saved = SavedGroups(cross, gpId);
             Dictionary<string, object> player = Store.GetPlayer(Convert.ToInt64(gpId.Split('-')[1]));
             if (saved == null || player == null) return string.Empty;
@@ -141,14 +141,14 @@ namespace GameServer
 
         static Dictionary<string, object> SavedGroups(Dictionary<string, object> cross, string gpId)
         {
-            return Dic(cross, "groups").TryGetValue(gpId, out object s) ? (Dictionary<string, object>)s : null;
+            return CrossDic(cross, "groups").TryGetValue(gpId, out object s) ? (Dictionary<string, object>)s : null;
         }
 
         // Group "num" (1-3) of a player or a rival as its s_params, "" if none.
         string DeckOf(Dictionary<string, object> cross, string gpId, string num)
         {
-            Dictionary<string, object> entrant = Dic(cross, "entrants").TryGetValue(gpId, out object e) ? (Dictionary<string, object>)e : null;
-            Dictionary<string, object> groups = entrant != null && Num(entrant, "user_id") == 0 ? (Dictionary<string, object>)entrant["groups"]
+            Dictionary<string, object> entrant = CrossDic(cross, "entrants").TryGetValue(gpId, out object e) ? (Dictionary<string, object>)e : null;
+            Dictionary<string, object> groups = entrant != null && CrossNum(entrant, "user_id") == 0 ? (Dictionary<string, object>)entrant["groups"]
                 : SavedGroups(cross, gpId) is Dictionary<string, object> saved ? (Dictionary<string, object>)saved["groups"] : new Dictionary<string, object>();
             if (!groups.TryGetValue(num, out object g)) return string.Empty;
             return g is Dictionary<string, object> gd ? gd["s_params"].ToString() : g.ToString();
@@ -181,19 +181,19 @@ namespace GameServer
         // A player's face as KuaFuFaceData reads it, with the fights of a stage counted.
         Dictionary<string, object> CrossFace(Dictionary<string, object> cross, string gpId, long stage)
         {
-            Dictionary<string, object> entrant = Dic(cross, "entrants").TryGetValue(gpId, out object e) ? (Dictionary<string, object>)e : null;
+            Dictionary<string, object> entrant = CrossDic(cross, "entrants").TryGetValue(gpId, out object e) ? (Dictionary<string, object>)e : null;
             string gsid = gpId.Split('-')[0];
             string name = entrant != null ? entrant["name"].ToString() : string.Empty;
-            long lv = entrant != null ? Num(entrant, "lv") : 1, face = entrant != null ? Num(entrant, "face_id") : 1, vip = entrant != null ? Num(entrant, "vip") : 0;
-            if (entrant == null || Num(entrant, "user_id") != 0)
+            long lv = entrant != null ? CrossNum(entrant, "lv") : 1, face = entrant != null ? CrossNum(entrant, "face_id") : 1, vip = entrant != null ? CrossNum(entrant, "vip") : 0;
+            if (entrant == null || CrossNum(entrant, "user_id") != 0)
             {
                 Dictionary<string, object> player = Store.GetPlayer(Convert.ToInt64(gpId.Split('-')[1]));
                 if (player != null)
                 {
                     name = player["nick_name"].ToString();
-                    lv = Num(player, "lv");
-                    face = Num(player, "face_id");
-                    vip = Num(player, "vip");
+                    lv = CrossNum(player, "lv");
+                    face = CrossNum(player, "face_id");
+                    vip = CrossNum(player, "vip");
                 }
             }
             long[] stats = StageStats(cross, gpId, stage);
@@ -209,7 +209,7 @@ namespace GameServer
         static long Championships(Dictionary<string, object> cross, string gpId)
         {
             long count = 0;
-            foreach (object h in Dic(cross, "history").Values)
+            foreach (object h in CrossDic(cross, "history").Values)
             {
                 if (((Dictionary<string, object>)h)["gpid"].ToString() == gpId) count++;
             }
@@ -220,19 +220,19 @@ namespace GameServer
         static long[] StageStats(Dictionary<string, object> cross, string gpId, long stage)
         {
             long[] stats = new long[3];
-            foreach (object o in Lst(cross, "fights"))
+            foreach (object o in CrossList(cross, "fights"))
             {
                 Dictionary<string, object> f = (Dictionary<string, object>)o;
-                if (Num(f, "stage") != stage || f["attacker"].ToString() != gpId) continue;
-                stats[0] += Num(f, "victory");
-                stats[1] += Num(f, "stars");
-                stats[2] += Num(f, "remain");
+                if (CrossNum(f, "stage") != stage || f["attacker"].ToString() != gpId) continue;
+                stats[0] += CrossNum(f, "victory");
+                stats[1] += CrossNum(f, "stars");
+                stats[2] += CrossNum(f, "remain");
             }
             return stats;
         }
 
         // The players of a group best first: by wins, stars, then remaining time, then draw order.
-        static List<string> Ranked(Dictionary<string, object> cross, Dictionary<string, object> group, long stage)
+        static List<string> GroupRanking(Dictionary<string, object> cross, Dictionary<string, object> group, long stage)
         {
             List<string> players = ((List<object>)group["players"]).ConvertAll(p => p.ToString());
             List<string> order = new List<string>(players);
@@ -248,7 +248,7 @@ namespace GameServer
             return order;
         }
 
-        int Advancing(int round)
+        int GoingOnCount(int round)
         {
             return round == 5 ? 1 : Convert.ToInt32(CrossData()["advance"]);
         }
@@ -256,14 +256,14 @@ namespace GameServer
         // The tournament's status of a player (KuaFu_ShouYeCtrl.KFShouYeType).
         int CrossStatus(Dictionary<string, object> cross, string gpId)
         {
-            long stage = Num(cross, "stage");
+            long stage = CrossNum(cross, "stage");
             if (stage == 0)
             {
-                if (!Dic(cross, "entrants").TryGetValue(gpId, out object e)) return 0;
-                return Num((Dictionary<string, object>)e, "seat") == 1 ? 1 : 2;
+                if (!CrossDic(cross, "entrants").TryGetValue(gpId, out object e)) return 0;
+                return CrossNum((Dictionary<string, object>)e, "seat") == 1 ? 1 : 2;
             }
             if (stage == 11) return 11;
-            bool playing = GroupOf(cross, RoundOf(stage), gpId) != null;
+            bool playing = CrossGroupOf(cross, CrossRoundOf(stage), gpId) != null;
             if (stage % 2 == 1) return stage == 9 ? (playing ? 7 : 8) : (playing ? 3 : 4);
             return stage == 10 ? (playing ? 9 : 10) : (playing ? 5 : 6);
         }
@@ -276,7 +276,7 @@ namespace GameServer
         // Awards waiting to be shown to a player (title and "type,id,num,..."), kept by key.
         static void AddCrossAward(Dictionary<string, object> cross, string gpId, string key, string title, string awards)
         {
-            Dictionary<string, object> mine = Dic(Dic(cross, "awards"), gpId);
+            Dictionary<string, object> mine = CrossDic(CrossDic(cross, "awards"), gpId);
             if (mine.TryGetValue(key, out object o))
             {
                 Dictionary<string, object> old = (Dictionary<string, object>)o;
@@ -296,8 +296,8 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
-                long stage = Num(cross, "stage"), begin = Num(cross, "stage_time"), end = begin + Convert.ToInt64(data["stage_seconds"]);
+                string gpId = CrossGpId(player);
+                long stage = CrossNum(cross, "stage"), begin = CrossNum(cross, "stage_time"), end = begin + Convert.ToInt64(data["stage_seconds"]);
                 long remain = Math.Max(0, end - DateTimeOffset.UtcNow.ToUnixTimeSeconds());
                 int status = CrossStatus(cross, gpId);
                 Dictionary<string, object> common = new Dictionary<string, object>
@@ -305,7 +305,7 @@ namespace GameServer
                     { "openTickets", 1 }, { "servers", CrossServers() }, { "title", ((List<object>)data["stage_titles"])[(int)stage] },
                     { "range", CrossTime(begin) + " ~ " + CrossTime(end) }, { "remainTime", remain }, { "remainExpireTime", remain }, { "expireTime", CrossTime(end) },
                 };
-                Dictionary<string, object> awards = Dic(cross, "awards");
+                Dictionary<string, object> awards = CrossDic(cross, "awards");
                 if (awards.TryGetValue(gpId, out object a))
                 {
                     foreach (KeyValuePair<string, object> kv in (Dictionary<string, object>)a)
@@ -322,17 +322,17 @@ namespace GameServer
                 Dictionary<string, object> rst = new Dictionary<string, object> { { "status", status }, { "stage", stage }, { "common", common } };
                 if (status == 0)
                 {
-                    rst["notApply"] = new Dictionary<string, object> { { "lastArenaRank", Num(player, "arena_rank") }, { "applyMaxArenaRank", data["apply_max_arena_rank"] } };
+                    rst["notApply"] = new Dictionary<string, object> { { "lastArenaRank", CrossNum(player, "arena_rank") }, { "applyMaxArenaRank", data["apply_max_arena_rank"] } };
                 }
                 else if (status == 2)
                 {
-                    Dictionary<string, object> entrant = (Dictionary<string, object>)Dic(cross, "entrants")[gpId];
-                    rst["jingpai"] = new Dictionary<string, object> { { "hasCost", "3,0," + Num(entrant, "bid") }, { "currRank", BidRank(cross, gpId) } };
+                    Dictionary<string, object> entrant = (Dictionary<string, object>)CrossDic(cross, "entrants")[gpId];
+                    rst["jingpai"] = new Dictionary<string, object> { { "hasCost", "3,0," + CrossNum(entrant, "bid") }, { "currRank", BidRank(cross, gpId) } };
                 }
                 else if (status == 3 || status == 5 || status == 9)
                 {
-                    Dictionary<string, object> group = GroupOf(cross, RoundOf(stage), gpId);
-                    List<string> ranked = Ranked(cross, group, stage);
+                    Dictionary<string, object> group = CrossGroupOf(cross, CrossRoundOf(stage), gpId);
+                    List<string> ranked = GroupRanking(cross, group, stage);
                     Dictionary<string, object> info = PersonInfo(cross, gpId, stage, ranked);
                     if (status == 3) rst["waitingFight"] = new Dictionary<string, object> { { "groupDesc", group["name"] } };
                     else if (status == 5) rst["fighting"] = new Dictionary<string, object> { { "groupDesc", group["name"] }, { "personInfo", info } };
@@ -344,7 +344,7 @@ namespace GameServer
                 }
                 else if (status == 11)
                 {
-                    Dictionary<string, object> champion = (Dictionary<string, object>)Dic(cross, "history")[cross["season"].ToString()];
+                    Dictionary<string, object> champion = (Dictionary<string, object>)CrossDic(cross, "history")[cross["season"].ToString()];
                     rst["mingrentang"] = new Dictionary<string, object> { { "title", ((List<object>)data["stage_titles"])[11] }, { "desc", champion["notice"] },
                         { "playerName", champion["gsName"] + ":" + champion["nickName"] }, { "faceId", champion["faceId"] } };
                 }
@@ -356,7 +356,7 @@ namespace GameServer
         {
             long[] stats = StageStats(cross, gpId, stage);
             int rank = ranked.IndexOf(gpId) + 1;
-            return new Dictionary<string, object> { { "currRank", rank }, { "isRankUp", rank <= Advancing(RoundOf(stage)) ? 1 : 0 },
+            return new Dictionary<string, object> { { "currRank", rank }, { "isRankUp", rank <= GoingOnCount(CrossRoundOf(stage)) ? 1 : 0 },
                 { "victoryTime", stats[0] }, { "starCount", stats[1] }, { "totalTime", stats[2] } };
         }
 
@@ -368,7 +368,7 @@ namespace GameServer
             if (player == null) return null;
             lock (this)
             {
-                Dictionary<string, object> saved = SavedGroups(Cross(), GpId(player));
+                Dictionary<string, object> saved = SavedGroups(Cross(), CrossGpId(player));
                 Dictionary<string, object> rst = new Dictionary<string, object>
                 {
                     { "errmsg", string.Empty }, { "maxCardCount", CrossData()["max_card_count"] },
@@ -391,9 +391,9 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
+                string gpId = CrossGpId(player);
                 Dictionary<string, object> groups = (Dictionary<string, object>)req["groups"];
-                Dic(cross, "groups")[gpId] = new Dictionary<string, object> { { "groups", groups }, { "pcids", req["pcids"] } };
+                CrossDic(cross, "groups")[gpId] = new Dictionary<string, object> { { "groups", groups }, { "pcids", req["pcids"] } };
                 List<object> pcids = new List<object>();
                 foreach (object g in groups.Values)
                 {
@@ -409,12 +409,12 @@ namespace GameServer
                 player["cross_pcids"] = pcids;
                 Save(player);
                 int isJingpai = 0;
-                Dictionary<string, object> entrants = Dic(cross, "entrants");
-                if (Num(cross, "stage") == 0)
+                Dictionary<string, object> entrants = CrossDic(cross, "entrants");
+                if (CrossNum(cross, "stage") == 0)
                 {
                     if (!entrants.ContainsKey(gpId))
                     {
-                        long rank = Num(player, "arena_rank");
+                        long rank = CrossNum(player, "arena_rank");
                         bool seat = rank > 0 && rank <= Convert.ToInt64(data["apply_max_arena_rank"]);
                         entrants[gpId] = new Dictionary<string, object>
                         {
@@ -422,7 +422,7 @@ namespace GameServer
                             { "seat", seat ? 1L : 0L }, { "arena_rank", rank }, { "bid", 0L }, { "out", 0L }, { "time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
                         };
                     }
-                    isJingpai = Num((Dictionary<string, object>)entrants[gpId], "seat") == 1 ? 0 : 1;
+                    isJingpai = CrossNum((Dictionary<string, object>)entrants[gpId], "seat") == 1 ? 0 : 1;
                 }
                 SaveCross();
                 return new Reply { Body = new Dictionary<string, object> { { "rst", new Dictionary<string, object> { { "errmsg", string.Empty }, { "is_jingpai", isJingpai } } } } };
@@ -433,29 +433,29 @@ namespace GameServer
         static List<Dictionary<string, object>> Bidders(Dictionary<string, object> cross, long gsid)
         {
             List<Dictionary<string, object>> bidders = new List<Dictionary<string, object>>();
-            foreach (object e in Dic(cross, "entrants").Values)
+            foreach (object e in CrossDic(cross, "entrants").Values)
             {
                 Dictionary<string, object> entrant = (Dictionary<string, object>)e;
-                if (Num(entrant, "gsid") == gsid && Num(entrant, "seat") == 0 && Num(entrant, "bid") > 0) bidders.Add(entrant);
+                if (CrossNum(entrant, "gsid") == gsid && CrossNum(entrant, "seat") == 0 && CrossNum(entrant, "bid") > 0) bidders.Add(entrant);
             }
-            bidders.Sort((a, b) => Num(a, "bid") != Num(b, "bid") ? Num(b, "bid").CompareTo(Num(a, "bid")) : Num(a, "time").CompareTo(Num(b, "time")));
+            bidders.Sort((a, b) => CrossNum(a, "bid") != CrossNum(b, "bid") ? CrossNum(b, "bid").CompareTo(CrossNum(a, "bid")) : CrossNum(a, "time").CompareTo(CrossNum(b, "time")));
             return bidders;
         }
 
         static long BidRank(Dictionary<string, object> cross, string gpId)
         {
-            Dictionary<string, object> entrant = (Dictionary<string, object>)Dic(cross, "entrants")[gpId];
-            return Bidders(cross, Num(entrant, "gsid")).FindIndex(b => b["gpid"].ToString() == gpId) + 1;
+            Dictionary<string, object> entrant = (Dictionary<string, object>)CrossDic(cross, "entrants")[gpId];
+            return Bidders(cross, CrossNum(entrant, "gsid")).FindIndex(b => b["gpid"].ToString() == gpId) + 1;
         }
 
         // The seats of a server left for bidders: those the arena rank did not take.
         long SeatsForBids(Dictionary<string, object> cross, long gsid)
         {
             long seats = Convert.ToInt64(CrossData()["seats_per_server"]);
-            foreach (object e in Dic(cross, "entrants").Values)
+            foreach (object e in CrossDic(cross, "entrants").Values)
             {
                 Dictionary<string, object> entrant = (Dictionary<string, object>)e;
-                if (Num(entrant, "gsid") == gsid && Num(entrant, "seat") == 1) seats--;
+                if (CrossNum(entrant, "gsid") == gsid && CrossNum(entrant, "seat") == 1) seats--;
             }
             return Math.Max(0, seats);
         }
@@ -463,22 +463,22 @@ namespace GameServer
         Dictionary<string, object> BidInfo(Dictionary<string, object> cross, string gpId)
         {
             Dictionary<string, object> data = CrossData();
-            Dictionary<string, object> entrant = Dic(cross, "entrants").TryGetValue(gpId, out object e) ? (Dictionary<string, object>)e : null;
-            long gsid = entrant != null ? Num(entrant, "gsid") : Convert.ToInt64(gpId.Split('-')[0]);
+            Dictionary<string, object> entrant = CrossDic(cross, "entrants").TryGetValue(gpId, out object e) ? (Dictionary<string, object>)e : null;
+            long gsid = entrant != null ? CrossNum(entrant, "gsid") : Convert.ToInt64(gpId.Split('-')[0]);
             List<object> ranks = new List<object>();
             Dictionary<string, object> pool = new Dictionary<string, object>();
             foreach (Dictionary<string, object> bidder in Bidders(cross, gsid))
             {
                 ranks.Add(bidder["gpid"]);
-                ranks.Add(Num(bidder, "bid"));
+                ranks.Add(CrossNum(bidder, "bid"));
                 pool[bidder["gpid"].ToString()] = CrossFace(cross, bidder["gpid"].ToString(), 0);
             }
-            long end = Num(cross, "stage_time") + Convert.ToInt64(data["stage_seconds"]);
+            long end = CrossNum(cross, "stage_time") + Convert.ToInt64(data["stage_seconds"]);
             return new Dictionary<string, object>
             {
-                { "errmsg", string.Empty }, { "addBid", data["bid_step"] }, { "selfBid", "3,0," + (entrant != null ? Num(entrant, "bid") : 0) },
+                { "errmsg", string.Empty }, { "addBid", data["bid_step"] }, { "selfBid", "3,0," + (entrant != null ? CrossNum(entrant, "bid") : 0) },
                 { "selfRank", entrant != null ? BidRank(cross, gpId) : 0 }, { "remainCount", SeatsForBids(cross, gsid) },
-                { "remainTime", Num(cross, "stage") == 0 ? Math.Max(0, end - DateTimeOffset.UtcNow.ToUnixTimeSeconds()) : 0 }, { "rolesPool", pool }, { "ranks", ranks },
+                { "remainTime", CrossNum(cross, "stage") == 0 ? Math.Max(0, end - DateTimeOffset.UtcNow.ToUnixTimeSeconds()) : 0 }, { "rolesPool", pool }, { "ranks", ranks },
             };
         }
 
@@ -490,7 +490,7 @@ namespace GameServer
             if (player == null) return null;
             lock (this)
             {
-                return new Reply { Body = new Dictionary<string, object> { { "rst", BidInfo(Cross(), GpId(player)) } } };
+                return new Reply { Body = new Dictionary<string, object> { { "rst", BidInfo(Cross(), CrossGpId(player)) } } };
             }
         }
 
@@ -505,16 +505,16 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
-                Dictionary<string, object> entrant = Dic(cross, "entrants").TryGetValue(gpId, out object e) ? (Dictionary<string, object>)e : null;
+                string gpId = CrossGpId(player);
+                Dictionary<string, object> entrant = CrossDic(cross, "entrants").TryGetValue(gpId, out object e) ? (Dictionary<string, object>)e : null;
                 long step = Convert.ToInt64(data["bid_step"].ToString().Split(',')[2]);
                 string error = string.Empty;
-                if (Num(cross, "stage") != 0 || entrant == null || Num(entrant, "seat") == 1) error = CrossError(data, "no_bid");
-                else if (Num(player, "daobi") < step) error = CrossError(data, "no_money");
+                if (CrossNum(cross, "stage") != 0 || entrant == null || CrossNum(entrant, "seat") == 1) error = CrossError(data, "no_bid");
+                else if (CrossNum(player, "daobi") < step) error = CrossError(data, "no_money");
                 else
                 {
-                    player["daobi"] = Num(player, "daobi") - step;
-                    entrant["bid"] = Num(entrant, "bid") + step;
+                    player["daobi"] = CrossNum(player, "daobi") - step;
+                    entrant["bid"] = CrossNum(entrant, "bid") + step;
                     entrant["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                     Save(player);
                     SaveCross();
@@ -529,11 +529,11 @@ namespace GameServer
         Dictionary<string, object> PoolAndTickets(Dictionary<string, object> cross, string gpId)
         {
             List<object> mine = new List<object>();
-            foreach (object t in Lst(cross, "tickets"))
+            foreach (object t in CrossList(cross, "tickets"))
             {
                 if (((Dictionary<string, object>)t)["gpid"].ToString() == gpId) mine.Add(((Dictionary<string, object>)t)["no"]);
             }
-            return new Dictionary<string, object> { { "awardPool", Num(cross, "pool") }, { "myTickts", mine } };
+            return new Dictionary<string, object> { { "awardPool", CrossNum(cross, "pool") }, { "myTickts", mine } };
         }
 
         // cross.logic_playergroups.on_jingcai_playergroups: the current round's groups with the
@@ -547,19 +547,19 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
-                long stage = Num(cross, "stage");
-                int round = RoundOf(stage);
+                string gpId = CrossGpId(player);
+                long stage = CrossNum(cross, "stage");
+                int round = CrossRoundOf(stage);
                 string[] cost = data["bet_cost"].ToString().Split(',');
                 List<object> groups = new List<object>();
                 Dictionary<string, object> pool = new Dictionary<string, object>();
-                foreach (object o in Draw(cross, round))
+                foreach (object o in RoundDraw(cross, round))
                 {
                     Dictionary<string, object> group = (Dictionary<string, object>)o;
                     List<object> players = (List<object>)group["players"];
                     foreach (object p in players) pool[p.ToString()] = CrossFace(cross, p.ToString(), stage);
-                    Dictionary<string, object> bet = Lst(cross, "tickets").Find(t => Num((Dictionary<string, object>)t, "round") == round
-                        && ((Dictionary<string, object>)t)["gpid"].ToString() == gpId && Num((Dictionary<string, object>)t, "groupid") == Num(group, "groupid")) as Dictionary<string, object>;
+                    Dictionary<string, object> bet = CrossList(cross, "tickets").Find(t => CrossNum((Dictionary<string, object>)t, "round") == round
+                        && ((Dictionary<string, object>)t)["gpid"].ToString() == gpId && CrossNum((Dictionary<string, object>)t, "groupid") == CrossNum(group, "groupid")) as Dictionary<string, object>;
                     groups.Add(new Dictionary<string, object>
                     {
                         { "group_name", group["name"] }, { "groupid", group["groupid"] }, { "players", string.Join(",", players) },
@@ -568,7 +568,7 @@ namespace GameServer
                 }
                 Dictionary<string, object> rst = new Dictionary<string, object>
                 {
-                    { "stage", stage }, { "checkCount", round > 0 ? Advancing(round) : 0 },
+                    { "stage", stage }, { "checkCount", round > 0 ? GoingOnCount(round) : 0 },
                     { "awardNum", cost[0] + "," + cost[1] + "," + Convert.ToInt64(cost[2]) * Convert.ToInt64(data["bet_ratio"]) }, { "awardRatio", data["bet_ratio"].ToString() },
                     { "awardPoolAndMyTickets", PoolAndTickets(cross, gpId) }, { "playergroups", groups }, { "playersPool", pool },
                 };
@@ -587,19 +587,19 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
-                long stage = Num(cross, "stage");
-                int round = RoundOf(stage);
-                Dictionary<string, object> group = Draw(cross, round).Find(g => Num((Dictionary<string, object>)g, "groupid") == Convert.ToInt64(req["groupid"])) as Dictionary<string, object>;
+                string gpId = CrossGpId(player);
+                long stage = CrossNum(cross, "stage");
+                int round = CrossRoundOf(stage);
+                Dictionary<string, object> group = RoundDraw(cross, round).Find(g => CrossNum((Dictionary<string, object>)g, "groupid") == Convert.ToInt64(req["groupid"])) as Dictionary<string, object>;
                 List<string> selected = new List<string>(req["selected"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries));
                 long cost = Convert.ToInt64(data["bet_cost"].ToString().Split(',')[2]);
-                List<object> tickets = Lst(cross, "tickets");
+                List<object> tickets = CrossList(cross, "tickets");
                 string error = string.Empty;
                 if (stage % 2 != 1 || group == null) error = CrossError(data, "no_bet");
                 else if (((List<object>)group["players"]).Contains(gpId)) error = CrossError(data, "bet_own");
-                else if (selected.Count != Advancing(round) || !selected.TrueForAll(s => ((List<object>)group["players"]).Contains(s))) error = CrossError(data, "bet_count");
-                else if (tickets.Exists(t => Num((Dictionary<string, object>)t, "round") == round && ((Dictionary<string, object>)t)["gpid"].ToString() == gpId && Num((Dictionary<string, object>)t, "groupid") == Num(group, "groupid"))) error = CrossError(data, "bet_twice");
-                else if (Num(player, "daobi") < cost) error = CrossError(data, "no_money");
+                else if (selected.Count != GoingOnCount(round) || !selected.TrueForAll(s => ((List<object>)group["players"]).Contains(s))) error = CrossError(data, "bet_count");
+                else if (tickets.Exists(t => CrossNum((Dictionary<string, object>)t, "round") == round && ((Dictionary<string, object>)t)["gpid"].ToString() == gpId && CrossNum((Dictionary<string, object>)t, "groupid") == CrossNum(group, "groupid"))) error = CrossError(data, "bet_twice");
+                else if (CrossNum(player, "daobi") < cost) error = CrossError(data, "no_money");
                 Dictionary<string, object> rst = new Dictionary<string, object> { { "errmsg", error } };
                 if (error.Length == 0)
                 {
@@ -609,8 +609,8 @@ namespace GameServer
                         { "no", no }, { "gpid", gpId }, { "round", (long)round }, { "groupid", group["groupid"] }, { "selected", string.Join(",", selected) },
                         { "cost", cost }, { "hit", 0L },
                     });
-                    player["daobi"] = Num(player, "daobi") - cost;
-                    cross["pool"] = Num(cross, "pool") + cost;
+                    player["daobi"] = CrossNum(player, "daobi") - cost;
+                    cross["pool"] = CrossNum(cross, "pool") + cost;
                     Save(player);
                     SaveCross();
                     rst["ticketId"] = no;
@@ -635,27 +635,27 @@ namespace GameServer
                 if (gsid == 0) gsid = GameServerOf(player);
                 Dictionary<string, object> servers = CrossServers();
                 List<Dictionary<string, object>> seated = new List<Dictionary<string, object>>();
-                foreach (object e in Dic(cross, "entrants").Values)
+                foreach (object e in CrossDic(cross, "entrants").Values)
                 {
                     Dictionary<string, object> entrant = (Dictionary<string, object>)e;
-                    if (Num(entrant, "gsid") == gsid && Num(entrant, "seat") == 1) seated.Add(entrant);
+                    if (CrossNum(entrant, "gsid") == gsid && CrossNum(entrant, "seat") == 1) seated.Add(entrant);
                 }
-                seated.Sort((a, b) => Num(a, "order").CompareTo(Num(b, "order")));
+                seated.Sort((a, b) => CrossNum(a, "order").CompareTo(CrossNum(b, "order")));
                 long best = 0;
-                foreach (Dictionary<string, object> entrant in seated) best = Math.Max(best, Reached(cross, entrant));
+                foreach (Dictionary<string, object> entrant in seated) best = Math.Max(best, RoundReached(cross, entrant));
                 Dictionary<string, object> ranks = new Dictionary<string, object>();
                 Dictionary<string, object> pool = new Dictionary<string, object>();
                 for (int i = 0; i < seated.Count; i++)
                 {
                     string id = seated[i]["gpid"].ToString();
-                    ranks[(i + 1).ToString()] = new List<object> { id, Num(cross, "stage") > 0 && Reached(cross, seated[i]) == best ? 1 : 0 };
-                    pool[id] = CrossFace(cross, id, Num(cross, "stage"));
+                    ranks[(i + 1).ToString()] = new List<object> { id, CrossNum(cross, "stage") > 0 && RoundReached(cross, seated[i]) == best ? 1 : 0 };
+                    pool[id] = CrossFace(cross, id, CrossNum(cross, "stage"));
                 }
                 List<object> ids = new List<object>();
                 foreach (string id in servers.Keys) ids.Add(Convert.ToInt64(id));
                 Dictionary<string, object> rst = new Dictionary<string, object>
                 {
-                    { "stage", Num(cross, "stage") }, { "arrayGsids", ids }, { "curGsid", gsid }, { "curGsName", servers.TryGetValue(gsid.ToString(), out object n) ? n : string.Empty },
+                    { "stage", CrossNum(cross, "stage") }, { "arrayGsids", ids }, { "curGsid", gsid }, { "curGsName", servers.TryGetValue(gsid.ToString(), out object n) ? n : string.Empty },
                     { "totalNeed", CrossData()["seats_per_server"] }, { "ranks", ranks }, { "rolesPool", pool },
                 };
                 return new Reply { Body = new Dictionary<string, object> { { "rst", rst } } };
@@ -663,12 +663,12 @@ namespace GameServer
         }
 
         // The last round an entrant played.
-        static long Reached(Dictionary<string, object> cross, Dictionary<string, object> entrant)
+        static long RoundReached(Dictionary<string, object> cross, Dictionary<string, object> entrant)
         {
             long reached = 0;
             for (int r = 1; r <= 5; r++)
             {
-                if (GroupOf(cross, r, entrant["gpid"].ToString()) != null) reached = r;
+                if (CrossGroupOf(cross, r, entrant["gpid"].ToString()) != null) reached = r;
             }
             return reached;
         }
@@ -690,7 +690,7 @@ namespace GameServer
         }
 
         // The asker's fights with a group in the current run against the champion (hall of fame).
-        static List<Dictionary<string, object>> Run(Dictionary<string, object> cross, string gpId)
+        static List<Dictionary<string, object>> ChallengeRun(Dictionary<string, object> cross, string gpId)
         {
             Dictionary<string, object> challenger = Challenger(cross, gpId);
             return ((List<object>)challenger["run"]).ConvertAll(f => (Dictionary<string, object>)f);
@@ -698,8 +698,8 @@ namespace GameServer
 
         static Dictionary<string, object> Challenger(Dictionary<string, object> cross, string gpId)
         {
-            Dictionary<string, object> season = (Dictionary<string, object>)Dic(cross, "history")[cross["season"].ToString()];
-            Dictionary<string, object> challengers = Dic(season, "challengers");
+            Dictionary<string, object> season = (Dictionary<string, object>)CrossDic(cross, "history")[cross["season"].ToString()];
+            Dictionary<string, object> challengers = CrossDic(season, "challengers");
             if (!challengers.TryGetValue(gpId, out object c))
             {
                 challengers[gpId] = c = new Dictionary<string, object> { { "run", new List<object>() }, { "new", 0L } };
@@ -711,17 +711,17 @@ namespace GameServer
         // fame; null when there is no fight.
         List<string> Opponents(Dictionary<string, object> cross, string gpId, out Dictionary<string, object> group)
         {
-            long stage = Num(cross, "stage");
+            long stage = CrossNum(cross, "stage");
             group = null;
             if (stage == 11)
             {
-                string champion = ((Dictionary<string, object>)Dic(cross, "history")[cross["season"].ToString()])["gpid"].ToString();
+                string champion = ((Dictionary<string, object>)CrossDic(cross, "history")[cross["season"].ToString()])["gpid"].ToString();
                 if (champion == gpId || SavedGroups(cross, gpId) == null) return null;
                 group = new Dictionary<string, object> { { "groupid", 1L }, { "name", CrossData()["challenge_name"] }, { "players", new List<object> { gpId, champion } } };
                 return new List<string> { champion };
             }
             if (stage < 2 || stage > 10 || stage % 2 != 0) return null;
-            group = GroupOf(cross, RoundOf(stage), gpId);
+            group = CrossGroupOf(cross, CrossRoundOf(stage), gpId);
             if (group == null) return null;
             List<string> enemies = ((List<object>)group["players"]).ConvertAll(p => p.ToString());
             enemies.Remove(gpId);
@@ -731,9 +731,9 @@ namespace GameServer
         // The fights of the asker against an enemy now: (own group, victory) pairs.
         List<Dictionary<string, object>> FightsAgainst(Dictionary<string, object> cross, string gpId, string enemy)
         {
-            long stage = Num(cross, "stage");
-            if (stage == 11) return Run(cross, gpId);
-            return Lst(cross, "fights").ConvertAll(f => (Dictionary<string, object>)f).FindAll(f => Num(f, "stage") == stage && f["attacker"].ToString() == gpId && f["defender"].ToString() == enemy);
+            long stage = CrossNum(cross, "stage");
+            if (stage == 11) return ChallengeRun(cross, gpId);
+            return CrossList(cross, "fights").ConvertAll(f => (Dictionary<string, object>)f).FindAll(f => CrossNum(f, "stage") == stage && f["attacker"].ToString() == gpId && f["defender"].ToString() == enemy);
         }
 
         // cross.logic_fight.on_fight_info: the asker's groups and the opponents of the stage, each
@@ -747,15 +747,15 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
-                long stage = Num(cross, "stage");
+                string gpId = CrossGpId(player);
+                long stage = CrossNum(cross, "stage");
                 List<string> enemies = Opponents(cross, gpId, out Dictionary<string, object> group);
                 if (enemies == null)
                 {
                     return new Reply { Body = new Dictionary<string, object> { { "rst", new Dictionary<string, object> { { "errmsg", CrossError(data, "no_fight") } } } } };
                 }
-                List<string> ranked = stage == 11 ? new List<string> { enemies[0], gpId } : Ranked(cross, group, stage);
-                int advancing = stage == 11 ? 1 : Advancing(RoundOf(stage));
+                List<string> ranked = stage == 11 ? new List<string> { enemies[0], gpId } : GroupRanking(cross, group, stage);
+                int advancing = stage == 11 ? 1 : GoingOnCount(CrossRoundOf(stage));
                 Dictionary<string, object> infos = new Dictionary<string, object>();
                 Dictionary<string, object> cardsPool = new Dictionary<string, object>();
                 Dictionary<string, object> roles = new Dictionary<string, object>();
@@ -795,7 +795,7 @@ namespace GameServer
                 if (stage == 11)
                 {
                     Dictionary<string, object> challenger = Challenger(cross, gpId);
-                    Dictionary<string, object> rankinfo = new Dictionary<string, object> { { "new", Num(challenger, "new").ToString() } };
+                    Dictionary<string, object> rankinfo = new Dictionary<string, object> { { "new", CrossNum(challenger, "new").ToString() } };
                     if (challenger.ContainsKey("best")) rankinfo["best"] = challenger["best"];
                     if (challenger.ContainsKey("last")) rankinfo["last"] = challenger["last"];
                     rst["rankinfo"] = rankinfo;
@@ -817,7 +817,7 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player), enemy = req["enemy_gpid"].ToString(), self = req["self_num"].ToString();
+                string gpId = CrossGpId(player), enemy = req["enemy_gpid"].ToString(), self = req["self_num"].ToString();
                 List<string> enemies = Opponents(cross, gpId, out Dictionary<string, object> group);
                 string error = string.Empty;
                 if (enemies == null) error = CrossError(data, "no_fight");
@@ -825,9 +825,9 @@ namespace GameServer
                 else if (FightsAgainst(cross, gpId, enemy).Exists(f => f["self_num"].ToString() == self)) error = CrossError(data, "group_used");
                 else
                 {
-                    Dic(cross, "pending")[gpId] = new Dictionary<string, object>
+                    CrossDic(cross, "pending")[gpId] = new Dictionary<string, object>
                     {
-                        { "stage", Num(cross, "stage") }, { "groupid", group["groupid"] }, { "enemy", enemy }, { "self_num", Convert.ToInt64(self) },
+                        { "stage", CrossNum(cross, "stage") }, { "groupid", group["groupid"] }, { "enemy", enemy }, { "self_num", Convert.ToInt64(self) },
                         { "enemy_num", Convert.ToInt64(req["enemy_num"]) }, { "time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
                     };
                     SaveCross();
@@ -848,10 +848,10 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
-                Dictionary<string, object> pending = Dic(cross, "pending");
+                string gpId = CrossGpId(player);
+                Dictionary<string, object> pending = CrossDic(cross, "pending");
                 Dictionary<string, object> rst = new Dictionary<string, object> { { "errmsg", string.Empty } };
-                if (!pending.TryGetValue(gpId, out object p) || Num((Dictionary<string, object>)p, "stage") != Num(cross, "stage"))
+                if (!pending.TryGetValue(gpId, out object p) || CrossNum((Dictionary<string, object>)p, "stage") != CrossNum(cross, "stage"))
                 {
                     rst["errmsg"] = CrossError(data, "no_pending");
                     rst["victory_times"] = 0;
@@ -861,7 +861,7 @@ namespace GameServer
                 }
                 Dictionary<string, object> begun = (Dictionary<string, object>)p;
                 pending.Remove(gpId);
-                List<object> fights = Lst(cross, "fights");
+                List<object> fights = CrossList(cross, "fights");
                 bool victory = req["is_victory"].ToString() == "1";
                 Dictionary<string, object> fight = new Dictionary<string, object>
                 {
@@ -872,19 +872,19 @@ namespace GameServer
                 };
                 fights.Add(fight);
                 long[] stats;
-                if (Num(cross, "stage") == 11)
+                if (CrossNum(cross, "stage") == 11)
                 {
-                    Dictionary<string, object> season = (Dictionary<string, object>)Dic(cross, "history")[cross["season"].ToString()];
-                    season["tz"] = Num(season, "tz") + 1;
+                    Dictionary<string, object> season = (Dictionary<string, object>)CrossDic(cross, "history")[cross["season"].ToString()];
+                    season["tz"] = CrossNum(season, "tz") + 1;
                     Dictionary<string, object> challenger = Challenger(cross, gpId);
                     List<object> run = (List<object>)challenger["run"];
                     run.Add(fight);
                     stats = new long[3];
                     foreach (object f in run)
                     {
-                        stats[0] += Num((Dictionary<string, object>)f, "victory");
-                        stats[1] += Num((Dictionary<string, object>)f, "stars");
-                        stats[2] += Num((Dictionary<string, object>)f, "remain");
+                        stats[0] += CrossNum((Dictionary<string, object>)f, "victory");
+                        stats[1] += CrossNum((Dictionary<string, object>)f, "stars");
+                        stats[2] += CrossNum((Dictionary<string, object>)f, "remain");
                     }
                     if (run.Count == 3)
                     {
@@ -896,7 +896,7 @@ namespace GameServer
                         challenger["run"] = new List<object>();
                     }
                 }
-                else stats = StageStats(cross, gpId, Num(cross, "stage"));
+                else stats = StageStats(cross, gpId, CrossNum(cross, "stage"));
                 SaveCross();
                 rst["victory_times"] = stats[0];
                 rst["stars_count"] = stats[1];
@@ -909,7 +909,7 @@ namespace GameServer
         {
             foreach (string key in new[] { "wincount", "star", "remaintime" })
             {
-                if (Num(a, key) != Num(b, key)) return Num(a, key).CompareTo(Num(b, key));
+                if (CrossNum(a, key) != CrossNum(b, key)) return CrossNum(a, key).CompareTo(CrossNum(b, key));
             }
             return 0;
         }
@@ -924,31 +924,31 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
-                long round = Num(cross, "bet_round");
+                string gpId = CrossGpId(player);
+                long round = CrossNum(cross, "bet_round");
                 Dictionary<string, object> hits = new Dictionary<string, object>();
                 Dictionary<string, object> mine = new Dictionary<string, object>();
                 Dictionary<string, object> pool = new Dictionary<string, object>();
-                foreach (object o in Lst(cross, "tickets"))
+                foreach (object o in CrossList(cross, "tickets"))
                 {
                     Dictionary<string, object> t = (Dictionary<string, object>)o;
-                    if (Num(t, "round") != round) continue;
+                    if (CrossNum(t, "round") != round) continue;
                     string owner = t["gpid"].ToString();
-                    if (Num(t, "hit") == 1)
+                    if (CrossNum(t, "hit") == 1)
                     {
-                        Dic(hits, owner)[t["no"].ToString()] = "3,0," + Num(t, "award");
+                        CrossDic(hits, owner)[t["no"].ToString()] = "3,0," + CrossNum(t, "award");
                         pool[owner] = CrossFace(cross, owner, 0);
                     }
                     if (owner != gpId) continue;
-                    Dictionary<string, object> group = Draw(cross, (int)round).Find(g => Num((Dictionary<string, object>)g, "groupid") == Num(t, "groupid")) as Dictionary<string, object>;
-                    mine[t["groupid"].ToString()] = new Dictionary<string, object> { { "groupName", group["name"] }, { "seleted", t["selected"] }, { "awards_num", Num(t, "award") } };
+                    Dictionary<string, object> group = RoundDraw(cross, (int)round).Find(g => CrossNum((Dictionary<string, object>)g, "groupid") == CrossNum(t, "groupid")) as Dictionary<string, object>;
+                    mine[t["groupid"].ToString()] = new Dictionary<string, object> { { "groupName", group["name"] }, { "seleted", t["selected"] }, { "awards_num", CrossNum(t, "award") } };
                     foreach (string s in t["selected"].ToString().Split(',')) pool[s] = CrossFace(cross, s, 0);
                 }
                 List<object> out_ = new List<object>();
-                foreach (object e in Dic(cross, "entrants").Values)
+                foreach (object e in CrossDic(cross, "entrants").Values)
                 {
                     Dictionary<string, object> entrant = (Dictionary<string, object>)e;
-                    if (round > 0 && Num(entrant, "out") == round) out_.Add(entrant["gpid"]);
+                    if (round > 0 && CrossNum(entrant, "out") == round) out_.Add(entrant["gpid"]);
                 }
                 Dictionary<string, object> rst = new Dictionary<string, object>
                 {
@@ -969,7 +969,7 @@ namespace GameServer
             Dictionary<string, object> data = CrossData();
             lock (this)
             {
-                Dictionary<string, object> rst = new Dictionary<string, object> { { "awards", data["places"] }, { "guanjunTimes", Championships(Cross(), GpId(player)) }, { "faces", data["faces"] } };
+                Dictionary<string, object> rst = new Dictionary<string, object> { { "awards", data["places"] }, { "guanjunTimes", Championships(Cross(), CrossGpId(player)) }, { "faces", data["faces"] } };
                 return new Reply { Body = new Dictionary<string, object> { { "rst", rst } } };
             }
         }
@@ -986,20 +986,20 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
-                long stage = Num(cross, "stage");
+                string gpId = CrossGpId(player);
+                long stage = CrossNum(cross, "stage");
                 Dictionary<string, object> stages = new Dictionary<string, object>();
                 long latest = -1, latestGroup = -1;
-                for (int round = 1; round <= (stage == 11 ? 5 : RoundOf(stage)); round++)
+                for (int round = 1; round <= (stage == 11 ? 5 : CrossRoundOf(stage)); round++)
                 {
-                    List<object> draw = Draw(cross, round);
+                    List<object> draw = RoundDraw(cross, round);
                     long fightStage = round * 2;
                     if (fightStage > stage || draw.Count == 0) continue;
                     stages[fightStage.ToString()] = draw.ConvertAll(g => (object)new Dictionary<string, object> { { "groupid", ((Dictionary<string, object>)g)["groupid"] }, { "groupName", ((Dictionary<string, object>)g)["name"] } });
                     stages[(fightStage + offset).ToString()] = new Dictionary<string, object>();
                     latest = fightStage;
-                    Dictionary<string, object> own = GroupOf(cross, round, gpId);
-                    latestGroup = own != null ? Num(own, "groupid") : Num((Dictionary<string, object>)draw[0], "groupid");
+                    Dictionary<string, object> own = CrossGroupOf(cross, round, gpId);
+                    latestGroup = own != null ? CrossNum(own, "groupid") : CrossNum((Dictionary<string, object>)draw[0], "groupid");
                 }
                 if (stage == 11)
                 {
@@ -1016,25 +1016,25 @@ namespace GameServer
                 List<object> items = new List<object>();
                 if (need >= offset)
                 {
-                    foreach (object o in Draw(cross, RoundOf(need - offset)))
+                    foreach (object o in RoundDraw(cross, CrossRoundOf(need - offset)))
                     {
                         Dictionary<string, object> group = (Dictionary<string, object>)o;
                         Dictionary<string, object> pool = new Dictionary<string, object>();
-                        List<string> ranked = Ranked(cross, group, need - offset);
+                        List<string> ranked = GroupRanking(cross, group, need - offset);
                         foreach (string p in ranked) pool[p] = CrossFace(cross, p, need - offset);
                         items.Add(new Dictionary<string, object> { { "group_name", group["name"] }, { "groupid", group["groupid"] }, { "players", string.Join(",", ranked) }, { "playersPool", pool } });
                     }
                 }
                 else
                 {
-                    foreach (object o in Lst(cross, "fights"))
+                    foreach (object o in CrossList(cross, "fights"))
                     {
                         Dictionary<string, object> f = (Dictionary<string, object>)o;
-                        if (Num(f, "stage") != need || Num(f, "groupid") != needGroup || f["record"].ToString().Length == 0) continue;
+                        if (CrossNum(f, "stage") != need || CrossNum(f, "groupid") != needGroup || f["record"].ToString().Length == 0) continue;
                         items.Add(new Dictionary<string, object>
                         {
                             { "battleid", f["id"] }, { "desc", CrossFace(cross, f["attacker"].ToString(), 0)["name"] + "#" + CrossFace(cross, f["defender"].ToString(), 0)["name"] },
-                            { "begin_time", CrossTime(Num(f, "time")) }, { "is_victory", f["victory"] },
+                            { "begin_time", CrossTime(CrossNum(f, "time")) }, { "is_victory", f["victory"] },
                         });
                     }
                 }
@@ -1055,7 +1055,7 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                Dictionary<string, object> fight = Lst(cross, "fights").Find(f => ((Dictionary<string, object>)f)["id"].ToString() == req["battle_id"].ToString()) as Dictionary<string, object>;
+                Dictionary<string, object> fight = CrossList(cross, "fights").Find(f => ((Dictionary<string, object>)f)["id"].ToString() == req["battle_id"].ToString()) as Dictionary<string, object>;
                 if (fight == null) return new Reply { Body = new Dictionary<string, object> { { "errmsg", CrossError(CrossData(), "no_record") } } };
                 string attacker = fight["attacker"].ToString(), defender = fight["defender"].ToString();
                 Dictionary<string, object> rst = new Dictionary<string, object>
@@ -1074,7 +1074,7 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> winners = new Dictionary<string, object>();
-                foreach (KeyValuePair<string, object> kv in Dic(Cross(), "history"))
+                foreach (KeyValuePair<string, object> kv in CrossDic(Cross(), "history"))
                 {
                     Dictionary<string, object> h = (Dictionary<string, object>)kv.Value;
                     winners[kv.Key] = new Dictionary<string, object> { { "gpid", h["gpid"] }, { "notice", h["notice"] }, { "gsName", h["gsName"] }, { "nickName", h["nickName"] }, { "faceId", h["faceId"] } };
@@ -1086,17 +1086,17 @@ namespace GameServer
         static Dictionary<string, object> LatestSeason(Dictionary<string, object> cross, out string key)
         {
             key = null;
-            foreach (string k in Dic(cross, "history").Keys)
+            foreach (string k in CrossDic(cross, "history").Keys)
             {
                 if (key == null || Convert.ToInt64(k) > Convert.ToInt64(key)) key = k;
             }
-            return key == null ? null : (Dictionary<string, object>)Dic(cross, "history")[key];
+            return key == null ? null : (Dictionary<string, object>)CrossDic(cross, "history")[key];
         }
 
         string WorshipCost(Dictionary<string, object> season, string gpId)
         {
             List<object> costs = (List<object>)CrossData()["worship_costs"];
-            return costs[(int)Math.Min(costs.Count - 1, Num(Dic(season, "worship"), gpId))].ToString();
+            return costs[(int)Math.Min(costs.Count - 1, CrossNum(CrossDic(season, "worship"), gpId))].ToString();
         }
 
         // cross.logic_winner_his.on_get_info_mrt: a season's champion ("cross_id"): cards and
@@ -1109,9 +1109,9 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player), id = req["cross_id"].ToString();
+                string gpId = CrossGpId(player), id = req["cross_id"].ToString();
                 LatestSeason(cross, out string latest);
-                if (!Dic(cross, "history").TryGetValue(id, out object h))
+                if (!CrossDic(cross, "history").TryGetValue(id, out object h))
                 {
                     return new Reply { Body = new Dictionary<string, object> { { "rst", new Dictionary<string, object> { { "err", CrossError(CrossData(), "no_champion") } } } } };
                 }
@@ -1120,13 +1120,13 @@ namespace GameServer
                 Dictionary<string, object> info = new Dictionary<string, object>
                 {
                     { "notice", season["notice"] }, { "gpid", champion }, { "serverName", season["gsName"] }, { "nickName", season["nickName"] }, { "faceId", season["faceId"] },
-                    { "xianbao", Num(season, "mobai") }, { "tz", Num(season, "tz") }, { "cards", new Dictionary<string, object> { { champion, season["cards"] } } }, { "groups", season["groups"] },
+                    { "xianbao", CrossNum(season, "mobai") }, { "tz", CrossNum(season, "tz") }, { "cards", new Dictionary<string, object> { { champion, season["cards"] } } }, { "groups", season["groups"] },
                 };
                 Dictionary<string, object> saved = SavedGroups(cross, gpId);
                 bool hasGroup = saved != null && ((Dictionary<string, object>)saved["groups"]).Count > 0;
                 Dictionary<string, object> data = new Dictionary<string, object>
                 {
-                    { "player", info }, { "chestnum", Num(Dic(season, "boxes"), gpId) }, { "hasgroup", hasGroup ? 1 : 0 }, { "over", hasGroup ? 1 : 0 },
+                    { "player", info }, { "chestnum", CrossNum(CrossDic(season, "boxes"), gpId) }, { "hasgroup", hasGroup ? 1 : 0 }, { "over", hasGroup ? 1 : 0 },
                     { "mobai", new Dictionary<string, object> { { "res", WorshipCost(season, gpId) } } }, { "crossnow", id == latest ? 1 : 0 },
                 };
                 return new Reply { Body = new Dictionary<string, object> { { "rst", new Dictionary<string, object> { { "err", string.Empty }, { "data", data } } } } };
@@ -1145,7 +1145,7 @@ namespace GameServer
                 Dictionary<string, object> rst = new Dictionary<string, object>();
                 if (season == null) return new Reply { Body = new Dictionary<string, object> { { "rst", rst } } };
                 List<KeyValuePair<string, object>> best = new List<KeyValuePair<string, object>>();
-                foreach (KeyValuePair<string, object> kv in Dic(season, "challengers"))
+                foreach (KeyValuePair<string, object> kv in CrossDic(season, "challengers"))
                 {
                     if (((Dictionary<string, object>)kv.Value).ContainsKey("best")) best.Add(kv);
                 }
@@ -1156,8 +1156,8 @@ namespace GameServer
                     Dictionary<string, object> face = CrossFace(cross, best[i].Key, 0);
                     rst[i.ToString()] = new Dictionary<string, object>
                     {
-                        { best[i].Key, new List<object> { Num(run, "wincount"), Num(run, "star"), Num(run, "remaintime"), face["faceId"], face["name"], face["vipLevel"], face["level"],
-                            face["serverName"], Num(Dic(season, "boxes"), best[i].Key) } },
+                        { best[i].Key, new List<object> { CrossNum(run, "wincount"), CrossNum(run, "star"), CrossNum(run, "remaintime"), face["faceId"], face["name"], face["vipLevel"], face["level"],
+                            face["serverName"], CrossNum(CrossDic(season, "boxes"), best[i].Key) } },
                     };
                 }
                 return new Reply { Body = new Dictionary<string, object> { { "rst", rst } } };
@@ -1175,7 +1175,7 @@ namespace GameServer
             {
                 Dictionary<string, object> cross = Cross();
                 Dictionary<string, object> season = LatestSeason(cross, out string key);
-                if (season == null || season["gpid"].ToString() != GpId(player)) return new Reply { Body = new Dictionary<string, object> { { "rst", 0 } } };
+                if (season == null || season["gpid"].ToString() != CrossGpId(player)) return new Reply { Body = new Dictionary<string, object> { { "rst", 0 } } };
                 season["notice"] = req["notice"];
                 SaveCross();
                 return new Reply { Body = new Dictionary<string, object> { { "rst", 1 } } };
@@ -1193,18 +1193,18 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
+                string gpId = CrossGpId(player);
                 Dictionary<string, object> season = LatestSeason(cross, out string key);
                 List<object> costs = (List<object>)data["worship_costs"];
                 if (season == null) return new Reply { Body = new Dictionary<string, object> { { "rst", new Dictionary<string, object> { { "err", CrossError(data, "no_champion") } } } } };
-                long count = Num(Dic(season, "worship"), gpId);
+                long count = CrossNum(CrossDic(season, "worship"), gpId);
                 string cost = WorshipCost(season, gpId);
-                string error = count >= costs.Count ? CrossError(data, "worship_max") : Num(player, "daobi") < Convert.ToInt64(cost.Split(',')[2]) ? CrossError(data, "no_money") : string.Empty;
+                string error = count >= costs.Count ? CrossError(data, "worship_max") : CrossNum(player, "daobi") < Convert.ToInt64(cost.Split(',')[2]) ? CrossError(data, "no_money") : string.Empty;
                 if (error.Length > 0) return new Reply { Body = new Dictionary<string, object> { { "rst", new Dictionary<string, object> { { "err", error } } } } };
-                player["daobi"] = Num(player, "daobi") - Convert.ToInt64(cost.Split(',')[2]);
-                Dic(season, "worship")[gpId] = count + 1;
-                season["mobai"] = Num(season, "mobai") + 1;
-                Dic(season, "boxes")[gpId] = Num(Dic(season, "boxes"), gpId) + Convert.ToInt64(data["worship_boxes"]);
+                player["daobi"] = CrossNum(player, "daobi") - Convert.ToInt64(cost.Split(',')[2]);
+                CrossDic(season, "worship")[gpId] = count + 1;
+                season["mobai"] = CrossNum(season, "mobai") + 1;
+                CrossDic(season, "boxes")[gpId] = CrossNum(CrossDic(season, "boxes"), gpId) + Convert.ToInt64(data["worship_boxes"]);
                 Save(player);
                 SaveCross();
                 Dictionary<string, object> done = new Dictionary<string, object>
@@ -1226,10 +1226,10 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                string gpId = GpId(player);
+                string gpId = CrossGpId(player);
                 Dictionary<string, object> season = LatestSeason(cross, out string key);
-                if (season == null || Num(Dic(season, "boxes"), gpId) <= 0) return new Reply { Body = new Dictionary<string, object> { { "errmsg", CrossError(data, "no_box") } } };
-                Dic(season, "boxes")[gpId] = Num(Dic(season, "boxes"), gpId) - 1;
+                if (season == null || CrossNum(CrossDic(season, "boxes"), gpId) <= 0) return new Reply { Body = new Dictionary<string, object> { { "errmsg", CrossError(data, "no_box") } } };
+                CrossDic(season, "boxes")[gpId] = CrossNum(CrossDic(season, "boxes"), gpId) - 1;
                 List<object> boxes = (List<object>)data["boxes"];
                 Dictionary<string, object> box = (Dictionary<string, object>)boxes[Random.Shared.Next(boxes.Count)];
                 Give(player, "new#" + box["awards"]);
@@ -1249,7 +1249,7 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                if (!Dic(cross, "history").TryGetValue(req["crossid"].ToString(), out object h))
+                if (!CrossDic(cross, "history").TryGetValue(req["crossid"].ToString(), out object h))
                 {
                     return new Reply { Body = new Dictionary<string, object> { { "rst", new Dictionary<string, object> { { "err", CrossError(CrossData(), "no_champion") } } } } };
                 }
@@ -1270,7 +1270,7 @@ namespace GameServer
                 foreach (object o in (List<object>)season["fights"])
                 {
                     Dictionary<string, object> f = (Dictionary<string, object>)o;
-                    if (Num(f, "victory") == 1) { won++; streak++; longest = Math.Max(longest, streak); }
+                    if (CrossNum(f, "victory") == 1) { won++; streak++; longest = Math.Max(longest, streak); }
                     else { lost++; streak = 0; }
                     string own = f["record"].ToString().Split(';')[0];
                     foreach (string entry in own.Split('#', StringSplitOptions.RemoveEmptyEntries))
@@ -1281,7 +1281,7 @@ namespace GameServer
                             long value = Convert.ToInt64(v[fields[i]]);
                             total[names[i] + "t"] = (long)total[names[i] + "t"] + value;
                             Dictionary<string, object> best = (Dictionary<string, object>)one[names[i]];
-                            if (value > Num(best, "value")) one[names[i]] = new Dictionary<string, object> { { "pcid", v[0] }, { "value", value } };
+                            if (value > CrossNum(best, "value")) one[names[i]] = new Dictionary<string, object> { { "pcid", v[0] }, { "value", value } };
                         }
                     }
                 }
@@ -1319,30 +1319,30 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                long stage = Num(cross, "stage");
+                long stage = CrossNum(cross, "stage");
                 if (stage == 11)
                 {
-                    _cross = cross = NewCross(Num(cross, "season") + 1, Dic(cross, "history"), Dic(cross, "groups"));
+                    _cross = cross = NewCross(CrossNum(cross, "season") + 1, CrossDic(cross, "history"), CrossDic(cross, "groups"));
                 }
                 else
                 {
                     if (stage == 0) SeatEntrants(cross);
-                    if (stage % 2 == 0 && stage > 0) Settle(cross, RoundOf(stage));
+                    if (stage % 2 == 0 && stage > 0) SettleRound(cross, CrossRoundOf(stage));
                     stage++;
                     cross["stage"] = stage;
                     cross["stage_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-                    if (stage % 2 == 1 && stage < 11) MakeDraw(cross, RoundOf(stage));
-                    if (stage % 2 == 0) RivalFights(cross, RoundOf(stage));
+                    if (stage % 2 == 1 && stage < 11) MakeDraw(cross, CrossRoundOf(stage));
+                    if (stage % 2 == 0) RivalFights(cross, CrossRoundOf(stage));
                 }
                 SaveCross();
-                return new Reply { Body = new Dictionary<string, object> { { "rst", "Season " + cross["season"] + ": " + ((List<object>)CrossData()["stage_titles"])[(int)Num(cross, "stage")] } } };
+                return new Reply { Body = new Dictionary<string, object> { { "rst", "Season " + cross["season"] + ": " + ((List<object>)CrossData()["stage_titles"])[(int)CrossNum(cross, "stage")] } } };
             }
         }
 
         void SeatEntrants(Dictionary<string, object> cross)
         {
             Dictionary<string, object> data = CrossData();
-            Dictionary<string, object> entrants = Dic(cross, "entrants");
+            Dictionary<string, object> entrants = CrossDic(cross, "entrants");
             long seats = Convert.ToInt64(data["seats_per_server"]);
             int rival = 0;
             foreach (string gsid in CrossServers().Keys)
@@ -1352,9 +1352,9 @@ namespace GameServer
                 foreach (object e in entrants.Values)
                 {
                     Dictionary<string, object> entrant = (Dictionary<string, object>)e;
-                    if (Num(entrant, "gsid") == server && Num(entrant, "seat") == 1) seated.Add(entrant);
+                    if (CrossNum(entrant, "gsid") == server && CrossNum(entrant, "seat") == 1) seated.Add(entrant);
                 }
-                seated.Sort((a, b) => Num(a, "arena_rank").CompareTo(Num(b, "arena_rank")));
+                seated.Sort((a, b) => CrossNum(a, "arena_rank").CompareTo(CrossNum(b, "arena_rank")));
                 foreach (Dictionary<string, object> bidder in Bidders(cross, server))
                 {
                     if (seated.Count < seats)
@@ -1362,7 +1362,7 @@ namespace GameServer
                         bidder["seat"] = 1L;
                         seated.Add(bidder);
                     }
-                    else AddCrossAward(cross, bidder["gpid"].ToString(), "award_get", data["refund_title"].ToString(), "3,0," + Num(bidder, "bid"));
+                    else AddCrossAward(cross, bidder["gpid"].ToString(), "award_get", data["refund_title"].ToString(), "3,0," + CrossNum(bidder, "bid"));
                 }
                 while (seated.Count < seats)
                 {
@@ -1406,17 +1406,17 @@ namespace GameServer
             List<string> players = new List<string>();
             if (round == 1)
             {
-                foreach (object e in Dic(cross, "entrants").Values)
+                foreach (object e in CrossDic(cross, "entrants").Values)
                 {
-                    if (Num((Dictionary<string, object>)e, "seat") == 1) players.Add(((Dictionary<string, object>)e)["gpid"].ToString());
+                    if (CrossNum((Dictionary<string, object>)e, "seat") == 1) players.Add(((Dictionary<string, object>)e)["gpid"].ToString());
                 }
                 players.Sort(string.CompareOrdinal);
             }
             else
             {
-                foreach (object g in Draw(cross, round - 1)) players.AddRange(((List<object>)((Dictionary<string, object>)g)["going_on"]).ConvertAll(p => p.ToString()));
+                foreach (object g in RoundDraw(cross, round - 1)) players.AddRange(((List<object>)((Dictionary<string, object>)g)["going_on"]).ConvertAll(p => p.ToString()));
             }
-            Random random = new Random((int)Num(cross, "season") * 10 + round);
+            Random random = new Random((int)CrossNum(cross, "season") * 10 + round);
             for (int i = players.Count - 1; i > 0; i--)
             {
                 int j = random.Next(i + 1);
@@ -1433,23 +1433,23 @@ namespace GameServer
                     { "groupid", (long)i + 1 }, { "name", round == 5 ? data["final_name"] : names[i % names.Count] }, { "players", members.ConvertAll(p => (object)p) },
                 });
             }
-            Dic(cross, "draws")[round.ToString()] = groups;
+            CrossDic(cross, "draws")[round.ToString()] = groups;
         }
 
         // The fights of a round's rivals, begun with the stage: each rival's group n against each
         // opponent's group n, the stronger side winning (a tie loses).
         void RivalFights(Dictionary<string, object> cross, int round)
         {
-            List<object> fights = Lst(cross, "fights");
-            Dictionary<string, object> entrants = Dic(cross, "entrants");
+            List<object> fights = CrossList(cross, "fights");
+            Dictionary<string, object> entrants = CrossDic(cross, "entrants");
             long stage = round * 2, now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            foreach (object o in Draw(cross, round))
+            foreach (object o in RoundDraw(cross, round))
             {
                 Dictionary<string, object> group = (Dictionary<string, object>)o;
                 List<string> players = ((List<object>)group["players"]).ConvertAll(p => p.ToString());
                 foreach (string attacker in players)
                 {
-                    if (Num((Dictionary<string, object>)entrants[attacker], "user_id") != 0) continue;
+                    if (CrossNum((Dictionary<string, object>)entrants[attacker], "user_id") != 0) continue;
                     foreach (string defender in players)
                     {
                         if (defender == attacker) continue;
@@ -1472,18 +1472,18 @@ namespace GameServer
         // The end of a round's fights: each group's first go on, the others are out with their
         // place's award; the round's bets are settled; after the final the pool is shared by the
         // season's hit tickets and the champion enters the hall of fame.
-        void Settle(Dictionary<string, object> cross, int round)
+        void SettleRound(Dictionary<string, object> cross, int round)
         {
             Dictionary<string, object> data = CrossData();
-            Dictionary<string, object> entrants = Dic(cross, "entrants");
+            Dictionary<string, object> entrants = CrossDic(cross, "entrants");
             List<object> places = (List<object>)data["places"];
             long stage = round * 2;
             List<string> goingOn = new List<string>();
-            foreach (object o in Draw(cross, round))
+            foreach (object o in RoundDraw(cross, round))
             {
                 Dictionary<string, object> group = (Dictionary<string, object>)o;
-                List<string> ranked = Ranked(cross, group, stage);
-                List<string> going = ranked.GetRange(0, Math.Min(Advancing(round), ranked.Count));
+                List<string> ranked = GroupRanking(cross, group, stage);
+                List<string> going = ranked.GetRange(0, Math.Min(GoingOnCount(round), ranked.Count));
                 group["going_on"] = going.ConvertAll(p => (object)p);
                 goingOn.AddRange(going);
                 foreach (string gpId in ranked)
@@ -1492,25 +1492,25 @@ namespace GameServer
                     bool out_ = !going.Contains(gpId);
                     if (out_) entrant["out"] = (long)round;
                     int place = round == 5 ? (out_ ? 3 : 4) : out_ && round >= 2 ? round - 2 : -1;
-                    if (place >= 0 && Num(entrant, "user_id") != 0) AddCrossAward(cross, gpId, "award_get", data["place_title"].ToString(), places[place].ToString());
+                    if (place >= 0 && CrossNum(entrant, "user_id") != 0) AddCrossAward(cross, gpId, "award_get", data["place_title"].ToString(), places[place].ToString());
                 }
             }
             string[] cost = data["bet_cost"].ToString().Split(',');
-            foreach (object o in Lst(cross, "tickets"))
+            foreach (object o in CrossList(cross, "tickets"))
             {
                 Dictionary<string, object> t = (Dictionary<string, object>)o;
-                if (Num(t, "round") != round) continue;
+                if (CrossNum(t, "round") != round) continue;
                 bool hit = new List<string>(t["selected"].ToString().Split(',')).TrueForAll(goingOn.Contains);
                 t["hit"] = hit ? 1L : 0L;
-                t["award"] = hit ? Num(t, "cost") * Convert.ToInt64(data["bet_ratio"]) : 0L;
+                t["award"] = hit ? CrossNum(t, "cost") * Convert.ToInt64(data["bet_ratio"]) : 0L;
                 if (hit) AddCrossAward(cross, t["gpid"].ToString(), "jingcai_award", data["bet_title"].ToString(), cost[0] + "," + cost[1] + "," + t["award"]);
             }
             cross["bet_round"] = (long)round;
             if (round < 5) return;
-            List<object> hits = Lst(cross, "tickets").FindAll(t => Num((Dictionary<string, object>)t, "hit") == 1);
+            List<object> hits = CrossList(cross, "tickets").FindAll(t => CrossNum((Dictionary<string, object>)t, "hit") == 1);
             if (hits.Count > 0)
             {
-                foreach (object t in hits) AddCrossAward(cross, ((Dictionary<string, object>)t)["gpid"].ToString(), "ticket_award", data["pool_title"].ToString(), "3,0," + Num(cross, "pool") / hits.Count);
+                foreach (object t in hits) AddCrossAward(cross, ((Dictionary<string, object>)t)["gpid"].ToString(), "ticket_award", data["pool_title"].ToString(), "3,0," + CrossNum(cross, "pool") / hits.Count);
                 cross["pool"] = 0L;
             }
             string champion = goingOn[0];
@@ -1521,15 +1521,15 @@ namespace GameServer
                 string deck = DeckOf(cross, champion, num);
                 if (deck.Length > 0) groups[num] = new Dictionary<string, object> { { "s_params", deck }, { "group_fight", "0" } };
             }
-            Dic(cross, "history")[cross["season"].ToString()] = new Dictionary<string, object>
+            CrossDic(cross, "history")[cross["season"].ToString()] = new Dictionary<string, object>
             {
                 { "gpid", champion }, { "gsName", face["serverName"] }, { "nickName", face["name"] }, { "faceId", face["faceId"] }, { "notice", string.Empty },
                 { "cards", CrossCards(cross, champion) }, { "groups", groups }, { "mobai", 0L }, { "tz", 0L }, { "worship", new Dictionary<string, object>() },
                 { "boxes", new Dictionary<string, object>() }, { "challengers", new Dictionary<string, object>() },
-                { "fights", Lst(cross, "fights").FindAll(f => ((Dictionary<string, object>)f)["attacker"].ToString() == champion) },
+                { "fights", CrossList(cross, "fights").FindAll(f => ((Dictionary<string, object>)f)["attacker"].ToString() == champion) },
             };
             // The champion's award shows the frame of its championships.
-            if (Dic(cross, "awards").TryGetValue(champion, out object mine) && ((Dictionary<string, object>)mine).TryGetValue("award_get", out object award))
+            if (CrossDic(cross, "awards").TryGetValue(champion, out object mine) && ((Dictionary<string, object>)mine).TryGetValue("award_get", out object award))
             {
                 ((Dictionary<string, object>)award)["award_face"] = new Dictionary<string, object> { { "guanJunCount", Championships(cross, champion) }, { "faces", data["faces"] } };
             }
