@@ -1134,7 +1134,8 @@ namespace GameServer
         }
 
         // cross.logic_winner_his.on_get_rank_mrt: the challengers of the latest champion by their
-        // best run (wins, stars, time), rows [wins, stars, time, face, name, vip, level, server, boxes].
+        // best run (wins, stars, time; the run so far before one is over), rows [wins, stars, time,
+        // face, name, vip, level, server, boxes].
         [Command("rpc,cross.logic_winner_his.on_get_rank_mrt")]
         Reply CrossChallengers(Dictionary<string, object> req)
         {
@@ -1147,12 +1148,24 @@ namespace GameServer
                 List<KeyValuePair<string, object>> best = new List<KeyValuePair<string, object>>();
                 foreach (KeyValuePair<string, object> kv in CrossDic(season, "challengers"))
                 {
-                    if (((Dictionary<string, object>)kv.Value).ContainsKey("best")) best.Add(kv);
+                    Dictionary<string, object> challenger = (Dictionary<string, object>)kv.Value;
+                    if (challenger.ContainsKey("best")) best.Add(new KeyValuePair<string, object>(kv.Key, challenger["best"]));
+                    else if (((List<object>)challenger["run"]).Count > 0)
+                    {
+                        long[] sum = new long[3];
+                        foreach (object f in (List<object>)challenger["run"])
+                        {
+                            sum[0] += CrossNum((Dictionary<string, object>)f, "victory");
+                            sum[1] += CrossNum((Dictionary<string, object>)f, "stars");
+                            sum[2] += CrossNum((Dictionary<string, object>)f, "remain");
+                        }
+                        best.Add(new KeyValuePair<string, object>(kv.Key, new Dictionary<string, object> { { "wincount", sum[0] }, { "star", sum[1] }, { "remaintime", sum[2] } }));
+                    }
                 }
-                best.Sort((a, b) => CompareRuns((Dictionary<string, object>)((Dictionary<string, object>)b.Value)["best"], (Dictionary<string, object>)((Dictionary<string, object>)a.Value)["best"]));
+                best.Sort((a, b) => CompareRuns((Dictionary<string, object>)b.Value, (Dictionary<string, object>)a.Value));
                 for (int i = 0; i < best.Count; i++)
                 {
-                    Dictionary<string, object> run = (Dictionary<string, object>)((Dictionary<string, object>)best[i].Value)["best"];
+                    Dictionary<string, object> run = (Dictionary<string, object>)best[i].Value;
                     Dictionary<string, object> face = CrossFace(cross, best[i].Key, 0);
                     rst[i.ToString()] = new Dictionary<string, object>
                     {
@@ -1285,9 +1298,11 @@ namespace GameServer
                         }
                     }
                 }
+                Dictionary<string, object> cardgroups = new Dictionary<string, object>();
+                foreach (KeyValuePair<string, object> kv in (Dictionary<string, object>)season["groups"]) cardgroups[kv.Key] = ((Dictionary<string, object>)kv.Value)["s_params"];
                 Dictionary<string, object> stats = new Dictionary<string, object>
                 {
-                    { "cards", new Dictionary<string, object> { { champion, season["cards"] } } }, { "groups", new Dictionary<string, object> { { "cardgroups", season["groups"] } } },
+                    { "cards", new Dictionary<string, object> { { champion, season["cards"] } } }, { "groups", new Dictionary<string, object> { { "cardgroups", cardgroups } } },
                     { "one", one }, { "total", total }, { "ls", longest }, { "zd", won + lost }, { "zdsl", won }, { "zdsb", lost },
                 };
                 return new Reply { Body = new Dictionary<string, object> { { "rst", new Dictionary<string, object> { { "err", string.Empty }, { "data", stats } } } } };
