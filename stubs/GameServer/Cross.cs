@@ -31,8 +31,8 @@ namespace GameServer
         Dictionary<string, object> Cross()
         {
             if (_cross != null) return _cross;
-            string path = Path.Combine(Store.RunDir, "cross.json");
-            _cross = File.Exists(path) ? (Dictionary<string, object>)JsonText.Read(File.ReadAllText(path)) : NewCross(1, new Dictionary<string, object>(), new Dictionary<string, object>());
+            _cross = Store.GetState("cross");
+            if (_cross.Count == 0) _cross = NewCross(1, new Dictionary<string, object>(), new Dictionary<string, object>());
             return _cross;
         }
 
@@ -50,7 +50,7 @@ namespace GameServer
 
         void SaveCross()
         {
-            File.WriteAllText(Path.Combine(Store.RunDir, "cross.json"), JsonText.Write(_cross));
+            Store.SaveState("cross", _cross);
         }
 
         Dictionary<string, object> CrossData()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -19,7 +18,7 @@ public class CrossTests
     // The tournament the servers' stand-in keeps in its run folder.
     static Dictionary<string, object> Stored(Play play)
     {
-        return (Dictionary<string, object>)GameServer.JsonText.Read(File.ReadAllText(Path.Combine(play.Server.Store.RunDir, "cross.json")));
+        return play.Server.Store.GetState("cross");
     }
 
     static Dictionary<string, object> Dic(Dictionary<string, object> d, string key)
