@@ -86,6 +86,22 @@ namespace GameServer
             return GameServerOf(player) + "-" + player["player_id"];
         }
 
+        // The player's place in the arena's ranking (player["arena"]: rank level, then points), 0 unranked.
+        long ArenaPlace(Dictionary<string, object> player)
+        {
+            Func<Dictionary<string, object>, long[]> rank = p => p.TryGetValue("arena", out object a) && a is Dictionary<string, object> arena
+                ? new[] { CrossNum(arena, "rank_lv"), CrossNum(arena, "points") } : new long[2];
+            long[] own = rank(player);
+            if (own[0] == 0) return 0;
+            long place = 1;
+            foreach (Dictionary<string, object> other in Store.Players())
+            {
+                long[] r = rank(other);
+                if (r[0] > own[0] || r[0] == own[0] && r[1] > own[1]) place++;
+            }
+            return place;
+        }
+
         // The servers of the tournament: the stand-in's own (servers.json) and the others of the data.
         Dictionary<string, object> CrossServers()
         {
@@ -322,7 +338,7 @@ namespace GameServer
                 Dictionary<string, object> rst = new Dictionary<string, object> { { "status", status }, { "stage", stage }, { "common", common } };
                 if (status == 0)
                 {
-                    rst["notApply"] = new Dictionary<string, object> { { "lastArenaRank", CrossNum(player, "arena_rank") }, { "applyMaxArenaRank", data["apply_max_arena_rank"] } };
+                    rst["notApply"] = new Dictionary<string, object> { { "lastArenaRank", ArenaPlace(player) }, { "applyMaxArenaRank", data["apply_max_arena_rank"] } };
                 }
                 else if (status == 2)
                 {
@@ -414,7 +430,7 @@ namespace GameServer
                 {
                     if (!entrants.ContainsKey(gpId))
                     {
-                        long rank = CrossNum(player, "arena_rank");
+                        long rank = ArenaPlace(player);
                         bool seat = rank > 0 && rank <= Convert.ToInt64(data["apply_max_arena_rank"]);
                         entrants[gpId] = new Dictionary<string, object>
                         {

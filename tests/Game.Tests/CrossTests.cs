@@ -6,7 +6,8 @@ using Xunit;
 // The cross-server tournament (KuaFu) as a player goes through it from the home screen: signing up
 // with a card pool and groups, bidding for a seat, betting on another group, fighting a group
 // stage's battle with its result and record, the stages on to the final and a champion, the hall
-// of fame's worship and box; and the rules that refuse what the player cannot pay or has used up.
+// of fame's worship and box; a seat at once for a player within the arena rank, and the rules that
+// refuse what the player cannot pay or has used up.
 // The stages move with the home screen's test button.
 public class CrossTests
 {
@@ -88,6 +89,11 @@ public class CrossTests
     // (three cards of three kinds fill the first group), finished as they are.
     static void SignUp()
     {
+        SignUp<KuaFu_SYTelvarelPaiCtrl>();
+    }
+
+    static void SignUp<T>() where T : Component
+    {
         KuaFu_SYBaoMinCtrl baoMing = OpenKuaFu<KuaFu_SYBaoMinCtrl>();
         baoMing.SendMessage("OnClickGetCanSaiZiGe");
         KuaFu_SelectCardsCtrl select = null;
@@ -106,7 +112,7 @@ public class CrossTests
         AlertBox box = null;
         Assert.True(Play.Frames(() => (box = Find<AlertBox>()) != null && box.gameObject.activeSelf));
         UICamera.Notify(box.btnType2Certain, "OnClick", null);
-        Assert.True(Play.Frames(() => Find<KuaFu_SYTelvarelPaiCtrl>() != null));
+        Assert.True(Play.Frames(() => Find<T>() != null));
     }
 
     // A new player has no arena rank: the seat is bid for, the bidding opens at once.
@@ -347,6 +353,22 @@ public class CrossTests
             long gained = (long)after["tongqian"] - (long)before["tongqian"] + (long)after["soul"] - (long)before["soul"] + (long)after["daobi"] - (long)before["daobi"];
             Assert.Contains(gained, new[] { 5000L, 200L, 20L });
             Assert.Equal(0L, Dic(Dic(Dic(Stored(play), "history"), "1"), "boxes")[OwnGpId()]);
+        }
+    }
+
+    [Fact]
+    public void PlayerWithinTheArenaRankTakesASeatAtSignUp()
+    {
+        using (Play play = AtHome())
+        {
+            play.ChangePlayer(p => p["arena"] = new Dictionary<string, object> { { "rank_lv", 1L }, { "points", 0L } });
+            Assert.Equal("Last arena rank: 1", OpenKuaFu<KuaFu_SYBaoMinCtrl>().lastArenaRankLabel.text);
+            BackHome();
+            SignUp<KuaFu_SYTiaoZhengCtrl>();
+            Assert.Null(Find<KF_TelvarelPaiDescCtrl>());
+            Dictionary<string, object> entrant = Dic(Dic(Stored(play), "entrants"), OwnGpId());
+            Assert.Equal(1L, entrant["seat"]);
+            Assert.Equal(0L, entrant["bid"]);
         }
     }
 
