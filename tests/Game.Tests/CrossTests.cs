@@ -69,11 +69,11 @@ public class CrossTests
     }
 
     // The home screen's test button moves the tournament on; its answer names the stage.
-    static void NextStage(string stage)
+    static void NextStage(string stage, string button = "OnClickTestKuafuNext", int season = 1)
     {
-        Find<HomeScene>().SendMessage("OnClickTestKuafuNext");
+        Find<HomeScene>().SendMessage(button);
         AlertBox box = null;
-        Assert.True(Play.Frames(() => (box = Find<AlertBox>()) != null && box.gameObject.activeSelf && box.labelContent.text == "Season 1: " + stage));
+        Assert.True(Play.Frames(() => (box = Find<AlertBox>()) != null && box.gameObject.activeSelf && box.labelContent.text == "Season " + season + ": " + stage));
         UICamera.Notify(box.Mask, "OnClick", null);
     }
 
@@ -314,6 +314,15 @@ public class CrossTests
             KuaFu_SYMingRenTangCtrl hall = OpenKuaFu<KuaFu_SYMingRenTangCtrl>();
             Assert.True(Play.Frames(() => hall.nickName.text.Length > 0));
             Assert.Equal("Local:" + Dic(Dic(Stored(play), "history"), "1")["nickName"], hall.nickName.text);
+
+            // The next season opens its sign-up and keeps the champion; the reset button starts anew.
+            BackHome();
+            NextStage("Sign-up", season: 2);
+            OpenKuaFu<KuaFu_SYBaoMinCtrl>();
+            Assert.Equal(champion, Dic(Dic(Stored(play), "history"), "1")["gpid"]);
+            BackHome();
+            NextStage("Sign-up", "OnClickTestKuafuReset");
+            Assert.Empty(Dic(Stored(play), "history"));
         }
     }
 
