@@ -89,7 +89,7 @@ namespace GameServer
             // The cost row: awards, same-named flag, level and count.
             if (!CanPay(player, cost[0].ToString())) return EquipmentReply(4, null);
             if (!UseSameNamed(player, cost[1], cost[2], cost[3], fields[1], fields[0], param, 1)) return EquipmentReply(3, null);
-            PayCost(player, cost[0].ToString());
+            PayAll(player, cost[0].ToString());
             index = EquipIndex(player, param[0]);
             fields[2] = (Convert.ToInt64(fields[2]) + 1).ToString();
             equipments[index] = string.Join(",", fields);
@@ -135,7 +135,7 @@ namespace GameServer
             if (Convert.ToInt64(fields[2]) < Convert.ToInt64(cost[0])) return EquipmentReply(3, null);
             if (!CanPay(player, cost[1].ToString())) return EquipmentReply(5, null);
             if (!UseSameNamed(player, cost[2], cost[3], cost[4], fields[1], fields[0], param, 2)) return EquipmentReply(4, null);
-            PayCost(player, cost[1].ToString());
+            PayAll(player, cost[1].ToString());
             index = EquipIndex(player, param[0]);
             fields[1] = param[1];
             fields[2] = "0";

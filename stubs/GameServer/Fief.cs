@@ -8,11 +8,6 @@ namespace GameServer
 {
     public partial class Server
     {
-        static long UnixNow()
-        {
-            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        }
-
         static Dictionary<string, object> AsDict(object o)
         {
             return (Dictionary<string, object>)o;
@@ -188,7 +183,7 @@ namespace GameServer
 
         // Pays "type,id,num,..." (numbers of the record and resources kept in sparam) if the player
         // has it all: true when taken.
-        static bool PayCost(Dictionary<string, object> player, string cost)
+        static bool PayAll(Dictionary<string, object> player, string cost)
         {
             if (string.IsNullOrEmpty(cost)) return true;
             string[] items = cost.Split(',');
@@ -232,7 +227,7 @@ namespace GameServer
             Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 } };
             string cost = FiefData(data, building, lv)["update"].ToString();
             if (lv >= levels.Count || RecordNum(fief, "majorcity_lv") < RecordNum(FiefData(data, building, lv + 1), "need_majorcity_lv")) body["result_out"] = 1000;
-            else if (!PayCost(player, cost)) body["result_out"] = 1;
+            else if (!PayAll(player, cost)) body["result_out"] = 1;
             else
             {
                 if (building == "silverstore")
@@ -269,7 +264,7 @@ namespace GameServer
             Dictionary<string, object> body = new Dictionary<string, object> { { "resultMsg", 1 } };
             if (RecordNum(player, "lv") < RecordNum(kind, "open_lv")) body["resultMsg"] = 2;
             else if (RecordNum(player, "explore_count_remain") <= 0) body["resultMsg"] = 3;
-            else if (!PayCost(player, kind["price"].ToString())) body["resultMsg"] = 4;
+            else if (!PayAll(player, kind["price"].ToString())) body["resultMsg"] = 4;
             if (Convert.ToInt32(body["resultMsg"]) != 1) return new Reply { Body = body };
 
             if (RecordNum(player, "explore_count_remain") >= RecordNum(explore, "count_total")) fief["restore_begin_time"] = UnixNow();
@@ -523,7 +518,7 @@ namespace GameServer
             Dictionary<string, object> boss = HallBoss(player, data, req["with_param"].ToString(), out Dictionary<string, object> row);
             int result = 0;
             if (boss == null) result = 1000;
-            else if (!PayCost(player, row["refresh_cast"].ToString())) result = 1;
+            else if (!PayAll(player, row["refresh_cast"].ToString())) result = 1;
             else
             {
                 boss["challenge_time"] = 0L;
@@ -561,7 +556,7 @@ namespace GameServer
             List<Dictionary<string, object>> rivals = Store.Players().FindAll(p => p["player_id"].ToString() != player["player_id"].ToString());
             Dictionary<string, object> body = new Dictionary<string, object> { { "result", 0 } };
             if (rivals.Count == 0) body["result"] = 2000;
-            else if (!PayCost(player, "1,0," + raid["tongqian_expend"])) body["result"] = 1000;
+            else if (!PayAll(player, "1,0," + raid["tongqian_expend"])) body["result"] = 1000;
             if (Convert.ToInt32(body["result"]) != 0) return new Reply { Body = body };
 
             long next = RecordNum(player, "raid_next");
@@ -781,7 +776,7 @@ namespace GameServer
             }
             if (Convert.ToInt32(body["code"]) != 0) return new Reply { Body = body };
             long cost = RecordNum(price, prefix + (byCopper ? "tongqian" : "yuanbao"));
-            if (!PayCost(player, (byCopper ? "1" : "3") + ",0," + cost))
+            if (!PayAll(player, (byCopper ? "1" : "3") + ",0," + cost))
             {
                 body["code"] = byCopper ? 1000 : 2000;
                 return new Reply { Body = body };

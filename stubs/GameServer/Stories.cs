@@ -6,7 +6,8 @@ namespace GameServer
 {
     public partial class Server
     {
-        // 4,491: a battle of level "level_id" begins. result_out 1001: fewer provisions than
+        // 4,491: a battle of level "level_id" begins (a guild battle, type_battle 17: GuildWar.cs's
+        // GuildBattleBegin). result_out 1001: fewer provisions than
         // "liangcao_expend"; 1002: the level fought as often as a day allows (config battle_num,
         // bossBattleCount for a chapter's last level); else 0 with the level's plot lines from
         // data/server/battle_stories.json ({"<level id>": [{time, monster_id, desc, audio}]}: time
@@ -14,6 +15,7 @@ namespace GameServer
         [Command("4,491")]
         Reply BattleStart(Dictionary<string, object> req)
         {
+            if (req.TryGetValue("type_battle", out object type) && Convert.ToInt64(type) == 17) return GuildBattleBegin(req);
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             string id = req["level_id"].ToString();

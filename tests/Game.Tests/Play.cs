@@ -21,8 +21,13 @@ public sealed class Play : IDisposable
         // A fresh run: Init's first Start opens the loading screen.
         typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         ServerSettings.Apply();
+        // Application.LoadLevel builds the level the game asks for (a battle map), as the start does.
+        EngineLoop.LoadScene = FirstScene.Load;
         server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), runDir);
         server.Start();
+        // A fresh run keeps no account from an earlier run (the game would log in with it at once).
+        Cookie.Set("Username", string.Empty);
+        Cookie.Set("Password", string.Empty);
         FirstScene.Build();
         // Application.LoadLevel builds the level asked for (a battle map), as the start does.
         EngineLoop.LoadScene = FirstScene.Load;
@@ -67,7 +72,12 @@ public sealed class Play : IDisposable
         Manager.logonAccountCtrl.password.text = password;
         Manager.logonAccountCtrl.SendMessage("OnClickConfirm", Manager.logonAccountCtrl.gameObject);
         Assert.True(Frames(() => LogonBase.inst.HasVerifySuccess));
+        EnterServer1();
+    }
 
+    // Picks server 1 from the list on the quick log-in screen and logs in.
+    void EnterServer1()
+    {
         Manager.logonQuickCtrl.SendMessage("OnClickChangeServer", Manager.logonQuickCtrl.gameObject);
         ServerItemCtrl item = null;
         Assert.True(Frames(() => (item = Array.Find(ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<ServerItemCtrl>(), i => i.svr.id == 1)) != null));
@@ -75,6 +85,26 @@ public sealed class Play : IDisposable
         Assert.Equal("1:Local", Manager.logonQuickCtrl.lbServer.text);
 
         Manager.logonQuickCtrl.SendMessage("OnClickLoginQuick", Manager.logonQuickCtrl.gameObject);
+    }
+
+    /// <summary>
+    /// The player logs out and starts the game again, the servers' stand-in still running: the
+    /// game logs in with the account it keeps once the announcement is read, and the player enters
+    /// server 1 to the home screen.
+    /// </summary>
+    public void NextSession()
+    {
+        SceneManager.GetInstance().ClearClient();
+        EngineLoop.Reset();
+        typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        EngineLoop.LoadScene = FirstScene.Load;
+        FirstScene.Build();
+        AnnouncementCtrl announcement = null;
+        Assert.True(Frames(() => (announcement = ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>()) != null));
+        announcement.SendMessage("OnClickConfirm");
+        Assert.True(Frames(() => LogonBase.inst.HasVerifySuccess));
+        EnterServer1();
+        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>() != null));
     }
 
     /// <summary>
