@@ -269,8 +269,11 @@ namespace UnityEngine
                         if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) item = Blank(et);
                         else
                         {
-                            GameObject made = NewChild(owner, f.Name + i, true);
+                            // The n-th object, or the n-th of another array's objects ("at:<field>") when both held the same ones.
+                            string name = (Resources.Item(key, "at:") ?? f.Name) + i;
+                            GameObject made = owner.transform.FindPath(name, false)?.gameObject ?? NewChild(owner, name, true);
                             Resources.Build(made, key, et);
+                            Resources.Build(made, key + "#" + i);
                             item = et == typeof(GameObject) ? (object)made : made.GetComponent(et);
                         }
                         if (ft.IsArray) items[i] = item; else items.Add(item);
