@@ -1,0 +1,80 @@
+// Stand-in for the game server's campaign battles: a battle's start (4,491), the level states kept apart by mode, and a level's first-clear awards.
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    public partial class Server
+    {
+        // 4,491: a battle begins (level_id, envir_type 1 normal or 2 elite, type_battle, liangcao_expend,
+        // chapter_id). result_out 1001: too few provisions, 1002: no battles left today (a level's
+        // battle_num or a chapter's last level's bossBattleCount; a copy's daily count; the endless
+        // gates' lives), 1000: the endless mode fought is not the player's. The battle is kept in battle_begun for its result.
+        [Command("4,491")]
+        Reply BeginBattle(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            string id = req["level_id"].ToString(), type = req["type_battle"].ToString(), mode = req["envir_type"].ToString();
+            int result = 0;
+            if (type == "1")
+            {
+                List<object> chapterLevels = (List<object>)ReadTable("chapter_level.json")[req["chapter_id"].ToString()];
+                bool isMax = chapterLevels[chapterLevels.Count - 1].ToString() == id;
+                int maxBattles = Convert.ToInt32(((Dictionary<string, object>)ReadTable("config.json")[isMax ? "bossBattleCount" : "battle_num"])["param1"]);
+                object state;
+                ((Dictionary<string, object>)player["fight_states"]).TryGetValue(StateKey(id, mode, type), out state);
+                if (Convert.ToInt64(player["liangcao"]) < Convert.ToInt64(req["liangcao_expend"])) result = 1001;
+                else if (state != null && Convert.ToInt32(((List<object>)state)[4]) >= maxBattles) result = 1002;
+            }
+            else if (type == "6")
+            {
+                if (CopiesLeft(player) <= 0) result = 1002;
+            }
+            else if (type == "8" || type == "14")
+            {
+                if (EndlessMode(player) != (type == "8" ? "1" : "2")) result = 1000;
+                else if (type == "8" && Convert.ToInt64(player["endless_life"]) <= 0) result = 1002;
+            }
+            if (result == 0)
+            {
+                player["battle_begun"] = new Dictionary<string, object> { { "level_id", Convert.ToInt64(id) }, { "envir_type", Convert.ToInt64(mode) }, { "type_battle", Convert.ToInt64(type) } };
+                Save(player);
+            }
+            return new Reply { Body = new Dictionary<string, object> { { "result_out", result } } };
+        }
+
+        // The key of a level's row in fight_states: the level id for a normal level, "<id>_2" for
+        // its elite mode, "copy_<id>" for a copy's level.
+        static string StateKey(string id, string mode, string type)
+        {
+            if (type == "6") return "copy_" + id;
+            return mode == "2" ? id + "_2" : id;
+        }
+
+        // The mode (envir_type) the player's last begun battle of this level was fought in.
+        static string BegunMode(Dictionary<string, object> player, string id)
+        {
+            if (!player.TryGetValue("battle_begun", out object b)) return "1";
+            Dictionary<string, object> begun = (Dictionary<string, object>)b;
+            return begun["level_id"].ToString() == id ? begun["envir_type"].ToString() : "1";
+        }
+
+        // A level's first win gives its first-clear awards (data/server/first_clear.json, by
+        // fight_states key: {"awards": "type,id,num,...", "desc": text}), once; kept in first_clears.
+        // The awards in the reply's else_awards form, with param the s_Param "<key>;<desc>".
+        string FirstClear(Dictionary<string, object> player, string key, out string param)
+        {
+            param = "";
+            Dictionary<string, object> table = (Dictionary<string, object>)ReadData("first_clear.json");
+            if (!player.ContainsKey("first_clears")) player["first_clears"] = new List<object>();
+            List<object> done = (List<object>)player["first_clears"];
+            if (!table.TryGetValue(key, out object r) || done.Contains(key)) return "";
+            Dictionary<string, object> row = (Dictionary<string, object>)r;
+            done.Add(key);
+            Give(player, "new#" + row["awards"]);
+            param = key + ";" + row["desc"];
+            return "[\"new#" + row["awards"] + "\"]";
+        }
+    }
+}
