@@ -352,6 +352,9 @@ public class CampaignEndlessTests
             Assert.True(Play.Frames(() => (row = Find<todayrankItemCtrl>()) != null));
             Assert.Equal("1", row.rankValueLable.text);
             Assert.Equal(RoleData.Own().NickName, row.roleDataName.text);
+            // The back key leads to the endless map again.
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => Find<defenseController>() != null && Find<endLessNewTodayRankCtrl>() == null));
         }
     }
 
