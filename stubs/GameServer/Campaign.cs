@@ -52,6 +52,14 @@ namespace GameServer
             return mode == "2" ? id + "_2" : id;
         }
 
+        // The mode of a level's battle environment: its place in the level's row of level_envirs.json
+        // (1 normal, 2 elite).
+        string EnvirMode(string id, string envir)
+        {
+            List<object> envirs = (List<object>)ReadTable("level_envirs.json")[id];
+            return envirs.FindIndex(e => e.ToString() == envir) == 1 ? "2" : "1";
+        }
+
         // The mode (envir_type) the player's last begun battle of this level was fought in.
         static string BegunMode(Dictionary<string, object> player, string id)
         {

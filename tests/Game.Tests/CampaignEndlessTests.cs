@@ -11,7 +11,8 @@ using Object = UnityEngine.Object;
 // copy is fought; the endless defence's cards are set, its waves fought, the result counted and
 // today's rank shown; a gate of the old endless mode is passed and ranked. Then the servers' rules
 // these rest on: a battle refused without provisions, battles or the player's endless mode, first-
-// clear awards given once, and the defence's resets, revives and continues paid and counted.
+// clear awards given once, an elite level's sweep counted as elite, and the defence's resets,
+// revives and continues paid and counted.
 public class CampaignEndlessTests
 {
     static GameObject Panel { get { return ObjectManage.GetBaseObject("Panel"); } }
@@ -398,7 +399,7 @@ public class CampaignEndlessTests
     }
 
     [Fact]
-    public void BattleRefusedWithoutProvisionsBattlesOrTheEndlessModeAndFirstClearGivenOnce()
+    public void BattleRefusedWithoutProvisionsBattlesOrTheEndlessModeFirstClearGivenOnceEliteSweptAsElite()
     {
         using (Play play = Play.AtHome())
         {
@@ -429,6 +430,13 @@ public class CampaignEndlessTests
             Assert.Equal(10200L, player["tongqian"]);
             Assert.Equal(105L, player["daobi"]);
             Assert.Equal(2L, ((List<object>)((Dictionary<string, object>)player["fight_states"])["1001"])[4]);
+
+            // A sweep of the elite level (its envir 2) counts against the elite battles.
+            play.ChangePlayer(p => ((Dictionary<string, object>)p["fight_states"])["1001_2"] = new List<object> { 1001L, 2L, 0L, 3L, 0L, 1L, 1L, 0L, 1L });
+            Assert.Equal("0", Common(CommonReqType.Sweep, "1,1001,2,7,0")["errmsg"].ToString());
+            Dictionary<string, object> states = (Dictionary<string, object>)Stored(play)["fight_states"];
+            Assert.Equal(1L, ((List<object>)states["1001_2"])[4]);
+            Assert.Equal(2L, ((List<object>)states["1001"])[4]);
         }
     }
 
