@@ -151,7 +151,7 @@ namespace GameServer
                     {
                         Dictionary<string, object> row = (Dictionary<string, object>)kv.Value;
                         string level = row["level_id"].ToString();
-                        bool passed = fights.TryGetValue(level, out object f) && ((List<object>)f)[5].ToString() == "1" && ((List<object>)f)[1].ToString() == row["num"].ToString();
+                        bool passed = fights.TryGetValue(StateKey(level, row["num"].ToString(), "1"), out object f) && ((List<object>)f)[5].ToString() == "1" && ((List<object>)f)[1].ToString() == row["num"].ToString();
                         rows[kv.Key] = new Dictionary<string, object> { { "award_id", Convert.ToInt64(kv.Key) }, { "num", row["num"] }, { "level_name", ((Dictionary<string, object>)levels[level])["name"] },
                             { "chapter_id", row["chapter_id"] }, { "level_id", row["level_id"] }, { "award_path", row["award_path"] }, { "is_get", passed ? 1 : 0 }, { "award", row["award"] } };
                     }
