@@ -109,6 +109,8 @@ public sealed class Play : IDisposable
     {
         // Logging out clears the player's data and the connection, as the game does.
         SceneManager.GetInstance().ClearClient();
+        // The process ends with the run: no screen's back-key handler is left for the next one.
+        SceneManager.onWillReturnScene = null;
         server.Stop();
         EngineLoop.Reset();
         Directory.Delete(runDir, true);
