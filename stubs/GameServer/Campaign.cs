@@ -9,7 +9,10 @@ namespace GameServer
         // 4,491: a battle begins (level_id, envir_type 1 normal or 2 elite, type_battle, liangcao_expend,
         // chapter_id). result_out 1001: too few provisions, 1002: no battles left today (a level's
         // battle_num or a chapter's last level's bossBattleCount; a copy's daily count; the endless
-        // gates' lives), 1000: the endless mode fought is not the player's. The battle is kept in battle_begun for its result.
+        // gates' lives), 1000: the endless mode fought is not the player's. Else 0 with the level's
+        // plot lines from data/server/battle_stories.json ({"<level id>": [{time, monster_id, desc,
+        // audio}]}: time 0 before the fight, 1 after a win; monster_id 0 the player, else a monster
+        // of the level), the battle kept in battle_begun for its result.
         [Command("4,491")]
         Reply BeginBattle(Dictionary<string, object> req)
         {
@@ -36,12 +39,15 @@ namespace GameServer
                 if (EndlessMode(player) != (type == "8" ? "1" : "2")) result = 1000;
                 else if (type == "8" && Convert.ToInt64(player["endless_life"]) <= 0) result = 1002;
             }
+            Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", result } };
             if (result == 0)
             {
                 player["battle_begun"] = new Dictionary<string, object> { { "level_id", Convert.ToInt64(id) }, { "envir_type", Convert.ToInt64(mode) }, { "type_battle", Convert.ToInt64(type) } };
                 Save(player);
+                Dictionary<string, object> stories = (Dictionary<string, object>)ReadData("battle_stories.json");
+                if (stories.TryGetValue(id, out object lines)) body["stories"] = lines;
             }
-            return new Reply { Body = new Dictionary<string, object> { { "result_out", result } } };
+            return new Reply { Body = body };
         }
 
         // The key of a level's row in fight_states: the level id for a normal level, "<id>_2" for

@@ -71,13 +71,15 @@ public class CampaignEndlessTests
         return Fight();
     }
 
-    // On the battle map the player finishes the formation (each wave's, in endless mode) and the
-    // fight runs to the result dialog.
+    // On the battle map the player reads the level's plot lines, finishes the formation (each
+    // wave's, in endless mode) and the fight runs to the result dialog.
     static FinallyDialogCtrl Fight()
     {
         Assert.True(Play.Frames(() => BattleFieldController.inst != null));
         for (int i = 0; i < 6000 && Shown<FinallyDialogCtrl>() == null; i++)
         {
+            StoryBattleDialogCtrl plot = Shown<StoryBattleDialogCtrl>();
+            if (plot != null) plot.SendMessage("OnClickContinue");
             BattleFieldController field = BattleFieldController.inst;
             FormationUICtrl form = Shown<FormationUICtrl>();
             if (form != null && field != null && !field.IsFighting && !BattleFieldController.IsBattleCompleted
@@ -116,13 +118,13 @@ public class CampaignEndlessTests
         return extraDesc;
     }
 
-    // The player's cards at level 20 and the player at level 30 (the endless modes' cards), the
-    // client's cards loaded again as at log-in.
+    // The player's cards at level 20 and the player at level 31 (endless opens at 18; its cards
+    // need level 20), the client's cards loaded again as at log-in.
     static void StrongerPlayer(Play play, string endlessMode)
     {
         play.ChangePlayer(p =>
         {
-            p["lv"] = 30L;
+            p["lv"] = 31L;
             string[] sparam = p["sparam"].ToString().Split('#');
             sparam[13] = endlessMode;
             p["sparam"] = string.Join("#", sparam);
@@ -197,8 +199,13 @@ public class CampaignEndlessTests
         using (Play play = Play.AtHome())
         {
             EngineLoop.LoadScene = FirstScene.Load;
-            // 95 of the 100 exp that level 2 needs: the level's 10 exp level the player up.
-            play.ChangePlayer(p => p["exp"] = 95L);
+            // 27590 of the 27600 exp that level 24 needs: the level's 10 exp level the player up. (At
+            // level 1 the new player's guide leads the way; no system opens at 24.)
+            play.ChangePlayer(p =>
+            {
+                p["lv"] = 23L;
+                p["exp"] = 27590L;
+            });
             OpenCampaign();
             FinallyDialogCtrl result = FightLevel(1001, "Zhuo County");
             Assert.True(BattleFieldController.IsRedVictory);
@@ -207,8 +214,8 @@ public class CampaignEndlessTests
             result.SendMessage("OnClickBtnGoOn");
             LevelUpDisplay levelUp = null;
             Assert.True(Play.Frames(() => (levelUp = Shown<LevelUpDisplay>()) != null));
-            Assert.Equal("1", levelUp.oldLv.text);
-            Assert.Equal("2", levelUp.newLv.text);
+            Assert.Equal("23", levelUp.oldLv.text);
+            Assert.Equal("24", levelUp.newLv.text);
             Close(levelUp);
             // The level's first clear gives its extra awards once.
             AwardDialogCtrl extra = null;
@@ -216,12 +223,12 @@ public class CampaignEndlessTests
             Assert.Equal("Zhuo County taken for the first time", extra.descLabel.text);
             Close(extra);
             Assert.True(Play.Frames(() => BattleAccountViewCtrl.instance != null));
-            Assert.Equal(2, RoleData.Own().Lv);
-            Assert.Equal(5, RoleData.Own().Exp);
+            Assert.Equal(24, RoleData.Own().Lv);
+            Assert.Equal(0, RoleData.Own().Exp);
 
             Dictionary<string, object> player = Stored(play);
-            Assert.Equal(2L, player["lv"]);
-            Assert.Equal(5L, player["exp"]);
+            Assert.Equal(24L, player["lv"]);
+            Assert.Equal(0L, player["exp"]);
             Assert.Equal(10200L, player["tongqian"]);
             Assert.Equal(20L, player["soul"]);
             Assert.Equal(54L, player["liangcao"]);
@@ -237,6 +244,8 @@ public class CampaignEndlessTests
         using (Play play = Play.AtHome())
         {
             EngineLoop.LoadScene = FirstScene.Load;
+            // Elite levels open at level 12 (t_lv_open 9), where their guide shows.
+            play.ChangePlayer(p => p["lv"] = 13L);
             try
             {
                 ChapterController map = OpenCampaign();
@@ -271,7 +280,8 @@ public class CampaignEndlessTests
         using (Play play = Play.AtHome())
         {
             EngineLoop.LoadScene = FirstScene.Load;
-            play.ChangePlayer(p => p["lv"] = 20L);
+            // Copies open at level 14 (t_lv_open 17).
+            play.ChangePlayer(p => p["lv"] = 21L);
             ChapterController map = OpenCampaign();
             UICamera.Notify(map.btnFuben, "OnClick", null);
             CopyChapterModelController copy = null;

@@ -112,8 +112,13 @@ public class MailGuideTests
             formation.SendMessage("OnClickFinishForm");
             Assert.True(Play.Frames(() => StoryGuideDialogCtrl.GetExistInstance() == null));
 
-            // The fight runs to its end and the server keeps it.
-            Assert.True(Play.Frames(() => ((Dictionary<string, object>)Stored(play)["fight_states"]).ContainsKey("1001")));
+            // The fight runs to its end (the plot's line after a win read) and the server keeps it.
+            Assert.True(Play.Frames(() =>
+            {
+                StoryBattleDialogCtrl after = UnityEngine.Object.FindObjectsOfType<StoryBattleDialogCtrl>().FirstOrDefault();
+                if (after != null) after.SendMessage("OnClickContinue");
+                return ((Dictionary<string, object>)Stored(play)["fight_states"]).ContainsKey("1001");
+            }));
         }
     }
 
