@@ -7,7 +7,7 @@ namespace GameServer
     public partial class Server
     {
         // 4,491: a battle begins (level_id, envir_type 1 normal or 2 elite, type_battle, liangcao_expend,
-        // chapter_id). result_out 1001: too few provisions, 1002: no battles left today (a level's
+        // chapter_id; a guild battle, type_battle 17: GuildWar.cs's GuildBattleBegin). result_out 1001: too few provisions, 1002: no battles left today (a level's
         // battle_num or a chapter's last level's bossBattleCount; a copy's daily count; the endless
         // gates' lives), 1000: the endless mode fought is not the player's. Else 0 with the level's
         // plot lines from data/server/battle_stories.json ({"<level id>": [{time, monster_id, desc,
@@ -16,6 +16,7 @@ namespace GameServer
         [Command("4,491")]
         Reply BeginBattle(Dictionary<string, object> req)
         {
+            if (req.TryGetValue("type_battle", out object t) && Convert.ToInt64(t) == 17) return GuildBattleBegin(req);
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             string id = req["level_id"].ToString(), type = req["type_battle"].ToString(), mode = req["envir_type"].ToString();
