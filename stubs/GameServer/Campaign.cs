@@ -7,9 +7,10 @@ namespace GameServer
     public partial class Server
     {
         // 4,491: a battle begins (level_id, envir_type 1 normal or 2 elite, type_battle, liangcao_expend,
-        // chapter_id; a guild battle, type_battle 17: GuildWar.cs's GuildBattleBegin). result_out 1001: too few provisions, 1002: no battles left today (a level's
-        // battle_num or a chapter's last level's bossBattleCount; a copy's daily count; the endless
-        // gates' lives), 1000: the endless mode fought is not the player's. Else 0 with the level's
+        // chapter_id; a guild battle, type_battle 17, is GuildWar.cs's GuildBattleBegin). result_out
+        // 1001: too few provisions, 1002: no battles left today (a level's battle_num or a chapter's
+        // last level's bossBattleCount; a copy's daily count; the endless gates' lives), 1000: the
+        // endless mode fought is not the player's. Else 0 with the level's
         // plot lines from data/server/battle_stories.json ({"<level id>": [{time, monster_id, desc,
         // audio}]}: time 0 before the fight, 1 after a win; monster_id 0 the player, else a monster
         // of the level), the battle kept in battle_begun for its result.
