@@ -1,6 +1,7 @@
 // Stand-in for the game server's endless mode: the defence (2,200 req_type 2010-2020) and the gates (4,411, 2,296, 2,297, a gate's battle result, ranks 6-11), each player's endless state kept in its record.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -202,11 +203,12 @@ namespace GameServer
             return new Reply { Body = new Dictionary<string, object>() };
         }
 
-        // 2,200 req_type 2016: the run's next waves begin. The waves of data/server/endless.json, their
-        // enemies lv_step levels stronger for each time the waves were held this run: all but the last
-        // as whole groups ("2"), the last by place ("1"); no other players' groups (the enemy roles
-        // are empty). result_out 1000: the defence is not the player's endless mode, 1001: the run is
-        // lost.
+        // 2,200 req_type 2016: the run's next waves begin. First the defence groups of other players
+        // (at most "rivals", those nearest the player's level), their roles, cards and groups as the
+        // arena shows them; then the waves of data/server/endless.json, their enemies lv_step levels
+        // stronger for each time the waves were held this run: all but the last as whole groups
+        // ("2"), the last by place ("1"). result_out 1000: the defence is not the player's endless
+        // mode, 1001: the run is lost.
         [Command("2,200,2016")]
         Reply EndlessBegin(Dictionary<string, object> req)
         {
@@ -231,12 +233,25 @@ namespace GameServer
                 }
                 boss[(w + 1).ToString()] = new Dictionary<string, object> { { w < waves.Count - 1 ? "2" : "1", group } };
             }
+            Dictionary<string, object> arena = ArenaData();
+            List<Dictionary<string, object>> rivals = Store.Players()
+                .Where(p => Num(p, "player_id") != Num(player, "player_id") && GuardGroup(p).Value != null && GroupPcIds(GuardGroup(p).Value).Count > 0)
+                .OrderBy(p => Math.Abs(Num(p, "lv") - Num(player, "lv"))).Take(Convert.ToInt32(conf["rivals"])).ToList();
+            List<string> roles = new List<string>(), cards = new List<string>(), groups = new List<string>();
+            foreach (Dictionary<string, object> rival in rivals)
+            {
+                KeyValuePair<string, List<object>> group = GuardGroup(rival);
+                roles.Add(RoleString(arena, rival));
+                cards.AddRange(OtherCards(rival, GroupPcIds(group.Value).Concat(DeputyPcIds(group.Value)).ToList()));
+                groups.Add(GroupString(rival, group));
+            }
             state["state"] = 1L;
             state["revives"] = new Dictionary<string, object> { { "1", 0L }, { "2", 0L } };
             Save(player);
             return new Reply { Body = new Dictionary<string, object> { { "result_out", 0 }, { "boss", boss }, { "rebirth_cast", conf["rebirth_cast"] },
                 { "defensed_count", state["defensed"] }, { "temp_fhb", state["bottles"] }, { "enemy_killed", state["killed"] },
-                { "is_simple", 1 }, { "other_players", "" }, { "other_cards", "" }, { "other_groups", "" }, { "other_equipment", new Dictionary<string, object>() } } };
+                { "is_simple", 0 }, { "other_players", string.Join(",", roles) }, { "other_cards", string.Join("#", cards) }, { "other_groups", string.Join("#", groups) },
+                { "other_equipment", new Dictionary<string, object>() } } };
         }
 
         // 2,200 req_type 2017: a fallen card revived ("pc id,cost type"), paid with the cost type's

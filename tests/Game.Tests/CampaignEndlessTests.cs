@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using BattleLogic;
 using UnityEngine;
 using Xunit;
@@ -317,6 +318,12 @@ public class CampaignEndlessTests
         {
             EngineLoop.LoadScene = FirstScene.Load;
             StrongerPlayer(play, "2");
+            // Another player, whose defence group is the first wave.
+            Dictionary<string, object> rival = (Dictionary<string, object>)GameServer.JsonText.Read(
+                File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "server", "player_new.json")));
+            rival["player_id"] = 20001L;
+            rival["nick_name"] = "Rival";
+            play.Server.Store.SavePlayer(20001, rival);
             OpenEndless("2");
             defenseController defence = null;
             Assert.True(Play.Frames(() => (defence = Find<defenseController>()) != null));
@@ -332,22 +339,24 @@ public class CampaignEndlessTests
             Assert.Equal(3, setCards.canZhanListCtrl.canZhanCardDatalist.Count);
             setCards.endLessSetCardInfoAndBtnCtrl.SendMessage("OnClkGoBattle");
 
-            // The three waves are fought one after the other on the endless map.
-            Assert.True(Play.Frames(() => LevelModel.CurrentLevel.battleType == LevelModel.BattleType.GuardJianGe && BattleFieldController.inst != null));
+            // The rival's group and the three waves are fought one after the other on the endless map.
+            Assert.True(Play.Frames(() => LevelModel.CurrentLevel != null && LevelModel.CurrentLevel.battleType == LevelModel.BattleType.GuardJianGe
+                && BattleFieldController.inst != null));
+            Assert.Equal("1.Rival", LevelModel.CurrentLevel.Name);
             FinallyDialogCtrl result = Fight();
             Assert.True(FinallyDialogCtrl._isVictory);
-            Assert.Equal(4, LevelModel.CurrentLevel.endlessNewData.curGroupNum);
+            Assert.Equal(5, LevelModel.CurrentLevel.endlessNewData.curGroupNum);
             Assert.True(result.EndLessNewPanel.gameObject.activeSelf);
 
             Dictionary<string, object> endless = (Dictionary<string, object>)Stored(play)["endless"];
-            Assert.Equal(3L, endless["defensed"]);
-            Assert.Equal(3L, endless["best"]);
-            Assert.Equal(6L, endless["killed"]);
+            Assert.Equal(4L, endless["defensed"]);
+            Assert.Equal(4L, endless["best"]);
+            Assert.Equal(7L, endless["killed"]);
             Assert.Equal(1L, endless["state"]);
             Assert.Equal(new List<object> { 3L, 1L, 2L }, (List<object>)Stored(play)["jggroup"]);
-            // Three waves' copper and violet soul, and the cleared run's gold.
-            Assert.Equal(10300L, Stored(play)["tongqian"]);
-            Assert.Equal(6L, Stored(play)["violesoul"]);
+            // Four waves' copper and violet soul, and the cleared run's gold.
+            Assert.Equal(10400L, Stored(play)["tongqian"]);
+            Assert.Equal(8L, Stored(play)["violesoul"]);
             Assert.Equal(105L, Stored(play)["daobi"]);
 
             // Back to the set-cards screen and the endless map: today's rank lists the player.
