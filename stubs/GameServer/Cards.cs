@@ -343,16 +343,6 @@ namespace GameServer
             return new Reply { Body = body };
         }
 
-        // 2,200 req_type 2011, the query form (with_param "1") that the enhance screen sends: the pc
-        // ids of the player's endless group, "jggroup" (player["jggroup"]).
-        [Command("2,200,2011")]
-        Reply EndlessGroupQuery(Dictionary<string, object> req)
-        {
-            Dictionary<string, object> player = Player(req);
-            if (player == null) return null;
-            return new Reply { Body = new Dictionary<string, object> { { "jggroup", PlayerList(player, "jggroup") } } };
-        }
-
         // RPC cross.logic_cardgroups.on_get_pcids: the pc ids of the player's tournament groups
         // (player["cross_pcids"]) as "sPcids", comma separated.
         [Command("rpc,cross.logic_cardgroups.on_get_pcids")]
