@@ -16,7 +16,8 @@ namespace UnityEngine
         internal bool live, wasActive, dontDestroyOnLoad;
         internal bool placeholder;   // made by Resources.Load (or a copy/child of one)
         internal int autoDepth;      // depth of inspector-like auto filling
-        internal bool closed;        // its children are the ones prefabs.json declares: a lookup makes none
+        internal bool closed;
+        internal string madeFor;     // the prefabs.json entry whose classes it was given        // its children are the ones prefabs.json declares: a lookup makes none
         public string tag = "Untagged";
         public int layer;
 
@@ -117,6 +118,10 @@ namespace UnityEngine
             if (!typeof(MonoBehaviour).IsAssignableFrom(type) || type.Namespace == "UnityEngine") return false;
             for (Transform t = transformComponent.parent; t != null; t = t.parent)
                 if (t.gameObject.Find(type) is Component above && above.GetType() != type) return true;
+            // Nor does one whose script from prefabs.json is the other of two kinds of one base (a
+            // copy map's CopyController where a level map has its LevelController).
+            for (Type b = type.BaseType; madeFor != null && b != typeof(MonoBehaviour) && b.Namespace != "UnityEngine"; b = b.BaseType)
+                if (Find(b) is Component own && Array.IndexOf(Resources.Listed(madeFor), own.GetType().Name) >= 0) return true;
             return false;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

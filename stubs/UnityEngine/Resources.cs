@@ -104,6 +104,7 @@ namespace UnityEngine
             SetMembers(go, key, true);
             if (fieldType != null && typeof(Component).IsAssignableFrom(fieldType)) go.GetComponent(fieldType);
             string[] entry = Listed(key);
+            if (entry != null && Array.Exists(entry, IsClass)) go.madeFor = key;
             if (entry != null)
                 foreach (string cls in entry)
                 {
