@@ -33,6 +33,27 @@ namespace GameServer
             return (Dictionary<string, object>)all[id];
         }
 
+        // A colour egg of a colour-egg activity hidden in a level of a mode (its "num"), found when the
+        // level is won or swept while some are left: its award given, counted in the activity's
+        // "eggs"; the caidan_awards that 4,410 and the sweep send ("" when none is found).
+        string FindEgg(Dictionary<string, object> player, string level, string mode)
+        {
+            foreach (KeyValuePair<string, object> kv in (Dictionary<string, object>)ReadData("activities.json"))
+            {
+                Dictionary<string, object> activity = (Dictionary<string, object>)kv.Value;
+                if (activity["activity_type"].ToString() != "2" || !InTime(activity) || !((Dictionary<string, object>)activity["eggs"]).TryGetValue(level, out object e)) continue;
+                Dictionary<string, object> egg = (Dictionary<string, object>)e;
+                Dictionary<string, object> state = ActivityState(player, kv.Key);
+                if (!state.ContainsKey("eggs")) state["eggs"] = new Dictionary<string, object>();
+                Dictionary<string, object> found = (Dictionary<string, object>)state["eggs"];
+                if (egg["num"].ToString() != mode || Number(found, level) >= Number(egg, "award_num")) continue;
+                found[level] = Number(found, level) + 1;
+                Give(player, egg["award"].ToString());
+                return "[\"" + egg["award"] + "\"]";
+            }
+            return "";
+        }
+
         static List<object> ListOf(Dictionary<string, object> state, string key)
         {
             if (!state.ContainsKey(key)) state[key] = new List<object>();

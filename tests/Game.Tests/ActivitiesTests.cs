@@ -109,6 +109,31 @@ public class ActivitiesTests
     }
 
     [Fact]
+    public void ColourEggsAreFoundInTheirLevelUntilNoneAreLeft()
+    {
+        using (Play play = Play.AtHome())
+        {
+            // Level 1002 won before (the server's record); sweeps open at level 3.
+            play.ChangePlayer(p =>
+            {
+                p["lv"] = 3L;
+                ((Dictionary<string, object>)p["fight_states"])["1002"] = new List<object> { 1002L, 1L, 0L, 3L, 0L, 1L, 1L, 0L, 1L };
+            });
+            long copper = Stored(play, "tongqian");
+            // Five sweeps of its normal mode: the level hides three eggs of 3000 copper.
+            Dictionary<string, object> sweep = Common(CommonReqType.Sweep, "1,1002,1,1,1");
+            List<string> eggs = new List<string>();
+            for (int i = 1; i <= 5; i++) eggs.Add(((Dictionary<string, object>)sweep[i.ToString()])["caidan_awards"].ToString());
+            Assert.Equal(new[] { "[\"new#1,0,3000\"]", "[\"new#1,0,3000\"]", "[\"new#1,0,3000\"]", "", "" }, eggs);
+            Assert.Equal(copper + 9000, Stored(play, "tongqian"));
+
+            // The activity's detail shows none left there.
+            Dictionary<string, object> detail = (Dictionary<string, object>)Send(2, 240, new Dictionary<string, object> { { "activity_id", 2 } })["ActivityDetail"];
+            Assert.Equal("0", ((Dictionary<string, object>)((Dictionary<string, object>)detail["Activity_award"])["1002"])["left_num"].ToString());
+        }
+    }
+
+    [Fact]
     public void GiftCodeGivesItsAwardsOncePerPlayer()
     {
         using (Play play = Play.AtHome())
