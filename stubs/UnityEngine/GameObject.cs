@@ -17,7 +17,8 @@ namespace UnityEngine
         internal bool placeholder;   // made by Resources.Load (or a copy/child of one)
         internal int autoDepth;      // depth of inspector-like auto filling
         internal bool closed;
-        internal string madeFor;     // the prefabs.json entry whose classes it was given        // its children are the ones prefabs.json declares: a lookup makes none
+        internal string madeFor;     // the prefabs.json entry whose classes it was given
+        internal bool onlyListed;    // its scripts are the ones prefabs.json lists ("only"): a request adds none        // its children are the ones prefabs.json declares: a lookup makes none
         public string tag = "Untagged";
         public int layer;
 
@@ -107,7 +108,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             Component c = Find(type);
-            if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !HeldAbove(type))
+            if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !onlyListed && !HeldAbove(type))
                 c = AddComponent(type);
             return c;
         }

@@ -93,7 +93,7 @@ namespace UnityEngine
         {
             var go = new GameObject(src.name, false);
             go.activeSelfFlag = src.activeSelfFlag;
-            go.tag = src.tag; go.layer = src.layer; go.placeholder = src.placeholder; go.autoDepth = src.autoDepth; go.closed = src.closed; go.madeFor = src.madeFor;
+            go.tag = src.tag; go.layer = src.layer; go.placeholder = src.placeholder; go.autoDepth = src.autoDepth; go.closed = src.closed; go.madeFor = src.madeFor; go.onlyListed = src.onlyListed;
             map[src] = go; map[src.transform] = go.transform;
             Transform t = go.transform, st = src.transform;
             t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;

@@ -67,8 +67,8 @@ namespace UnityEngine
             return asset;
         }
 
-        // A prefabs.json entry: class names, "tag:<tag>", "length:<n>", "value:<n>", "at:<path>", "unset" and
-        // "<member>=<value>"; "<key>/<child path>" entries are the children of the object made for <key>.
+        // A prefabs.json entry: class names, "tag:<tag>", "length:<n>", "value:<n>", "at:<path>", "unset", "only"
+        // and "<member>=<value>"; "<key>/<child path>" entries are the children of the object made for <key>.
         internal static string[] Listed(string key) { return Prefabs.TryGetValue(key, out string[] entry) ? entry : null; }
 
         internal static string Item(string key, string prefix)
@@ -80,7 +80,7 @@ namespace UnityEngine
             return null;
         }
 
-        static bool IsClass(string item) { return item.IndexOf(':') < 0 && item.IndexOf('=') < 0 && item != "unset"; }
+        static bool IsClass(string item) { return item.IndexOf(':') < 0 && item.IndexOf('=') < 0 && item != "unset" && item != "only"; }
 
         // A field that prefabs.json gives classes held a prefab (an asset, not in the scene), unless "at:" places it.
         internal static bool HoldsPrefab(string key) { string[] entry = Listed(key); return entry != null && Item(key, "at:") == null && Array.Exists(entry, IsClass); }
@@ -105,6 +105,7 @@ namespace UnityEngine
             if (fieldType != null && typeof(Component).IsAssignableFrom(fieldType)) go.GetComponent(fieldType);
             string[] entry = Listed(key);
             if (entry != null && Array.Exists(entry, IsClass)) go.madeFor = key;
+            if (entry != null && Array.IndexOf(entry, "only") >= 0) go.onlyListed = true;
             if (entry != null)
                 foreach (string cls in entry)
                 {
@@ -157,7 +158,7 @@ namespace UnityEngine
                 bool own = Member(typeof(GameObject), member, out _) != null;
                 if (own != ofObject) continue;
                 bool found = false;
-                foreach (object target in own ? new object[] { go } : go.components.Where(c => !(c is Transform)).ToArray())
+                foreach (object target in own ? new object[] { go } : go.components.ToArray())
                 {
                     MemberInfo m = Member(target.GetType(), member, out Type type);
                     if (m == null) continue;
@@ -191,6 +192,7 @@ namespace UnityEngine
                 return null;
             }
             if (type.IsEnum) return Enum.Parse(type, text);
+            if (type == typeof(Vector3)) { float[] v = Array.ConvertAll(text.Split(','), x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)); return new Vector3(v[0], v[1], v[2]); }
             if (type == typeof(string)) return text;
             return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }

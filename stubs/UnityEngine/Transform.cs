@@ -24,7 +24,6 @@ namespace UnityEngine
             {
                 parentT = p;
                 p.children.Add(this);
-                if (p.gameObject.placeholder) gameObject.placeholder = true;
                 if (p.gameObject.live && !gameObject.live) EngineLoop.Register(gameObject);
             }
             if (worldPositionStays) { position = pos; rotation = rot; }

@@ -18,6 +18,8 @@ public sealed class Play : IDisposable
     public Play()
     {
         EngineLoop.Reset();
+        // The battles' chances drawn the same in every run, so that a test's fight ends as it did.
+        UnityEngine.Random.seed = 1;
         // A fresh run: Init's first Start opens the loading screen.
         typeof(Init).GetField("isFirstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         ServerSettings.Apply();
