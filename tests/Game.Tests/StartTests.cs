@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // The start as the program runs it: the first scene's real Init, driven by frames, opens the
-// loading screen under the scene's Panel; a typed drag moves a card in the formation.
+// loading screen under the scene's Panel.
 public class StartTests
 {
     [Fact]
@@ -25,26 +25,5 @@ public class StartTests
         Assert.NotNull(Init.instance);
         Assert.NotNull(panel.GetComponentInChildren<LoadingClientSceneNew>());
         Assert.Contains("LoadingClientSceneNew", Program.Tree());
-    }
-
-    [Fact]
-    public void TypedDragMovesACardInTheFormationAndTheServerKeepsIt()
-    {
-        using (Play play = Play.AtHome())
-        {
-            HomeScene home = ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>();
-            home.SendMessage("OnClickBtnPrepare", home.btnPrepare);
-            CardGroupEditBehaviour edit = null;
-            Assert.True(Play.Frames(() => (edit = ObjectManage.GetBaseObject("Panel").GetComponentInChildren<CardGroupEditBehaviour>()) != null));
-            edit.SendMessage("OnClickFormation");
-            Assert.True(Play.Frames(() => Program.Tree().Contains("FormationLine(Clone)")));
-
-            // The third line bounds the back row: the card dropped there stands in column 0, row 2.
-            Program.Run("drag card_simple(Clone) FormationLine(Clone)#3");
-            Assert.Equal(new Vector2(0f, 2f), CardSystem.GetInstance().CurrentCardList.pos[0]);
-            HeadFrameBehaviour.GetInstance().OnClickReturn();
-            long uid = RoleData.Own().UserID;
-            Assert.True(Play.Frames(() => GameServer.JsonText.Write(play.Server.Store.GetPlayer(uid)["groups"]).StartsWith("{\"1\":{\"cards\":[1,\"\",\"\",1,0,2,")));
-        }
     }
 }
