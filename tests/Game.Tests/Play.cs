@@ -31,10 +31,13 @@ public sealed class Play : IDisposable
         Cookie.Set("Username", string.Empty);
         Cookie.Set("Password", string.Empty);
         FirstScene.Build();
-        // Application.LoadLevel builds the level asked for (a battle map), as the start does.
-        EngineLoop.LoadScene = FirstScene.Load;
-        // The log-in screen is up when the logon server's announcement has come.
-        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>() != null));
+        // The log-in screen is up when the logon server's announcement has come; if not, the
+        // servers are stopped for the next test.
+        if (!Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<AnnouncementCtrl>() != null))
+        {
+            Dispose();
+            Assert.Fail("no log-in screen");
+        }
     }
 
     public GameServer.Server Server { get { return server; } }
@@ -117,17 +120,26 @@ public sealed class Play : IDisposable
     public static Play AtHome()
     {
         Play play = new Play();
-        string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
-        play.Register(account, "secret1");
-        long uid = RoleData.Own().UserID;
-        Dictionary<string, object> player = (Dictionary<string, object>)GameServer.JsonText.Read(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "server", "player_new.json")));
-        player["player_id"] = uid;
-        player["nick_name"] = "Hero" + account.Substring(1, 6);
-        player["exp"] = 10L;
-        play.server.Store.SavePlayer(uid, player);
-        play.LogIn(account, "secret1");
-        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>() != null));
-        return play;
+        try
+        {
+            string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            play.Register(account, "secret1");
+            long uid = RoleData.Own().UserID;
+            Dictionary<string, object> player = (Dictionary<string, object>)GameServer.JsonText.Read(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "server", "player_new.json")));
+            player["player_id"] = uid;
+            player["nick_name"] = "Hero" + account.Substring(1, 6);
+            player["exp"] = 10L;
+            play.server.Store.SavePlayer(uid, player);
+            play.LogIn(account, "secret1");
+            Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel").GetComponentInChildren<HomeScene>() != null));
+            return play;
+        }
+        catch
+        {
+            // The servers are stopped, so that the next test can start its own.
+            play.Dispose();
+            throw;
+        }
     }
 
     /// <summary>The test's own setup of the player's stored record; the client reloads it (2,220).</summary>
@@ -163,6 +175,18 @@ public sealed class Play : IDisposable
         SceneManager.onWillReturnScene = null;
         server.Stop();
         EngineLoop.Reset();
-        Directory.Delete(runDir, true);
+        // A request that came before the stop may still be saving its player.
+        for (int tries = 1; ; tries++)
+        {
+            try
+            {
+                Directory.Delete(runDir, true);
+                return;
+            }
+            catch (IOException) when (tries < 20)
+            {
+                Thread.Sleep(50);
+            }
+        }
     }
 }
