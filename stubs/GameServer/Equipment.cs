@@ -17,12 +17,7 @@ namespace GameServer
         // A new piece of equipment of equipment id at level 0 with the next free peid: its string.
         static string NewEquipment(Dictionary<string, object> player, string equipId)
         {
-            List<object> equipments = (List<object>)player["equipments"];
-            long peid = 1;
-            foreach (object e in equipments) peid = Math.Max(peid, Convert.ToInt64(e.ToString().Split(',')[0]) + 1);
-            string equipment = peid + "," + equipId + ",0,0,0,0,0";
-            equipments.Add(equipment);
-            return equipment;
+            return AddWithNextId((List<object>)player["equipments"], equipId + ",0,0,0,0,0");
         }
 
         // The equipment's row of equipment.json: name, type, rarity (3), grade (4), image, the
