@@ -2,22 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The activities job as a player goes through it from the home screen: the activity screen's sign
 // box, recharge bonus and card bag, and a gift code; then the servers' rules the claims rest on: a
 // claim is given once, a repeated or unreached one is refused and changes nothing.
 public class ActivitiesTests
 {
-    static T Find<T>() where T : Component
-    {
-        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
-    }
-
-    static T[] FindAll<T>() where T : Component
-    {
-        return ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<T>();
-    }
-
     // Taps the activity screen's tab of activity id.
     static void Tab(int id)
     {

@@ -5,6 +5,8 @@ using BattleLogic;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Play;
+using static Play;
 
 // The campaign's battles and the endless modes as a player goes through them from the home screen:
 // a won level's awards and exp reach the player, the level-up layer shows the new level and the
@@ -18,11 +20,6 @@ public class CampaignEndlessTests
 {
     static GameObject Panel { get { return ObjectManage.GetBaseObject("Panel"); } }
 
-    static T Find<T>() where T : Component
-    {
-        return Panel.GetComponentInChildren<T>();
-    }
-
     // A dialog or screen shown anywhere (battle maps have their own UI root).
     static T Shown<T>() where T : Object
     {
@@ -35,11 +32,6 @@ public class CampaignEndlessTests
     {
         Assert.True(Play.Frames(() => DataHelper.netState == DataHelper.NetState.Idle));
         for (int i = 0; i < 5; i++) EngineLoop.Frame(0.1f);
-    }
-
-    static Dictionary<string, object> Stored(Play play)
-    {
-        return play.Server.Store.GetPlayer(RoleData.Own().UserID);
     }
 
     // Home's campaign button: the chapter map with its two chapters.
@@ -191,7 +183,7 @@ public class CampaignEndlessTests
 
     static Dictionary<string, object> Endless(Play play)
     {
-        return (Dictionary<string, object>)Stored(play)["endless"];
+        return (Dictionary<string, object>)play.Stored()["endless"];
     }
 
     [Fact]
@@ -227,7 +219,7 @@ public class CampaignEndlessTests
             Assert.Equal(24, RoleData.Own().Lv);
             Assert.Equal(0, RoleData.Own().Exp);
 
-            Dictionary<string, object> player = Stored(play);
+            Dictionary<string, object> player = play.Stored();
             Assert.Equal(24L, player["lv"]);
             Assert.Equal(0L, player["exp"]);
             Assert.Equal(10200L, player["tongqian"]);
@@ -255,7 +247,7 @@ public class CampaignEndlessTests
                 Settle();
                 Assert.Equal("Zhuo County's elite rebels beaten for the first time", ContinueToStatistics(FightLevel(1001, "Zhuo County")));
 
-                Dictionary<string, object> states = (Dictionary<string, object>)Stored(play)["fight_states"];
+                Dictionary<string, object> states = (Dictionary<string, object>)play.Stored()["fight_states"];
                 Assert.False(states.ContainsKey("1001"));
                 List<object> elite = (List<object>)states["1001_2"];
                 Assert.Equal(2L, elite[1]);
@@ -299,7 +291,7 @@ public class CampaignEndlessTests
             FinallyDialogCtrl result = FightFromInfo("Bandit Camp");
             Assert.True(BattleFieldController.IsRedVictory);
 
-            Dictionary<string, object> player = Stored(play);
+            Dictionary<string, object> player = play.Stored();
             List<object> state = (List<object>)((Dictionary<string, object>)player["fight_states"])["copy_5001"];
             Assert.Equal(6L, state[8]);
             Assert.Equal(1L, state[5]);
@@ -348,16 +340,16 @@ public class CampaignEndlessTests
             Assert.Equal(5, LevelModel.CurrentLevel.endlessNewData.curGroupNum);
             Assert.True(result.EndLessNewPanel.gameObject.activeSelf);
 
-            Dictionary<string, object> endless = (Dictionary<string, object>)Stored(play)["endless"];
+            Dictionary<string, object> endless = (Dictionary<string, object>)play.Stored()["endless"];
             Assert.Equal(4L, endless["defensed"]);
             Assert.Equal(4L, endless["best"]);
             Assert.Equal(7L, endless["killed"]);
             Assert.Equal(1L, endless["state"]);
-            Assert.Equal(new List<object> { 3L, 1L, 2L }, (List<object>)Stored(play)["jggroup"]);
+            Assert.Equal(new List<object> { 3L, 1L, 2L }, (List<object>)play.Stored()["jggroup"]);
             // Four waves' copper and violet soul, and the cleared run's gold.
-            Assert.Equal(10400L, Stored(play)["tongqian"]);
-            Assert.Equal(8L, Stored(play)["violesoul"]);
-            Assert.Equal(105L, Stored(play)["daobi"]);
+            Assert.Equal(10400L, play.Stored()["tongqian"]);
+            Assert.Equal(8L, play.Stored()["violesoul"]);
+            Assert.Equal(105L, play.Stored()["daobi"]);
 
             // Back to the set-cards screen and the endless map: today's rank lists the player.
             result.EndLessNewPanel.SendMessage("OnClkReturn");
@@ -400,7 +392,7 @@ public class CampaignEndlessTests
             // The doors of the next gate.
             Assert.True(Play.Frames(() => EndLessResultUICtrl.GetInstance() != null && RoleData.Own().endlessLevelCount == 1));
 
-            Dictionary<string, object> player = Stored(play);
+            Dictionary<string, object> player = play.Stored();
             Assert.Equal(1L, player["endless_count"]);
             Assert.Equal(3L, player["endless_life"]);
             // The first door's morale (config endless_shiqi_reward1).
@@ -442,7 +434,7 @@ public class CampaignEndlessTests
             Assert.Equal(0, BeginBattle(1001, 1, 1, 6));
             Dictionary<string, object> second = LevelWon(1001);
             Assert.Empty(AwardSystem.GetAwardsByNetRst(second, "else_awards"));
-            Dictionary<string, object> player = Stored(play);
+            Dictionary<string, object> player = play.Stored();
             // Two wins' provisions and soul, one first clear's copper and gold.
             Assert.Equal(48L, player["liangcao"]);
             Assert.Equal(40L, player["soul"]);
@@ -453,7 +445,7 @@ public class CampaignEndlessTests
             // A sweep of the elite level (its envir 2) counts against the elite battles.
             play.ChangePlayer(p => ((Dictionary<string, object>)p["fight_states"])["1001_2"] = new List<object> { 1001L, 2L, 0L, 3L, 0L, 1L, 1L, 0L, 1L });
             Assert.Equal("0", Common(CommonReqType.Sweep, "1,1001,2,7,0")["errmsg"].ToString());
-            Dictionary<string, object> states = (Dictionary<string, object>)Stored(play)["fight_states"];
+            Dictionary<string, object> states = (Dictionary<string, object>)play.Stored()["fight_states"];
             Assert.Equal(1L, ((List<object>)states["1001_2"])[4]);
             Assert.Equal(2L, ((List<object>)states["1001"])[4]);
         }
@@ -476,7 +468,7 @@ public class CampaignEndlessTests
             DataHelper.GetInstance().RequestCommonWithoutBack(CommonReqType.EndLessNewFuHuo, "2,1");
             Common(CommonReqType.EndLessDefense, string.Empty);
             Assert.Equal(0L, ((Dictionary<string, object>)((List<object>)Endless(play)["cards"])[1])["card_state"]);
-            Assert.Equal(5L, Stored(play)["violesoul"]);
+            Assert.Equal(5L, play.Stored()["violesoul"]);
 
             // A run that is not lost has nothing to reset.
             Assert.Equal(0, Convert.ToInt32(Common(CommonReqType.EndLessFreeReset, string.Empty)["result_out"]));
@@ -494,7 +486,7 @@ public class CampaignEndlessTests
             Dictionary<string, object> again = Common(CommonReqType.EndLessNewReset, string.Empty);
             Assert.Equal(0, Convert.ToInt32(again["result_out"]));
             Assert.Equal(2, ((Dictionary<string, object>)again["jggroup"]).Count);
-            Assert.Equal(80L, Stored(play)["daobi"]);
+            Assert.Equal(80L, play.Stored()["daobi"]);
             Assert.Equal(1L, Endless(play)["state"]);
             Common(CommonReqType.EndLessBattleOverFinally, lost + "!");
             Assert.Equal(1001, Convert.ToInt32(Common(CommonReqType.EndLessNewReset, string.Empty)["result_out"]));
@@ -511,7 +503,7 @@ public class CampaignEndlessTests
             Dictionary<string, object> bought = Common(CommonReqType.EndLessNewResetBuyYuanBao, string.Empty);
             Assert.Equal(0, Convert.ToInt32(bought["result_out"]));
             Assert.Equal(1, Convert.ToInt32(((Dictionary<string, object>)bought["battleinfo"])["vip_count"]));
-            Assert.Equal(150L, Stored(play)["daobi"]);
+            Assert.Equal(150L, play.Stored()["daobi"]);
             for (int i = 0; i < 2; i++)
             {
                 Common(CommonReqType.EndLessBattleOk, string.Empty);
@@ -519,7 +511,7 @@ public class CampaignEndlessTests
                 Common(CommonReqType.EndLessNewResetBuyYuanBao, string.Empty);
             }
             Assert.Equal(1001, Convert.ToInt32(Common(CommonReqType.EndLessNewResetBuyYuanBao, string.Empty)["result_out"]));
-            Assert.Equal(100L, Stored(play)["daobi"]);
+            Assert.Equal(100L, play.Stored()["daobi"]);
         }
     }
 }

@@ -1,17 +1,13 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The cards and card group jobs as a player goes through them: the group editing screen with the
 // current group's cards, switching to another group (saved on the server), and a card's info with
 // its details and its training view.
 public class CardsTests
 {
-    static T Find<T>() where T : Component
-    {
-        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
-    }
-
     [Fact]
     public void GroupEditShowsCardsSwitchesGroupAndOpensCardInfo()
     {

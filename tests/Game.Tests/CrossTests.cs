@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The cross-server tournament (KuaFu) as a player goes through it from the home screen: signing up
 // with a card pool and groups, bidding for a seat, betting on another group, fighting a group
@@ -11,11 +12,6 @@ using Xunit;
 // The stages move with the home screen's test button.
 public class CrossTests
 {
-    static T Find<T>() where T : Component
-    {
-        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
-    }
-
     // The tournament the servers' stand-in keeps in its run folder.
     static Dictionary<string, object> Stored(Play play)
     {
@@ -255,10 +251,7 @@ public class CrossTests
             Assert.Equal(kept["stars"].ToString(), result.kuafuStarLabel.text);
             Assert.NotEqual(string.Empty, kept["record"]);
 
-            result.SendMessage("OnClickBtnGoOn");
-            BattleAccountViewCtrl account = null;
-            Assert.True(Play.Frames(() => (account = Find<BattleAccountViewCtrl>()) != null));
-            account.SendMessage("OnClickReturn");
+            Play.LeaveResult(result);
             Assert.True(Play.Frames(() => (fight = Find<KuaFu_KaiZhanCtrl>()) != null && fight.currEnemyData != null));
             Assert.Equal(kept["victory"] + ",", fight.currEnemyData.battleRecord);
             Assert.Equal(new List<int> { 1 }, fight.currEnemyData.hasUsedGroupNumList);

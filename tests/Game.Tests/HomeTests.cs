@@ -1,15 +1,11 @@
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The home job as a player goes through it: the home screen with its header, red points and roll
 // notice, the settings menu and its music switch, the way back home, and the exit confirmation.
 public class HomeTests
 {
-    static T Find<T>() where T : Component
-    {
-        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
-    }
-
     [Fact]
     public void HomeShowsRedPointsAndNoticesSettingsKeepMusicSwitchBackKeyAsksToExit()
     {

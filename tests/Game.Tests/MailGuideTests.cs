@@ -4,22 +4,13 @@ using System.Linq;
 using BattleLogic;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Issue 18 as a player goes through it: the mail box (the welcome mail read, its awards taken
 // once, deleted), the new-player guide from the home screen into the first battle with its plot,
 // a daily task chest, a rename the server keeps, and a spar with a ranked player.
 public class MailGuideTests
 {
-    static T Find<T>() where T : Component
-    {
-        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
-    }
-
-    static Dictionary<string, object> Stored(Play play)
-    {
-        return play.Server.Store.GetPlayer(RoleData.Own().UserID);
-    }
-
     [Fact]
     public void WelcomeMailIsReadItsAwardsTakenOnceAndItIsDeleted()
     {
@@ -40,22 +31,22 @@ public class MailGuideTests
             Assert.True(Play.Frames(() => box.mailContent.activeSelf && box.btnGet.activeSelf));
             Assert.StartsWith("The land is in turmoil", box.mailText.text);
             Assert.Equal(2, box.awardsAnchor.GetComponentsInChildren<AwardItemUICtrl>().Length);
-            Assert.Equal(0L, Stored(play)["new_email_number"]);
+            Assert.Equal(0L, play.Stored()["new_email_number"]);
 
             // Its awards are taken once: a second take gives nothing.
             int copper = RoleData.Own().Tongqian;
             box.SendMessage("OnClickGet");
             Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 5000 && !box.btnGet.activeSelf));
-            Assert.Equal(copper + 5000L, Stored(play)["tongqian"]);
+            Assert.Equal(copper + 5000L, play.Stored()["tongqian"]);
             box.SendMessage("OnClickGet");
             Assert.True(Play.Frames(() => AlertMini(Strings._(Strings.EmailResourceError))));
             Assert.Equal(copper + 5000, RoleData.Own().Tongqian);
-            Assert.Equal(copper + 5000L, Stored(play)["tongqian"]);
+            Assert.Equal(copper + 5000L, play.Stored()["tongqian"]);
 
             // Deleted, it is gone from the box and from the server.
             box.SendMessage("OnClickDelete");
             Assert.True(Play.Frames(() => Find<MailItemCtrl>() == null && !box.mailContent.activeSelf));
-            Assert.Empty((Dictionary<string, object>)Stored(play)["mails"]);
+            Assert.Empty((Dictionary<string, object>)play.Stored()["mails"]);
         }
     }
 
@@ -117,7 +108,7 @@ public class MailGuideTests
             {
                 StoryBattleDialogCtrl after = UnityEngine.Object.FindObjectsOfType<StoryBattleDialogCtrl>().FirstOrDefault();
                 if (after != null) after.SendMessage("OnClickContinue");
-                return ((Dictionary<string, object>)Stored(play)["fight_states"]).ContainsKey("1001");
+                return ((Dictionary<string, object>)play.Stored()["fight_states"]).ContainsKey("1001");
             }));
         }
     }
@@ -158,8 +149,8 @@ public class MailGuideTests
             int copper = RoleData.Own().Tongqian;
             UICamera.Notify(boxes[0].gameObject, "OnClick", null);
             Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 2000 && chests._dataList[0].chests_state == (int)BoxStatus.has_done));
-            Assert.True(((Dictionary<string, object>)Stored(play)["tasks_got"]).ContainsKey("4_1"));
-            Assert.Equal(copper + 2000L, Stored(play)["tongqian"]);
+            Assert.True(((Dictionary<string, object>)play.Stored()["tasks_got"]).ContainsKey("4_1"));
+            Assert.Equal(copper + 2000L, play.Stored()["tongqian"]);
         }
     }
 
@@ -169,7 +160,7 @@ public class MailGuideTests
         using (Play play = Play.AtHome())
         {
             // Another player already has the name "Cao Cao".
-            Dictionary<string, object> other = new Dictionary<string, object>(Stored(play)) { ["player_id"] = 99001L, ["nick_name"] = "Cao Cao" };
+            Dictionary<string, object> other = new Dictionary<string, object>(play.Stored()) { ["player_id"] = 99001L, ["nick_name"] = "Cao Cao" };
             play.Server.Store.SavePlayer(99001, other);
 
             HeadFrameBehaviour.GetInstance().SendMessage("OnClickFace");
@@ -188,19 +179,19 @@ public class MailGuideTests
             rename.SendMessage("OnClickCofirmModify");
             Assert.True(Play.Frames(() => RoleData.Own().NickName == "Liu Bei"));
             Assert.Equal("Liu Bei", HeadFrameBehaviour.GetInstance().nameLabel.text);
-            Assert.Equal("Liu Bei", Stored(play)["nick_name"]);
+            Assert.Equal("Liu Bei", play.Stored()["nick_name"]);
             Assert.True(rename.costAnchor.activeSelf);
 
             // A name another player has is refused; the next rename costs 100 gold.
             rename.nameInput.text = "Cao Cao";
             rename.SendMessage("OnClickCofirmModify");
             Assert.True(Play.Frames(() => AlertMini("That name is taken")));
-            Assert.Equal("Liu Bei", Stored(play)["nick_name"]);
-            long gold = Convert.ToInt64(Stored(play)["daobi"]);
+            Assert.Equal("Liu Bei", play.Stored()["nick_name"]);
+            long gold = Convert.ToInt64(play.Stored()["daobi"]);
             rename.nameInput.text = "Xuande";
             rename.SendMessage("OnClickCofirmModify");
             Assert.True(Play.Frames(() => RoleData.Own().NickName == "Xuande"));
-            Assert.Equal(gold - 100, Stored(play)["daobi"]);
+            Assert.Equal(gold - 100, play.Stored()["daobi"]);
         }
     }
 
@@ -215,7 +206,7 @@ public class MailGuideTests
         using (Play play = Play.AtHome())
         {
             // The rival's stored record: level 2, Zhang Fei in his current group.
-            Dictionary<string, object> rival = (Dictionary<string, object>)GameServer.JsonText.Read(GameServer.JsonText.Write(Stored(play)));
+            Dictionary<string, object> rival = (Dictionary<string, object>)GameServer.JsonText.Read(GameServer.JsonText.Write(play.Stored()));
             rival["player_id"] = 99002L;
             rival["nick_name"] = "Cao Cao";
             rival["lv"] = 2L;
@@ -234,15 +225,15 @@ public class MailGuideTests
 
             // The spar is counted and fought in a battle against the rival's group.
             Assert.True(Play.Frames(() => BattleFieldController.inst != null && LevelModel.CurrentLevel.battleType == LevelModel.BattleType.QieChuo));
-            Assert.Equal(1L, Stored(play)["qc_count"]);
+            Assert.Equal(1L, play.Stored()["qc_count"]);
             Assert.Equal("Cao Cao", LevelModel.CurrentLevel.Name);
             Assert.Equal(99002, LevelModel.CurrentLevel.pvp.enemyId);
             Assert.Equal(102, LevelModel.CurrentLevel.BattleEnv.enemyGroup.cm[0].cardId);
 
             // The formation's countdown runs out and the spar is fought to its end, kept as the
             // player's last spar.
-            Assert.True(Play.Frames(() => Stored(play).ContainsKey("last_spar")));
-            Assert.Equal(99002L, Convert.ToInt64(((Dictionary<string, object>)Stored(play)["last_spar"])["enemy_player_id"]));
+            Assert.True(Play.Frames(() => play.Stored().ContainsKey("last_spar")));
+            Assert.Equal(99002L, Convert.ToInt64(((Dictionary<string, object>)play.Stored()["last_spar"])["enemy_player_id"]));
         }
     }
 }

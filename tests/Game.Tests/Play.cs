@@ -154,6 +154,32 @@ public sealed class Play : IDisposable
         Assert.True(Frames(() => done));
     }
 
+    /// <summary>The player's record as the servers' stand-in keeps it.</summary>
+    public Dictionary<string, object> Stored()
+    {
+        return server.Store.GetPlayer(RoleData.Own().UserID);
+    }
+
+    // A component of the screens under the UI root.
+    public static T Find<T>() where T : Component
+    {
+        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
+    }
+
+    public static T[] FindAll<T>() where T : Component
+    {
+        return ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<T>();
+    }
+
+    // A battle's result continued, then its statistics' way back to the screen the battle came from.
+    public static void LeaveResult(FinallyDialogCtrl result)
+    {
+        result.SendMessage("OnClickBtnGoOn");
+        BattleAccountViewCtrl account = null;
+        Assert.True(Frames(() => ObjectManage.GetBaseObject("Panel") != null && (account = Find<BattleAccountViewCtrl>()) != null));
+        account.SendMessage("OnClickReturn");
+    }
+
     // The frame loop with real time passing for the network, for up to 30 seconds.
     public static bool Frames(Func<bool> done)
     {

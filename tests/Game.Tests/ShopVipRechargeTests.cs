@@ -2,17 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The general shop, VIP and recharge jobs from the home screen; the shop's daily limits of props
 // and VIP's extra purchases; the shortcut buy of every kind of goods the client asks for: goods, a
 // counter, a card group, an unknown kind.
 public class ShopVipRechargeTests
 {
-    static T Find<T>() where T : Component
-    {
-        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
-    }
-
     // The shop's goods now listed, by name ("Item" and the goods id).
     static string[] Goods()
     {

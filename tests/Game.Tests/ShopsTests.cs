@@ -1,17 +1,13 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The shops job as a player goes through it: the tavern's card packs, a paid draw, a free draw
 // when the pack's countdown has run out, a draw the player cannot pay for; and the header's
 // shortcut buy of copper for gold; a trade in the mystery shop.
 public class ShopsTests
 {
-    static T Find<T>() where T : Component
-    {
-        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
-    }
-
     [Fact]
     public void ShortcutBuyMysteryTradeAndTavernDrawsPaidAndFreeRefusingWhatThePlayerCannotPay()
     {

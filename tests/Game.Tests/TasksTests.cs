@@ -1,16 +1,12 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The tasks job and the mail, chat, ranks and player info job as a player goes through them from
 // the home screen against the servers' stand-in.
 public class TasksTests
 {
-    static T Find<T>() where T : Component
-    {
-        return ObjectManage.GetBaseObject("Panel").GetComponentInChildren<T>();
-    }
-
     static TaskItemCtrl Item(string name)
     {
         return Array.Find(ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<TaskItemCtrl>(), i => i.name == name);
