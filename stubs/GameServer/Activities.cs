@@ -46,23 +46,12 @@ namespace GameServer
                 Dictionary<string, object> state = ActivityState(player, kv.Key);
                 if (!state.ContainsKey("eggs")) state["eggs"] = new Dictionary<string, object>();
                 Dictionary<string, object> found = (Dictionary<string, object>)state["eggs"];
-                if (egg["num"].ToString() != mode || Number(found, level) >= Number(egg, "award_num")) continue;
-                found[level] = Number(found, level) + 1;
+                if (egg["num"].ToString() != mode || NumOf(found, level) >= NumOf(egg, "award_num")) continue;
+                found[level] = NumOf(found, level) + 1;
                 Give(player, egg["award"].ToString());
                 return "[\"" + egg["award"] + "\"]";
             }
             return "";
-        }
-
-        static List<object> ListOf(Dictionary<string, object> state, string key)
-        {
-            if (!state.ContainsKey(key)) state[key] = new List<object>();
-            return (List<object>)state[key];
-        }
-
-        static long Number(Dictionary<string, object> dic, string key)
-        {
-            return dic.TryGetValue(key, out object value) ? Convert.ToInt64(value) : 0;
         }
 
         // Gives "type,id,num,..." awards (Give) and returns them as the client's s_awards: the
@@ -80,17 +69,6 @@ namespace GameServer
             }
             string made = string.Join(";", cards.Skip(before));
             return "[\"new#" + string.Join(",", others) + (made.Length > 0 ? "#" + made : "") + "\"]";
-        }
-
-        // Takes a "type,id,num" cost of gold (3), copper (1) or soul (2); false if the player has too little.
-        static bool Pay(Dictionary<string, object> player, string cost)
-        {
-            string[] c = cost.Split(',');
-            string field = c[0] == "1" ? "tongqian" : c[0] == "2" ? "soul" : "daobi";
-            long num = Convert.ToInt64(c[2]);
-            if (Convert.ToInt64(player[field]) < num) return false;
-            player[field] = Convert.ToInt64(player[field]) - num;
-            return true;
         }
 
         // 2,240: activity_id 0 lists the activities of data/server/activities.json (ActivityALL);
@@ -127,7 +105,7 @@ namespace GameServer
                 case "1":
                     return state.GetValueOrDefault("day")?.ToString() != Today() && ListOf(state, "signed").Count < ((Dictionary<string, object>)activity["boxes"]).Count;
                 case "6":
-                    return ((Dictionary<string, object>)activity["tiers"]).Any(t => Number(player, "total_recharge_num") >= Number((Dictionary<string, object>)t.Value, "need") && !ListOf(state, "got").Contains(t.Key));
+                    return ((Dictionary<string, object>)activity["tiers"]).Any(t => NumOf(player, "total_recharge_num") >= NumOf((Dictionary<string, object>)t.Value, "need") && !ListOf(state, "got").Contains(t.Key));
                 case "10":
                     return HasRechargedForGift(player, activity) && !state.ContainsKey("got");
                 case "12":
@@ -138,7 +116,7 @@ namespace GameServer
 
         static bool HasRechargedForGift(Dictionary<string, object> player, Dictionary<string, object> activity)
         {
-            return ((Dictionary<string, object>)activity["gifts"]).Values.All(g => Number(player, "total_recharge_num") >= Number((Dictionary<string, object>)g, "need_recharge"));
+            return ((Dictionary<string, object>)activity["gifts"]).Values.All(g => NumOf(player, "total_recharge_num") >= NumOf((Dictionary<string, object>)g, "need_recharge"));
         }
 
         // The Activity_player and Activity_award of an activity, by its type, as ActivityScene reads them.
@@ -160,10 +138,10 @@ namespace GameServer
                     foreach (KeyValuePair<string, object> kv in (Dictionary<string, object>)activity["eggs"])
                     {
                         Dictionary<string, object> egg = (Dictionary<string, object>)kv.Value;
-                        long opened = state.TryGetValue("eggs", out object e) ? Number((Dictionary<string, object>)e, kv.Key) : 0;
+                        long opened = state.TryGetValue("eggs", out object e) ? NumOf((Dictionary<string, object>)e, kv.Key) : 0;
                         rows[kv.Key] = new Dictionary<string, object> { { "num", egg["num"] }, { "level_name", ((Dictionary<string, object>)levels[kv.Key])["name"] },
                             { "chapter_id", egg["chapter_id"] }, { "level_id", Convert.ToInt64(kv.Key) }, { "award_level", egg["award_level"] }, { "award_path", egg["award_path"] },
-                            { "left_num", Number(egg, "award_num") - opened }, { "award_num", egg["award_num"] } };
+                            { "left_num", NumOf(egg, "award_num") - opened }, { "award_num", egg["award_num"] } };
                     }
                     break;
                 case "4":
@@ -182,9 +160,9 @@ namespace GameServer
                     foreach (KeyValuePair<string, object> kv in (Dictionary<string, object>)activity["tiers"])
                     {
                         Dictionary<string, object> tier = (Dictionary<string, object>)kv.Value;
-                        int isGet = ListOf(state, "got").Contains(kv.Key) ? 2 : Number(player, "total_recharge_num") >= Number(tier, "need") ? 1 : 0;
+                        int isGet = ListOf(state, "got").Contains(kv.Key) ? 2 : NumOf(player, "total_recharge_num") >= NumOf(tier, "need") ? 1 : 0;
                         rows[kv.Key] = new Dictionary<string, object> { { "award_id", Convert.ToInt64(kv.Key) }, { "award", tier["award"] }, { "need_charge_yuanbao", tier["need"] },
-                            { "charge_yuanbao_num", Number(player, "total_recharge_num") }, { "is_get", isGet }, { "order_num", order++ } };
+                            { "charge_yuanbao_num", NumOf(player, "total_recharge_num") }, { "is_get", isGet }, { "order_num", order++ } };
                     }
                     break;
                 case "7":
@@ -200,13 +178,13 @@ namespace GameServer
                     {
                         Dictionary<string, object> gift = (Dictionary<string, object>)kv.Value;
                         rows[kv.Key] = new Dictionary<string, object> { { "award_yl", gift["award"] }, { "title", gift["title"] },
-                            { "curr_recharge", Number(player, "total_recharge_num") }, { "need_recharge", gift["need_recharge"] } };
+                            { "curr_recharge", NumOf(player, "total_recharge_num") }, { "need_recharge", gift["need_recharge"] } };
                     }
                     break;
                 case "12":
                     foreach (string key in new[] { "b_awards", "cost", "get_jifen", "open_b_count_temp" }) own[key] = activity[key];
                     own["reset_time"] = state.GetValueOrDefault("free_day")?.ToString() == Today() ? (long)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds : 0;
-                    own["get_count"] = Number(state, "count");
+                    own["get_count"] = NumOf(state, "count");
                     rows = DrawRanks(player, id, activity);
                     break;
             }
@@ -216,13 +194,13 @@ namespace GameServer
         // Openings of the card bag left until its shown card comes.
         static long CardBagLeft(Dictionary<string, object> state, Dictionary<string, object> activity)
         {
-            long every = Number(activity, "every");
-            return every - Number(state, "count") % every;
+            long every = NumOf(activity, "every");
+            return every - NumOf(state, "count") % every;
         }
 
         static long Points(Dictionary<string, object> player, string id)
         {
-            return player.TryGetValue("activities", out object all) && ((Dictionary<string, object>)all).TryGetValue(id, out object state) ? Number((Dictionary<string, object>)state, "jifen") : 0;
+            return player.TryGetValue("activities", out object all) && ((Dictionary<string, object>)all).TryGetValue(id, out object state) ? NumOf((Dictionary<string, object>)state, "jifen") : 0;
         }
 
         // The lucky draw's ranking: every player with points, best first, and the asker's own row
@@ -286,7 +264,7 @@ namespace GameServer
             {
                 Dictionary<string, object> tiers = (Dictionary<string, object>)activity["tiers"];
                 if (ListOf(state, "got").Contains(param)) body["resultMsg"] = 4;
-                else if (!tiers.TryGetValue(param, out object t) || Number(player, "total_recharge_num") < Number((Dictionary<string, object>)t, "need")) body["resultMsg"] = 5;
+                else if (!tiers.TryGetValue(param, out object t) || NumOf(player, "total_recharge_num") < NumOf((Dictionary<string, object>)t, "need")) body["resultMsg"] = 5;
                 else
                 {
                     ListOf(state, "got").Add(param);
@@ -298,16 +276,16 @@ namespace GameServer
                 string[] p = param.Split(';');
                 int times = p[1] == "3" ? 10 : 1;
                 string cost = activity[times == 10 ? "shi_cost" : "dan_cost"].ToString();
-                if (!Pay(player, cost)) body["resultMsg"] = 9;
+                if (!PayAll(player, cost)) body["resultMsg"] = 9;
                 else
                 {
                     List<object> pool = (List<object>)activity["cards"];
                     List<string> drawn = new List<string>();
                     for (int i = 0; i < times; i++) drawn.Add("4," + pool[Random.Shared.Next(pool.Count)] + ",1");
-                    long count = Number(state, "count");
+                    long count = NumOf(state, "count");
                     state["count"] = count + times;
                     // The shown card comes with the opening that reaches the next tenth.
-                    body["out_else_awards"] = (count + times) / Number(activity, "every") > count / Number(activity, "every") ? Award(player, activity["award_card"].ToString()) : "";
+                    body["out_else_awards"] = (count + times) / NumOf(activity, "every") > count / NumOf(activity, "every") ? Award(player, activity["award_card"].ToString()) : "";
                     body["s_awards"] = Award(player, string.Join(",", drawn));
                     body["s_subawards"] = cost;
                     body["out_params"] = p[0] + ";" + CardBagLeft(state, activity);
@@ -328,7 +306,7 @@ namespace GameServer
             {
                 bool free = param.Split(';')[0] == "1";
                 if (free && state.GetValueOrDefault("free_day")?.ToString() == Today()) body["resultMsg"] = 2;
-                else if (!free && !Pay(player, activity["cost"].ToString())) body["resultMsg"] = 5;
+                else if (!free && !PayAll(player, activity["cost"].ToString())) body["resultMsg"] = 5;
                 else
                 {
                     if (free) state["free_day"] = Today();
@@ -336,10 +314,10 @@ namespace GameServer
                     string[] pool = activity["b_awards"].ToString().Split(',');
                     int pick = Random.Shared.Next(pool.Length / 3) * 3;
                     body["s_awards"] = Award(player, pool[pick] + "," + pool[pick + 1] + "," + pool[pick + 2]);
-                    state["jifen"] = Number(state, "jifen") + Number(activity, "get_jifen");
-                    state["count"] = Number(state, "count") + 1;
+                    state["jifen"] = NumOf(state, "jifen") + NumOf(activity, "get_jifen");
+                    state["count"] = NumOf(state, "count") + 1;
                     body["out_else_awards"] = "";
-                    if (Number(state, "count") >= Number(activity, "open_b_count_temp"))
+                    if (NumOf(state, "count") >= NumOf(activity, "open_b_count_temp"))
                     {
                         state["count"] = 0L;
                         body["out_else_awards"] = Award(player, activity["card"].ToString());
@@ -357,15 +335,15 @@ namespace GameServer
         {
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
-            if (Number(player, "first_recharge_num") <= 0 || Number(player, "first_recharge_record") == 1) return new Reply { Body = new Dictionary<string, object> { { "resultMsg", 1 } } };
+            if (NumOf(player, "first_recharge_num") <= 0 || NumOf(player, "first_recharge_record") == 1) return new Reply { Body = new Dictionary<string, object> { { "resultMsg", 1 } } };
             Dictionary<string, object> row = (Dictionary<string, object>)ReadTable("first_recharge_reward.json").Values.First();
             List<string> awards = new List<string>();
             foreach (string[] kind in new[] { new[] { "tongqian", "1" }, new[] { "soul", "2" }, new[] { "yuanbao", "3" }, new[] { "liangcao", "6" } })
             {
-                if (Number(row, kind[0]) != 0) awards.Add(kind[1] + ",0," + row[kind[0]]);
+                if (NumOf(row, kind[0]) != 0) awards.Add(kind[1] + ",0," + row[kind[0]]);
             }
-            if (Number(row, "debris_id") != 0 && Number(row, "debris_num") != 0) awards.Add("9," + row["debris_id"] + "," + row["debris_num"]);
-            if (Number(row, "card_id") != 0) awards.Add("4," + row["card_id"] + ",1");
+            if (NumOf(row, "debris_id") != 0 && NumOf(row, "debris_num") != 0) awards.Add("9," + row["debris_id"] + "," + row["debris_num"]);
+            if (NumOf(row, "card_id") != 0) awards.Add("4," + row["card_id"] + ",1");
             player["first_recharge_record"] = 1L;
             Dictionary<string, object> body = new Dictionary<string, object> { { "resultMsg", 0 }, { "s_awards", Award(player, string.Join(",", awards)) } };
             Save(player);
@@ -401,7 +379,7 @@ namespace GameServer
             List<object> gained = ListOf(player, "recharge_gained");
             Dictionary<string, object> body = new Dictionary<string, object> { { "resutltMsg", 0 } };
             if (gained.Contains(id)) body["resutltMsg"] = 2;
-            else if (steps.TryGetValue(id, out object s) && Number(player, "total_recharge_num") >= Number((Dictionary<string, object>)s, "level"))
+            else if (steps.TryGetValue(id, out object s) && NumOf(player, "total_recharge_num") >= NumOf((Dictionary<string, object>)s, "level"))
             {
                 gained.Add(id);
                 body["resutltMsg"] = 1;
@@ -431,7 +409,7 @@ namespace GameServer
             string window = ProvisionsWindow(content);
             if (window == null) return 2;
             if (player.GetValueOrDefault("provisions_got")?.ToString() == window) return 1;
-            return Number(player, "liangcao") >= Number(player, "liangcao_max") ? 3 : 0;
+            return NumOf(player, "liangcao") >= NumOf(player, "liangcao_max") ? 3 : 0;
         }
 
         // 2,217: the send-provisions tab's text, amount and state.

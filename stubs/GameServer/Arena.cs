@@ -286,7 +286,7 @@ namespace GameServer
                 lock (ArenaLock)
                 {
                     Dictionary<string, object> state = Store.GetState(ArenaBattles);
-                    long id = (state.TryGetValue("next_id", out object next) ? Convert.ToInt64(next) : 0) + 1;
+                    long id = NumOf(state, "next_id") + 1;
                     if (!state.ContainsKey("battles")) state["battles"] = new Dictionary<string, object>();
                     ((Dictionary<string, object>)state["battles"])[id.ToString()] = new Dictionary<string, object>
                     {
@@ -542,20 +542,6 @@ namespace GameServer
             return new Reply { Body = new Dictionary<string, object> { { "result", result } } };
         }
 
-        // How much of an award kind ("type,id") the player has: a number of the record, or a resource
-        // from type 14 on kept in sparam (GiveResource).
-        static long Owned(Dictionary<string, object> player, string type, string id)
-        {
-            if (NumberFields.TryGetValue(type, out string field)) return player.TryGetValue(field, out object n) ? Convert.ToInt64(n) : 0;
-            string[] sparam = player["sparam"].ToString().Split('#');
-            string[] items = sparam.Length > SparamResources ? sparam[SparamResources].Split(',') : new string[0];
-            for (int i = 0; i + 2 < items.Length; i += 3)
-            {
-                if (items[i] == type && items[i + 1] == id) return Convert.ToInt64(items[i + 2]);
-            }
-            return 0;
-        }
-
         // 2,200,2304: the arena shop of data/server/arena.json ("1,0" shows, "2,0" refreshes for
         // refresh_price, "3,<goods id>" buys for its c_resource, paid in tiger tallies (22) won in
         // fights); bought goods stay marked until a refresh. resultMsg 0 done, 2 cannot pay, 3 bought
@@ -576,11 +562,9 @@ namespace GameServer
             Dictionary<string, object> body = new Dictionary<string, object> { { "resultMsg", 0 } };
             if (param[0] == "3" && (cost == null || got.Contains(param[1]))) body["resultMsg"] = 3;
             else if (param[0] == "2" && refreshes <= 0) body["resultMsg"] = 5;
-            else if (cost != null && Owned(player, cost.Split(',')[0], cost.Split(',')[1]) < Convert.ToInt64(cost.Split(',')[2])) body["resultMsg"] = 2;
+            else if (cost != null && !PayAll(player, cost)) body["resultMsg"] = 2;
             else if (cost != null)
             {
-                string[] c = cost.Split(',');
-                Give(player, "new#" + c[0] + "," + c[1] + "," + (-Convert.ToInt64(c[2])));
                 body["s_subawards"] = cost;
                 if (param[0] == "2")
                 {

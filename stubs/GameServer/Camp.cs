@@ -27,9 +27,9 @@ namespace GameServer
             {
                 string parent = AsDict(kv.Value)["army_kind_parent_"].ToString();
                 if (!kinds.ContainsKey(parent)) kinds[parent] = new Dictionary<string, object>();
-                AsDict(kinds[parent])[kv.Key] = RecordNum(levels, kv.Key);
+                AsDict(kinds[parent])[kv.Key] = NumOf(levels, kv.Key);
             }
-            return new Reply { Body = new Dictionary<string, object> { { "kinds", kinds }, { "armykindupdatepoint", RecordNum(player, "armyPoint") } } };
+            return new Reply { Body = new Dictionary<string, object> { { "kinds", kinds }, { "armykindupdatepoint", NumOf(player, "armyPoint") } } };
         }
 
         // 2,200,1041: army kind with_param "<1 up to its top level as far as the points go, 2 one
@@ -49,9 +49,9 @@ namespace GameServer
             Dictionary<string, object> levels = CampLevels(player);
             string forward = row["army_kind_forward_"].ToString();
             long max = Convert.ToInt64(row["max_lv_"]), need = Convert.ToInt64(row["need_army_point"]);
-            long lv = RecordNum(levels, kind), points = RecordNum(player, "armyPoint");
+            long lv = NumOf(levels, kind), points = NumOf(player, "armyPoint");
             Dictionary<string, object> body = new Dictionary<string, object> { { "resultMessage", 2 } };
-            if (forward != "0" && RecordNum(levels, forward) < Convert.ToInt64(AsDict(table[forward])["max_lv_"])) body["resultMessage"] = 0;
+            if (forward != "0" && NumOf(levels, forward) < Convert.ToInt64(AsDict(table[forward])["max_lv_"])) body["resultMessage"] = 0;
             else if (lv >= max) body["resultMessage"] = 1;
             else if (points < need) body["resultMessage"] = 3;
             if (Convert.ToInt32(body["resultMessage"]) != 2) return new Reply { Body = body };

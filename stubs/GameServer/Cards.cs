@@ -106,7 +106,7 @@ namespace GameServer
             bool skill = Convert.ToInt32(req["develop_type"]) == 1;
             bool toMax = Convert.ToInt32(req["is_to_max"]) == 1;
             int field = skill ? FieldSkillLv : FieldLv;
-            int max = skill ? Math.Min(Field(fields, FieldLv), int.Parse(Config(config, "MaxSkillLv"))) : (int)Number(player, "lv");
+            int max = skill ? Math.Min(Field(fields, FieldLv), int.Parse(Config(config, "MaxSkillLv"))) : (int)NumOf(player, "lv");
             string money = skill ? "soul" : "tongqian";
             int start = Field(fields, field);
             long spent = 0;
@@ -114,8 +114,8 @@ namespace GameServer
             {
                 int lv = Field(fields, field);
                 int cost = skill ? UpSkillCost(config, fields[1], lv) : DevelopCost(config, fields[1], lv);
-                if (Number(player, money) < cost) break;
-                player[money] = Number(player, money) - cost;
+                if (NumOf(player, money) < cost) break;
+                player[money] = NumOf(player, money) - cost;
                 spent += cost;
                 fields[field] = (lv + 1).ToString();
                 if (!toMax) break;
@@ -252,10 +252,10 @@ namespace GameServer
                 long gems = refresh.Count * long.Parse(Config(config, special ? "skill_need_baoshi_special" : "skill_need_baoshi"));
                 long gold = locks * long.Parse(Config(config, special ? "skill_lock_yuanbao_special" : "skill_lock_yuanbao"))
                     + (special ? refresh.Count * long.Parse(Config(config, "skill_need_yuanbao_special")) : 0);
-                if (refresh.Count == 0 || Number(player, "baoshi") < gems || Number(player, "daobi") < gold) return new Reply { Body = body };
+                if (refresh.Count == 0 || NumOf(player, "baoshi") < gems || NumOf(player, "daobi") < gold) return new Reply { Body = body };
                 if (Convert.ToInt32(req["is_first"]) == 1) origins[pcId] = string.Join(",", fields, FieldPassiveId, 12);
-                player["baoshi"] = Number(player, "baoshi") - gems;
-                player["daobi"] = Number(player, "daobi") - gold;
+                player["baoshi"] = NumOf(player, "baoshi") - gems;
+                player["daobi"] = NumOf(player, "daobi") - gold;
                 foreach (int i in refresh)
                 {
                     int lv = Field(fields, FieldPassiveLv + i);
@@ -297,9 +297,9 @@ namespace GameServer
                     copper += Field(fields, FieldMeltCopper);
                     ((List<object>)player["cards"]).RemoveAt(index);
                 }
-                player["soul"] = Number(player, "soul") + soul;
-                player["violesoul"] = Number(player, "violesoul") + viole;
-                player["tongqian"] = Number(player, "tongqian") + (long)(copper * ratio);
+                player["soul"] = NumOf(player, "soul") + soul;
+                player["violesoul"] = NumOf(player, "violesoul") + viole;
+                player["tongqian"] = NumOf(player, "tongqian") + (long)(copper * ratio);
                 Save(player);
             }
             return new Reply { Body = new Dictionary<string, object>(player) { ["svr_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() } };
@@ -330,10 +330,10 @@ namespace GameServer
             string[] cost = row[3].ToString().Split(',');
             string field = NumberFields[cost[0]];
             if (Field(fields, FieldRebirth) < Convert.ToInt32(row[0])) body["errmsg"] = texts["rebirth"].ToString().Replace("#", row[0].ToString());
-            else if (Number(player, field) < long.Parse(cost[2])) body["errmsg"] = texts["cost"];
+            else if (NumOf(player, field) < long.Parse(cost[2])) body["errmsg"] = texts["cost"];
             else
             {
-                player[field] = Number(player, field) - long.Parse(cost[2]);
+                player[field] = NumOf(player, field) - long.Parse(cost[2]);
                 fields[FieldAwaken] = row[1].ToString();
                 ((List<object>)player["cards"])[index] = string.Join(",", fields);
                 Save(player);

@@ -64,12 +64,6 @@ namespace GameServer
             return (Dictionary<string, object>)o;
         }
 
-        static List<object> CrossList(Dictionary<string, object> d, string key)
-        {
-            if (!d.TryGetValue(key, out object o) || o == null) d[key] = o = new List<object>();
-            return (List<object>)o;
-        }
-
         static long CrossNum(Dictionary<string, object> d, string key)
         {
             return d.TryGetValue(key, out object o) && o != null && o.ToString().Length > 0 ? Convert.ToInt64(o) : 0;
@@ -236,7 +230,7 @@ namespace GameServer
         static long[] StageStats(Dictionary<string, object> cross, string gpId, long stage)
         {
             long[] stats = new long[3];
-            foreach (object o in CrossList(cross, "fights"))
+            foreach (object o in ListOf(cross, "fights"))
             {
                 Dictionary<string, object> f = (Dictionary<string, object>)o;
                 if (CrossNum(f, "stage") != stage || f["attacker"].ToString() != gpId) continue;
@@ -545,7 +539,7 @@ namespace GameServer
         Dictionary<string, object> PoolAndTickets(Dictionary<string, object> cross, string gpId)
         {
             List<object> mine = new List<object>();
-            foreach (object t in CrossList(cross, "tickets"))
+            foreach (object t in ListOf(cross, "tickets"))
             {
                 if (((Dictionary<string, object>)t)["gpid"].ToString() == gpId) mine.Add(((Dictionary<string, object>)t)["no"]);
             }
@@ -574,7 +568,7 @@ namespace GameServer
                     Dictionary<string, object> group = (Dictionary<string, object>)o;
                     List<object> players = (List<object>)group["players"];
                     foreach (object p in players) pool[p.ToString()] = CrossFace(cross, p.ToString(), stage);
-                    Dictionary<string, object> bet = CrossList(cross, "tickets").Find(t => CrossNum((Dictionary<string, object>)t, "round") == round
+                    Dictionary<string, object> bet = ListOf(cross, "tickets").Find(t => CrossNum((Dictionary<string, object>)t, "round") == round
                         && ((Dictionary<string, object>)t)["gpid"].ToString() == gpId && CrossNum((Dictionary<string, object>)t, "groupid") == CrossNum(group, "groupid")) as Dictionary<string, object>;
                     groups.Add(new Dictionary<string, object>
                     {
@@ -609,7 +603,7 @@ namespace GameServer
                 Dictionary<string, object> group = RoundDraw(cross, round).Find(g => CrossNum((Dictionary<string, object>)g, "groupid") == Convert.ToInt64(req["groupid"])) as Dictionary<string, object>;
                 List<string> selected = new List<string>(req["selected"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries));
                 long cost = Convert.ToInt64(data["bet_cost"].ToString().Split(',')[2]);
-                List<object> tickets = CrossList(cross, "tickets");
+                List<object> tickets = ListOf(cross, "tickets");
                 string error = string.Empty;
                 if (stage % 2 != 1 || group == null) error = CrossError(data, "no_bet");
                 else if (((List<object>)group["players"]).Contains(gpId)) error = CrossError(data, "bet_own");
@@ -749,7 +743,7 @@ namespace GameServer
         {
             long stage = CrossNum(cross, "stage");
             if (stage == 11) return ChallengeRun(cross, gpId);
-            return CrossList(cross, "fights").ConvertAll(f => (Dictionary<string, object>)f).FindAll(f => CrossNum(f, "stage") == stage && f["attacker"].ToString() == gpId && f["defender"].ToString() == enemy);
+            return ListOf(cross, "fights").ConvertAll(f => (Dictionary<string, object>)f).FindAll(f => CrossNum(f, "stage") == stage && f["attacker"].ToString() == gpId && f["defender"].ToString() == enemy);
         }
 
         // cross.logic_fight.on_fight_info: the asker's groups and the opponents of the stage, each
@@ -877,7 +871,7 @@ namespace GameServer
                 }
                 Dictionary<string, object> begun = (Dictionary<string, object>)p;
                 pending.Remove(gpId);
-                List<object> fights = CrossList(cross, "fights");
+                List<object> fights = ListOf(cross, "fights");
                 bool victory = req["is_victory"].ToString() == "1";
                 Dictionary<string, object> fight = new Dictionary<string, object>
                 {
@@ -945,7 +939,7 @@ namespace GameServer
                 Dictionary<string, object> hits = new Dictionary<string, object>();
                 Dictionary<string, object> mine = new Dictionary<string, object>();
                 Dictionary<string, object> pool = new Dictionary<string, object>();
-                foreach (object o in CrossList(cross, "tickets"))
+                foreach (object o in ListOf(cross, "tickets"))
                 {
                     Dictionary<string, object> t = (Dictionary<string, object>)o;
                     if (CrossNum(t, "round") != round) continue;
@@ -1043,7 +1037,7 @@ namespace GameServer
                 }
                 else
                 {
-                    foreach (object o in CrossList(cross, "fights"))
+                    foreach (object o in ListOf(cross, "fights"))
                     {
                         Dictionary<string, object> f = (Dictionary<string, object>)o;
                         if (CrossNum(f, "stage") != need || CrossNum(f, "groupid") != needGroup || f["record"].ToString().Length == 0) continue;
@@ -1071,7 +1065,7 @@ namespace GameServer
             lock (this)
             {
                 Dictionary<string, object> cross = Cross();
-                Dictionary<string, object> fight = CrossList(cross, "fights").Find(f => ((Dictionary<string, object>)f)["id"].ToString() == req["battle_id"].ToString()) as Dictionary<string, object>;
+                Dictionary<string, object> fight = ListOf(cross, "fights").Find(f => ((Dictionary<string, object>)f)["id"].ToString() == req["battle_id"].ToString()) as Dictionary<string, object>;
                 if (fight == null) return new Reply { Body = new Dictionary<string, object> { { "errmsg", CrossError(CrossData(), "no_record") } } };
                 string attacker = fight["attacker"].ToString(), defender = fight["defender"].ToString();
                 Dictionary<string, object> rst = new Dictionary<string, object>
@@ -1471,7 +1465,7 @@ namespace GameServer
         // opponent's group n, the stronger side winning (a tie loses).
         void RivalFights(Dictionary<string, object> cross, int round)
         {
-            List<object> fights = CrossList(cross, "fights");
+            List<object> fights = ListOf(cross, "fights");
             Dictionary<string, object> entrants = CrossDic(cross, "entrants");
             long stage = round * 2, now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             foreach (object o in RoundDraw(cross, round))
@@ -1527,7 +1521,7 @@ namespace GameServer
                 }
             }
             string[] cost = data["bet_cost"].ToString().Split(',');
-            foreach (object o in CrossList(cross, "tickets"))
+            foreach (object o in ListOf(cross, "tickets"))
             {
                 Dictionary<string, object> t = (Dictionary<string, object>)o;
                 if (CrossNum(t, "round") != round) continue;
@@ -1538,7 +1532,7 @@ namespace GameServer
             }
             cross["bet_round"] = (long)round;
             if (round < 5) return;
-            List<object> hits = CrossList(cross, "tickets").FindAll(t => CrossNum((Dictionary<string, object>)t, "hit") == 1);
+            List<object> hits = ListOf(cross, "tickets").FindAll(t => CrossNum((Dictionary<string, object>)t, "hit") == 1);
             if (hits.Count > 0)
             {
                 foreach (object t in hits) AddCrossAward(cross, ((Dictionary<string, object>)t)["gpid"].ToString(), "ticket_award", data["pool_title"].ToString(), "3,0," + CrossNum(cross, "pool") / hits.Count);
@@ -1557,7 +1551,7 @@ namespace GameServer
                 { "gpid", champion }, { "gsName", face["serverName"] }, { "nickName", face["name"] }, { "faceId", face["faceId"] }, { "notice", string.Empty },
                 { "cards", CrossCards(cross, champion) }, { "groups", groups }, { "mobai", 0L }, { "tz", 0L }, { "worship", new Dictionary<string, object>() },
                 { "boxes", new Dictionary<string, object>() }, { "challengers", new Dictionary<string, object>() },
-                { "fights", CrossList(cross, "fights").FindAll(f => ((Dictionary<string, object>)f)["attacker"].ToString() == champion) },
+                { "fights", ListOf(cross, "fights").FindAll(f => ((Dictionary<string, object>)f)["attacker"].ToString() == champion) },
             };
             // The champion's award shows the frame of its championships.
             if (CrossDic(cross, "awards").TryGetValue(champion, out object mine) && ((Dictionary<string, object>)mine).TryGetValue("award_get", out object award))

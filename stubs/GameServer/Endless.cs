@@ -84,16 +84,6 @@ namespace GameServer
                 { "player_state", state["state"] }, { "vip_count", state["buys"] }, { "buycost", conf["buy_cost"] } };
         }
 
-        // Takes a cost "type,id,num" of any kind kept as a number (violet soul too) if the player has it.
-        static bool Spend(Dictionary<string, object> player, string cost)
-        {
-            string[] c = cost.Split(',');
-            string field = NumberFields[c[0]];
-            if (Convert.ToInt64(player[field]) < Convert.ToInt64(c[2])) return false;
-            player[field] = Convert.ToInt64(player[field]) - Convert.ToInt64(c[2]);
-            return true;
-        }
-
         // 2,200 req_type 2010: the defence screen.
         [Command("2,200,2010")]
         Reply EndlessDefence(Dictionary<string, object> req)
@@ -269,7 +259,7 @@ namespace GameServer
             Dictionary<string, object> costs = (Dictionary<string, object>)((Dictionary<string, object>)conf["rebirth_cast"])[p[1]];
             long n = Math.Min(Convert.ToInt64(revives[p[1]]), costs.Count - 1);
             Dictionary<string, object> card = ((List<object>)state["cards"]).ConvertAll(c => (Dictionary<string, object>)c).Find(c => c["pcard_id"].ToString() == p[0]);
-            if (card == null || card["card_state"].ToString() != "2" || !Spend(player, costs[n.ToString()].ToString())) return null;
+            if (card == null || card["card_state"].ToString() != "2" || !PayAll(player, costs[n.ToString()].ToString())) return null;
             revives[p[1]] = Convert.ToInt64(revives[p[1]]) + 1;
             card["card_hp"] = 0L;
             card["card_state"] = 0L;
@@ -332,7 +322,7 @@ namespace GameServer
             Dictionary<string, object> conf = (Dictionary<string, object>)ReadData("endless.json");
             Dictionary<string, object> state = DefenceState(player, conf);
             if (Convert.ToInt64(state["buys"]) <= 0 || Convert.ToInt64(state["state"]) != 3) return new Reply { Body = new Dictionary<string, object> { { "result_out", 1001 } } };
-            if (!Spend(player, conf["buy_cost"].ToString())) return new Reply { Body = new Dictionary<string, object> { { "result_out", 1 } } };
+            if (!PayAll(player, conf["buy_cost"].ToString())) return new Reply { Body = new Dictionary<string, object> { { "result_out", 1 } } };
             state["buys"] = Convert.ToInt64(state["buys"]) - 1;
             NewRun(state, conf);
             Save(player);
@@ -349,7 +339,7 @@ namespace GameServer
             Dictionary<string, object> conf = (Dictionary<string, object>)ReadData("endless.json");
             Dictionary<string, object> state = DefenceState(player, conf);
             if (Convert.ToInt64(state["agains"]) <= 0 || Convert.ToInt64(state["state"]) != 3) return new Reply { Body = new Dictionary<string, object> { { "result_out", 1001 } } };
-            if (!Spend(player, conf["again_cost"].ToString())) return new Reply { Body = new Dictionary<string, object> { { "result_out", 1 } } };
+            if (!PayAll(player, conf["again_cost"].ToString())) return new Reply { Body = new Dictionary<string, object> { { "result_out", 1 } } };
             state["agains"] = Convert.ToInt64(state["agains"]) - 1;
             state["state"] = 1L;
             ReviveAll(state);

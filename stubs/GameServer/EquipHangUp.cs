@@ -12,7 +12,7 @@ namespace GameServer
         static Dictionary<string, object> EquipHangUpTask(Dictionary<string, object> player, Dictionary<string, object> task)
         {
             Dictionary<string, object> state = new Dictionary<string, object>(task);
-            long locked = RecordNum(player, "vip") < RecordNum(task, "vip_open") ? 1 : 0;
+            long locked = NumOf(player, "vip") < NumOf(task, "vip_open") ? 1 : 0;
             state["is_lock"] = locked;
             state["can_begin"] = 1 - locked;
             state["can_get_awards"] = 0;

@@ -94,17 +94,6 @@ namespace GameServer
             return reply;
         }
 
-        // Whether the player has all of "type,id,num,..." (PayCost without taking it).
-        static bool CanPay(Dictionary<string, object> player, string cost)
-        {
-            string[] items = cost.Split(',');
-            for (int i = 0; i + 2 < items.Length; i += 3)
-            {
-                if (Owned(player, items[i], items[i + 1]) < Convert.ToInt64(items[i + 2])) return false;
-            }
-            return true;
-        }
-
         // 2,200,2503: the equipment of peid advanced into equipment id (with_param "peid,<equipment
         // id>,<same-named peids>"), one that advances from it (column 6 of its row), at level 0,
         // once it has the level its cost row asks (equipment_rebrith_cost.json by its rarity, the
@@ -168,8 +157,8 @@ namespace GameServer
             string id = req["with_param"].ToString();
             Dictionary<string, object> debris = EquipDebris(player);
             Dictionary<string, object> need = ReadTable("equipment_debris_num_need.json");
-            if (!need.TryGetValue(id, out object n) || RecordNum(debris, id) < Convert.ToInt64(n)) return new Reply { Body = new Dictionary<string, object> { { "result_code", 1 } } };
-            debris[id] = RecordNum(debris, id) - Convert.ToInt64(n);
+            if (!need.TryGetValue(id, out object n) || NumOf(debris, id) < Convert.ToInt64(n)) return new Reply { Body = new Dictionary<string, object> { { "result_code", 1 } } };
+            debris[id] = NumOf(debris, id) - Convert.ToInt64(n);
             string equipId = ((List<object>)AsDict(ReadTable("resources_info.json")["25"])[id])[3].ToString();
             string equipment = NewEquipment(player, equipId);
             Save(player);

@@ -13,11 +13,6 @@ namespace GameServer
             return (Dictionary<string, object>)o;
         }
 
-        static long RecordNum(Dictionary<string, object> dic, string key)
-        {
-            return dic.TryGetValue(key, out object v) && v != null ? Convert.ToInt64(v) : 0;
-        }
-
         // The player's fief (player["fief"]): the buildings' levels, the main city's exp, the hero
         // hall's bosses and the records of the bosses fought. Made on the first look; the treasury
         // fills from then on (revenue_time: the last harvest or raid, fief_tongqian: what it held
@@ -32,7 +27,7 @@ namespace GameServer
                     { "explore_done", new Dictionary<string, object>() }, { "restore_begin_time", UnixNow() },
                     { "bosses", new Dictionary<string, object>() }, { "records", new List<object>() }, { "next_event", 1L },
                 };
-                if (RecordNum(player, "revenue_time") == 0) player["revenue_time"] = UnixNow();
+                if (NumOf(player, "revenue_time") == 0) player["revenue_time"] = UnixNow();
             }
             return AsDict(player["fief"]);
         }
@@ -46,36 +41,36 @@ namespace GameServer
         // produce an hour since, up to its capacity.
         long TreasuryCopper(Dictionary<string, object> player, Dictionary<string, object> data)
         {
-            Dictionary<string, object> row = FiefData(data, "silverstore", RecordNum(Fief(player), "silverstore_lv"));
-            long produced = RecordNum(player, "fief_tongqian") + (UnixNow() - RecordNum(player, "revenue_time")) * RecordNum(row, "produce") / 3600;
-            return Math.Min(produced, RecordNum(row, "max_store"));
+            Dictionary<string, object> row = FiefData(data, "silverstore", NumOf(Fief(player), "silverstore_lv"));
+            long produced = NumOf(player, "fief_tongqian") + (UnixNow() - NumOf(player, "revenue_time")) * NumOf(row, "produce") / 3600;
+            return Math.Min(produced, NumOf(row, "max_store"));
         }
 
         // Explorations come back one every time_interval seconds up to count_total.
         void RestoreExplorations(Dictionary<string, object> player, Dictionary<string, object> explore)
         {
             Dictionary<string, object> fief = Fief(player);
-            long total = RecordNum(explore, "count_total"), interval = RecordNum(explore, "time_interval");
-            long left = RecordNum(player, "explore_count_remain");
+            long total = NumOf(explore, "count_total"), interval = NumOf(explore, "time_interval");
+            long left = NumOf(player, "explore_count_remain");
             if (left >= total)
             {
                 fief["restore_begin_time"] = UnixNow();
                 return;
             }
-            long back = (UnixNow() - RecordNum(fief, "restore_begin_time")) / interval;
+            long back = (UnixNow() - NumOf(fief, "restore_begin_time")) / interval;
             if (back <= 0) return;
             player["explore_count_remain"] = Math.Min(total, left + back);
-            fief["restore_begin_time"] = RecordNum(fief, "restore_begin_time") + back * interval;
+            fief["restore_begin_time"] = NumOf(fief, "restore_begin_time") + back * interval;
         }
 
         Dictionary<string, object> MajorCityInfo(Dictionary<string, object> fief, Dictionary<string, object> data)
         {
             Dictionary<string, object> city = AsDict(data["majorcity"]);
             Dictionary<string, object> levels = AsDict(city["levels"]);
-            long lv = RecordNum(fief, "majorcity_lv");
+            long lv = NumOf(fief, "majorcity_lv");
             return new Dictionary<string, object>
             {
-                { "img", city["img"] }, { "build_lv", lv }, { "max_lv", (long)levels.Count }, { "majorcity_exp", RecordNum(fief, "majorcity_exp") },
+                { "img", city["img"] }, { "build_lv", lv }, { "max_lv", (long)levels.Count }, { "majorcity_exp", NumOf(fief, "majorcity_exp") },
                 { "update_exp", levels[lv.ToString()] }, { "posx", city["posx"] }, { "posy", city["posy"] },
             };
         }
@@ -84,7 +79,7 @@ namespace GameServer
         {
             Dictionary<string, object> store = AsDict(data["silverstore"]);
             Dictionary<string, object> levels = AsDict(store["levels"]);
-            long lv = RecordNum(Fief(player), "silverstore_lv");
+            long lv = NumOf(Fief(player), "silverstore_lv");
             Dictionary<string, object> row = FiefData(data, "silverstore", lv), max = FiefData(data, "silverstore", levels.Count);
             long now = TreasuryCopper(player, data);
             Dictionary<string, object> info = new Dictionary<string, object>
@@ -108,7 +103,7 @@ namespace GameServer
         {
             Dictionary<string, object> hall = AsDict(data["juxian"]);
             Dictionary<string, object> levels = AsDict(hall["levels"]);
-            long lv = RecordNum(fief, "juxian_lv");
+            long lv = NumOf(fief, "juxian_lv");
             Dictionary<string, object> row = FiefData(data, "juxian", lv);
             Dictionary<string, object> info = new Dictionary<string, object>
             {
@@ -131,9 +126,9 @@ namespace GameServer
             RestoreExplorations(player, explore);
             Dictionary<string, object> info = new Dictionary<string, object>
             {
-                { "explore_count_remain", RecordNum(player, "explore_count_remain") }, { "explore_count_total", explore["count_total"] },
-                { "time_interval", explore["time_interval"] }, { "restore_begin_time", RecordNum(Fief(player), "restore_begin_time") },
-                { "reset_price", explore["reset_price"] }, { "explore_reset_add_num_total", RecordNum(player, "count_force_explore") },
+                { "explore_count_remain", NumOf(player, "explore_count_remain") }, { "explore_count_total", explore["count_total"] },
+                { "time_interval", explore["time_interval"] }, { "restore_begin_time", NumOf(Fief(player), "restore_begin_time") },
+                { "reset_price", explore["reset_price"] }, { "explore_reset_add_num_total", NumOf(player, "count_force_explore") },
             };
             foreach (KeyValuePair<string, object> kv in AsDict(explore["kinds"]))
             {
@@ -174,30 +169,11 @@ namespace GameServer
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             long copper = TreasuryCopper(player, AsDict(ReadData("fief.json")));
-            player["tongqian"] = RecordNum(player, "tongqian") + copper;
+            player["tongqian"] = NumOf(player, "tongqian") + copper;
             player["fief_tongqian"] = 0L;
             player["revenue_time"] = UnixNow();
             Save(player);
             return new Reply { Body = new Dictionary<string, object> { { "tongqian", copper } } };
-        }
-
-        // Pays "type,id,num,..." (numbers of the record and resources kept in sparam) if the player
-        // has it all: true when taken.
-        static bool PayAll(Dictionary<string, object> player, string cost)
-        {
-            if (string.IsNullOrEmpty(cost)) return true;
-            string[] items = cost.Split(',');
-            for (int i = 0; i + 2 < items.Length; i += 3)
-            {
-                if (Owned(player, items[i], items[i + 1]) < Convert.ToInt64(items[i + 2])) return false;
-            }
-            for (int i = 0; i + 2 < items.Length; i += 3)
-            {
-                long num = Convert.ToInt64(items[i + 2]);
-                if (NumberFields.TryGetValue(items[i], out string field)) player[field] = RecordNum(player, field) - num;
-                else GiveResource(player, items[i], items[i + 1], -num);
-            }
-            return true;
         }
 
         // 2,200,1092 and 1095: the treasury or the hero hall one level up, for its level's cost,
@@ -222,11 +198,11 @@ namespace GameServer
             if (player == null) return null;
             Dictionary<string, object> data = AsDict(ReadData("fief.json"));
             Dictionary<string, object> fief = Fief(player);
-            long lv = RecordNum(fief, building + "_lv");
+            long lv = NumOf(fief, building + "_lv");
             Dictionary<string, object> levels = AsDict(AsDict(data[building])["levels"]);
             Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 } };
             string cost = FiefData(data, building, lv)["update"].ToString();
-            if (lv >= levels.Count || RecordNum(fief, "majorcity_lv") < RecordNum(FiefData(data, building, lv + 1), "need_majorcity_lv")) body["result_out"] = 1000;
+            if (lv >= levels.Count || NumOf(fief, "majorcity_lv") < NumOf(FiefData(data, building, lv + 1), "need_majorcity_lv")) body["result_out"] = 1000;
             else if (!PayAll(player, cost)) body["result_out"] = 1;
             else
             {
@@ -262,16 +238,16 @@ namespace GameServer
             string kindId = req["with_param"].ToString();
             Dictionary<string, object> kind = AsDict(AsDict(explore["kinds"])[kindId]);
             Dictionary<string, object> body = new Dictionary<string, object> { { "resultMsg", 1 } };
-            if (RecordNum(player, "lv") < RecordNum(kind, "open_lv")) body["resultMsg"] = 2;
-            else if (RecordNum(player, "explore_count_remain") <= 0) body["resultMsg"] = 3;
+            if (NumOf(player, "lv") < NumOf(kind, "open_lv")) body["resultMsg"] = 2;
+            else if (NumOf(player, "explore_count_remain") <= 0) body["resultMsg"] = 3;
             else if (!PayAll(player, kind["price"].ToString())) body["resultMsg"] = 4;
             if (Convert.ToInt32(body["resultMsg"]) != 1) return new Reply { Body = body };
 
-            if (RecordNum(player, "explore_count_remain") >= RecordNum(explore, "count_total")) fief["restore_begin_time"] = UnixNow();
-            player["explore_count_remain"] = RecordNum(player, "explore_count_remain") - 1;
-            player["explore_count"] = RecordNum(player, "explore_count") + 1;
+            if (NumOf(player, "explore_count_remain") >= NumOf(explore, "count_total")) fief["restore_begin_time"] = UnixNow();
+            player["explore_count_remain"] = NumOf(player, "explore_count_remain") - 1;
+            player["explore_count"] = NumOf(player, "explore_count") + 1;
             Dictionary<string, object> done = AsDict(fief["explore_done"]);
-            long times = RecordNum(done, kindId);
+            long times = NumOf(done, kindId);
             done[kindId] = times + 1;
             List<object> events = (List<object>)kind["events"];
             Dictionary<string, object> ev = AsDict(events[(int)(times % events.Count)]);
@@ -282,10 +258,10 @@ namespace GameServer
             if (ev.ContainsKey("boss"))
             {
                 Dictionary<string, object> bosses = AsDict(fief["bosses"]);
-                if (bosses.Count < RecordNum(FiefData(data, "juxian", RecordNum(fief, "juxian_lv")), "max_count"))
+                if (bosses.Count < NumOf(FiefData(data, "juxian", NumOf(fief, "juxian_lv")), "max_count"))
                 {
                     string eventId = fief["next_event"].ToString();
-                    fief["next_event"] = RecordNum(fief, "next_event") + 1;
+                    fief["next_event"] = NumOf(fief, "next_event") + 1;
                     bosses[eventId] = new Dictionary<string, object>
                     {
                         { "boss", ev["boss"] }, { "enter_time", UnixNow() }, { "challenge_time", 0L }, { "challenge_count", 0L },
@@ -304,7 +280,7 @@ namespace GameServer
 
             // The main city grows with its explorations.
             Dictionary<string, object> cityLevels = AsDict(AsDict(data["majorcity"])["levels"]);
-            long cityLv = RecordNum(fief, "majorcity_lv"), cityExp = RecordNum(fief, "majorcity_exp") + RecordNum(kind, "exp");
+            long cityLv = NumOf(fief, "majorcity_lv"), cityExp = NumOf(fief, "majorcity_exp") + NumOf(kind, "exp");
             while (cityLv < cityLevels.Count && cityExp >= Convert.ToInt64(cityLevels[cityLv.ToString()]))
             {
                 cityExp -= Convert.ToInt64(cityLevels[cityLv.ToString()]);
@@ -317,9 +293,9 @@ namespace GameServer
             body["event_name"] = ev["name"];
             body["event_desc"] = ev["desc"];
             body["event_img"] = ev["img"];
-            body["explore_count_remain"] = RecordNum(player, "explore_count_remain");
+            body["explore_count_remain"] = NumOf(player, "explore_count_remain");
             body["explore_count_total"] = explore["count_total"];
-            body["count_restore_time"] = RecordNum(fief, "restore_begin_time");
+            body["count_restore_time"] = NumOf(fief, "restore_begin_time");
             body["explore_time_interval"] = explore["time_interval"];
             foreach (object k in AsDict(explore["kinds"]).Values) body[AsDict(k)["key"] + "_price"] = AsDict(k)["price"];
             body["majorcity_lv"] = cityLv;
@@ -338,7 +314,7 @@ namespace GameServer
             if (!bosses.TryGetValue(eventId, out object b)) return null;
             Dictionary<string, object> boss = AsDict(b);
             row = AsDict(AsDict(data["bosses"])[boss["boss"].ToString()]);
-            if (RecordNum(boss, "killer") != 0 || UnixNow() > RecordNum(boss, "enter_time") + RecordNum(row, "duration_minutes") * 60) return null;
+            if (NumOf(boss, "killer") != 0 || UnixNow() > NumOf(boss, "enter_time") + NumOf(row, "duration_minutes") * 60) return null;
             return boss;
         }
 
@@ -398,7 +374,7 @@ namespace GameServer
             Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 }, { "envir_id", 0 }, { "monster_hp_info", "" }, { "killself_hp", 0 } };
             long coolDown = Convert.ToInt64(AsDict(ReadTable("config.json")["mingjiang_CoolDown"])["param1"]);
             if (boss == null) body["result_out"] = 3;
-            else if (UnixNow() - RecordNum(boss, "challenge_time") < coolDown) body["result_out"] = 2;
+            else if (UnixNow() - NumOf(boss, "challenge_time") < coolDown) body["result_out"] = 2;
             else
             {
                 body["envir_id"] = row["envir_id"];
@@ -424,7 +400,7 @@ namespace GameServer
             if (boss == null) return new Reply { Body = new Dictionary<string, object> { { "s_awards", "" } } };
             Dictionary<string, object> dps = AsDict(boss["dps"]);
             string pid = player["player_id"].ToString();
-            dps[pid] = RecordNum(dps, pid) + Convert.ToInt64(param[2]);
+            dps[pid] = NumOf(dps, pid) + Convert.ToInt64(param[2]);
             // The battle's monsters keep their hp by their place in the envir's list (index,hp,max hp).
             List<object> envir = (List<object>)ReadTable("monster_envir_fief.json")[row["envir_id"].ToString()];
             string[] hp = new string[envir.Count];
@@ -445,7 +421,7 @@ namespace GameServer
             }
             boss["monster_hp"] = string.Join(",", hp);
             boss["challenge_time"] = UnixNow();
-            boss["challenge_count"] = RecordNum(boss, "challenge_count") + 1;
+            boss["challenge_count"] = NumOf(boss, "challenge_count") + 1;
             string awards = "new#" + row["challenge_awards"];
             Give(player, awards);
             // The killer's award of his rank is shown with the challenge's.
@@ -559,7 +535,7 @@ namespace GameServer
             else if (!PayAll(player, "1,0," + raid["tongqian_expend"])) body["result"] = 1000;
             if (Convert.ToInt32(body["result"]) != 0) return new Reply { Body = body };
 
-            long next = RecordNum(player, "raid_next");
+            long next = NumOf(player, "raid_next");
             Dictionary<string, object> enemy = rivals[(int)(next % rivals.Count)];
             player["raid_next"] = next + 1;
             player["raid_enemy"] = enemy["player_id"];
@@ -567,7 +543,7 @@ namespace GameServer
             Fief(enemy);
             body["enemy_id"] = enemy["player_id"];
             body["tongqian_expend"] = raid["tongqian_expend"];
-            body["fief_tongqian"] = TreasuryCopper(enemy, data) * RecordNum(raid, "gain_percent") / 100;
+            body["fief_tongqian"] = TreasuryCopper(enemy, data) * NumOf(raid, "gain_percent") / 100;
             body["exchangecost"] = raid["exchange_cost"];
             foreach (KeyValuePair<string, object> kv in OtherPlayersInfo(new List<Dictionary<string, object>> { enemy })) body[kv.Key] = kv.Value;
             return new Reply { Body = body };
@@ -589,11 +565,11 @@ namespace GameServer
             foreach (KeyValuePair<string, object> kv in AsDict(player["revenges"]))
             {
                 Dictionary<string, object> row = new Dictionary<string, object>(AsDict(kv.Value));
-                Dictionary<string, object> raider = Store.GetPlayer(RecordNum(row, "enemyId"));
+                Dictionary<string, object> raider = Store.GetPlayer(NumOf(row, "enemyId"));
                 if (raider == null) continue;
                 if (!raiders.Exists(r => r["player_id"].ToString() == raider["player_id"].ToString())) raiders.Add(raider);
                 Fief(raider);
-                row["fief_tongqian"] = TreasuryCopper(raider, data) * RecordNum(AsDict(data["raid"]), "gain_percent") / 100;
+                row["fief_tongqian"] = TreasuryCopper(raider, data) * NumOf(AsDict(data["raid"]), "gain_percent") / 100;
                 revenges[kv.Key] = row;
             }
             player["revenge_count"] = 0L;
@@ -611,13 +587,13 @@ namespace GameServer
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             Dictionary<string, object> data = AsDict(ReadData("fief.json"));
-            long percent = RecordNum(AsDict(data["raid"]), "gain_percent");
+            long percent = NumOf(AsDict(data["raid"]), "gain_percent");
             Dictionary<string, object> enemy = Store.GetPlayer(Convert.ToInt64(req["enemy_player_id"]));
             string revengeId = req["revenge_id"].ToString();
             bool victory = req["is_victory"].ToString() == "1";
             Dictionary<string, object> revenges = player.TryGetValue("revenges", out object r) ? AsDict(r) : new Dictionary<string, object>();
-            bool allowed = enemy != null && (revengeId == "0" ? RecordNum(player, "raid_enemy") == RecordNum(enemy, "player_id")
-                : revenges.TryGetValue(revengeId, out object rv) && RecordNum(AsDict(rv), "has_revenge") == 0 && RecordNum(AsDict(rv), "enemyId") == RecordNum(enemy, "player_id"));
+            bool allowed = enemy != null && (revengeId == "0" ? NumOf(player, "raid_enemy") == NumOf(enemy, "player_id")
+                : revenges.TryGetValue(revengeId, out object rv) && NumOf(AsDict(rv), "has_revenge") == 0 && NumOf(AsDict(rv), "enemyId") == NumOf(enemy, "player_id"));
             string awards = "";
             if (allowed)
             {
@@ -646,7 +622,7 @@ namespace GameServer
                         { "enemyId", player["player_id"] }, { "has_revenge", 0L }, { "time", DateTime.Now.ToString("yyyy-MM-dd HH:mm") },
                         { "is_victory", victory ? 1L : 0L }, { "raven_tongqian", gain },
                     };
-                    enemy["revenge_count"] = RecordNum(enemy, "revenge_count") + 1;
+                    enemy["revenge_count"] = NumOf(enemy, "revenge_count") + 1;
                 }
                 else AsDict(revenges[revengeId])["has_revenge"] = 1L;
                 Save(enemy);
@@ -688,7 +664,7 @@ namespace GameServer
                 Dictionary<string, object> open = new Dictionary<string, object>();
                 foreach (KeyValuePair<string, object> kv in data)
                 {
-                    if (RecordNum(AsDict(kv.Value), "open_at_start") == 1) open[kv.Key] = new Dictionary<string, object> { { "lv", 1L }, { "time", UnixNow() } };
+                    if (NumOf(AsDict(kv.Value), "open_at_start") == 1) open[kv.Key] = new Dictionary<string, object> { { "lv", 1L }, { "time", UnixNow() } };
                 }
                 player["fief_cities"] = open;
             }
@@ -700,7 +676,7 @@ namespace GameServer
         static long CityCopper(Dictionary<string, object> city, Dictionary<string, object> row)
         {
             Dictionary<string, object> level = AsDict(AsDict(row["levels"])[city["lv"].ToString()]);
-            return Math.Min(RecordNum(level, "capacity"), (UnixNow() - RecordNum(city, "time")) * RecordNum(level, "speed") / 3600);
+            return Math.Min(NumOf(level, "capacity"), (UnixNow() - NumOf(city, "time")) * NumOf(level, "speed") / 3600);
         }
 
         // 2,292: the fief's cities (data/server/fief_cities.json) by id, as the client's
@@ -724,11 +700,11 @@ namespace GameServer
                 {
                     Dictionary<string, object> city = AsDict(c);
                     Dictionary<string, object> levels = AsDict(row["levels"]);
-                    long lv = RecordNum(city, "lv");
+                    long lv = NumOf(city, "lv");
                     Dictionary<string, object> level = AsDict(levels[lv.ToString()]), top = AsDict(levels[levels.Count.ToString()]);
                     Dictionary<string, object> next = lv < levels.Count ? AsDict(levels[(lv + 1).ToString()]) : top;
                     info = new List<object> { 1, CityCopper(city, row), lv, lv >= levels.Count ? 1 : 0, level["capacity"], level["speed"],
-                        RecordNum(level, "up_tongqian"), RecordNum(level, "up_yuanbao"), next["speed"], next["capacity"], top["speed"], top["capacity"] };
+                        NumOf(level, "up_tongqian"), NumOf(level, "up_yuanbao"), next["speed"], next["capacity"], top["speed"], top["capacity"] };
                 }
                 else info = new List<object> { 0, row["open_tongqian"], row["open_yuanbao"] };
                 info.AddRange(new[] { row["name"], row["x"], row["y"], row["img"] });
@@ -775,7 +751,7 @@ namespace GameServer
                 if (!price.ContainsKey("up_tongqian")) body["code"] = 4000;
             }
             if (Convert.ToInt32(body["code"]) != 0) return new Reply { Body = body };
-            long cost = RecordNum(price, prefix + (byCopper ? "tongqian" : "yuanbao"));
+            long cost = NumOf(price, prefix + (byCopper ? "tongqian" : "yuanbao"));
             if (!PayAll(player, (byCopper ? "1" : "3") + ",0," + cost))
             {
                 body["code"] = byCopper ? 1000 : 2000;
@@ -786,8 +762,8 @@ namespace GameServer
             {
                 // What the city made so far is kept by moving its time on to the new speed.
                 long made = CityCopper(city, row);
-                city["lv"] = RecordNum(city, "lv") + 1;
-                long speed = RecordNum(AsDict(AsDict(row["levels"])[city["lv"].ToString()]), "speed");
+                city["lv"] = NumOf(city, "lv") + 1;
+                long speed = NumOf(AsDict(AsDict(row["levels"])[city["lv"].ToString()]), "speed");
                 city["time"] = UnixNow() - made * 3600 / speed;
             }
             Save(player);

@@ -121,11 +121,6 @@ namespace GameServer
             return (Dictionary<string, object>)d[key];
         }
 
-        static long NumOf(Dictionary<string, object> d, string key)
-        {
-            return d.TryGetValue(key, out object v) && v != null ? Convert.ToInt64(v) : 0;
-        }
-
         Dictionary<string, object> GuildData()
         {
             return (Dictionary<string, object>)ReadData("guild.json");
@@ -237,41 +232,11 @@ namespace GameServer
             return all.FindIndex(g => g["id"].ToString() == guild["id"].ToString()) + 1;
         }
 
-        // The player's resource of type 14 and up (merit, contribution, populace, orders), of the
-        // "type,id,num,..." triples in sparam that GiveResource keeps.
-        static long ResourceOf(Dictionary<string, object> player, long type, long id)
-        {
-            string[] fields = player["sparam"].ToString().Split('#');
-            string[] items = fields.Length > SparamResources && fields[SparamResources].Length > 0 ? fields[SparamResources].Split(',') : new string[0];
-            for (int i = 0; i + 2 < items.Length; i += 3)
-            {
-                if (items[i] == type.ToString() && items[i + 1] == id.ToString()) return Convert.ToInt64(items[i + 2]);
-            }
-            return 0;
-        }
-
         // Gives "type,id,num,..." awards (Give); the "new#..." award string.
         string GiveGuildAwards(Dictionary<string, object> player, string awards)
         {
             Give(player, "new#" + awards);
             return "new#" + awards;
-        }
-
-        // Whether the player can pay the "type,id,num" cost; paying takes it.
-        static bool CanPayCost(Dictionary<string, object> player, string cost)
-        {
-            string[] c = cost.Split(',');
-            long type = Convert.ToInt64(c[0]), num = Convert.ToInt64(c[2]);
-            if (type >= 14) return ResourceOf(player, type, Convert.ToInt64(c[1])) >= num;
-            return NumberFields.TryGetValue(c[0], out string field) && NumOf(player, field) >= num;
-        }
-
-        static void PayCost(Dictionary<string, object> player, string cost)
-        {
-            string[] c = cost.Split(',');
-            long type = Convert.ToInt64(c[0]), num = Convert.ToInt64(c[2]);
-            if (type >= 14) GiveResource(player, c[0], c[1], -num);
-            else player[NumberFields[c[0]]] = NumOf(player, NumberFields[c[0]]) - num;
         }
 
         // The guild fields of the player's sparam: 14 guild id, 15 guild level, 16 the red points
@@ -476,8 +441,7 @@ namespace GameServer
                     if (g["name"].ToString() == param[1]) return Result(1002);
                 }
                 string cost = costs[param[0]].ToString();
-                if (!CanPayCost(player, cost)) return Result(1004);
-                PayCost(player, cost);
+                if (!PayAll(player, cost)) return Result(1004);
                 long id = Guilds.NextId();
                 Dictionary<string, object> guild = new Dictionary<string, object>
                 {
@@ -556,7 +520,7 @@ namespace GameServer
                     { "flag_img", guild["flag"] }, { "notice", guild["notice"] }, { "create_time", guild["create_time"] },
                     { "nick_name", Store.GetPlayer(NumOf(guild, "king"))["nick_name"] }, { "populace", guild["populace"] }, { "floder", GuildRank(guild) },
                     { "exp", guild["exp"] }, { "exp_max", NumOf(LevelRow(guild), "exp") }, { "announcement", guild["announcement"] },
-                    { "contribution", NumOf(member, "contribution") }, { "exploit", ResourceOf(player, 19, 0) }, { "juewei", juewei.Value["name"] },
+                    { "contribution", NumOf(member, "contribution") }, { "exploit", Owned(player, "19", "0") }, { "juewei", juewei.Value["name"] },
                     { "jueweiImg", juewei.Value["img"] }, { "juewei_type", Convert.ToInt64(juewei.Key) },
                     { "guanzhi_desc", grade == 1 ? GuildData()["king"] : post != 0 ? DicOf(posts, post.ToString())["name"] : string.Empty },
                     { "guanzhi_right", grade }, { "guanzhi_id", post }, { "ourPopulace", NumOf(member, "populace") },
@@ -831,8 +795,7 @@ namespace GameServer
                 }
                 Dictionary<string, object> donation = DicOf(donations, id);
                 if (left <= 0) return Result(1001);
-                if (!CanPayCost(player, donation["cost"].ToString())) return Result(1);
-                PayCost(player, donation["cost"].ToString());
+                if (!PayAll(player, donation["cost"].ToString())) return Result(1);
                 member["donate_count"] = NumOf(member, "donate_count") + 1;
                 string[] gain = donation["gain"].ToString().Split(',');
                 RollDay(member);
@@ -961,7 +924,7 @@ namespace GameServer
             }
             return new Dictionary<string, object>
             {
-                { "result_out", 0 }, { "PlayerGongxun", ResourceOf(player, 19, 0) }, { "ref_cost", shop["refresh_cost"] },
+                { "result_out", 0 }, { "PlayerGongxun", Owned(player, "19", "0") }, { "ref_cost", shop["refresh_cost"] },
                 { "ref_count_remain", NumOf(shop, "refresh_count") - NumOf(mine, "refreshed") }, { "shop_name", shop["name"] },
                 { "update_time", (DayNow() + 1) * 86400 }, { "shop", places },
             };
@@ -999,8 +962,7 @@ namespace GameServer
                 Dictionary<string, object> mine = MemberShop(Member(guild, player["player_id"]), shop);
                 string cost = shop["refresh_cost"].ToString();
                 if (NumOf(mine, "refreshed") >= NumOf(shop, "refresh_count")) return Result(1002);
-                if (!CanPayCost(player, cost)) return Result(1);
-                PayCost(player, cost);
+                if (!PayAll(player, cost)) return Result(1);
                 List<object> all = (List<object>)shop["goods"];
                 List<long> places = new List<long>();
                 for (long i = 0; i < all.Count; i++) places.Add(i);
@@ -1039,8 +1001,7 @@ namespace GameServer
                 List<object> goods = (List<object>)mine["goods"], bought = (List<object>)mine["bought"];
                 if (place < 1 || place > goods.Count || bought.Contains((long)place)) return Result(1002);
                 Dictionary<string, object> row = (Dictionary<string, object>)((List<object>)shop["goods"])[(int)Convert.ToInt64(goods[place - 1])];
-                if (!CanPayCost(player, row["cost"].ToString())) return Result(1);
-                PayCost(player, row["cost"].ToString());
+                if (!PayAll(player, row["cost"].ToString())) return Result(1);
                 bought.Add((long)place);
                 Guilds.Save(guild);
                 string awards = GiveGuildAwards(player, row["award"].ToString());

@@ -196,8 +196,7 @@ namespace GameServer
                 if (guild == null) return Result(1001);
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 List<object> option = (List<object>)ProtectOptions()[req["with_param"].ToString()];
-                if (!CanPayCost(player, option[0].ToString())) return Result(1);
-                PayCost(player, option[0].ToString());
+                if (!PayAll(player, option[0].ToString())) return Result(1);
                 member["protect_end"] = UnixNow() + ProtectLeft(member) + Convert.ToInt64(option[1]) * 3600;
                 Guilds.Save(guild);
                 Save(player);
@@ -341,13 +340,13 @@ namespace GameServer
                 if (req["with_param"].ToString() == "1" || enemy == null)
                 {
                     List<Dictionary<string, object>> others = Guilds.Guilds().FindAll(g => g["id"].ToString() != guild["id"].ToString());
-                    if (req["with_param"].ToString() == "1" && !CanPayCost(player, war["change_cost"].ToString())) body["result_out"] = 1;
+                    if (req["with_param"].ToString() == "1" && !CanPay(player, war["change_cost"].ToString())) body["result_out"] = 1;
                     else if (others.Count == 0) body["result_out"] = 1002;
                     else
                     {
                         if (req["with_param"].ToString() == "1")
                         {
-                            PayCost(player, war["change_cost"].ToString());
+                            PayAll(player, war["change_cost"].ToString());
                             body["s_subawards"] = war["change_cost"];
                         }
                         enemy = others[Random.Shared.Next(others.Count)];

@@ -13,7 +13,7 @@ namespace GameServer
         {
             if (!player.ContainsKey("hangup")) player["hangup"] = new Dictionary<string, object> { { "state", 0L }, { "time_begin", 0L }, { "duration_preset", 0L }, { "lv", 0L } };
             Dictionary<string, object> hangup = AsDict(player["hangup"]);
-            if (RecordNum(hangup, "state") == 1 && UnixNow() >= RecordNum(hangup, "time_begin") + RecordNum(hangup, "duration_preset")) hangup["state"] = 2L;
+            if (NumOf(hangup, "state") == 1 && UnixNow() >= NumOf(hangup, "time_begin") + NumOf(hangup, "duration_preset")) hangup["state"] = 2L;
             return hangup;
         }
 
@@ -25,11 +25,11 @@ namespace GameServer
         // The copper and exp of the hang-up's whole stretches (one_time each) so far.
         long[] HangUpAwards(Dictionary<string, object> hangup)
         {
-            if (RecordNum(hangup, "state") == 0) return new long[] { 0, 0 };
+            if (NumOf(hangup, "state") == 0) return new long[] { 0, 0 };
             Dictionary<string, object> row = HangUpRow(hangup["lv"]);
-            long spent = Math.Min(RecordNum(hangup, "duration_preset"), UnixNow() - RecordNum(hangup, "time_begin"));
-            long times = spent / RecordNum(row, "one_time");
-            return new long[] { times * RecordNum(row, "one_tongqian"), times * RecordNum(row, "one_exp") };
+            long spent = Math.Min(NumOf(hangup, "duration_preset"), UnixNow() - NumOf(hangup, "time_begin"));
+            long times = spent / NumOf(row, "one_time");
+            return new long[] { times * NumOf(row, "one_tongqian"), times * NumOf(row, "one_exp") };
         }
 
         // 2,271: the hang-up's state, start, length and the copper and exp it has made.
@@ -59,17 +59,17 @@ namespace GameServer
             Dictionary<string, object> hangup = HangUpState(player);
             Dictionary<string, object> row = HangUpRow(player["lv"]);
             long max = Convert.ToInt64(AsDict(ReadTable("config.json")["hangup_max_times"])["param1"]);
-            long times = Math.Min(max, Convert.ToInt64(req["duration_preset"]) / RecordNum(row, "one_time"));
-            long expend = times * RecordNum(row, "one_liangcao_expend");
+            long times = Math.Min(max, Convert.ToInt64(req["duration_preset"]) / NumOf(row, "one_time"));
+            long expend = times * NumOf(row, "one_liangcao_expend");
             Dictionary<string, object> body = new Dictionary<string, object> { { "result", 0 } };
-            if (RecordNum(hangup, "state") != 0) body["result"] = 1001;
-            else if (times <= 0 || RecordNum(player, "liangcao") < expend) body["result"] = 1002;
+            if (NumOf(hangup, "state") != 0) body["result"] = 1001;
+            else if (times <= 0 || NumOf(player, "liangcao") < expend) body["result"] = 1002;
             else
             {
-                player["liangcao"] = RecordNum(player, "liangcao") - expend;
+                player["liangcao"] = NumOf(player, "liangcao") - expend;
                 hangup["state"] = 1L;
                 hangup["time_begin"] = UnixNow();
-                hangup["duration_preset"] = times * RecordNum(row, "one_time");
+                hangup["duration_preset"] = times * NumOf(row, "one_time");
                 hangup["lv"] = player["lv"];
                 Save(player);
                 body["liangcao_expend"] = expend;
@@ -86,11 +86,11 @@ namespace GameServer
             if (player == null) return null;
             Dictionary<string, object> hangup = HangUpState(player);
             Dictionary<string, object> body = new Dictionary<string, object> { { "result", 0 } };
-            if (RecordNum(hangup, "state") != 1) return new Reply { Body = body };
+            if (NumOf(hangup, "state") != 1) return new Reply { Body = body };
             Dictionary<string, object> row = HangUpRow(hangup["lv"]);
-            long oneTime = RecordNum(row, "one_time");
-            long done = (UnixNow() - RecordNum(hangup, "time_begin")) / oneTime;
-            long back = (RecordNum(hangup, "duration_preset") / oneTime - done) * RecordNum(row, "one_liangcao_expend");
+            long oneTime = NumOf(row, "one_time");
+            long done = (UnixNow() - NumOf(hangup, "time_begin")) / oneTime;
+            long back = (NumOf(hangup, "duration_preset") / oneTime - done) * NumOf(row, "one_liangcao_expend");
             hangup["duration_preset"] = done * oneTime;
             hangup["state"] = 2L;
             if (back > 0)
@@ -111,7 +111,7 @@ namespace GameServer
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             Dictionary<string, object> hangup = HangUpState(player);
-            if (RecordNum(hangup, "state") != 2) return new Reply { Body = new Dictionary<string, object> { { "s_awards", "" } } };
+            if (NumOf(hangup, "state") != 2) return new Reply { Body = new Dictionary<string, object> { { "s_awards", "" } } };
             long[] got = HangUpAwards(hangup);
             hangup["state"] = 0L;
             hangup["time_begin"] = 0L;

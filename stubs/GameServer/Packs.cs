@@ -11,7 +11,7 @@ namespace GameServer
         // signed today; a week of data/server/sign_in_bonus.json, then it starts again.
         static int SignInDay(Dictionary<string, object> state, int days)
         {
-            long count = Number(state, "count");
+            long count = NumOf(state, "count");
             return state.GetValueOrDefault("day")?.ToString() == Today() ? (int)((count - 1) % days) + 1 : (int)(count % days) + 1;
         }
 
@@ -41,7 +41,7 @@ namespace GameServer
             Dictionary<string, object> state = ActivityState(player, "sign_in");
             string day = req["with_param"].ToString();
             if (state.GetValueOrDefault("day")?.ToString() == Today() || day != SignInDay(state, days.Count).ToString()) return new Reply { Body = new Dictionary<string, object> { { "resultMsg", 1 } } };
-            state["count"] = Number(state, "count") + 1;
+            state["count"] = NumOf(state, "count") + 1;
             state["day"] = Today();
             Dictionary<string, object> body = new Dictionary<string, object> { { "resultMsg", 0 }, { "s_awards", Award(player, days[day].ToString()) } };
             Save(player);
@@ -70,7 +70,7 @@ namespace GameServer
             Dictionary<string, object> packs = (Dictionary<string, object>)ReadData("level_packs.json");
             string level = req["with_param"].ToString();
             List<object> gained = ListOf(player, "level_packs");
-            if (!packs.ContainsKey(level) || gained.Contains(level) || Number(player, "lv") < Convert.ToInt64(level)) return new Reply { Body = new Dictionary<string, object> { { "resultMsg", 1 } } };
+            if (!packs.ContainsKey(level) || gained.Contains(level) || NumOf(player, "lv") < Convert.ToInt64(level)) return new Reply { Body = new Dictionary<string, object> { { "resultMsg", 1 } } };
             gained.Add(level);
             Dictionary<string, object> body = new Dictionary<string, object> { { "resultMsg", 0 }, { "s_awards", Award(player, packs[level].ToString()) } };
             Save(player);
@@ -90,7 +90,7 @@ namespace GameServer
             foreach (KeyValuePair<string, object> kv in (Dictionary<string, object>)ReadData("new_server_packs.json"))
             {
                 Dictionary<string, object> pack = (Dictionary<string, object>)kv.Value;
-                List<object> row = new List<object> { Convert.ToInt64(kv.Key) <= Number(state, "count") ? 1 : 0 };
+                List<object> row = new List<object> { Convert.ToInt64(kv.Key) <= NumOf(state, "count") ? 1 : 0 };
                 row.AddRange(pack["award"].ToString().Split(',').Select(n => (object)Convert.ToInt64(n)));
                 row.Add(0);
                 row.Add(pack["vip"]);
@@ -128,7 +128,7 @@ namespace GameServer
             }
             Dictionary<string, object> packs = (Dictionary<string, object>)ReadData("new_server_packs.json");
             Dictionary<string, object> state = ActivityState(player, "new_server");
-            string day = (Number(state, "count") + 1).ToString();
+            string day = (NumOf(state, "count") + 1).ToString();
             if (state.GetValueOrDefault("day")?.ToString() == Today() || !packs.ContainsKey(day))
             {
                 body["resultMsg"] = "The pack of today has been received.";
@@ -136,10 +136,10 @@ namespace GameServer
             }
             Dictionary<string, object> pack = (Dictionary<string, object>)packs[day];
             string[] award = pack["award"].ToString().Split(',');
-            long times = Number(player, "vip") >= Number(pack, "vip") ? Number(pack, "double") : 1;
-            state["count"] = Number(state, "count") + 1;
+            long times = NumOf(player, "vip") >= NumOf(pack, "vip") ? NumOf(pack, "double") : 1;
+            state["count"] = NumOf(state, "count") + 1;
             state["day"] = Today();
-            if (Number(state, "count") == packs.Count) SetSparam(player, 6, "0");
+            if (NumOf(state, "count") == packs.Count) SetSparam(player, 6, "0");
             body["s_awards"] = Award(player, award[0] + "," + award[1] + "," + Convert.ToInt64(award[2]) * times);
             Save(player);
             return new Reply { Body = body };
@@ -162,7 +162,7 @@ namespace GameServer
             Dictionary<string, object> body = new Dictionary<string, object> { { "resultMsg", 0 }, { "s_awards", "" }, { "position", 0 }, { "s_awards_get", "" } };
             string cost = param[0] == "1" ? "1,0," + draw["tongqian"] : "3,0," + draw["yuanbao"];
             if (param[0] == "2" && !goldBags.Any(b => b.ToString() == param[1])) body["resultMsg"] = 2;
-            else if (param[0] != "0" && !Pay(player, cost)) body["resultMsg"] = param[0] == "1" ? 1 : 2;
+            else if (param[0] != "0" && !PayAll(player, cost)) body["resultMsg"] = param[0] == "1" ? 1 : 2;
             else if (param[0] != "0")
             {
                 List<long> weights = ((List<object>)draw["weights"]).Select(Convert.ToInt64).ToList();

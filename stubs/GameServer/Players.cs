@@ -18,7 +18,7 @@ namespace GameServer
             if (player == null) return null;
             Dictionary<string, object> rename = (Dictionary<string, object>)ReadData("rename.json");
             string[] cost = rename["cost"].ToString().Split(',');
-            long renames = player.TryGetValue("renames", out object r) ? Convert.ToInt64(r) : 0;
+            long renames = NumOf(player, "renames");
             long free = Math.Max(0, Convert.ToInt64(rename["free"]) - renames);
             Dictionary<string, object> body = new Dictionary<string, object> { { "errmsg", string.Empty } };
             if (req["type"].ToString() == "2")

@@ -42,7 +42,7 @@ namespace GameServer
             string id = req["good_id"].ToString();
             Dictionary<string, object> goods = (Dictionary<string, object>)((Dictionary<string, object>)ReadData("shop_goods.json"))[id];
             string countKey = goods["count_key"].ToString();
-            long count = player.TryGetValue(countKey, out object c) ? Convert.ToInt64(c) : 0;
+            long count = NumOf(player, countKey);
             Dictionary<string, object> vip = (Dictionary<string, object>)ReadTable("vip.json")[player["vip"].ToString()];
             long limit = Convert.ToInt64(((Dictionary<string, object>)ReadTable("config.json")[goods["limit_key"].ToString()])["param1"]) + Convert.ToInt64(vip[goods["vip_key"].ToString()]);
             long price = Convert.ToInt64(NextPropPrices(player)[id]);
@@ -94,7 +94,7 @@ namespace GameServer
             {
                 if (!player.ContainsKey(field.ToString())) player[field.ToString()] = new Dictionary<string, object>();
                 Dictionary<string, object> levels = (Dictionary<string, object>)player[field.ToString()];
-                levels[param[2]] = (levels.TryGetValue(param[2], out object n) ? Convert.ToInt64(n) : 0) + amount;
+                levels[param[2]] = NumOf(levels, param[2]) + amount;
             }
             if (goods.ContainsKey("new_group"))
             {
