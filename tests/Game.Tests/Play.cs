@@ -200,6 +200,8 @@ public sealed class Play : IDisposable
         // The process ends with the run: no screen's back-key handler is left for the next one.
         SceneManager.onWillReturnScene = null;
         server.Stop();
+        // A reply parked before the logout is dropped, so that the next run's poll does not take it.
+        DataHelper.GetInstance().PopReadData();
         EngineLoop.Reset();
         // A request that came before the stop may still be saving its player.
         for (int tries = 1; ; tries++)
