@@ -299,9 +299,10 @@ namespace UnityEngine
                 bool isComp = typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract;
                 if (!isGo && !isComp) continue;
                 if (f.GetValue(c) is Object existing && existing) continue;
-                // A field of a type that an object above holds points back at it (e.g. a screen's manager).
+                // A field of a type that an object above holds points back at it (e.g. a screen's manager);
+                // a Transform, which every object has, is an object of its own (an anchor).
                 Component above = null;
-                for (Transform t = owner.transform.parent; isComp && t != null && above == null; t = t.parent) above = t.gameObject.Find(ft);
+                for (Transform t = owner.transform.parent; isComp && ft != typeof(Transform) && t != null && above == null; t = t.parent) above = t.gameObject.Find(ft);
                 if (above != null) { f.SetValue(c, above); continue; }
                 // A field the inspector left empty ("unset"): the code sets it.
                 if (Resources.Item(key, "unset") != null) continue;
