@@ -67,10 +67,11 @@ namespace GameServer
 
         // 4,493 type 9: a spar with ranked player "enemy_player_id", counted in the player's
         // qc_count (config qc_count a day); result 1001 when there is no such other player or no
-        // spar is left.
+        // spar is left. Type 10, a challenge in the old arena, is Jingji.cs's.
         [Command("4,493")]
         Reply Spar(Dictionary<string, object> req)
         {
+            if (req["type"].ToString() == "10") return JingjiChallenge(req);
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             Dictionary<string, object> enemy = Store.GetPlayer(Convert.ToInt64(req["enemy_player_id"]));
