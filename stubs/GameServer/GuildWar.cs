@@ -453,9 +453,24 @@ namespace GameServer
             return fights.Count >= 3 ? 3 : 2;
         }
 
+        // A guild group of another player (SaveGuildGroups' string) with his pc ids as other players
+        // are shown them (OtherPcId): its deputies and five places; the reinforcements (lent cards,
+        // numbered by their lenders) stay.
+        static string OtherGuildGroup(Dictionary<string, object> player, string group)
+        {
+            string[] parts = group.Split(';');
+            string[] deputies = parts[1].Split(',', StringSplitOptions.RemoveEmptyEntries), places = parts[3].Split(',');
+            for (int i = 0; i < deputies.Length; i++) deputies[i] = OtherPcId(player, long.Parse(deputies[i])).ToString();
+            for (int i = 0; i < 5 && i < places.Length; i++) places[i] = OtherPcId(player, long.Parse(places[i])).ToString();
+            parts[1] = string.Join(",", deputies);
+            parts[3] = string.Join(",", places);
+            return string.Join(";", parts);
+        }
+
         // 2,200,2430: the war's target: their populace, the war's state so far, the target as
         // "id,face,name,vip,level,fight,protection,arena level,arena name,arena icon,,,", their
-        // guild groups and cards, and the fights so far. 1001 the target left the guild.
+        // guild groups and cards (with their pc ids as other players are shown them), and the
+        // fights so far. 1001 the target left the guild.
         [Command("2,200,2430")]
         Reply GuildWarTarget(Dictionary<string, object> req)
         {
@@ -470,7 +485,8 @@ namespace GameServer
                 if (member == null) return Result(1001);
                 Dictionary<string, object> target = Store.GetPlayer(NumOf(war, "target"));
                 List<string> groups = new List<string>();
-                foreach (object g in GuildGroups(target).Values) groups.Add(g.ToString());
+                foreach (object g in GuildGroups(target).Values) groups.Add(OtherGuildGroup(target, g.ToString()));
+                List<long> pcIds = ((List<object>)target["cards"]).ConvertAll(c => Convert.ToInt64(c.ToString().Split(',')[0]));
                 List<string> details = new List<string>();
                 foreach (object f in (List<object>)war["fights"])
                 {
@@ -482,7 +498,7 @@ namespace GameServer
                     Body = new Dictionary<string, object>
                     {
                         { "result_out", 0 }, { "EnemyPopulace", NumOf(member, "populace") }, { "BattleResult", WarState(war) }, { "ohter_players", role },
-                        { "EnemyCardGroup", string.Join("#", groups) }, { "EnemyCards", target["cards"] }, { "fight_detail", string.Join(",", details) },
+                        { "EnemyCardGroup", string.Join("#", groups) }, { "EnemyCards", OtherCards(target, pcIds) }, { "fight_detail", string.Join(",", details) },
                         { "other_equip", new Dictionary<string, object>() },
                     }
                 };
