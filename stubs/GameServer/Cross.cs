@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace GameServer
 {
@@ -164,11 +165,13 @@ namespace GameServer
             return g is Dictionary<string, object> gd ? gd["s_params"].ToString() : g.ToString();
         }
 
-        // A deck's strength: each general's hp, strength and intelligence (card.json) times its level.
-        long DeckPower(Dictionary<string, object> cross, string gpId, string num)
+        // The generals of a deck in place order: pc id and strength (card.json's hp, strength and
+        // intelligence times its level).
+        List<KeyValuePair<string, long>> DeckGenerals(Dictionary<string, object> cross, string gpId, string num)
         {
+            List<KeyValuePair<string, long>> generals = new List<KeyValuePair<string, long>>();
             string deck = DeckOf(cross, gpId, num);
-            if (deck.Length == 0) return 0;
+            if (deck.Length == 0) return generals;
             Dictionary<string, string> cards = new Dictionary<string, string>();
             foreach (string c in CrossCards(cross, gpId).Split('#'))
             {
@@ -176,16 +179,23 @@ namespace GameServer
             }
             Dictionary<string, object> table = ReadTable("card.json");
             string[] poses = deck.Split(';')[3].Split(',');
-            long power = 0;
             for (int i = 0; i < 5 && i < poses.Length; i++)
             {
                 if (!cards.TryGetValue(poses[i], out string card)) continue;
                 string[] f = card.Split(',');
                 if (!table.TryGetValue(f[1], out object row)) continue;
                 List<object> r = (List<object>)row;
-                power += (Convert.ToInt64(r[4]) + Convert.ToInt64(r[5]) + Convert.ToInt64(r[6])) * Convert.ToInt64(f[2]);
+                generals.Add(new KeyValuePair<string, long>(poses[i], (Convert.ToInt64(r[4]) + Convert.ToInt64(r[5]) + Convert.ToInt64(r[6])) * Convert.ToInt64(f[2])));
             }
-            return power;
+            return generals;
+        }
+
+        // A side of a rival fight's record, as a battle's statistics (FinallyDialogCtrl): each
+        // general's pc id (shifted by shift), its strength as the attack it dealt, the other side's
+        // strength shared out as the damage it took, nothing else.
+        static string RivalRecordSide(List<KeyValuePair<string, long>> side, long shift, long otherPower)
+        {
+            return string.Join("#", side.ConvertAll(g => (Convert.ToInt64(g.Key) + shift) + "," + g.Value + ",0,0," + otherPower / side.Count + ",0,0,0"));
         }
 
         // A player's face as KuaFuFaceData reads it, with the fights of a stage counted.
@@ -1462,7 +1472,7 @@ namespace GameServer
         }
 
         // The fights of a round's rivals, begun with the stage: each rival's group n against each
-        // opponent's group n, the stronger side winning (a tie loses).
+        // opponent's group n, the stronger side winning (a tie loses), each with its record.
         void RivalFights(Dictionary<string, object> cross, int round)
         {
             List<object> fights = ListOf(cross, "fights");
@@ -1480,13 +1490,16 @@ namespace GameServer
                         if (defender == attacker) continue;
                         for (int n = 1; n <= 3; n++)
                         {
-                            long own = DeckPower(cross, attacker, n.ToString()), their = DeckPower(cross, defender, n.ToString());
+                            List<KeyValuePair<string, long>> ownSide = DeckGenerals(cross, attacker, n.ToString()), theirSide = DeckGenerals(cross, defender, n.ToString());
+                            long own = ownSide.Sum(g => g.Value), their = theirSide.Sum(g => g.Value);
                             bool victory = own > their;
+                            // The defender's pc ids shifted as the record's detail reads them (Kuafu_BattleRecordDetailDialogCtrl).
+                            string record = RivalRecordSide(ownSide, 0, their) + ";" + RivalRecordSide(theirSide, 100000000, own);
                             fights.Add(new Dictionary<string, object>
                             {
                                 { "id", (long)fights.Count + 1 }, { "stage", stage }, { "groupid", group["groupid"] }, { "attacker", attacker }, { "defender", defender },
                                 { "self_num", (long)n }, { "enemy_num", (long)n }, { "victory", victory ? 1L : 0L }, { "stars", victory ? (own >= their * 2 ? 3L : 2L) : 0L },
-                                { "remain", victory ? 60L : 0L }, { "time", now }, { "record", string.Empty },
+                                { "remain", victory ? 60L : 0L }, { "time", now }, { "record", record },
                             });
                         }
                     }

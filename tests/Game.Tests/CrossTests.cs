@@ -6,9 +6,9 @@ using static Play;
 
 // The cross-server tournament (KuaFu) as a player goes through it from the home screen: signing up
 // with a card pool and groups, bidding for a seat, betting on another group, fighting a group
-// stage's battle with its result and record, the stages on to the final and a champion, the hall
-// of fame's worship and box; a seat at once for a player within the arena rank, and the rules that
-// refuse what the player cannot pay or has used up.
+// stage's battle with its result and record (and another group's records), the stages on to the
+// final and a champion, the hall of fame's worship and box; a seat at once for a player within the
+// arena rank, and the rules that refuse what the player cannot pay or has used up.
 // The stages move with the home screen's test button.
 public class CrossTests
 {
@@ -262,12 +262,22 @@ public class CrossTests
             Assert.True(Play.Frames(() => (main = Find<KuaFuMainCtrl>()) != null && main.btnBattleRecord.activeSelf));
             UICamera.Notify(main.btnBattleRecord, "OnClick", null);
             KuaFu_BattleRecordItemCtrl record = null;
-            Assert.True(Play.Frames(() => (record = Find<KuaFu_BattleRecordItemCtrl>()) != null));
-            Assert.Equal(RoleData.Own().NickName, record.attackerLabel.text);
+            Assert.True(Play.Frames(() => (record = Array.Find(FindAll<KuaFu_BattleRecordItemCtrl>(), r => r.attackerLabel.text == RoleData.Own().NickName)) != null));
             Assert.Equal(enemy, record.victimLabel.text);
             record.SendMessage("OnClickRecord");
             Kuafu_BattleRecordDetailDialogCtrl detail = null;
             Assert.True(Play.Frames(() => (detail = Find<Kuafu_BattleRecordDetailDialogCtrl>()) != null && detail.GetComponentsInChildren<AccountItemCtrl>().Length > 0));
+            detail.GetComponentInParent<CommonDialogFrameCtrl>().OnClickClose();
+
+            // Another group's fights, its rivals' among themselves, have their records too.
+            Kuafu_BattleRecordCtrl records = Find<Kuafu_BattleRecordCtrl>();
+            records.SendMessage("OnCickChangeGroup");
+            KuaFuRecordBtnItemCtrl other = Array.Find(records.groupGrid.GetComponentsInChildren<KuaFuRecordBtnItemCtrl>(), b => b.title.text != records.btnGroupLabel.text);
+            UICamera.Notify(other.gameObject, "OnClick", null);
+            Assert.True(Play.Frames(() => records.btnGroupLabel.text == other.title.text && FindAll<KuaFu_BattleRecordItemCtrl>().Length > 0
+                && Array.TrueForAll(FindAll<KuaFu_BattleRecordItemCtrl>(), r => r.attackerLabel.text != RoleData.Own().NickName && r.victimLabel.text != RoleData.Own().NickName)));
+            Find<KuaFu_BattleRecordItemCtrl>().SendMessage("OnClickRecord");
+            Assert.True(Play.Frames(() => (detail = Find<Kuafu_BattleRecordDetailDialogCtrl>()) != null && detail.GetComponentsInChildren<AccountItemCtrl>().Length == 2));
         }
     }
 
