@@ -103,6 +103,25 @@ namespace GameServer
             return new Reply { Body = body };
         }
 
+        // 5,540 type 4 (Shop.cs's BuyShortcutNow): the hang-up under way finished at once for config
+        // finish_hangup_immediately's gold a whole stretch left, plus one, as HangUpIngCtrl prices
+        // it: it is over with all its stretches, to be claimed; the player's record goes back
+        // (player_info). No answer when there is none under way or the player cannot pay.
+        Reply FinishHangUpNow(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            Dictionary<string, object> hangup = HangUpState(player);
+            if (NumOf(hangup, "state") != 1) return null;
+            long left = (NumOf(hangup, "time_begin") + NumOf(hangup, "duration_preset") - UnixNow()) / NumOf(HangUpRow(hangup["lv"]), "one_time");
+            long price = Convert.ToInt64(AsDict(ReadTable("config.json")["finish_hangup_immediately"])["param1"]);
+            if (!PayAll(player, "3,0," + (left * price + 1))) return null;
+            hangup["state"] = 2L;
+            hangup["time_begin"] = UnixNow() - NumOf(hangup, "duration_preset");
+            Save(player);
+            return new Reply { Body = new Dictionary<string, object> { { "player_info", PlayerInfoJson(player) } } };
+        }
+
         // 2,200,1020: the copper and exp of a hang-up that is over, claimed once; the player may
         // begin another. s_awards empty when there is nothing to claim.
         [Command("2,200,1020")]

@@ -63,6 +63,14 @@ namespace GameServer
             return new Reply { Body = body };
         }
 
+        // 5,540: BuyShortcut's buys by "type" (BuyShortcutType): 4 finishes the hang-up at once
+        // (HangUp.cs).
+        [Command("5,540")]
+        Reply BuyShortcutNow(Dictionary<string, object> req)
+        {
+            return NumOf(req, "type") == 4 ? FinishHangUpNow(req) : null;
+        }
+
         // The sparam field (RoleData.LoadPlayInfo) holding the resources from type 14 on, as
         // "type,id,num,..." triples.
         const int SparamResources = 12;
