@@ -1,4 +1,4 @@
-// Stand-in for the game server's campaign battles: a battle's start (4,491), the level states kept apart by mode, and a level's first-clear awards.
+// Stand-in for the game server's campaign battles: a level's info (4,480), a battle's start (4,491), the level states kept apart by mode, and a level's first-clear awards.
 using System;
 using System.Collections.Generic;
 
@@ -50,6 +50,26 @@ namespace GameServer
                 if (stories.TryGetValue(id, out object lines)) body["stories"] = lines;
             }
             return new Reply { Body = body };
+        }
+
+        // 4,480: a level's info (level_id; battle_type 2 a copy's level, its row in copy.json, else in
+        // levels.json): the exp and soul its win gives (hangup_exp, hangup_soul, as 4,410 gives them),
+        // its story (describe, in the "<story>#<tip>" form, without a tip: the dialog states the sweep's
+        // rule itself), the hang-up's text as the patrol's (t_lv_open.json 31) and the price of a reset
+        // of its battles (config chongzhiRefresh); no card, debris, tip bag or random drop.
+        [Command("4,480")]
+        Reply LevelInfo(Dictionary<string, object> req)
+        {
+            bool copy = req["battle_type"].ToString() == "2";
+            Dictionary<string, object> level = (Dictionary<string, object>)ReadTable(copy ? "copy.json" : "levels.json")[req["level_id"].ToString()];
+            return new Reply { Body = new Dictionary<string, object>
+            {
+                { "refresh_cast", Convert.ToInt64(((Dictionary<string, object>)ReadTable("config.json")["chongzhiRefresh"])["param1"]) },
+                { "debris_id_var", "" }, { "debris_num_var", "" }, { "card_id", 0 }, { "explore_des", ((Dictionary<string, object>)ReadTable("t_lv_open.json")["31"])["detail"] },
+                { "level_story", level["describe"] + "#" }, { "event_image", "" },
+                { "tongqian", 0 }, { "exp", level["hangup_exp"] }, { "yuanbao", 0 }, { "soul", level["hangup_soul"] }, { "baoshi", 0 },
+                { "debris_id", 0 }, { "debris_num", 0 }, { "jinnang_id", 0 }, { "jinnang_num", 0 }, { "random_awards", new Dictionary<string, object> { { "s_awards_yl", "" } } },
+            } };
         }
 
         // The key of a level's row in fight_states: the level id for a normal level, "<id>_2" for

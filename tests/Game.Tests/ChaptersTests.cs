@@ -59,6 +59,10 @@ public class ChaptersTests
             CityInfoDialogCtrl info = null;
             Assert.True(Play.Frames(() => (info = panel.GetComponentInChildren<CityInfoDialogCtrl>()) != null
                 && Array.Exists(info.GetComponentsInChildren<UILabel>(), l => l.text == "Zhuo County")));
+            // Its info is the level's own (levels.json): its story and the exp and soul its win gives.
+            CityInfoDialogModel shown = panel.GetComponentInChildren<CityInfoDialogModel>();
+            Assert.Equal("The rebels hold Zhuo County.", shown.LevelStory);
+            Assert.Equal(new[] { 10, 20 }, new[] { shown.GainExp, shown.GainSoul });
             SweepDialogModel.LstSweep.Clear();
             info.SendMessage("OnClickSweep", info.gameObject);
             Assert.True(Play.Frames(() => SweepDialogModel.LstSweep.Count == 1 && RoleData.Own().Liangcao == 54));
