@@ -306,8 +306,9 @@ namespace GameServer
 
         // 2,200,2305: "0" leaves the match (the opponent is let go); "<1 won|0 lost>,<statistics>!<win
         // data>" ends the battle begun: the rank rules of data/server/arena.json move the player's
-        // rating games, points, promotion series and rank, the awards are given, the battle goes into
-        // both players' logs. A battle's end counts once: a second gives nothing and changes nothing.
+        // rating games, points, promotion series and rank, the awards are given, the fight (and a win)
+        // counts for the daily tasks, the battle goes into both players' logs. A battle's end counts
+        // once: a second gives nothing and changes nothing.
         [Command("2,200,2305")]
         Reply ArenaBattleFinally(Dictionary<string, object> req)
         {
@@ -422,6 +423,8 @@ namespace GameServer
                 foreach (string extra in new[] { promotionAwards, streakAwards }.Where(a => a.Length > 0)) awards += "," + extra;
                 Give(player, "new#" + awards);
                 SetArenaSparam(data, player);
+                CountTask(player, "arena");
+                if (victory) CountTask(player, "win");
 
                 AddArenaLog(data, arena, new Dictionary<string, object>
                 {

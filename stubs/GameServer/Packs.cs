@@ -31,7 +31,7 @@ namespace GameServer
         }
 
         // 2,200 req_type 1001: day "with_param" signed, if it is today's day and today is not signed
-        // yet; resultMsg 1 refused.
+        // yet (it counts for the daily tasks); resultMsg 1 refused.
         [Command("2,200,1001")]
         Reply SignInBonusAward(Dictionary<string, object> req)
         {
@@ -43,6 +43,7 @@ namespace GameServer
             if (state.GetValueOrDefault("day")?.ToString() == Today() || day != SignInDay(state, days.Count).ToString()) return new Reply { Body = new Dictionary<string, object> { { "resultMsg", 1 } } };
             state["count"] = NumOf(state, "count") + 1;
             state["day"] = Today();
+            CountTask(player, "sign");
             Dictionary<string, object> body = new Dictionary<string, object> { { "resultMsg", 0 }, { "s_awards", Award(player, days[day].ToString()) } };
             Save(player);
             return new Reply { Body = body };

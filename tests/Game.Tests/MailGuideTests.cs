@@ -129,6 +129,10 @@ public class MailGuideTests
     {
         using (Play play = Play.AtHome())
         {
+            // Today signed: the sign-in task is done.
+            bool signed = false;
+            DataHelper.GetInstance().RequestCommon(CommonReqType.GetBonusSign, false, "1", (m, s, rst) => signed = true);
+            Assert.True(Play.Frames(() => signed));
             UICamera.Notify(Find<HomeScene>().btnTask, "OnClick", null);
             TaskCtrl tasks = null;
             Assert.True(Play.Frames(() => (tasks = Find<TaskCtrl>()) != null && tasks.boxCtrl._dataList.Count == 3));
@@ -149,7 +153,7 @@ public class MailGuideTests
             int copper = RoleData.Own().Tongqian;
             UICamera.Notify(boxes[0].gameObject, "OnClick", null);
             Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 2000 && chests._dataList[0].chests_state == (int)BoxStatus.has_done));
-            Assert.True(((Dictionary<string, object>)play.Stored()["tasks_got"]).ContainsKey("4_1"));
+            Assert.True(((Dictionary<string, object>)((Dictionary<string, object>)play.Stored()["tasks"])["got"]).ContainsKey("4_1"));
             Assert.Equal(copper + 2000L, play.Stored()["tongqian"]);
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -12,29 +13,62 @@ public class TasksTests
         return Array.Find(ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<TaskItemCtrl>(), i => i.name == name);
     }
 
+    // A level's battle won, its result sent as the result dialog sends it.
+    static void Win(int level)
+    {
+        bool done = false;
+        Dictionary<string, object> result = new Dictionary<string, object> { { "level_id", level }, { "type_battle", 1 }, { "is_victory", 1 }, { "star", 3 }, { "chapter_id", 1 }, { "liangcao_expend", 6 } };
+        DataHelper.GetInstance().SendDataAsync(4, 410, result, true, (m, s, rst) => done = true);
+        Assert.True(Play.Frames(() => done));
+    }
+
+    static void OpenTasks()
+    {
+        HeadFrameBehaviour.GetInstance().OnClickReturn();
+        Assert.True(Play.Frames(() => Find<HomeScene>() != null));
+        UICamera.Notify(Find<HomeScene>().btnTask, "OnClick", null);
+    }
+
     [Fact]
-    public void DailyTaskIsClaimedOnceAndItsCopperKept()
+    public void DailyTasksCountThePlayersDeedsAndAreClaimedOnce()
     {
         using (Play play = Play.AtHome())
         {
-            int copper = RoleData.Own().Tongqian;
             UICamera.Notify(Find<HomeScene>().btnTask, "OnClick", null);
-            // Claimable first, then those to do; the arena task is above level 1 and not listed.
+            // Nothing done yet: the sign-in and the fights are to do; the arena task is above level
+            // 1 and not listed.
             TaskItemCtrl item = null;
-            Assert.True(Play.Frames(() => (item = Item("item_0_0001")) != null));
-            Assert.NotNull(Item("item_1_0002"));
+            Assert.True(Play.Frames(() => (item = Item("item_1_0001")) != null));
+            Assert.EndsWith("0/1", item.TaskSchedule.text);
+            Assert.EndsWith("0/3", Item("item_1_0002").TaskSchedule.text);
             Assert.Null(Item("item_1_0003"));
 
+            // The sign-in task leads to the sign-in screen: today signed there. Two battles won.
+            item.SendMessage("taskBtnClk", item.gameObject);
+            SignInBonusItemCtrl day = null;
+            Assert.True(Play.Frames(() => (day = Array.Find(FindAll<SignInBonusItemCtrl>(), d => d.name == "level_00000001")) != null));
+            int copper = RoleData.Own().Tongqian;
+            day.SendMessage("OnClickReceive");
+            Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 2000));
+            Win(1001);
+            Win(1001);
+
+            // Back on the tasks: done and claimable first, then those to do.
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => (item = Item("item_0_0001")) != null));
+            Assert.EndsWith("1/1", item.TaskSchedule.text);
+            Assert.EndsWith("2/3", Item("item_1_0002").TaskSchedule.text);
+            copper = RoleData.Own().Tongqian;
+            long stored = Convert.ToInt64(play.Stored()["tongqian"]);
             item.SendMessage("taskBtnClk", item.gameObject);
             Assert.True(Play.Frames(() => Item("item_2_0001") != null && RoleData.Own().Tongqian == copper + 500));
-            long uid = RoleData.Own().PlayerID;
-            Assert.Equal(copper + 500L, Convert.ToInt64(play.Server.Store.GetPlayer(uid)["tongqian"]));
+            Assert.Equal(stored + 500, Convert.ToInt64(play.Stored()["tongqian"]));
 
-            // Claimed is kept by the server: opened again, the task is shown as received.
-            HeadFrameBehaviour.GetInstance().OnClickReturn();
-            Assert.True(Play.Frames(() => Find<HomeScene>() != null));
-            UICamera.Notify(Find<HomeScene>().btnTask, "OnClick", null);
-            Assert.True(Play.Frames(() => (item = Item("item_2_0001")) != null));
+            // Claimed is kept by the server: opened again, the task is shown as received; a third
+            // win makes the fights claimable.
+            Win(1001);
+            OpenTasks();
+            Assert.True(Play.Frames(() => (item = Item("item_2_0001")) != null && Item("item_0_0002") != null));
             Assert.Equal(Strings._(Strings.HasReceive, true), item.btnLabel.text);
         }
     }
