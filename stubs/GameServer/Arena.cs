@@ -456,7 +456,7 @@ namespace GameServer
                 { "is_qualifying_game", arena["qualifying"] }, { "ls_interrupt_count", lsInterrupt }, { "update_point", change },
                 { "s_promotion_success_awards", promotionAwards }, { "player_ls_count", arena["win_streak"] }, { "player_rating_game_now", arena["rating_games"] },
                 { "player_qualifying_game_success_count", arena["flags"].ToString().Split(',').Count(f => f == "1") },
-                { "rank_name_temp", rankNow["name"] }, { "rank_img_temp", rankNow["img"] },
+                { "rank_name_temp", rankNow["name"] }, { "rank_img_temp", rankNow["badge"] },
                 { "arena_fight_count_remain", Num(data, "fight_count_total") - Num(player, "arena_fight_count") },
                 { "s_win_streak_awards_out", streakAwards }, { "player_rank_score_pre", arena["points"] },
                 { "enemy_player_rank_score_pre", enemy != null ? ArenaState(enemy)["points"] : 0L },
