@@ -474,9 +474,10 @@ namespace BattleLogic
             siegeForTest.Controller = this;
             siegeForTest.DefendStrength = level.cityInfo.city_attack;
             siegeForTest.DefendAgile = level.cityInfo.atk_speed;
-            // Replays always use the plain city HP, without the competitive or ×20 overrides that
-            // a live battle applies.
-            int maxHPEndLess = level.cityInfo.city_hp;
+            // The walls as the recorded battle's kind had them in the live battle.
+            LevelModel.BattleType kind = EnterBattleHelper.ReplayBattleRecords.ReplayBattleType;
+            bool fortified = kind == LevelModel.BattleType.GuardJianGe || kind == LevelModel.BattleType.Arena || kind == LevelModel.BattleType.LeiTai || kind == LevelModel.BattleType.KuaFu || kind == LevelModel.BattleType.MingRenTang;
+            int maxHPEndLess = fortified ? 1000000 : kind == LevelModel.BattleType.Mingjiang_Juxianzhuang ? 20 * level.cityInfo.city_hp : level.cityInfo.city_hp;
             siegeForTest.MaxHealthPoint = maxHPEndLess;
             siegeForTest.HealthPoint = maxHPEndLess;
             _model.MaxCastleHealth = maxHPEndLess;
@@ -488,7 +489,7 @@ namespace BattleLogic
             defenceForTest.Controller = this;
             defenceForTest.DefendStrength = defenderInfo.city_attack;
             defenceForTest.DefendAgile = defenderInfo.atk_speed;
-            maxHPEndLess = defenderInfo.city_hp;
+            maxHPEndLess = fortified ? 1000000 : defenderInfo.city_hp;
             defenceForTest.MaxHealthPoint = maxHPEndLess;
             defenceForTest.HealthPoint = maxHPEndLess;
             _model.MaxCampHealth = maxHPEndLess;
@@ -524,10 +525,12 @@ namespace BattleLogic
                         DefeatRetreat();
                     }
 
-                    // This check uses <= rather than ==, so completion still fires if that tick
-                    // has already passed. OnBattleCompleted returns early once _isBattleProgress
-                    // is false, so it cannot run twice.
-                    if (EnterBattleHelper.ReplayBattleRecords.ReplayBattleCompleteTime <= TimeSinceBattleStart)
+                    // Completion fires on the tick after the recorded one, so that the cards play
+                    // that tick's recorded damage and recovers first (the counter then stops, and
+                    // a record of the tick the counter stops at would be played on every update).
+                    // OnBattleCompleted returns early once _isBattleProgress is false, so it cannot
+                    // run twice.
+                    if (EnterBattleHelper.ReplayBattleRecords.ReplayBattleCompleteTime < TimeSinceBattleStart)
                     {
                         OnBattleCompleted(EnterBattleHelper.ReplayBattleRecords.RelayResult, true, 0);
                     }

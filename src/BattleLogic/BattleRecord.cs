@@ -23,6 +23,8 @@ namespace BattleLogic
 		public Dictionary<int, List<int>> ReplayRandomSerialTables;
 
 		public LevelModel ReplayLevelModel;
+		// The recorded battle's kind (its level's battle_type), which the replay's level gives up for Replay.
+		public LevelModel.BattleType ReplayBattleType;
 
 		public string ReplayRedPlayerName;
 		public string ReplayBluePlayerName;
@@ -341,6 +343,7 @@ namespace BattleLogic
 				ReplayRandomSerialTables = randomTables,
 
 				ReplayLevelModel = levelModel,
+				ReplayBattleType = levelModel.battleType,
 
 				ReplayRedPlayerName = nameRedUser,
 				ReplayBluePlayerName = nameBlueUser,
