@@ -306,8 +306,9 @@ namespace GameServer
 
         // 2,200,2305: "0" leaves the match (the opponent is let go); "<1 won|0 lost>,<statistics>!<win
         // data>" ends the battle begun: the rank rules of data/server/arena.json move the player's
-        // rating games, points, promotion series and rank, the awards are given, the battle goes into
-        // both players' logs. A battle's end counts once: a second gives nothing and changes nothing.
+        // rating games, points, promotion series and rank, the awards are given, the fight (and a win)
+        // counts for the daily tasks, the battle goes into both players' logs. A battle's end counts
+        // once: a second gives nothing and changes nothing.
         [Command("2,200,2305")]
         Reply ArenaBattleFinally(Dictionary<string, object> req)
         {
@@ -422,6 +423,8 @@ namespace GameServer
                 foreach (string extra in new[] { promotionAwards, streakAwards }.Where(a => a.Length > 0)) awards += "," + extra;
                 Give(player, "new#" + awards);
                 SetArenaSparam(data, player);
+                CountTask(player, "arena");
+                if (victory) CountTask(player, "win");
 
                 AddArenaLog(data, arena, new Dictionary<string, object>
                 {
@@ -453,7 +456,7 @@ namespace GameServer
                 { "is_qualifying_game", arena["qualifying"] }, { "ls_interrupt_count", lsInterrupt }, { "update_point", change },
                 { "s_promotion_success_awards", promotionAwards }, { "player_ls_count", arena["win_streak"] }, { "player_rating_game_now", arena["rating_games"] },
                 { "player_qualifying_game_success_count", arena["flags"].ToString().Split(',').Count(f => f == "1") },
-                { "rank_name_temp", rankNow["name"] }, { "rank_img_temp", rankNow["img"] },
+                { "rank_name_temp", rankNow["name"] }, { "rank_img_temp", rankNow["badge"] },
                 { "arena_fight_count_remain", Num(data, "fight_count_total") - Num(player, "arena_fight_count") },
                 { "s_win_streak_awards_out", streakAwards }, { "player_rank_score_pre", arena["points"] },
                 { "enemy_player_rank_score_pre", enemy != null ? ArenaState(enemy)["points"] : 0L },
