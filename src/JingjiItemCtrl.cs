@@ -286,7 +286,7 @@ public class JingjiItemCtrl : BaseUICtrl
             level.cityInfo.city_hp = cityHp;
             level.cityInfo.city_attack = cityAttack;
             BattleEnvModel envM = new BattleEnvModel();
-            envM.Goal = Strings.goal;
+            envM.Goal = Strings._(Strings.goal);
             envM.Win_Kill = 65535;
             envM.enemyGroup = _data.simpleRole.otherPlayerGroup;
             envM.lstEnvironmentCard = _data.simpleRole.otherPlayerGroup.GetCardModelList(true);

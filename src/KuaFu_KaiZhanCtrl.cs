@@ -571,7 +571,7 @@ public class KuaFu_KaiZhanCtrl : MonoBehaviour {
 
                 BattleEnvModel env = new BattleEnvModel();
 
-                env.Goal = Strings.goal;
+                env.Goal = Strings._(Strings.goal);
 
                 // This kill-win goal is set very high, 65535.
                 env.Win_Kill = 65535;
