@@ -143,6 +143,7 @@ namespace GameServer
                         Save(enemy);
                     }
                     Give(player, "new#" + awards);
+                    if (victory) CountTask(player, "win");
                     Save(player);
                 }
             }

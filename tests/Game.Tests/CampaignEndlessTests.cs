@@ -209,6 +209,8 @@ public class CampaignEndlessTests
             Assert.True(Play.Frames(() => (levelUp = Shown<LevelUpDisplay>()) != null));
             Assert.Equal("23", levelUp.oldLv.text);
             Assert.Equal("24", levelUp.newLv.text);
+            Assert.Equal("City HP: 3200", levelUp.oldBlood.text);
+            Assert.Equal("City attack: 320", levelUp.oldAtack.text);
             Close(levelUp);
             // The level's first clear gives its extra awards once.
             AwardDialogCtrl extra = null;

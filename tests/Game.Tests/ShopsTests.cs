@@ -61,7 +61,7 @@ public class ShopsTests
             divine.SendMessage("OnClickBtnBuy10");
             AlertBox box = null;
             Assert.True(Play.Frames(() => (box = Find<AlertBox>()) != null));
-            Assert.Equal(Strings.@_(Strings.MoreDaobiRequired), box.labelContent.text);
+            Assert.Equal("Not enough gold", box.labelContent.text);
             Assert.Equal(gold, RoleData.Own().YuanBao);
         }
     }
