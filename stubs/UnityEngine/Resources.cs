@@ -144,7 +144,7 @@ namespace UnityEngine
         static readonly Dictionary<string, List<string>> childNames = new Dictionary<string, List<string>>();
 
         // "<member>=<value>": the object's own (active, layer), else its components' public fields or
-        // properties; "@<Class>" is the nearest object at or above that has that class.
+        // properties ("<Class>.<member>": one component's); "@<Class>" is the nearest object at or above that has that class.
         static void SetMembers(GameObject go, string key, bool ofObject)
         {
             string[] entry = Listed(key);
@@ -154,14 +154,18 @@ namespace UnityEngine
                 int eq = item.IndexOf('=');
                 if (eq < 0 || !IsClass(item.Substring(0, eq))) continue;
                 string member = item.Substring(0, eq), text = item.Substring(eq + 1);
+                // "<Class>.<member>=<value>": the member of that one component of the object.
+                int dot = member.IndexOf('.');
+                string cls = dot > 0 ? member.Substring(0, dot) : null;
+                member = member.Substring(dot + 1);
                 // The object's own members are set in the first pass, before its scripts wake.
-                bool own = Member(typeof(GameObject), member, out _) != null;
+                bool own = cls == null && Member(typeof(GameObject), member, out _) != null;
                 if (own != ofObject) continue;
                 bool found = false;
                 foreach (object target in own ? new object[] { go } : go.components.ToArray())
                 {
                     MemberInfo m = Member(target.GetType(), member, out Type type);
-                    if (m == null) continue;
+                    if (m == null || cls != null && target.GetType().Name != cls) continue;
                     object t = target;
                     Action set = () => { object value = ValueOf(text, type, go); if (m is PropertyInfo p) p.SetValue(t, value); else ((FieldInfo)m).SetValue(t, value); };
                     if (text.StartsWith("@")) references.Add(set); else set();
