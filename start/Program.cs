@@ -146,7 +146,7 @@ public static class Program
         if (Matches(rest).Count > 0 || space < 0)
         {
             GameObject go = FindLive(rest);
-            if (go != null)
+            if (go != null && Touchable(go))
             {
                 UICamera.Notify(go, "OnClick", null);
             }
@@ -154,7 +154,7 @@ public static class Program
         }
         string function = rest.Substring(space + 1);
         GameObject button = FindLive(rest.Substring(0, space));
-        if (button == null)
+        if (button == null || !Touchable(button))
         {
             return;
         }
@@ -165,6 +165,18 @@ public static class Program
             return;
         }
         receiver.SendMessage(function, ButtonMessages.Argument(receiver, function, button), SendMessageOptions.DontRequireReceiver);
+    }
+
+    /// <summary>A touch reaches only an object whose collider, where it has one, is on; else one line says so.</summary>
+    static bool Touchable(GameObject go)
+    {
+        Collider collider = Has<Collider>(go);
+        if (collider == null || collider.enabled)
+        {
+            return true;
+        }
+        Console.WriteLine(PathOf(go) + ": its collider is off, a touch does not reach it");
+        return false;
     }
 
     /// <summary>
