@@ -67,7 +67,7 @@ namespace UnityEngine
             return asset;
         }
 
-        // A prefabs.json entry: class names, "tag:<tag>", "length:<n>", "value:<n>", "at:<path>", "unset", "only"
+        // A prefabs.json entry: class names, "tag:<tag>", "length:<n>", "value:<n>", "at:<path>", "unset", "only", "closed"
         // and "<member>=<value>"; "<key>/<child path>" entries are the children of the object made for <key>.
         internal static string[] Listed(string key) { return Prefabs.TryGetValue(key, out string[] entry) ? entry : null; }
 
@@ -80,7 +80,7 @@ namespace UnityEngine
             return null;
         }
 
-        static bool IsClass(string item) { return item.IndexOf(':') < 0 && item.IndexOf('=') < 0 && item != "unset" && item != "only"; }
+        static bool IsClass(string item) { return item.IndexOf(':') < 0 && item.IndexOf('=') < 0 && item != "unset" && item != "only" && item != "closed"; }
 
         // A field that prefabs.json gives classes held a prefab (an asset, not in the scene), unless "at:" places it.
         internal static bool HoldsPrefab(string key) { string[] entry = Listed(key); return entry != null && Item(key, "at:") == null && Array.Exists(entry, IsClass); }
@@ -106,6 +106,7 @@ namespace UnityEngine
             string[] entry = Listed(key);
             if (entry != null && Array.Exists(entry, IsClass)) go.madeFor = key;
             if (entry != null && Array.IndexOf(entry, "only") >= 0) go.onlyListed = true;
+            if (entry != null && Array.IndexOf(entry, "closed") >= 0) go.closed = true;
             if (entry != null)
                 foreach (string cls in entry)
                 {

@@ -32,11 +32,9 @@ public class CardsTests
             LoadCard card = edit.loadCardGroupSc.Slots[0].GetComponentsInChildren<LoadCard>()[0];
             UICamera.Notify(card.gameObject, "OnClick", null);
             CardInfoBehaviour info = null;
-            Assert.True(Play.Frames(() => (info = Find<CardInfoBehaviour>()) != null));
-            // The tabs are checkboxes; checking one sends its function with the new state.
-            info.SendMessage("OnCheckDetail", true);
-            Assert.Single(info.dynamicGo.GetComponentsInChildren<LoadCardDetailInfo>());
-            info.SendMessage("OnCheckDevelop", true);
+            // It opens on its detail tab; the tabs are checkboxes.
+            Assert.True(Play.Frames(() => (info = Find<CardInfoBehaviour>()) != null && info.dynamicGo.GetComponentsInChildren<LoadCardDetailInfo>().Length == 1));
+            UICamera.Notify(info.BtnUp, "OnClick", null);
             DevelopCardCtrl develop = info.dynamicGo.GetComponentsInChildren<DevelopCardCtrl>()[0];
             Assert.Equal("1", develop.lvOld.text);
             Assert.Equal(card.cm.calculateHp(1, 0).ToString(), develop.hpOld.text);

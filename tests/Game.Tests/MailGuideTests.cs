@@ -218,7 +218,6 @@ public class MailGuideTests
             UICamera.Notify(Find<HomeScene>().btnRank, "OnClick", null);
             RankController rank = null;
             Assert.True(Play.Frames(() => (rank = Find<RankController>()) != null));
-            rank.SendMessage("LevelRank", true);
             RankItemCtroller row = null;
             Assert.True(Play.Frames(() => (row = Array.Find(ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<RankItemCtroller>(), r => r.nameLabel.text == "Cao Cao")) != null));
             row.SendMessage("OnClickBtnQC", row.gameObject);

@@ -176,7 +176,7 @@ public class ShopVipRechargeTests
             Assert.Equal(10, buttons.Length);
             Assert.Contains("Recharge 60 gold in total", vip.labelPrivileges.text);
 
-            Array.Find(buttons, b => b.name == "VipBtn03").SendMessage("GetAllPrivilegeByVipLv");
+            UICamera.Notify(Array.Find(buttons, b => b.name == "VipBtn03").gameObject, "OnClick", null);
             Assert.True(Play.Frames(() => vip.labelVipLv.text == "VIP3"));
             Assert.Contains("Recharge 1000 gold in total", vip.labelPrivileges.text);
             Assert.Contains("Provisions purchases a day: +3", vip.labelPrivileges.text);

@@ -59,7 +59,6 @@ public class TasksTests
             UICamera.Notify(Find<HomeScene>().btnRank, "OnClick", null);
             RankController rank = null;
             Assert.True(Play.Frames(() => (rank = Find<RankController>()) != null));
-            rank.SendMessage("LevelRank", true);
             RankItemCtroller row = null;
             Assert.True(Play.Frames(() => (row = Find<RankItemCtroller>()) != null && row.nameLabel.text == own.NickName));
             Assert.Equal(RankTypeName.level, rank.rankType);
