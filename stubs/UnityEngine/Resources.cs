@@ -67,7 +67,7 @@ namespace UnityEngine
             return asset;
         }
 
-        // A prefabs.json entry: class names, "tag:<tag>", "length:<n>", "value:<n>", "at:<path>", "unset", "only"
+        // A prefabs.json entry: class names, "tag:<tag>", "length:<n>", "value:<n>", "at:<path>", "unset", "only", "closed"
         // and "<member>=<value>"; "<key>/<child path>" entries are the children of the object made for <key>.
         internal static string[] Listed(string key) { return Prefabs.TryGetValue(key, out string[] entry) ? entry : null; }
 
@@ -80,7 +80,7 @@ namespace UnityEngine
             return null;
         }
 
-        static bool IsClass(string item) { return item.IndexOf(':') < 0 && item.IndexOf('=') < 0 && item != "unset" && item != "only"; }
+        static bool IsClass(string item) { return item.IndexOf(':') < 0 && item.IndexOf('=') < 0 && item != "unset" && item != "only" && item != "closed"; }
 
         // A field that prefabs.json gives classes held a prefab (an asset, not in the scene), unless "at:" places it.
         internal static bool HoldsPrefab(string key) { string[] entry = Listed(key); return entry != null && Item(key, "at:") == null && Array.Exists(entry, IsClass); }
@@ -106,6 +106,7 @@ namespace UnityEngine
             string[] entry = Listed(key);
             if (entry != null && Array.Exists(entry, IsClass)) go.madeFor = key;
             if (entry != null && Array.IndexOf(entry, "only") >= 0) go.onlyListed = true;
+            if (entry != null && Array.IndexOf(entry, "closed") >= 0) go.closed = true;
             if (entry != null)
                 foreach (string cls in entry)
                 {
@@ -144,7 +145,7 @@ namespace UnityEngine
         static readonly Dictionary<string, List<string>> childNames = new Dictionary<string, List<string>>();
 
         // "<member>=<value>": the object's own (active, layer), else its components' public fields or
-        // properties; "@<Class>" is the nearest object at or above that has that class.
+        // properties ("<Class>.<member>": one component's); "@<Class>" is the nearest object at or above that has that class.
         static void SetMembers(GameObject go, string key, bool ofObject)
         {
             string[] entry = Listed(key);
@@ -154,14 +155,18 @@ namespace UnityEngine
                 int eq = item.IndexOf('=');
                 if (eq < 0 || !IsClass(item.Substring(0, eq))) continue;
                 string member = item.Substring(0, eq), text = item.Substring(eq + 1);
+                // "<Class>.<member>=<value>": the member of that one component of the object.
+                int dot = member.IndexOf('.');
+                string cls = dot > 0 ? member.Substring(0, dot) : null;
+                member = member.Substring(dot + 1);
                 // The object's own members are set in the first pass, before its scripts wake.
-                bool own = Member(typeof(GameObject), member, out _) != null;
+                bool own = cls == null && Member(typeof(GameObject), member, out _) != null;
                 if (own != ofObject) continue;
                 bool found = false;
                 foreach (object target in own ? new object[] { go } : go.components.ToArray())
                 {
                     MemberInfo m = Member(target.GetType(), member, out Type type);
-                    if (m == null) continue;
+                    if (m == null || cls != null && target.GetType().Name != cls) continue;
                     object t = target;
                     Action set = () => { object value = ValueOf(text, type, go); if (m is PropertyInfo p) p.SetValue(t, value); else ((FieldInfo)m).SetValue(t, value); };
                     if (text.StartsWith("@")) references.Add(set); else set();
