@@ -369,7 +369,7 @@ namespace BattleLogic
             int maxHPEndLess = 0;
             // In competitive modes both gates get 1,000,000 HP. Mingjiang_Juxianzhuang multiplies
             // the city HP by 20, so 5000 becomes 100000.
-            if (level.battleType == LevelModel.BattleType.GuardJianGe || level.battleType == LevelModel.BattleType.Arena || level.battleType == LevelModel.BattleType.LeiTai || level.battleType == LevelModel.BattleType.KuaFu || level.battleType == LevelModel.BattleType.MingRenTang)
+            if (IsFortified(level.battleType))
             {
                 maxHPEndLess = 1000000;
             }
@@ -392,7 +392,7 @@ namespace BattleLogic
             defenceForTest.Controller = this;
             defenceForTest.DefendStrength = defenderInfo.city_attack;
             defenceForTest.DefendAgile = defenderInfo.atk_speed;
-            if (level.battleType == LevelModel.BattleType.GuardJianGe || level.battleType == LevelModel.BattleType.Arena || level.battleType == LevelModel.BattleType.LeiTai || level.battleType == LevelModel.BattleType.KuaFu || level.battleType == LevelModel.BattleType.MingRenTang)
+            if (IsFortified(level.battleType))
             {
                 maxHPEndLess = 1000000;
             }
@@ -411,6 +411,12 @@ namespace BattleLogic
 
             OpenCityGate(true);
             delayInitCards();
+        }
+
+        // The competitive modes, whose gates both have 1,000,000 HP.
+        static bool IsFortified(LevelModel.BattleType kind)
+        {
+            return kind == LevelModel.BattleType.GuardJianGe || kind == LevelModel.BattleType.Arena || kind == LevelModel.BattleType.LeiTai || kind == LevelModel.BattleType.KuaFu || kind == LevelModel.BattleType.MingRenTang;
         }
 
         void InitReplay()
@@ -476,7 +482,7 @@ namespace BattleLogic
             siegeForTest.DefendAgile = level.cityInfo.atk_speed;
             // The walls as the recorded battle's kind had them in the live battle.
             LevelModel.BattleType kind = EnterBattleHelper.ReplayBattleRecords.ReplayBattleType;
-            bool fortified = kind == LevelModel.BattleType.GuardJianGe || kind == LevelModel.BattleType.Arena || kind == LevelModel.BattleType.LeiTai || kind == LevelModel.BattleType.KuaFu || kind == LevelModel.BattleType.MingRenTang;
+            bool fortified = IsFortified(kind);
             int maxHPEndLess = fortified ? 1000000 : kind == LevelModel.BattleType.Mingjiang_Juxianzhuang ? 20 * level.cityInfo.city_hp : level.cityInfo.city_hp;
             siegeForTest.MaxHealthPoint = maxHPEndLess;
             siegeForTest.HealthPoint = maxHPEndLess;

@@ -64,7 +64,7 @@ namespace GameServer
             Dictionary<string, object> level = (Dictionary<string, object>)ReadTable(copy ? "copy.json" : "levels.json")[req["level_id"].ToString()];
             return new Reply { Body = new Dictionary<string, object>
             {
-                { "refresh_cast", Convert.ToInt64(((Dictionary<string, object>)ReadTable("config.json")["chongzhiRefresh"])["param1"]) },
+                { "refresh_cast", long.Parse(Config(ReadTable("config.json"), "chongzhiRefresh")) },
                 { "debris_id_var", "" }, { "debris_num_var", "" }, { "card_id", 0 }, { "explore_des", ((Dictionary<string, object>)ReadTable("t_lv_open.json")["31"])["detail"] },
                 { "level_story", level["describe"] + "#" }, { "event_image", "" },
                 { "tongqian", 0 }, { "exp", level["hangup_exp"] }, { "yuanbao", 0 }, { "soul", level["hangup_soul"] }, { "baoshi", 0 },

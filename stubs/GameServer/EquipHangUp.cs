@@ -8,6 +8,12 @@ namespace GameServer
 {
     public partial class Server
     {
+        // Task id's row of data/server/equip_hangup.json.
+        Dictionary<string, object> EquipHangUpRow(string id)
+        {
+            return AsDict(AsDict(ReadData("equip_hangup.json"))[id]);
+        }
+
         // The player's run of task id (player["equip_hangup"]): when the player unlocked it, when it
         // ends (0 none begun), its cards, the equipment type it gives and how many pieces.
         static Dictionary<string, object> EquipHangUpRun(Dictionary<string, object> player, string id)
@@ -91,7 +97,7 @@ namespace GameServer
         Reply EquipHangUpReply(Dictionary<string, object> player, string id, int code, string cost = null, string awards = null)
         {
             Dictionary<string, object> body = new Dictionary<string, object> { { "result_code", code } };
-            body[id] = EquipHangUpTask(player, id, AsDict(AsDict(ReadData("equip_hangup.json"))[id]));
+            body[id] = EquipHangUpTask(player, id, EquipHangUpRow(id));
             body["all_task"] = EquipHangUpTitles(player);
             if (cost != null) body["s_subawards"] = cost;
             if (awards != null) body["s_awards"] = awards;
@@ -112,7 +118,7 @@ namespace GameServer
             if (player == null) return null;
             string[] param = req["with_param"].ToString().Split(',');
             string id = param[0];
-            Dictionary<string, object> row = AsDict(AsDict(ReadData("equip_hangup.json"))[id]);
+            Dictionary<string, object> row = EquipHangUpRow(id);
             Dictionary<string, object> task = EquipHangUpTask(player, id, row);
             if (NumOf(task, "can_begin") == 0) return EquipHangUpReply(player, id, 1);
             string[] pcIds = new string[param.Length - 5];
@@ -143,7 +149,7 @@ namespace GameServer
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             string id = req["with_param"].ToString();
-            Dictionary<string, object> row = AsDict(AsDict(ReadData("equip_hangup.json"))[id]);
+            Dictionary<string, object> row = EquipHangUpRow(id);
             Dictionary<string, object> run = EquipHangUpRun(player, id);
             long hours = (Math.Max(0, NumOf(run, "end_time") - UnixNow()) + 3599) / 3600;
             string[] speed = row["s_speed_need"].ToString().Split(',');
@@ -162,7 +168,7 @@ namespace GameServer
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             string id = req["with_param"].ToString();
-            Dictionary<string, object> row = AsDict(AsDict(ReadData("equip_hangup.json"))[id]);
+            Dictionary<string, object> row = EquipHangUpRow(id);
             Dictionary<string, object> run = EquipHangUpRun(player, id);
             if (NumOf(run, "end_time") == 0 || UnixNow() < NumOf(run, "end_time")) return EquipHangUpReply(player, id, 1);
             string equipId = null;
@@ -188,7 +194,7 @@ namespace GameServer
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             string id = req["with_param"].ToString();
-            Dictionary<string, object> row = AsDict(AsDict(ReadData("equip_hangup.json"))[id]);
+            Dictionary<string, object> row = EquipHangUpRow(id);
             if (NumOf(EquipHangUpTask(player, id, row), "is_lock") == 0) return EquipHangUpReply(player, id, 1);
             string cost = row["task_open_need"].ToString();
             if (!PayAll(player, cost)) return EquipHangUpReply(player, id, 3);

@@ -114,7 +114,7 @@ namespace GameServer
             Dictionary<string, object> hangup = HangUpState(player);
             if (NumOf(hangup, "state") != 1) return null;
             long left = (NumOf(hangup, "time_begin") + NumOf(hangup, "duration_preset") - UnixNow()) / NumOf(HangUpRow(hangup["lv"]), "one_time");
-            long price = Convert.ToInt64(AsDict(ReadTable("config.json")["finish_hangup_immediately"])["param1"]);
+            long price = long.Parse(Config(ReadTable("config.json"), "finish_hangup_immediately"));
             if (!PayAll(player, "3,0," + (left * price + 1))) return null;
             hangup["state"] = 2L;
             hangup["time_begin"] = UnixNow() - NumOf(hangup, "duration_preset");

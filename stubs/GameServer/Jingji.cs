@@ -94,7 +94,7 @@ namespace GameServer
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             Dictionary<string, object> config = ReadTable("config.json");
-            long max = Convert.ToInt64(((Dictionary<string, object>)config["jingjiCount"])["param1"]), reach = Convert.ToInt64(((Dictionary<string, object>)config["jingjiRank"])["param1"]);
+            long max = long.Parse(Config(config, "jingjiCount")), reach = long.Parse(Config(config, "jingjiRank"));
             long result = 0;
             lock (JingjiLock)
             {
