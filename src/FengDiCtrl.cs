@@ -103,6 +103,7 @@ public class FengDiCtrl : MonoBehaviour
 			// parsed before this call.
 			mCityCtrl.InitUI(mainCityData,yinKuData);
 			yKuCtrl.InitUI(yinKuData);
+			RefreshTopBar(yinKuData);
 			jXZhuangCtrl.InitUI(juXianZhuangData);
 
 			// A pending hang-up entry is run only after the buildings are initialised, then the
@@ -292,7 +293,14 @@ public class FengDiCtrl : MonoBehaviour
 	#region FengDiHeadFrame Function
 	public void RefreshTopBar(YinKuData yinku)
 	{
-		
+		if (_topBar == null)
+		{
+			_topBar = FengDiHeadFrameCtrl.ShowFrameWithFace(headFrameAnchor,yinku);
+		}
+		else
+		{
+			_topBar.InitAndRefreshUI(yinku);
+		}
 	}
 	#endregion FengDiHeadFrame Function
 
