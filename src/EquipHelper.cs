@@ -248,14 +248,14 @@ public class EquipHelper
             if (dicTemp.ContainsKey(grade))
             {
                 Dictionary<int, EquipJueXingInfo> dicInfo = dicTemp[grade];
-                if (dicInfo.ContainsKey(jueXingTime))
+                if (dicInfo.ContainsKey(jueXingTime) && (dicInfo[jueXingTime] == null || dicInfo[jueXingTime].needCardId == needCardId))
                 {
                     return dicInfo[jueXingTime];
                 }
                 else
                 {
-                    // needCardId is not in the table. It is passed into the built info, and the
-                    // first caller's value stays cached for these keys.
+                    // needCardId is not in the table but in the equipment's row: an info cached for
+                    // another equipment's card is built again.
                     EquipJueXingInfo info = GetJueXingDataByCurrJueXingTime2(jueXingTime, rarity, needCardId, grade);
                     dicInfo[jueXingTime] = info;
                     return info;
@@ -300,8 +300,8 @@ public class EquipHelper
             Dictionary<string, object> dicInfo = dicTempInfo[grade.ToString()] as Dictionary<string, object>;
             if (dicInfo.ContainsKey(jueXingTime.ToString()))
             {
-                // Row layout: [0] consumed DNA, [1] award net string, [2] awakening item count,
-                // [3] money.
+                // Row layout: [0] consumed DNA, [1] award net string, [2] the needed cards' rebirth
+                // level, [3] the needed cards' count.
                 List<object> list = dicInfo[jueXingTime.ToString()] as List<object>;
                 if (list.Count == 4)
                 {

@@ -380,12 +380,12 @@ public class EquipInfoCtrl : MonoBehaviour
 			{
 				Debug.LogError("juexing Info = null");
 				atMaxTip.text = Strings._(Strings.AtMaxCantDevelop, true).Replace("#", juexing.text);
-				atMaxTip.gameObject.SetActive(false);
+				atMaxTip.gameObject.SetActive(true);
 			}
 			else
 			{
 				right.SetActive(true);
-				EquipJuexingCtrl.Show(contentAnchor.transform, _equip, _addDepth + 5);
+				EquipJuexingCtrl.Show(contentAnchor.transform, _equip, this, _addDepth + 5);
 			}
 		}
 	}

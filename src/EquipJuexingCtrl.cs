@@ -29,6 +29,8 @@ public class EquipJuexingCtrl : MonoBehaviour
 	
 	private List<CardModel> _costCards;
 	
+	private EquipInfoCtrl _infoCtrl;
+	
 	void Start ()
 	{
 	
@@ -40,7 +42,7 @@ public class EquipJuexingCtrl : MonoBehaviour
 	
 	}
 	
-	public static void Show (Transform parent, EquipModel equip, int addDepth)
+	public static void Show (Transform parent, EquipModel equip, EquipInfoCtrl infoCtrl, int addDepth)
 	{
 		GameObject obj_test = Instantiate (Resources.Load ("ScenePrefabs/Equipment/EquipJuexing")) as GameObject;
 		Transform transform_test = obj_test.transform;
@@ -51,6 +53,7 @@ public class EquipJuexingCtrl : MonoBehaviour
 		Common.AddDepthOfChilds (obj_test, addDepth);
 		
 		EquipJuexingCtrl ctrl = obj_test.GetComponent<EquipJuexingCtrl> ();
+		ctrl._infoCtrl = infoCtrl;
 		ctrl.initAndRefresh (equip, addDepth);
 	}
 	
@@ -103,7 +106,26 @@ public class EquipJuexingCtrl : MonoBehaviour
     */
 	private void OnClickJuexing()
 	{
-		Debug.LogError("OnClickJuexing");
+		// The request string is "peid" followed by the cost cards' pcIds, as the advance's.
+		if (!canJueXing ())
+		{
+			return;
+		}
+		List<CardModel> used = _costCards;
+		string param = _equip.peid.ToString ();
+		foreach (CardModel c in used) param += "," + c.pcId;
+		DataHelper.GetInstance ().RequestCommon (CommonReqType.RequestEquipJueXing, false, param, delegate(ushort op, ushort er, Dictionary<string, object> ret)
+		{
+			if (int.Parse (ret["result_code"].ToString ()) != 0)
+			{
+				AlertManager.ShowMini (ret["errmsg"].ToString ());
+				return;
+			}
+			_equip = _equip.InitPlayerEquipWithNetString (ret["equipment_info"].ToString ().Split ('#')[1].Split ('"')[0]);
+			foreach (CardModel c in used) CardSystem.GetInstance ().RemoveOwnCardByPCId (c.pcId);
+			_infoCtrl.ReLoad (_equip, null, true);
+			_infoCtrl.SendMessage ("OnCheckJueXing", true);
+		});
 	}
 	
 	
@@ -112,22 +134,24 @@ public class EquipJuexingCtrl : MonoBehaviour
 		_costCards = new List<CardModel> ();
 		int count = _juexingInfo.needCardCount;
 		int id = _juexingInfo.needCardId;
-		return false;
+		OnClickAdd ();
+		return _costCards.Count == count;
 	}
 	
 	
 
 	
 	/// <summary>
-	/// Owned cards with the same name are looked up at the needed rebirth times. An empty result
-	/// shows the no-material message.
+	/// Owned cards with the same name outside the groups are looked up at the needed rebirth
+	/// times. Fewer than the needed count shows the no-material message; otherwise the first of
+	/// them are the cost cards.
 	/// </summary>
 	private void OnClickAdd()
 	{
 		CardModel card = new CardModel ().InitLibCard (_juexingInfo.needCardId, 0);
 		card.rebirthTimes = _juexingInfo.needCardLv;
-		List<CardModel> myList = CardSystem.GetInstance ().GetHomonymCards (card, true);
-		if (myList.Count == 0)
+		List<CardModel> myList = CardSystem.GetInstance ().GetHomonymCards (card, true).FindAll (c => !CardSystem.IsCardInCardLists (c, CardSystem.GetInstance ().GetAllOwnGroupCards ()));
+		if (myList.Count < _juexingInfo.needCardCount)
 		{
 			AlertManager.ShowMini(Strings._(Strings.CannotRebirthBecaseNoMaterial, true));
 			return;
@@ -135,6 +159,7 @@ public class EquipJuexingCtrl : MonoBehaviour
 
 		if (myList != null && myList.Count > 0)
 		{
+			_costCards = myList.GetRange (0, _juexingInfo.needCardCount);
 		}
 	}
 }

@@ -1,6 +1,6 @@
-// Stand-in for the game server's equipment: strengthening, advancing, decomposing, the equipment
-// debris and their compounding, kept in the player's "equipments" (the strings EquipModel reads:
-// peid, equipment id, level, awakenings, melt values) and "equip_debris".
+// Stand-in for the game server's equipment: strengthening, advancing, awakening, decomposing, the
+// equipment debris and their compounding, kept in the player's "equipments" (the strings
+// EquipModel reads: peid, equipment id, level, awakenings, melt values) and "equip_debris".
 using System;
 using System.Collections.Generic;
 
@@ -123,6 +123,48 @@ namespace GameServer
             index = EquipIndex(player, param[0]);
             fields[1] = param[1];
             fields[2] = "0";
+            equipments[index] = string.Join(",", fields);
+            Save(player);
+            Reply reply = EquipmentReply(0, equipments[index].ToString());
+            ((Dictionary<string, object>)reply.Body)["s_subawards"] = cost[1];
+            return reply;
+        }
+
+        // 2,200,2504: the equipment of peid awakened once more (with_param "peid,<card pcIds>") for
+        // its next awakening's row (equipment_juexing_cost.json by rarity, grade and awakening:
+        // level, awards, the cards' rebirths, their count) and that many of the named cards outside
+        // the groups, of its awakening card (column 7 of its row) or material cards, at those
+        // rebirths, which are used up. result_code 0 with its new string, else a refusal's errmsg
+        // (equipment.json): 1 no such equipment or at its top awakening, 2 too few cards, 3 the
+        // player cannot pay.
+        [Command("2,200,2504")]
+        Reply AwakenEquipment(Dictionary<string, object> req)
+        {
+            Dictionary<string, object> player = Player(req);
+            if (player == null) return null;
+            Dictionary<string, object> texts = AsDict(AsDict(ReadData("equipment.json"))["awaken_errors"]);
+            Reply Refused(int result, string text) => new Reply { Body = new Dictionary<string, object> { { "result_code", result }, { "errmsg", texts[text] } } };
+            string[] param = req["with_param"].ToString().Split(',');
+            int index = EquipIndex(player, param[0]);
+            if (index < 0) return Refused(1, "max");
+            List<object> equipments = (List<object>)player["equipments"];
+            string[] fields = equipments[index].ToString().Split(',');
+            List<object> row = EquipRow(fields[1]);
+            List<object> cost = ByRarityGradeLevel(ReadTable("equipment_juexing_cost.json"), row[3], row[4], Convert.ToInt64(fields[3]) + 1) as List<object>;
+            if (cost == null) return Refused(1, "max");
+            HashSet<string> grouped = GroupPcIds(player);
+            string material = Config(ReadTable("config.json"), "card_id_material");
+            List<int> used = new List<int>();
+            for (int i = 1; i < param.Length && used.Count < Convert.ToInt32(cost[3]); i++)
+            {
+                int card = FindCard(player, param[i], out string[] c);
+                if (card >= 0 && !used.Contains(card) && !grouped.Contains(param[i]) && (c[1] == row[7].ToString() || c[1] == material) && c[FieldRebirth] == cost[2].ToString()) used.Add(card);
+            }
+            if (used.Count < Convert.ToInt32(cost[3])) return Refused(2, "cards");
+            if (!PayAll(player, cost[1].ToString())) return Refused(3, "cost");
+            used.Sort((a, b) => b.CompareTo(a));
+            foreach (int card in used) ((List<object>)player["cards"]).RemoveAt(card);
+            fields[3] = (Convert.ToInt64(fields[3]) + 1).ToString();
             equipments[index] = string.Join(",", fields);
             Save(player);
             Reply reply = EquipmentReply(0, equipments[index].ToString());
