@@ -222,6 +222,16 @@ namespace UnityEngine
             return go;
         }
 
+        // The object at a path below the owner, the objects between made blank.
+        static GameObject At(GameObject owner, string path)
+        {
+            GameObject child = owner;
+            string[] parts = path.Split('/');
+            for (int i = 0; i < parts.Length; i++)
+                child = (child.transform.FindPath(parts[i], false) ?? NewChild(child, parts[i], i == parts.Length - 1).transform).gameObject;
+            return child;
+        }
+
         static object Blank(Type type)
         {
             if (type == typeof(string)) return "";
@@ -277,9 +287,9 @@ namespace UnityEngine
                         if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) item = Blank(et);
                         else
                         {
-                            // The n-th object, or the n-th of another array's objects ("at:<field>") when both held the same ones.
-                            string name = (Resources.Item(key, "at:") ?? f.Name) + i;
-                            GameObject made = owner.transform.FindPath(name, false)?.gameObject ?? NewChild(owner, name, true);
+                            // The n-th object, or the n-th of another array's objects ("at:<field>") when both held the same ones,
+                            // or the object at its own path ("<key>#<n>": "at:<path>").
+                            GameObject made = At(owner, Resources.Item(key + "#" + i, "at:") ?? (Resources.Item(key, "at:") ?? f.Name) + i);
                             Resources.Build(made, key, et);
                             Resources.Build(made, key + "#" + i);
                             item = et == typeof(GameObject) ? (object)made : made.GetComponent(et);
@@ -314,13 +324,7 @@ namespace UnityEngine
                 // A field prefabs.json names held a prefab (an asset, not in the scene), or an object at a path below.
                 GameObject child;
                 if (Resources.HoldsPrefab(key)) child = NewPrefab(f.Name);
-                else if (Resources.Item(key, "at:") is string at)
-                {
-                    child = owner;
-                    string[] parts = at.Split('/');
-                    for (int i = 0; i < parts.Length; i++)
-                        child = (child.transform.FindPath(parts[i], false) ?? NewChild(child, parts[i], i == parts.Length - 1).transform).gameObject;
-                }
+                else if (Resources.Item(key, "at:") is string at) child = At(owner, at);
                 else child = NewChild(owner, f.Name, true);
                 Resources.Build(child, key, ft);
                 f.SetValue(c, isGo ? (object)child : child.GetComponent(ft));
