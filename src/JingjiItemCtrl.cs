@@ -297,7 +297,7 @@ public class JingjiItemCtrl : BaseUICtrl
             RoleData.Own().playerBattle.city_hp = cityHp;
             RoleData.Own().playerBattle.city_attack = cityAttack;
             SystemMessage.SetMsg(RoleData.Own().NickName, _data.simpleRole.NickName, null, SystemMessage.msgType.lt);
-            EnterBattleHelper.EnterBattle(level);
+            EnterBattleHelper.EnterBattle(level, false, true, false);
         });
     }
 }

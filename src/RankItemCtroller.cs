@@ -296,7 +296,7 @@ public class RankItemCtroller : MonoBehaviour
 		SystemMessage.SetMsg(RoleData.Own().NickName,_data.enemyRole.NickName,null, SystemMessage.msgType.qc);
 		
 		
-		EnterBattleHelper.EnterBattle(level);
+		EnterBattleHelper.EnterBattle(level, false, true, false);
 	}
 	void OnSucess(ushort op , ushort sq , Dictionary<string ,object> rst)
 	{
