@@ -43,6 +43,8 @@ public class VipDialogCtrl : MonoBehaviour
     void Start()
     {
         Dictionary<string, object> vips = DataService.GetData("vip.json") as Dictionary<string, object>;
+        // The player's record: "<0|1>;" a VIP level from 0, 1 where its gift package can be bought.
+        string[] rp = RoleData.Own().vipPackageRp.Split(';');
         foreach (string key in vips.Keys)
         {
             int vipLv = int.Parse(key);
@@ -53,7 +55,7 @@ public class VipDialogCtrl : MonoBehaviour
             GameObject go = Instantiate(Resources.Load(BtnPrefabPath)) as GameObject;
             go.name = "VipBtn" + vipLv.ToString("00");
             UIHelper.AddChild(btnGrid.gameObject, go);
-            go.GetComponent<VipBtnCtroller>().VipModel = new VipBtnModel(vipLv, VipModel.GetModelByVipLv(vipLv).giftCanBuy);
+            go.GetComponent<VipBtnCtroller>().VipModel = new VipBtnModel(vipLv, vipLv < rp.Length && rp[vipLv] == "1");
         }
         btnGrid.repositionNow = true;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -174,12 +175,20 @@ public class ShopVipRechargeTests
             Assert.True(Play.Frames(() => (vip = Find<VipDialogCtrl>()) != null && vip.labelVipLv.text == "VIP1"));
             VipBtnCtroller[] buttons = vip.btnGrid.GetComponentsInChildren<VipBtnCtroller>();
             Assert.Equal(10, buttons.Length);
+            Assert.All(buttons, b => Assert.Null(b.rp));
             Assert.Contains("Recharge 60 gold in total", vip.labelPrivileges.text);
 
             UICamera.Notify(Array.Find(buttons, b => b.name == "VipBtn03").gameObject, "OnClick", null);
             Assert.True(Play.Frames(() => vip.labelVipLv.text == "VIP3"));
             Assert.Contains("Recharge 1000 gold in total", vip.labelPrivileges.text);
             Assert.Contains("Provisions purchases a day: +3", vip.labelPrivileges.text);
+
+            // A VIP 3 player who bought level 2's gift package: red points on levels 1 and 3 only.
+            play.ChangePlayer(p => { p["vip"] = 3L; p["vip_gifts"] = new List<object> { 2L }; });
+            HeadFrameBehaviour.GetInstance().SendMessage("OnClickVip");
+            Assert.True(Play.Frames(() => (vip = Find<VipDialogCtrl>()) != null && vip.labelVipLv.text == "VIP3"));
+            buttons = vip.btnGrid.GetComponentsInChildren<VipBtnCtroller>();
+            Assert.Equal(new[] { "VipBtn01", "VipBtn03" }, Array.FindAll(buttons, b => b.rp != null).Select(b => b.name));
         }
     }
 
