@@ -302,7 +302,7 @@ namespace GameServer
                 player["tongqian"] = NumOf(player, "tongqian") + (long)(copper * ratio);
                 Save(player);
             }
-            return new Reply { Body = new Dictionary<string, object>(player) { ["svr_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ["vipPackageRP"] = VipPackageRp(player) } };
+            return new Reply { Body = new Dictionary<string, object>(player) { ["svr_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() } };
         }
 
         // 2,200 req_type 2101: card "with_param" (pc id) awakened once more, by the next row of its

@@ -25,22 +25,6 @@ namespace GameServer
             return new Reply { Body = new Dictionary<string, object> { { "privileges", privileges } } };
         }
 
-        // A player record's vipPackageRP: "<0|1>;" for each VIP level of vip.json from 0, 1 where the
-        // level has a gift package to buy (gift_can_buy), the player's VIP reaches it and he has not
-        // bought it (the levels in his vip_gifts).
-        string VipPackageRp(Dictionary<string, object> player)
-        {
-            Dictionary<string, object> vip = ReadTable("vip.json");
-            List<object> bought = player.TryGetValue("vip_gifts", out object b) ? (List<object>)b : new List<object>();
-            string rp = string.Empty;
-            for (long lv = 0; vip.TryGetValue(lv.ToString(), out object row); lv++)
-            {
-                bool canBuy = NumOf((Dictionary<string, object>)row, "gift_can_buy") == 1 && lv <= NumOf(player, "vip") && !bought.Exists(b => Convert.ToInt64(b) == lv);
-                rp += (canBuy ? "1" : "0") + ";";
-            }
-            return rp;
-        }
-
         // 8,801: the recharge goods (data/server/recharge_goods.json) and "goods_id", the goods the
         // player has paid for (none: no order is ever paid).
         [Command("8,801")]

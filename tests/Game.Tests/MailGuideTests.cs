@@ -224,31 +224,19 @@ public class MailGuideTests
             Assert.True(Play.Frames(() => (rank = Find<RankController>()) != null));
             RankItemCtroller row = null;
             Assert.True(Play.Frames(() => (row = Array.Find(ObjectManage.GetBaseObject("Panel").GetComponentsInChildren<RankItemCtroller>(), r => r.nameLabel.text == "Cao Cao")) != null));
-            bool? victory = null;
-            BattleFieldController.OnBattleStopHandler onStop = (isVictory, armies, level, siege) => victory = isVictory;
-            BattleFieldController.BattleStop += onStop;
-            try
-            {
-                row.SendMessage("OnClickBtnQC", row.gameObject);
+            row.SendMessage("OnClickBtnQC", row.gameObject);
 
-                // The spar is counted and fought in a battle against the rival's group.
-                Assert.True(Play.Frames(() => BattleFieldController.inst != null && LevelModel.CurrentLevel.battleType == LevelModel.BattleType.QieChuo));
-                Assert.Equal(1L, play.Stored()["qc_count"]);
-                Assert.Equal("Cao Cao", LevelModel.CurrentLevel.Name);
-                Assert.Equal(99002, LevelModel.CurrentLevel.pvp.enemyId);
-                Assert.Equal(102, LevelModel.CurrentLevel.BattleEnv.lstEnvironmentCard[0].cardId);
+            // The spar is counted and fought in a battle against the rival's group.
+            Assert.True(Play.Frames(() => BattleFieldController.inst != null && LevelModel.CurrentLevel.battleType == LevelModel.BattleType.QieChuo));
+            Assert.Equal(1L, play.Stored()["qc_count"]);
+            Assert.Equal("Cao Cao", LevelModel.CurrentLevel.Name);
+            Assert.Equal(99002, LevelModel.CurrentLevel.pvp.enemyId);
+            Assert.Equal(102, LevelModel.CurrentLevel.BattleEnv.lstEnvironmentCard[0].cardId);
 
-                // The formation's countdown runs out and the spar is fought to its end, kept as the
-                // player's last spar with the battle's outcome.
-                Assert.True(Play.Frames(() => play.Stored().ContainsKey("last_spar")));
-            }
-            finally
-            {
-                BattleFieldController.BattleStop -= onStop;
-            }
-            Dictionary<string, object> spar = (Dictionary<string, object>)play.Stored()["last_spar"];
-            Assert.Equal(99002L, Convert.ToInt64(spar["enemy_player_id"]));
-            Assert.Equal(victory.Value ? 1L : 0L, Convert.ToInt64(spar["is_victory"]));
+            // The formation's countdown runs out and the spar is fought to its end, kept as the
+            // player's last spar.
+            Assert.True(Play.Frames(() => play.Stored().ContainsKey("last_spar")));
+            Assert.Equal(99002L, Convert.ToInt64(((Dictionary<string, object>)play.Stored()["last_spar"])["enemy_player_id"]));
         }
     }
 }

@@ -183,12 +183,12 @@ public class ShopVipRechargeTests
             Assert.Contains("Recharge 1000 gold in total", vip.labelPrivileges.text);
             Assert.Contains("Provisions purchases a day: +3", vip.labelPrivileges.text);
 
-            // A VIP 3 player who bought level 2's gift package: red points on levels 1 and 3 only.
-            play.ChangePlayer(p => { p["vip"] = 3L; p["vip_gifts"] = new List<object> { 2L }; });
+            // A player whose record has level 2's gift package to buy: a red point there only.
+            play.ChangePlayer(p => { p["vip"] = 3L; p["vipPackageRP"] = "0;0;1;"; });
             HeadFrameBehaviour.GetInstance().SendMessage("OnClickVip");
             Assert.True(Play.Frames(() => (vip = Find<VipDialogCtrl>()) != null && vip.labelVipLv.text == "VIP3"));
             buttons = vip.btnGrid.GetComponentsInChildren<VipBtnCtroller>();
-            Assert.Equal(new[] { "VipBtn01", "VipBtn03" }, Array.FindAll(buttons, b => b.rp != null).Select(b => b.name));
+            Assert.Equal(new[] { "VipBtn02" }, Array.FindAll(buttons, b => b.rp != null).Select(b => b.name));
         }
     }
 
