@@ -231,7 +231,7 @@ public class MailGuideTests
             Assert.Equal(1L, play.Stored()["qc_count"]);
             Assert.Equal("Cao Cao", LevelModel.CurrentLevel.Name);
             Assert.Equal(99002, LevelModel.CurrentLevel.pvp.enemyId);
-            Assert.Equal(102, LevelModel.CurrentLevel.BattleEnv.enemyGroup.cm[0].cardId);
+            Assert.Equal(102, LevelModel.CurrentLevel.BattleEnv.lstEnvironmentCard[0].cardId);
 
             // The formation's countdown runs out and the spar is fought to its end, kept as the
             // player's last spar.
