@@ -69,6 +69,11 @@ public class ChaptersTests
             Assert.Equal(2, SweepDialogModel.LstSweep[0].LstAward.Count);
             Assert.Equal(54L, player["liangcao"]);
             Assert.Equal(2L, ((List<object>)((Dictionary<string, object>)player["fight_states"])["1001"])[4]);
+            // Three of its five battles a day left: a sweep of five sweeps those three.
+            Assert.True(Play.Frames(() => info.isCanClickSweep));
+            info.SendMessage("OnClickSweepFiveTimes", info.gameObject);
+            Assert.True(Play.Frames(() => SweepDialogModel.LstSweep.Count == 3 && RoleData.Own().Liangcao == 36));
+            Assert.Equal(5L, ((List<object>)((Dictionary<string, object>)player["fight_states"])["1001"])[4]);
         }
     }
 }
