@@ -87,6 +87,12 @@ public class TasksTests
             Assert.True(Play.Frames(() => chat.labelMessages.text.Contains("[" + own.NickName + "][-]：hello all")));
             UICamera.Notify(chat.btnClose, "OnClick", null);
 
+            // A card of the current group changed: the client reports its group's power (1200),
+            // which the server keeps as the player's.
+            int power = CardSystem.GetInstance().CurrentCardList.CalculateSumFight();
+            CardHelper.RequestSaveGroupFightByChangedPcid(1);
+            Assert.True(power > 0 && Play.Frames(() => Convert.ToInt64(play.Stored()["fight_capacity"]) == power));
+
             // Ranks: the level board lists the players the server keeps, the player among them;
             // ranks open at level 3 (t_lv_open.json 36).
             play.ChangePlayer(p => p["lv"] = 3L);
@@ -96,6 +102,9 @@ public class TasksTests
             RankItemCtroller row = null;
             Assert.True(Play.Frames(() => (row = Find<RankItemCtroller>()) != null && row.nameLabel.text == own.NickName));
             Assert.Equal(RankTypeName.level, rank.rankType);
+            // The power board shows the player's power.
+            rank.SendMessage("ZDLRank", true);
+            Assert.True(Play.Frames(() => rank.myLevel.text == Strings._(Strings.RankTip3).Replace("#", power.ToString())));
 
             // The own player info from the header's face.
             HeadFrameBehaviour.GetInstance().SendMessage("OnClickFace");
@@ -103,6 +112,7 @@ public class TasksTests
             Assert.True(Play.Frames(() => (info = Find<PlayInfoScene>()) != null));
             Assert.Equal(own.PlayerID.ToString(), info.playerId.text);
             Assert.Equal(own.Tongqian.ToString(), info.tongQian.text);
+            Assert.Contains(info.GetComponentsInChildren<UILabel>(), l => l.name == "combat" && l.text == power.ToString());
         }
     }
 }
