@@ -70,6 +70,15 @@ public class TasksTests
             OpenTasks();
             Assert.True(Play.Frames(() => (item = Item("item_2_0001")) != null && Item("item_0_0002") != null));
             Assert.Equal(Strings._(Strings.HasReceive, true), item.btnLabel.text);
+
+            // The arena task is listed from the arena's level, 25 (t_lv_open.json 34).
+            play.ChangePlayer(p => p["lv"] = 24L);
+            OpenTasks();
+            Assert.True(Play.Frames(() => Item("item_2_0001") != null));
+            Assert.Null(Item("item_1_0003"));
+            play.ChangePlayer(p => p["lv"] = 25L);
+            OpenTasks();
+            Assert.True(Play.Frames(() => Item("item_1_0003") != null));
         }
     }
 
