@@ -33,7 +33,12 @@ namespace GameServer
         Reply DailyTasks(Dictionary<string, object> req)
         {
             Dictionary<string, object> player = Player(req);
-            if (player == null) return null;
+            return player == null ? null : new Reply { Body = TaskRows(player) };
+        }
+
+        // The daily tasks and chests of 2,290 as they stand for the player today.
+        Dictionary<string, object> TaskRows(Dictionary<string, object> player)
+        {
             Dictionary<string, object> tasks = (Dictionary<string, object>)ReadData("daily_tasks.json");
             Dictionary<string, object> state = TaskState(player);
             Dictionary<string, object> counts = (Dictionary<string, object>)state["counts"], got = (Dictionary<string, object>)state["got"];
@@ -51,7 +56,21 @@ namespace GameServer
                 row["dynamic_player"] = active;
                 row["chests_state"] = got.ContainsKey("4_" + kv.Key) ? 1L : active >= NumOf(row, "dynamic_count") ? 2L : 0L;
             }
-            return new Reply { Body = tasks };
+            return tasks;
+        }
+
+        // The tasks' red point on home (sparam field 3): "1" while a done task of the player's level
+        // or an open chest waits to be claimed.
+        void SyncTaskPoint(Dictionary<string, object> player)
+        {
+            Dictionary<string, object> tasks = TaskRows(player);
+            bool claimable = false;
+            foreach (Dictionary<string, object> row in ((Dictionary<string, object>)tasks["daily"]).Values)
+            {
+                claimable |= NumOf(row, "has_received") == 2 && NumOf(row, "unlock_lv") <= NumOf(player, "lv");
+            }
+            foreach (Dictionary<string, object> row in ((Dictionary<string, object>)tasks["chests"]).Values) claimable |= NumOf(row, "chests_state") == 2;
+            SetSparam(player, 3, claimable ? "1" : "0");
         }
 
         // 2,291: a done daily task (task_cate 1) or an open chest (4, task_id its place from 1)
@@ -62,12 +81,13 @@ namespace GameServer
             Dictionary<string, object> player = Player(req);
             if (player == null) return null;
             string cate = req["task_cate"].ToString(), id = req["task_id"].ToString();
-            Dictionary<string, object> list = (Dictionary<string, object>)((Dictionary<string, object>)DailyTasks(req).Body)[cate == "4" ? "chests" : "daily"];
+            Dictionary<string, object> list = (Dictionary<string, object>)TaskRows(player)[cate == "4" ? "chests" : "daily"];
             Dictionary<string, object> row = list.TryGetValue(id, out object r) ? (Dictionary<string, object>)r : null;
             if (row == null || row[cate == "4" ? "chests_state" : "has_received"].ToString() != "2") return new Reply { Body = new Dictionary<string, object> { { "s_awards", "" } } };
             ((Dictionary<string, object>)TaskState(player)["got"])[cate + "_" + id] = 1L;
             string awards = "new#" + row["s_awards_yl"];
             Give(player, awards);
+            SyncTaskPoint(player);
             Save(player);
             return new Reply { Body = new Dictionary<string, object> { { "s_awards", "[\"" + awards + "\"]" } } };
         }

@@ -8,7 +8,8 @@ using static Play;
 
 // Issue 18 as a player goes through it: the mail box (the welcome mail read, its awards taken
 // once, deleted), the new-player guide from the home screen into the first battle with its plot,
-// a daily task chest, a rename the server keeps, and a spar with a ranked player.
+// a daily task chest and home's task red point, a rename the server keeps, and a spar with a
+// ranked player.
 public class MailGuideTests
 {
     [Fact]
@@ -129,10 +130,16 @@ public class MailGuideTests
     {
         using (Play play = Play.AtHome())
         {
-            // Today signed: the sign-in task is done.
+            // Nothing to claim: no red point on home's task button; today signed: the sign-in task
+            // is done, and the player's state (2,220) lights it.
+            HomeScene home = Find<HomeScene>();
+            Assert.True(Play.Frames(() => RoleData.Own().sParamTaskRp == "0"));
+            Assert.Empty(home.rpTask.GetComponentsInChildren<RedPointDialogCtrl>());
             bool signed = false;
             DataHelper.GetInstance().RequestCommon(CommonReqType.GetBonusSign, false, "1", (m, s, rst) => signed = true);
             Assert.True(Play.Frames(() => signed));
+            DataHelper.GetInstance().UpdatePlayerInfoAsync();
+            Assert.True(Play.Frames(() => home.rpTask.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
             UICamera.Notify(Find<HomeScene>().btnTask, "OnClick", null);
             TaskCtrl tasks = null;
             Assert.True(Play.Frames(() => (tasks = Find<TaskCtrl>()) != null && tasks.boxCtrl._dataList.Count == 3));
@@ -149,12 +156,16 @@ public class MailGuideTests
             task.SendMessage("taskBtnClk", task.gameObject);
             Assert.True(Play.Frames(() => chests.active_curPercent.text == "10" && chests._dataList[0].chests_state == (int)BoxStatus.has_recieved));
             Assert.Equal("20", chests.activeValueLable.text);
+            Assert.Equal("1", play.Stored()["sparam"].ToString().Split('#')[3]);
 
             int copper = RoleData.Own().Tongqian;
             UICamera.Notify(boxes[0].gameObject, "OnClick", null);
             Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 2000 && chests._dataList[0].chests_state == (int)BoxStatus.has_done));
             Assert.True(((Dictionary<string, object>)((Dictionary<string, object>)play.Stored()["tasks"])["got"]).ContainsKey("4_1"));
             Assert.Equal(copper + 2000L, play.Stored()["tongqian"]);
+            // Nothing left to claim: the point goes with the player's state.
+            DataHelper.GetInstance().UpdatePlayerInfoAsync();
+            Assert.True(Play.Frames(() => RoleData.Own().sParamTaskRp == "0"));
         }
     }
 
