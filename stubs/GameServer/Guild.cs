@@ -1019,7 +1019,8 @@ namespace GameServer
         }
 
         // 2,200,2417: the treasury: whether the player's share of this week waits to be claimed,
-        // the populace, the time to the next week, the populace by hour today and by day this week.
+        // the populace, the time to the next week, the populace by hour today (the hour's time,
+        // which the chart shows as "HH:mm") and by day this week.
         [Command("2,200,2417")]
         Reply GuildTreasury(Dictionary<string, object> req)
         {
@@ -1040,7 +1041,7 @@ namespace GameServer
                 for (long h = (WeekNow() * 7 - 3) * 24; h <= hour; h++)
                 {
                     if (history.TryGetValue(h.ToString(), out object p)) populace = Convert.ToInt64(p);
-                    if (h >= DayNow() * 24) day[(day.Count + 1).ToString()] = new List<object> { h % 24, populace };
+                    if (h >= DayNow() * 24) day[(day.Count + 1).ToString()] = new List<object> { h * 3600, populace };
                     if (h % 24 == 23 || h == hour) week[(week.Count + 1).ToString()] = new List<object> { (long)week.Count + 1, populace };
                 }
                 string award = TreasuryAward(guild);
