@@ -603,10 +603,10 @@ namespace GameServer
             }
         }
 
-        // 2,200,2444: the attacks on the guild's members, for revenge: [attacker's name, target's
-        // name, result, type, time, populace lost, attacker's guild, its level and flag, attacker's
-        // face, level and protection left]; no body when there are none. The player's own attacks
-        // count as seen.
+        // 2,200,2444: the attacks on the guild's members, for revenge: [target's name (the list's
+        // own side), attacker's name, result, type, time, populace lost, attacker's guild, its level
+        // and flag, attacker's face, level and protection left]; no body when there are none. The
+        // player's own attacks count as seen.
         [Command("2,200,2444")]
         Reply GuildWarHistory(Dictionary<string, object> req)
         {
@@ -633,7 +633,7 @@ namespace GameServer
                     Dictionary<string, object> attackerMember = attackerGuild == null ? null : Member(attackerGuild, record["attacker"]);
                     history[kv.Key] = new List<object>
                     {
-                        attacker["nick_name"], Store.GetPlayer(NumOf(record, "target"))["nick_name"], record["result"], 1L, record["time"],
+                        Store.GetPlayer(NumOf(record, "target"))["nick_name"], attacker["nick_name"], record["result"], 1L, record["time"],
                         NumOf(record, "populace") > 0 ? "21,0," + record["populace"] : string.Empty, attackerGuild != null ? attackerGuild["name"] : string.Empty,
                         attackerGuild != null ? attackerGuild["level"] : 0L, attackerGuild != null ? attackerGuild["flag"] : string.Empty, attacker["face_id"], attacker["lv"],
                         attackerMember != null ? ProtectLeft(attackerMember) : 0L,
