@@ -15,7 +15,8 @@ public class ShopsTests
         {
             // The tavern opens at level 2 and the mystery shop at 3 (t_lv_open.json 7, 37).
             play.ChangePlayer(p => p["lv"] = 3L);
-            // The header's shortcut buy: 10000 copper for 10 gold.
+            // The header's shortcut buy: 10000 copper for 10 gold, then for 15, the shop's rising
+            // price of copper by the count they share.
             int copper = RoleData.Own().Tongqian, gold = RoleData.Own().YuanBao;
             HeadFrameBehaviour.GetInstance().SendMessage("BuyTongQian");
             ShortcutBuyCtrl shortcut = null;
@@ -23,6 +24,10 @@ public class ShopsTests
             shortcut.SendMessage("OnClickBuy");
             Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 10000));
             Assert.Equal(gold - 10, RoleData.Own().YuanBao);
+            Assert.True(Play.Frames(() => shortcut.costAnchor.GetComponentInChildren<AwardItemUICtrl>().labelNum.text == "15"));
+            shortcut.SendMessage("OnClickBuy");
+            Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 20000));
+            Assert.Equal(gold - 25, RoleData.Own().YuanBao);
             shortcut.SendMessage("OnClickClose");
 
             // The mystery shop: 5000 copper for 10 gold, marked exchanged until a refresh.
@@ -30,8 +35,8 @@ public class ShopsTests
             MysteryShopItemCtrl goods = null;
             Assert.True(Play.Frames(() => (goods = Find<MysteryShopItemCtrl>()) != null));
             goods.SendMessage("OnClickDuiHuan");
-            Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 15000));
-            Assert.Equal(gold - 20, RoleData.Own().YuanBao);
+            Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 25000));
+            Assert.Equal(gold - 35, RoleData.Own().YuanBao);
             HeadFrameBehaviour.GetInstance().OnClickReturn();
             Assert.True(Play.Frames(() => Find<HomeScene>() != null));
 
