@@ -14,7 +14,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get { return parentT; } set { SetParent(value, false); } }
+        public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == parentT) return;
