@@ -29,6 +29,7 @@ public class ShopsTests
             UICamera.Notify(Find<HomeScene>().btnMystery, "OnClick", null);
             MysteryShopItemCtrl goods = null;
             Assert.True(Play.Frames(() => (goods = Find<MysteryShopItemCtrl>()) != null));
+            Assert.False(goods.hasDuiHuan.gameObject.activeInHierarchy);
             goods.SendMessage("OnClickDuiHuan");
             Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 15000));
             Assert.Equal(gold - 20, RoleData.Own().YuanBao);
