@@ -34,6 +34,7 @@ public class ShopsTests
             UICamera.Notify(Find<HomeScene>().btnMystery, "OnClick", null);
             MysteryShopItemCtrl goods = null;
             Assert.True(Play.Frames(() => (goods = Find<MysteryShopItemCtrl>()) != null));
+            Assert.False(goods.hasDuiHuan.gameObject.activeInHierarchy);
             goods.SendMessage("OnClickDuiHuan");
             Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 25000));
             Assert.Equal(gold - 35, RoleData.Own().YuanBao);
