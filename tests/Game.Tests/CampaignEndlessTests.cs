@@ -6,7 +6,6 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 using static Play;
-using static Play;
 
 // The campaign's battles and the endless modes as a player goes through them from the home screen:
 // a won level's awards and exp reach the player, the level-up layer shows the new level and the
