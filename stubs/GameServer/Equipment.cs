@@ -64,6 +64,18 @@ namespace GameServer
             return new Reply { Body = body };
         }
 
+        // The player's equipment at index saved as its new fields, and the reply of a development
+        // paid for with cost: result_code 0, its new string and the cost taken.
+        Reply Developed(Dictionary<string, object> player, int index, string[] fields, object cost)
+        {
+            List<object> equipments = (List<object>)player["equipments"];
+            equipments[index] = string.Join(",", fields);
+            Save(player);
+            Reply reply = EquipmentReply(0, equipments[index].ToString());
+            ((Dictionary<string, object>)reply.Body)["s_subawards"] = cost;
+            return reply;
+        }
+
         // 2,200,2502: the equipment of peid (with_param "peid,<same-named peids>") one level up
         // for its next level's cost (equipment_strengthen_cost.json by rarity, grade and level).
         // result_code 0 with its new string (equipment_info), 1 no such equipment, 2 at its top
@@ -87,11 +99,7 @@ namespace GameServer
             PayAll(player, cost[0].ToString());
             index = EquipIndex(player, param[0]);
             fields[2] = (Convert.ToInt64(fields[2]) + 1).ToString();
-            equipments[index] = string.Join(",", fields);
-            Save(player);
-            Reply reply = EquipmentReply(0, equipments[index].ToString());
-            ((Dictionary<string, object>)reply.Body)["s_subawards"] = cost[0];
-            return reply;
+            return Developed(player, index, fields, cost[0]);
         }
 
         // 2,200,2503: the equipment of peid advanced into equipment id (with_param "peid,<equipment
@@ -123,11 +131,7 @@ namespace GameServer
             index = EquipIndex(player, param[0]);
             fields[1] = param[1];
             fields[2] = "0";
-            equipments[index] = string.Join(",", fields);
-            Save(player);
-            Reply reply = EquipmentReply(0, equipments[index].ToString());
-            ((Dictionary<string, object>)reply.Body)["s_subawards"] = cost[1];
-            return reply;
+            return Developed(player, index, fields, cost[1]);
         }
 
         // 2,200,2504: the equipment of peid awakened once more (with_param "peid,<card pcIds>") for
@@ -165,11 +169,7 @@ namespace GameServer
             used.Sort((a, b) => b.CompareTo(a));
             foreach (int card in used) ((List<object>)player["cards"]).RemoveAt(card);
             fields[3] = (Convert.ToInt64(fields[3]) + 1).ToString();
-            equipments[index] = string.Join(",", fields);
-            Save(player);
-            Reply reply = EquipmentReply(0, equipments[index].ToString());
-            ((Dictionary<string, object>)reply.Body)["s_subawards"] = cost[1];
-            return reply;
+            return Developed(player, index, fields, cost[1]);
         }
 
         static Dictionary<string, object> EquipDebris(Dictionary<string, object> player)
