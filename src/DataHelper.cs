@@ -25,6 +25,8 @@ public class DataHelper : FenteNo.INetDelegate
 
     public static Dictionary<string, object> dicRechargeSuccuss = null;
 
+    public static Dictionary<string, object> dicPlayerState = null;
+
     private DataHelper()
     {
 
@@ -128,6 +130,11 @@ public class DataHelper : FenteNo.INetDelegate
     public void RechargeSuccussPush(string sJson)
     {
         dicRechargeSuccuss = Json.Deserialize(sJson) as Dictionary<string, object>;
+    }
+
+    public void PlayerStatePush(string sJson)
+    {
+        dicPlayerState = Json.Deserialize(sJson) as Dictionary<string, object>;
     }
 
     /// <summary>
@@ -250,6 +257,7 @@ public class DataHelper : FenteNo.INetDelegate
         
         Disconnect();
         _currentSvr = null;
+        dicPlayerState = null;
 
     }
     public static OnRequestSuccess onRequestSuccess;

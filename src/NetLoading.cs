@@ -158,6 +158,8 @@ public class NetLoading : MonoBehaviour
 		if(!JudgeAndKickOut())
 		{
 			JudgeConnected();
+
+			JudgePlayerStatePush();
 			
 			JudgeRecvDispatch();
 		}
@@ -202,6 +204,19 @@ public class NetLoading : MonoBehaviour
 		}
 
 		return hasPush;
+	}
+
+	/// <summary>
+	/// Loads the player's state pushed (2,221) once; its refresh event lets the home rebuild its
+	/// red points and endless entry.
+	/// </summary>
+	void JudgePlayerStatePush()
+	{
+		Dictionary<string, object> dicRst = System.Threading.Interlocked.Exchange(ref DataHelper.dicPlayerState, null);
+		if( null != dicRst )
+		{
+			RoleData.Own().LoadPlayInfo(dicRst);
+		}
 	}
 
 	/// <summary>

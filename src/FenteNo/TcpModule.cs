@@ -316,6 +316,14 @@ namespace FenteNo
 			case Def.MDM_RECHARGE_SUCCUSS_PUSH:
 				DataHelper.GetInstance().RechargeSuccussPush(text);
 				return;
+			case NetDef.MAIN_PLAYER:
+				// The player's state asked for without back (2,221) comes unasked for, as a push.
+				if (wSubCmdID == NetDef.REQ_SUB_GET_PLAYER_PASSIVE)
+				{
+					DataHelper.GetInstance().PlayerStatePush(text);
+					return;
+				}
+				break;
 			case NetDef.MAIN_CHAT:
 				ChatSystem.GetInstance().RecvMsg(wSubCmdID, text);
 				return;

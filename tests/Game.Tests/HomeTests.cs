@@ -3,7 +3,8 @@ using Xunit;
 using static Play;
 
 // The home job as a player goes through it: the home screen with its header, red points and roll
-// notice, the settings menu and its music switch, the way back home, and the exit confirmation.
+// notice, the settings menu and its music switch, the way back home with the player's state, and
+// the exit confirmation.
 public class HomeTests
 {
     [Fact]
@@ -19,6 +20,10 @@ public class HomeTests
             // The roll notices the game server pushed at log-in scroll in the banner.
             Assert.True(Play.Frames(() => Find<RollNoticeCtrl>().lbText.text.StartsWith("Welcome to the local test server!")));
 
+            // The group's power reported (1200): the server keeps it as the player's.
+            int power = CardSystem.GetInstance().CurrentCardList.CalculateSumFight();
+            CardHelper.RequestSaveGroupFightByChangedPcid(1);
+
             // Settings: music off is kept, and the menu shows it when opened again.
             UICamera.Notify(home.btnOption, "OnClick", null);
             MenuNew menu = null;
@@ -27,6 +32,10 @@ public class HomeTests
             Assert.False(SoundSystem.GetInstance().IsEnableBackgroundMusic);
             HeadFrameBehaviour.GetInstance().OnClickReturn();
             Assert.True(Play.Frames(() => (home = Find<HomeScene>()) != null));
+            // Back home, the player's state comes again (2,221): the red points, the endless entry
+            // the server chose (a new player's the defence) and the new power.
+            Assert.True(Play.Frames(() => home.RPSignBonus.GetComponentInChildren<RedPointDialogCtrl>() != null && home.newendlessGo.activeSelf));
+            Assert.True(power > 0 && RoleData.Own().fight_capacity == power);
             UICamera.Notify(home.btnOption, "OnClick", null);
             Assert.True(Play.Frames(() => (menu = Find<MenuNew>()) != null));
             Assert.True(menu.goGameMusicOff.GetComponent<UICheckbox>().isChecked);
