@@ -95,6 +95,7 @@ public class FengDiCtrl : MonoBehaviour
 			// Stored statically so the exploration dialog, opened later from the main city, can
 			// read the same data without a new request.
 			FengDiDiscoveryCtr.CurExpData = exploreData;
+			InitAndRefreshExploreTip(exploreData);
 			YinKuData yinKuData = GetYinKuDByDic(yinKuResDic);
 			JuXianZhuangData juXianZhuangData = GetJuXianZhuangDByDic(juXianResDic);
 			JunXieKuData junXieKuData = GetJunXieKuDByDic(junxieRes);
