@@ -313,6 +313,7 @@ public class FengDiCtrl : MonoBehaviour
 	{
 		exploreLeftCount.text = Strings._(Strings.ExploreLeftCount).Replace("#",data.leftCount + "/" + data.allCount);
 		_discoveryNewTime = data.discoveryRestoreStartTime+ data.discoveryRestoreInternalTime - TimeSystem.GetInstance().ServerTime;
+		setRefreshTime(data);
 		StartCoroutine(SetRefreshTimeBy(data));
 
 		// The buy-more button appears only when no explorations are left.
