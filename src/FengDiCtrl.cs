@@ -95,6 +95,7 @@ public class FengDiCtrl : MonoBehaviour
 			// Stored statically so the exploration dialog, opened later from the main city, can
 			// read the same data without a new request.
 			FengDiDiscoveryCtr.CurExpData = exploreData;
+			InitAndRefreshExploreTip(exploreData);
 			YinKuData yinKuData = GetYinKuDByDic(yinKuResDic);
 			JuXianZhuangData juXianZhuangData = GetJuXianZhuangDByDic(juXianResDic);
 			JunXieKuData junXieKuData = GetJunXieKuDByDic(junxieRes);
@@ -312,6 +313,7 @@ public class FengDiCtrl : MonoBehaviour
 	{
 		exploreLeftCount.text = Strings._(Strings.ExploreLeftCount).Replace("#",data.leftCount + "/" + data.allCount);
 		_discoveryNewTime = data.discoveryRestoreStartTime+ data.discoveryRestoreInternalTime - TimeSystem.GetInstance().ServerTime;
+		setRefreshTime(data);
 		StartCoroutine(SetRefreshTimeBy(data));
 
 		// The buy-more button appears only when no explorations are left.
