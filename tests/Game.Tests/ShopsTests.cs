@@ -4,7 +4,8 @@ using Xunit;
 using static Play;
 
 // The shops job as a player goes through it: the tavern's card packs, a paid draw, a free draw
-// when the pack's countdown has run out, a draw the player cannot pay for; and the header's
+// when the pack's countdown has run out (no Free while it runs, in the tavern and the shop's card
+// packs), a draw the player cannot pay for; and the header's
 // shortcut buy of copper for gold; a trade in the mystery shop.
 public class ShopsTests
 {
@@ -69,6 +70,23 @@ public class ShopsTests
             Assert.True(Play.Frames(() => (box = Find<AlertBox>()) != null));
             Assert.Equal("Not enough gold", box.labelContent.text);
             Assert.Equal(gold, RoleData.Own().YuanBao);
+
+            // Entered again while the famous pack's countdown runs, the tavern and the shop's card
+            // packs show "Draw once" and no Free.
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => Find<HomeScene>() != null));
+            UICamera.Notify(Find<HomeScene>().btnTavernShop, "OnClick", null);
+            Assert.True(Play.Frames(() => (famous = Array.Find(FindAll<TavernShopItemCtrl>(), p => p.name == "Item00000002")) != null && famous.btnBuy1.activeSelf));
+            Assert.False(famous.btnFree.activeSelf);
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => Find<HomeScene>() != null));
+            UICamera.Notify(Find<HomeScene>().btns.GetComponentInChildren<BtnGotoShop>().gameObject, "OnClick", null);
+            LoadGoodsInfor shop = null;
+            Assert.True(Play.Frames(() => (shop = Find<LoadGoodsInfor>()) != null));
+            UICamera.Notify(shop.checkCardPackage.gameObject, "OnClick", null);
+            LoadGoods famousGoods = null;
+            Assert.True(Play.Frames(() => (famousGoods = Array.Find(FindAll<LoadGoods>(), g => g.name == "Item00000002")) != null && famousGoods.btnBuy1.activeSelf));
+            Assert.False(famousGoods.btnMianFei.activeSelf);
         }
     }
 }
