@@ -79,6 +79,13 @@ public class TasksTests
             play.ChangePlayer(p => p["lv"] = 25L);
             OpenTasks();
             Assert.True(Play.Frames(() => Item("item_1_0003") != null));
+
+            // Today signed: at the next log-in the home screen's sign-in red point stays off (its
+            // points shown, the tasks' one on).
+            play.NextSession();
+            HomeScene home = Find<HomeScene>();
+            Assert.True(Play.Frames(() => home.rpTask.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
+            Assert.Empty(home.RPSignBonus.GetComponentsInChildren<RedPointDialogCtrl>());
         }
     }
 
