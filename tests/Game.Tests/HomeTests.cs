@@ -14,7 +14,7 @@ public class HomeTests
         {
             HomeScene home = Find<HomeScene>();
             // A new player has not signed in today: the sign-in red point comes with the player's state.
-            Assert.True(Play.Frames(() => home.RPSignBonus.GetComponentInChildren<RedPointDialogCtrl>() != null));
+            Assert.True(Play.Frames(() => home.RPSignBonus.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
             Assert.Equal("1", HeadFrameBehaviour.GetInstance().lbLv.text);
 
             // The roll notices the game server pushed at log-in scroll in the banner.
@@ -34,7 +34,7 @@ public class HomeTests
             Assert.True(Play.Frames(() => (home = Find<HomeScene>()) != null));
             // Back home, the player's state comes again (2,221): the red points, the endless entry
             // the server chose (a new player's the defence) and the new power.
-            Assert.True(Play.Frames(() => home.RPSignBonus.GetComponentInChildren<RedPointDialogCtrl>() != null && home.newendlessGo.activeSelf));
+            Assert.True(Play.Frames(() => home.RPSignBonus.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1 && home.newendlessGo.activeSelf));
             Assert.True(power > 0 && RoleData.Own().fight_capacity == power);
             UICamera.Notify(home.btnOption, "OnClick", null);
             Assert.True(Play.Frames(() => (menu = Find<MenuNew>()) != null));

@@ -19,7 +19,7 @@ public class MailGuideTests
         {
             // The new player's welcome mail is unread: the mail button has a red point.
             HomeScene home = Find<HomeScene>();
-            Assert.True(Play.Frames(() => home.totalEmailAnchor.GetComponentInChildren<RedPointDialogCtrl>() != null));
+            Assert.True(Play.Frames(() => home.totalEmailAnchor.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
             UICamera.Notify(home.btnMail, "OnClick", null);
             MailItemCtrl item = null;
             Assert.True(Play.Frames(() => (item = Find<MailItemCtrl>()) != null));
