@@ -12,6 +12,8 @@ public class AccountTests
         {
             string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
             play.Register(account, "secret1");
+            // The role creation panel waits off the log-in screen until a role is to be created.
+            Assert.False(play.Manager.roleCreateCtrl.gameObject.activeSelf);
 
             // A wrong password is refused by the account server.
             string error = null;

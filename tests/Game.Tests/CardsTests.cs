@@ -34,6 +34,8 @@ public class CardsTests
             CardInfoBehaviour info = null;
             // It opens on its detail tab; the tabs are checkboxes.
             Assert.True(Play.Frames(() => (info = Find<CardInfoBehaviour>()) != null && info.dynamicGo.GetComponentsInChildren<LoadCardDetailInfo>().Length == 1));
+            // Its frame is the one it opened in, no copy of a frame inside it.
+            Assert.Equal(new[] { info.frameCtrl }, info.GetComponentsInChildren<CommonDialogFrameCtrl>(true));
             UICamera.Notify(info.BtnUp, "OnClick", null);
             DevelopCardCtrl develop = info.dynamicGo.GetComponentsInChildren<DevelopCardCtrl>()[0];
             Assert.Equal("1", develop.lvOld.text);

@@ -15,6 +15,8 @@ public class HomeTests
             // A new player has not signed in today: the sign-in red point comes with the player's state.
             Assert.True(Play.Frames(() => home.RPSignBonus.GetComponentInChildren<RedPointDialogCtrl>() != null));
             Assert.Equal("1", HeadFrameBehaviour.GetInstance().lbLv.text);
+            // The home header shows the player's VIP badge.
+            Assert.Equal("0", Assert.Single(HeadFrameBehaviour.GetInstance().vipAnchor.GetComponentsInChildren<VipLvCtrl>()).GetComponentInChildren<UILabel>().text);
 
             // The roll notices the game server pushed at log-in scroll in the banner.
             Assert.True(Play.Frames(() => Find<RollNoticeCtrl>().lbText.text.StartsWith("Welcome to the local test server!")));
