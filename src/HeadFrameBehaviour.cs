@@ -68,7 +68,11 @@ public class HeadFrameBehaviour : MonoBehaviour {
         if (isHeadFrameMain)
         {
             // Rebuilding the VIP badge orphans any earlier VIP red point, so it is destroyed next
-            // and must be requested again via ShowVipRedPoint.
+            // and must be requested again via ShowVipRedPoint. The earlier badge goes with it.
+            if (_vipCtrl != null)
+            {
+                Destroy(_vipCtrl.gameObject);
+            }
             _vipCtrl = VipLvCtrl.ShowVip(vipAnchor, 119, true, RoleData.Own().vip, "Default");
             if (_rpVip != null)
             {

@@ -38,6 +38,7 @@ public class HomeTests
             // the server chose (a new player's the defence) and the new power.
             Assert.True(Play.Frames(() => home.RPSignBonus.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1 && home.newendlessGo.activeSelf));
             Assert.True(power > 0 && RoleData.Own().fight_capacity == power);
+            Assert.Single(HeadFrameBehaviour.GetInstance().vipAnchor.GetComponentsInChildren<VipLvCtrl>());
             UICamera.Notify(home.btnOption, "OnClick", null);
             Assert.True(Play.Frames(() => (menu = Find<MenuNew>()) != null));
             Assert.True(menu.goGameMusicOff.GetComponent<UICheckbox>().isChecked);
