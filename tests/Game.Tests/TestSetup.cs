@@ -12,18 +12,36 @@ static class TestSetup
 {
     // The servers' stand-in and the client meet on two ports that are free on this machine, written
     // in the test run's own data/settings.json, so that another run on the machine does not collide.
+    // They are taken below the system's range for outgoing connections, so that a connection made
+    // while no test's servers listen (the build's, the client's own) cannot hold them.
     [ModuleInitializer]
     internal static void PickFreePorts()
     {
-        TcpListener http = new TcpListener(IPAddress.Loopback, 0);
-        TcpListener tcp = new TcpListener(IPAddress.Loopback, 0);
-        http.Start();
-        tcp.Start();
-        int httpPort = ((IPEndPoint)http.LocalEndpoint).Port;
-        int tcpPort = ((IPEndPoint)tcp.LocalEndpoint).Port;
-        http.Stop();
-        tcp.Stop();
+        int httpPort = FreePort(0);
+        int tcpPort = FreePort(httpPort);
         File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "data", "settings.json"),
             "{\"host\":\"127.0.0.1\",\"httpPort\":" + httpPort + ",\"tcpPort\":" + tcpPort + "}");
+    }
+
+    static int FreePort(int taken)
+    {
+        Random random = new Random();
+        while (true)
+        {
+            int port = random.Next(20000, 32768);
+            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            try
+            {
+                listener.Start();
+                listener.Stop();
+                if (port != taken)
+                {
+                    return port;
+                }
+            }
+            catch (SocketException)
+            {
+            }
+        }
     }
 }
