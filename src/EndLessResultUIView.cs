@@ -107,8 +107,8 @@ public class EndLessResultUIView : BaseUIView
     {
         btn.text = Strings._(Strings.ShiQiAdd);
         shengmenShiqi.GetComponent<UILabel>().text = Strings._(Strings.GetShiQi) + ":" + ConfigSystem.GetInstance().GetParamByKey("endless_shiqi_reward1");
-        shangmenShiqi.GetComponent<UILabel>().text = Strings._(Strings.GetShiQi) + ":" + ConfigSystem.GetInstance().GetParamByKey("endless_shiqi_reward2");
-        simenShiqi.GetComponent<UILabel>().text = Strings._(Strings.GetShiQi) + ":" + ConfigSystem.GetInstance().GetParamByKey("endless_shiqi_reward3");
+        shangmenShiqi.GetComponent<UILabel>().text = Strings._(Strings.GetShiQi) + ":" + ConfigSystem.GetInstance().GetParamByKey("endless_shiqi_reward3");
+        simenShiqi.GetComponent<UILabel>().text = Strings._(Strings.GetShiQi) + ":" + ConfigSystem.GetInstance().GetParamByKey("endless_shiqi_reward2");
         LoadFinallyData(EndLessResultUIModel._isShowLife);
     }
 

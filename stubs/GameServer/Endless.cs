@@ -348,8 +348,8 @@ namespace GameServer
         }
 
         // The player's gates (the old endless mode, data/server/endless_gates.json), begun again each
-        // day: lives (endless_life), gates passed (endless_count), the morale bonus bought (addForce,
-        // addHp); endless_yesterday keeps the gates passed the day before.
+        // day: lives (endless_life), gates passed (endless_count), morale won (shiqi_day), the morale
+        // bonus bought (addForce, addHp); endless_yesterday keeps the gates passed the day before.
         Dictionary<string, object> GateState(Dictionary<string, object> player, Dictionary<string, object> gates)
         {
             string day = player.TryGetValue("endless_day", out object d) ? d.ToString() : string.Empty;
@@ -358,6 +358,7 @@ namespace GameServer
                 player["endless_yesterday"] = day == DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd") ? player["endless_count"] : 0L;
                 player["endless_day"] = Today();
                 player["endless_count"] = 0L;
+                player["shiqi_day"] = 0L;
                 player["endless_life"] = gates["lives"];
                 player["endless_bonus"] = new Dictionary<string, object> { { "addForce", 0L }, { "addHp", 0L } };
             }
@@ -413,6 +414,7 @@ namespace GameServer
             {
                 string awards = "new#" + gates["awards"] + ",7,0," + req["star"];
                 player["endless_count"] = Convert.ToInt64(player["endless_count"]) + 1;
+                player["shiqi_day"] = Convert.ToInt64(player["shiqi_day"]) + Convert.ToInt64(req["star"]);
                 Give(player, awards);
                 body["is_victory"] = 1;
                 body["s_awards"] = "[\"" + awards + "\"]";

@@ -386,18 +386,25 @@ public class CampaignEndlessTests
             EndLessResultUICtrl doors = null;
             Assert.True(Play.Frames(() => (doors = EndLessResultUICtrl.GetInstance()) != null));
             Settle();
-            UICamera.Notify(doors.btnDoor1, "OnClick", null);
+            // Each door's label tells the morale it pays (config endless_shiqi_reward1-3 by door).
+            EndLessResultUIView view = doors.GetComponent<EndLessResultUIView>();
+            Assert.Equal("Morale gained:10", view.simenShiqi.GetComponent<UILabel>().text);
+            Assert.Equal("Morale gained:15", view.shangmenShiqi.GetComponent<UILabel>().text);
+            UICamera.Notify(doors.btnDoor2, "OnClick", null);
             FinallyDialogCtrl result = Fight();
             Assert.True(BattleFieldController.IsRedVictory);
+            // The result lists the copper and the morale.
+            Assert.Equal(new[] { "100", "10" }, Array.ConvertAll(result.awardAnchor.GetComponentsInChildren<AwardItemUICtrl>(), a => a.labelNum.text));
             result.SendMessage("OnClickBtnGoOn");
-            // The doors of the next gate.
-            Assert.True(Play.Frames(() => EndLessResultUICtrl.GetInstance() != null && RoleData.Own().endlessLevelCount == 1));
+            // The doors of the next gate, with today's morale.
+            Assert.True(Play.Frames(() => (doors = EndLessResultUICtrl.GetInstance()) != null && RoleData.Own().endlessLevelCount == 1));
+            Assert.Equal("Morale today:10", doors.GetComponent<EndLessResultUIView>().DayShiQi.text);
 
             Dictionary<string, object> player = play.Stored();
             Assert.Equal(1L, player["endless_count"]);
             Assert.Equal(3L, player["endless_life"]);
-            // The first door's morale (config endless_shiqi_reward1).
-            Assert.Equal(5L, player["shiqi"]);
+            // The second door's morale.
+            Assert.Equal(10L, player["shiqi"]);
 
             // Today's rank of the player's level tier lists the gate passed.
             Settle();
