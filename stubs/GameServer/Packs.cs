@@ -61,6 +61,13 @@ namespace GameServer
             return new Reply { Body = new Dictionary<string, object> { { "out_s_awards", awards }, { "gained", string.Join(",", ListOf(player, "level_packs")) } } };
         }
 
+        // Whether a level pack at or below the player's level is not claimed yet (the home screen's red point).
+        bool LevelPackReady(Dictionary<string, object> player)
+        {
+            List<object> gained = ListOf(player, "level_packs");
+            return ((Dictionary<string, object>)ReadData("level_packs.json")).Keys.Any(l => Convert.ToInt64(l) <= NumOf(player, "lv") && !gained.Contains(l));
+        }
+
         // 2,200 req_type 1011: the pack of level "with_param", once the player has the level, once;
         // resultMsg 1 refused.
         [Command("2,200,1011")]

@@ -100,6 +100,43 @@ public class ActivitiesTests
     }
 
     [Fact]
+    public void ProvisionsPointShowsInTheirWindowUntilReceived()
+    {
+        using (Play play = Play.AtHome())
+        {
+            // Room for provisions (a new player's are full). The windows of send_provisions.json
+            // go by the clock: while the provisions tab says they can be received, the activities'
+            // point (home and the tab) is on; received, off.
+            play.ChangePlayer(p => p["liangcao"] = 0L);
+            HomeScene home = Find<HomeScene>();
+            int homePoint = home.RPActivity.GetComponentsInChildren<RedPointDialogCtrl>().Length;
+            ActivityTitleItemCtrl tab = OpenProvisionsTab(home);
+            int tabPoint = tab.rpAnchor.GetComponentsInChildren<RedPointDialogCtrl>().Length;
+            Tab(60002);
+            SengLiangCaoCtrl provisions = null;
+            Assert.True(Play.Frames(() => (provisions = Find<SengLiangCaoCtrl>()) != null && provisions.btnReceiveLabel.text.Length > 0));
+            bool open = provisions.canReceiveGo.activeSelf;
+            Assert.Equal(open ? 1 : 0, homePoint);
+            Assert.Equal(open ? 1 : 0, tabPoint);
+            if (!open) return;
+            provisions.SendMessage("OnClickReceive");
+            Assert.True(Play.Frames(() => Stored(play, "liangcao") == 50));
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => (home = Find<HomeScene>()) != null && home.RPSignBonus.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
+            Assert.Empty(home.RPActivity.GetComponentsInChildren<RedPointDialogCtrl>());
+            Assert.Empty(OpenProvisionsTab(home).rpAnchor.GetComponentsInChildren<RedPointDialogCtrl>());
+        }
+    }
+
+    // The activity screen opened from home, its first tab loaded; the provisions tab.
+    static ActivityTitleItemCtrl OpenProvisionsTab(HomeScene home)
+    {
+        UICamera.Notify(home.btnPromotion, "OnClick", null);
+        Assert.True(Play.Frames(() => Find<ActivitySignBoxCtrl>() != null && FindAll<SignBoxItemCtrl>().Length == 7));
+        return Array.Find(FindAll<ActivityTitleItemCtrl>(), t => t.GetCurrData.id == 60002);
+    }
+
+    [Fact]
     public void ColourEggsAreFoundInTheirLevelUntilNoneAreLeft()
     {
         using (Play play = Play.AtHome())

@@ -2,9 +2,9 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The home job as a player goes through it: the home screen with its header, red points and roll
-// notice, the settings menu and its music switch, the way back home with the player's state, and
-// the exit confirmation.
+// The home job as a player goes through it: the home screen with its header, red points (a level
+// pack's until it is claimed) and roll notice, the settings menu and its music switch, the way back
+// home with the player's state, and the exit confirmation.
 public class HomeTests
 {
     [Fact]
@@ -46,6 +46,20 @@ public class HomeTests
             Assert.True(SoundSystem.GetInstance().IsEnableBackgroundMusic);
             HeadFrameBehaviour.GetInstance().OnClickReturn();
             Assert.True(Play.Frames(() => Find<HomeScene>() != null));
+
+            // A level pack ready (level 5's) lights its point until it is claimed; back home it is off.
+            home = Find<HomeScene>();
+            Assert.Empty(home.RPLevelBonus.GetComponentsInChildren<RedPointDialogCtrl>());
+            play.ChangePlayer(p => p["lv"] = 5L);
+            Assert.True(Play.Frames(() => home.RPLevelBonus.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
+            UICamera.Notify(home.btnLevelPacks, "OnClick", null);
+            LevelPacksItemCtrl pack = null;
+            Assert.True(Play.Frames(() => (pack = System.Array.Find(FindAll<LevelPacksItemCtrl>(), i => i.name == "level_00000005")) != null));
+            pack.SendMessage("OnClickReceive");
+            Assert.True(Play.Frames(() => pack.btnLabel.text == Strings._(Strings.HasReceive, true)));
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => (home = Find<HomeScene>()) != null && home.RPSignBonus.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
+            Assert.Empty(home.RPLevelBonus.GetComponentsInChildren<RedPointDialogCtrl>());
 
             // The back key asks whether to exit; cancel keeps the game on.
             Input.SimulateKeyDown(KeyCode.Escape);
