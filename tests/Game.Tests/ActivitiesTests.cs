@@ -102,29 +102,35 @@ public class ActivitiesTests
     [Fact]
     public void ProvisionsPointShowsInTheirWindowUntilReceived()
     {
-        using (Play play = Play.AtHome())
+        // A window that holds now, in the test build's own content (the servers' stand-in reads it
+        // at each request).
+        string content = System.IO.Path.Combine(AppContext.BaseDirectory, "data", "server", "send_provisions.json");
+        string shipped = System.IO.File.ReadAllText(content);
+        System.IO.File.WriteAllText(content, shipped.Replace("[\"12:00\", \"14:00\"]", "[\"00:00\", \"23:59:59.9999999\"]"));
+        try
         {
-            // Room for provisions (a new player's are full). The windows of send_provisions.json
-            // go by the clock: while the provisions tab says they can be received, the activities'
-            // point (home and the tab) is on; received, off.
-            play.ChangePlayer(p => p["liangcao"] = 0L);
-            HomeScene home = Find<HomeScene>();
-            int homePoint = home.RPActivity.GetComponentsInChildren<RedPointDialogCtrl>().Length;
-            ActivityTitleItemCtrl tab = OpenProvisionsTab(home);
-            int tabPoint = tab.rpAnchor.GetComponentsInChildren<RedPointDialogCtrl>().Length;
-            Tab(60002);
-            SengLiangCaoCtrl provisions = null;
-            Assert.True(Play.Frames(() => (provisions = Find<SengLiangCaoCtrl>()) != null && provisions.btnReceiveLabel.text.Length > 0));
-            bool open = provisions.canReceiveGo.activeSelf;
-            Assert.Equal(open ? 1 : 0, homePoint);
-            Assert.Equal(open ? 1 : 0, tabPoint);
-            if (!open) return;
-            provisions.SendMessage("OnClickReceive");
-            Assert.True(Play.Frames(() => Stored(play, "liangcao") == 50));
-            HeadFrameBehaviour.GetInstance().OnClickReturn();
-            Assert.True(Play.Frames(() => (home = Find<HomeScene>()) != null && home.RPSignBonus.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
-            Assert.Empty(home.RPActivity.GetComponentsInChildren<RedPointDialogCtrl>());
-            Assert.Empty(OpenProvisionsTab(home).rpAnchor.GetComponentsInChildren<RedPointDialogCtrl>());
+            using (Play play = Play.AtHome())
+            {
+                // Room for provisions (a new player's are full): the activities' point (home and
+                // the provisions tab) is on until they are received.
+                play.ChangePlayer(p => p["liangcao"] = 0L);
+                HomeScene home = Find<HomeScene>();
+                Assert.True(Play.Frames(() => home.RPActivity.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
+                Assert.Single(OpenProvisionsTab(home).rpAnchor.GetComponentsInChildren<RedPointDialogCtrl>());
+                Tab(60002);
+                SengLiangCaoCtrl provisions = null;
+                Assert.True(Play.Frames(() => (provisions = Find<SengLiangCaoCtrl>()) != null && provisions.canReceiveGo.activeSelf));
+                provisions.SendMessage("OnClickReceive");
+                Assert.True(Play.Frames(() => Stored(play, "liangcao") == 50));
+                HeadFrameBehaviour.GetInstance().OnClickReturn();
+                Assert.True(Play.Frames(() => (home = Find<HomeScene>()) != null && home.RPSignBonus.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
+                Assert.Empty(home.RPActivity.GetComponentsInChildren<RedPointDialogCtrl>());
+                Assert.Empty(OpenProvisionsTab(home).rpAnchor.GetComponentsInChildren<RedPointDialogCtrl>());
+            }
+        }
+        finally
+        {
+            System.IO.File.WriteAllText(content, shipped);
         }
     }
 
