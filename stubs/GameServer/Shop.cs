@@ -1,5 +1,5 @@
 // Stand-in for the game server's shops: the general shop's prop prices and purchases, the shortcut
-// buy's counters and unknown goods, the resources kept in sparam.
+// buy's counters and unknown goods, the resources kept in sparam, the tavern's free draws.
 using System;
 using System.Collections.Generic;
 
@@ -61,6 +61,13 @@ namespace GameServer
             body["player_info"] = PlayerInfoJson(player);
             body["expend"] = JsonText.Write(NextPropPrices(player));
             return new Reply { Body = body };
+        }
+
+        // Whether the tavern's free draw stamped in player[stamp] (ming_countdown, shen_countdown:
+        // when the last was drawn) is ready: its countdown (config.json's) has run out since.
+        bool FreeDrawReady(Dictionary<string, object> player, string stamp)
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeSeconds() - Convert.ToInt64(player[stamp]) >= long.Parse(Config(ReadTable("config.json"), stamp));
         }
 
         // 5,540: BuyShortcut's buys by "type" (BuyShortcutType): 4 finishes the hang-up at once

@@ -5,8 +5,8 @@ using static Play;
 
 // The shops job as a player goes through it: the tavern's card packs, a paid draw, a free draw
 // when the pack's countdown has run out (no Free while it runs, in the tavern and the shop's card
-// packs), a draw the player cannot pay for; and the header's
-// shortcut buy of copper for gold; a trade in the mystery shop.
+// packs, and the home's tavern red point only while one is ready), a draw the player cannot pay
+// for; and the header's shortcut buy of copper for gold; a trade in the mystery shop.
 public class ShopsTests
 {
     [Fact]
@@ -39,8 +39,9 @@ public class ShopsTests
             goods.SendMessage("OnClickDuiHuan");
             Assert.True(Play.Frames(() => RoleData.Own().Tongqian == copper + 25000));
             Assert.Equal(gold - 35, RoleData.Own().YuanBao);
+            // Back home, the tavern's red point: a new player's free draws are ready.
             HeadFrameBehaviour.GetInstance().OnClickReturn();
-            Assert.True(Play.Frames(() => Find<HomeScene>() != null));
+            Assert.True(Play.Frames(() => Find<HomeScene>() != null && Find<HomeScene>().rPTavernShop.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
 
             UICamera.Notify(Find<HomeScene>().btnTavernShop, "OnClick", null);
             TavernShopItemCtrl[] packs = null;
@@ -63,6 +64,9 @@ public class ShopsTests
             famous.SendMessage("OnClickBtnFree");
             Assert.True(Play.Frames(() => !famous.btnFree.activeSelf && Find<BonuGoodsDialogCtrl>() != null));
             Assert.Equal(gold, RoleData.Own().YuanBao);
+            // The divine pack's free draw too: none is left ready.
+            divine.SendMessage("OnClickBtnFree");
+            Assert.True(Play.Frames(() => !divine.btnFree.activeSelf));
 
             // Ten divine cards cost 450 gold, more than the player has: the game asks to recharge.
             divine.SendMessage("OnClickBtnBuy10");
@@ -72,9 +76,11 @@ public class ShopsTests
             Assert.Equal(gold, RoleData.Own().YuanBao);
 
             // Entered again while the famous pack's countdown runs, the tavern and the shop's card
-            // packs show "Draw once" and no Free.
+            // packs show "Draw once" and no Free; the home's red points, once the player's state
+            // is back (the sign-in's), have none on the tavern.
             HeadFrameBehaviour.GetInstance().OnClickReturn();
-            Assert.True(Play.Frames(() => Find<HomeScene>() != null));
+            Assert.True(Play.Frames(() => Find<HomeScene>() != null && Find<HomeScene>().RPSignBonus.GetComponentsInChildren<RedPointDialogCtrl>().Length == 1));
+            Assert.Empty(Find<HomeScene>().rPTavernShop.GetComponentsInChildren<RedPointDialogCtrl>());
             UICamera.Notify(Find<HomeScene>().btnTavernShop, "OnClick", null);
             Assert.True(Play.Frames(() => (famous = Array.Find(FindAll<TavernShopItemCtrl>(), p => p.name == "Item00000002")) != null && famous.btnBuy1.activeSelf));
             Assert.False(famous.btnFree.activeSelf);
