@@ -321,9 +321,10 @@ namespace GameServer
             return fight;
         }
 
-        // 2,200,2428: an enemy for the player: another guild, one of whose members ("enemyId")
-        // is the target. "0" keeps the last match, "1" draws another for data/server/guild.json's
-        // war "change_cost". result_out 1 the player cannot pay, 1002 no guild to match.
+        // 2,200,2428: an enemy for the player: another guild, one of whose members not protected
+        // ("enemyId") is the target. "0" keeps the last match (drawn again when its target is now
+        // protected), "1" draws another for data/server/guild.json's war "change_cost". result_out
+        // 1 the player cannot pay, 1002 no guild to match.
         [Command("2,200,2428")]
         Reply GuildMatch(Dictionary<string, object> req)
         {
@@ -337,9 +338,10 @@ namespace GameServer
                 Dictionary<string, object> member = Member(guild, player["player_id"]);
                 Dictionary<string, object> body = new Dictionary<string, object> { { "result_out", 0 } };
                 Dictionary<string, object> enemy = member.TryGetValue("match", out object m) ? Guilds.Get(Convert.ToInt64(m)) : null;
-                if (req["with_param"].ToString() == "1" || enemy == null)
+                Func<Dictionary<string, object>, List<string>> open = g => new List<string>(DicOf(g, "members").Keys).FindAll(pid => ProtectLeft(Member(g, pid)) == 0);
+                if (req["with_param"].ToString() == "1" || enemy == null || !open(enemy).Contains(member["match_target"].ToString()))
                 {
-                    List<Dictionary<string, object>> others = Guilds.Guilds().FindAll(g => g["id"].ToString() != guild["id"].ToString());
+                    List<Dictionary<string, object>> others = Guilds.Guilds().FindAll(g => g["id"].ToString() != guild["id"].ToString() && open(g).Count > 0);
                     if (req["with_param"].ToString() == "1" && !CanPay(player, war["change_cost"].ToString())) body["result_out"] = 1;
                     else if (others.Count == 0) body["result_out"] = 1002;
                     else
@@ -350,7 +352,7 @@ namespace GameServer
                             body["s_subawards"] = war["change_cost"];
                         }
                         enemy = others[Random.Shared.Next(others.Count)];
-                        List<string> ids = new List<string>(DicOf(enemy, "members").Keys);
+                        List<string> ids = open(enemy);
                         member["match"] = enemy["id"];
                         member["match_target"] = Convert.ToInt64(ids[Random.Shared.Next(ids.Count)]);
                         Guilds.Save(guild);
