@@ -388,7 +388,7 @@ namespace GameServer
         // player's protection: "<guild id>,<target id>,0" the match, "<record id>,<type>,1" revenge
         // on the attacker of a history record. The target's guild and its members' places:
         // [player id, protection left, x, y, has a member, open]. 1003 no such guild, 1004 the
-        // target is not in it.
+        // target is not in it or is protected.
         [Command("2,200,2445")]
         Reply GuildWarBegin(Dictionary<string, object> req)
         {
@@ -414,7 +414,7 @@ namespace GameServer
                     target = Convert.ToInt64(param[1]);
                 }
                 if (enemy == null || enemy["id"].ToString() == guild["id"].ToString()) return Result(1003);
-                if (Member(enemy, target) == null) return Result(1004);
+                if (Member(enemy, target) == null || ProtectLeft(Member(enemy, target)) > 0) return Result(1004);
                 if (Tokens(player) <= 0) return Result(1005);
                 player["taofa_count"] = NumOf(player, "taofa_count") - 1;
                 Dictionary<string, object> member = Member(guild, player["player_id"]);

@@ -406,6 +406,19 @@ public class CampaignEndlessTests
             // The second door's morale.
             Assert.Equal(10L, player["shiqi"]);
 
+            // The morale bonus: the first attack bonus (5%) is bought with those 10 morale.
+            UICamera.Notify(doors.btnShiQiJC, "OnClick", null);
+            MoraleBonusDialogCtrl bonus = null;
+            Assert.True(Play.Frames(() => (bonus = Shown<MoraleBonusDialogCtrl>()) != null && UIEventListener.Get(bonus.btnAddForce1).onClick != null));
+            // Its view is shown: awards given meanwhile are shown in a dialog.
+            Assert.True(NetLoading.needShowAwardsDialog);
+            UICamera.Notify(bonus.btnAddForce1, "OnClick", null);
+            Settle();
+            Assert.Equal(0L, player["shiqi"]);
+            Assert.Equal(5L, ((Dictionary<string, object>)player["endless_bonus"])["addForce"]);
+            Assert.Contains("5%", doors.GetComponent<EndLessResultUIView>().AddForce.text);
+            Close(bonus);
+
             // Today's rank of the player's level tier lists the gate passed.
             Settle();
             EndLessRankDialogCtrl.Show();
@@ -414,6 +427,10 @@ public class CampaignEndlessTests
             Assert.Equal(RoleData.Own().NickName, row.EndLess.NickName);
             Assert.Equal(1, row.EndLess.EndLessCount);
             Assert.Equal(1, row.EndLess.Rank);
+
+            // The player's record read on a new day has the day's lives, stage 1 and no morale yet.
+            play.ChangePlayer(p => { p["endless_day"] = "2000-01-01"; p["endless_life"] = 0L; });
+            Assert.Equal(new[] { 3, 0, 0 }, new[] { RoleData.Own().endlessLife, RoleData.Own().endlessLevelCount, RoleData.Own().shiqiOfNow });
         }
     }
 
