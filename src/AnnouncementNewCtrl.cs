@@ -95,6 +95,7 @@ public class AnnouncementNewCtrl : MonoBehaviour
                     frameCtrl.canClickMaskClose = canMaskClose;
                     frameCtrl.playShowGradual(ShowGradual.enumDir.Vertical_TopBegin, 0.3f);
                     cs.frameCtrl = frameCtrl;
+                    cs._cbClose = cbClose;
 
                     
                     cs.showItem(datas);
