@@ -54,6 +54,11 @@ public class AppraiseSystem
             }, delegate(string err)
             {
                 _needAppraise = false;
+                _isInit = false;
+                if (cb != null)
+                {
+                    cb();
+                }
             });
         }
         else
