@@ -287,6 +287,8 @@ public class ArenaBattleLogCtrl : MonoBehaviour
         {
             _replayData.Clear();
         }
+        _frameId = 0;
+        _downloadError = false;
 
         DataHelper.GetInstance().ReqReplayLenght(_battleData.battleid, delegate(ushort main, ushort sub, Dictionary<string, object> rslt)
         {
