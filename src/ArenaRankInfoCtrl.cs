@@ -211,7 +211,8 @@ public class ArenaRankInfoCtrl : MonoBehaviour
     private void refreshFrame (int type)
     {
         refreshMySelfInfo ();
-        StartCoroutine (refreshRankList (type));
+        StopCoroutine ("refreshRankList");
+        StartCoroutine ("refreshRankList", type);
     }
     
     /// <summary>
@@ -487,6 +488,7 @@ public class ArenaRankInfoCtrl : MonoBehaviour
 
     private void clearAllOldContents ()
     {
+        StopCoroutine ("refreshRankList");
         
         Common.ClearAllOldContents (grid_battleLog.transform,false);
         Common.ClearAllOldContents (grid_mostKing.transform,false);
