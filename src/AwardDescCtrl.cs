@@ -154,15 +154,15 @@ public class AwardDescCtrl : MonoBehaviour
                     string first = rst[awardId].ToString();
                     string secend = string.Empty;
 
-                    // If the local record has no entry, secend stays empty and the int.Parse below
-                    // throws.
+                    // If the local record has no entry, secend stays empty and is read as 0 below.
                     if (debrisRecord != null && debrisRecord.ContainsKey(awardId))
                     {
                         secend = debrisRecord[awardId].ToString();
                     }
 
                     int firstNum = int.Parse(first);
-                    int secendNum = int.Parse(secend);
+                    int secendNum;
+                    int.TryParse(secend, out secendNum);
 
                     if (firstNum != 0 && firstNum < secendNum)
                     {
