@@ -19,6 +19,7 @@ namespace BattleLogic
             set
             {
                 _velocity = value;
+                _isReached = false;
             }
         }
 
@@ -64,7 +65,7 @@ namespace BattleLogic
 
             float i = transform.position.y;
             // Below a height of -2 the arrow goes back to the pool; the flag stops further steps
-            // until Start runs again.
+            // until Start runs again or a new velocity is set.
             if (i < -2f)
             {
                 ObjectPoolManager.DestroyPooled(gameObject);
