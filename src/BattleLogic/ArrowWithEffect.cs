@@ -65,7 +65,7 @@ namespace BattleLogic {
 
             // The check area is flat (y = 0) and grows to cover every point the arrow head has
             // passed. A target the head skipped over inside one step still counts as hit.
-            _checkArea.center = new Vector3(_originalPosition.x, 0, _originalPosition.z);
+            _checkArea = new Bounds(new Vector3(_originalPosition.x, 0, _originalPosition.z), Vector3.zero);
             _checkArea.Encapsulate(new Vector3(ArrowHead.transform.position.x, 0, ArrowHead.transform.position.z));
 
             Animator animator = GetComponent<Animator>();
