@@ -67,12 +67,14 @@ namespace BattleLogic
         }
         private void FixedUpdate()
         {
-            if (IsAttacked || _target == null)
+            if (IsAttacked)
             {
                 return;
             }
-            if (_attacker == null)
+            if (_attacker == null || _target == null)
             {
+                IsAttacked = true;
+                ObjectPoolManager.DestroyPooled(gameObject);
                 return;
             }
 
