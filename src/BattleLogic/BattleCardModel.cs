@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -1512,6 +1513,8 @@ namespace BattleLogic
                 return;
             if (_healthPoint <= 0)
                 return;
+            if (MoveSpeed <= 0)
+                return;
             _chargeSpeed = MoveSpeed * 2;
             _isInCharge = true;
             Action = ActionState.Attack;
@@ -1890,7 +1893,7 @@ namespace BattleLogic
 
             ForwardOrientation newForward;
             ForwardOrientation modelNewForward;
-            if (zSign > 0 && xSign < 0)
+            if (zSign > 0 && xSign > 0)
             {
                 newForward = ForwardOrientation.DownLeft;
                 modelNewForward = ForwardOrientation.UpLeft;
@@ -2602,27 +2605,27 @@ namespace BattleLogic
         {
             if (kFieldMaxX == 0)
             {
-                kFieldMaxX = float.Parse(ConfigSystem.GetInstance().GetParamByKey("FieldMaxX").ToString());
+                kFieldMaxX = float.Parse(ConfigSystem.GetInstance().GetParamByKey("FieldMaxX").ToString(), CultureInfo.InvariantCulture);
             }
             if (kFieldMinX == 0)
             {
-                kFieldMinX = float.Parse(ConfigSystem.GetInstance().GetParamByKey("FieldMinX").ToString());
+                kFieldMinX = float.Parse(ConfigSystem.GetInstance().GetParamByKey("FieldMinX").ToString(), CultureInfo.InvariantCulture);
             }
             if (kFieldMaxZ == 0)
             {
-                kFieldMaxZ = float.Parse(ConfigSystem.GetInstance().GetParamByKey("FieldMaxZ").ToString());
+                kFieldMaxZ = float.Parse(ConfigSystem.GetInstance().GetParamByKey("FieldMaxZ").ToString(), CultureInfo.InvariantCulture);
             }
             if (kFieldMinZ == 0)
             {
-                kFieldMinZ = float.Parse(ConfigSystem.GetInstance().GetParamByKey("FieldMinZ").ToString());
+                kFieldMinZ = float.Parse(ConfigSystem.GetInstance().GetParamByKey("FieldMinZ").ToString(), CultureInfo.InvariantCulture);
             }
             if (kRedOriginalPosition.z == 0)
             {
-                kRedOriginalPosition = new Vector3(0, 0, float.Parse(ConfigSystem.GetInstance().GetParamByKey("RedOriginalPositionZ").ToString()));
+                kRedOriginalPosition = new Vector3(0, 0, float.Parse(ConfigSystem.GetInstance().GetParamByKey("RedOriginalPositionZ").ToString(), CultureInfo.InvariantCulture));
             }
             if (kBlueOriginalPosition.z == 0)
             {
-                kBlueOriginalPosition = new Vector3(0, 0, float.Parse(ConfigSystem.GetInstance().GetParamByKey("BlueOriginalPositionZ").ToString()));
+                kBlueOriginalPosition = new Vector3(0, 0, float.Parse(ConfigSystem.GetInstance().GetParamByKey("BlueOriginalPositionZ").ToString(), CultureInfo.InvariantCulture));
             }
         }
 
@@ -3167,6 +3170,13 @@ namespace BattleLogic
             if (_isCharged)
             {
                 UpdateCharged();
+            }
+
+            if (_isPassiveDizzness)
+            {
+                _passiveDizznessTimer -= Time.fixedDeltaTime;
+                if (_passiveDizznessTimer <= 0)
+                    ReleasPassiveDizzness();
             }
 
             if(_isKnocked)
