@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 namespace BattleLogic
 {
@@ -63,16 +64,16 @@ namespace BattleLogic
         public Vector3 Position;
 
         /// <summary>
-        /// Expects "turn,x,y,z"; float.Parse uses the current culture, so a comma decimal separator
-        /// would split the numbers wrongly.
+        /// Expects "turn,x,y,z"; floats are parsed with the invariant culture, so the decimal
+        /// separator is a dot.
         /// </summary>
         public PositionRecord(string serial)
         {
             string[] strArray = serial.Split(',');
             TimeStamp = int.Parse(strArray[0]);
-            float x = float.Parse(strArray[1]);
-            float y = float.Parse(strArray[2]);
-            float z = float.Parse(strArray[3]);
+            float x = float.Parse(strArray[1], CultureInfo.InvariantCulture);
+            float y = float.Parse(strArray[2], CultureInfo.InvariantCulture);
+            float z = float.Parse(strArray[3], CultureInfo.InvariantCulture);
             Position = new Vector3(x, y, z);
         }
 
