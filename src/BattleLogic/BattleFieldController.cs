@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using DataResource;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -347,12 +348,14 @@ namespace BattleLogic
             else
                 _isWinKill = true;
             _winRepelId = level.BattleEnv.Win_Repel;
+            _isWinRepel = false;
             if (_winRepelId != 0)
                 this.SiegeEnable = false;
             else
                 _isWinRepel = true;
             _winProtectId = level.BattleEnv.Win_Protect;
             _winPersistTime = level.BattleEnv.Win_Persist;
+            _isWinPersist = false;
             if (_winPersistTime <= 0)
                 _isWinPersist = true;
 
@@ -1771,7 +1774,7 @@ namespace BattleLogic
             // × (1 + level × factor): with 100, level 10 and 0.05, that gives 150. Units already
             // at full HP are refused.
             int healthRecover = int.Parse(ConfigSystem.GetInstance().GetParamByKey("EndlessNewHealthRecover"));
-            float healthFactor = float.Parse(ConfigSystem.GetInstance().GetParamByKey("EndlessNewHealthRecoverFactor"));
+            float healthFactor = float.Parse(ConfigSystem.GetInstance().GetParamByKey("EndlessNewHealthRecoverFactor"), CultureInfo.InvariantCulture);
             int finalRecover = (int)(healthRecover * (1 + RoleData.Own().Lv * healthFactor));
             cardController.OnRecoverInput(finalRecover, false, false);
             return true;
@@ -1924,7 +1927,7 @@ namespace BattleLogic
                 GameObject armyGo = _armyManager.RedArmyDeadList[i];
                 BattleCardModel cardModel = armyGo.GetComponent<BattleCardModel>();
                 EndLessCardData cardData = endLessData.GetCardDataByPcid(cardModel.PcId);
-                if(cardData.isChuZhan)
+                if(cardData != null && cardData.isChuZhan)
                 {
                     cardData.isChuZhan = false;   //不上战场
                     cardData.cardState = EndLessCardState.dead;  //死亡了
