@@ -264,18 +264,18 @@ namespace BattleLogic
                 GUI.Label(new Rect(x, y, width, height), test3.ToString());
 
                 GUI.color = Color.blue;
-                // Blue-faction rows reuse total1 and total3 but not total2, which still holds the
-                // red faction's skill damage.
+                // Blue-faction rows reuse total1, total2 and total3, reset before counting.
                 count = BattleStatistic.BlueFactionStatisticData.Count;
                 total1 = 0;
+                total2 = 0;
                 total3 = 0;
                 for (int i = 0; i < count; i++)
                 {
                     x = orix + 10; y += height;
                     GUI.Label(new Rect(x, y, width, height), BattleStatistic.BlueFactionStatisticData[i].name); x += width;
                     GUI.Label(new Rect(x, y, width, height), BattleStatistic.BlueFactionStatisticData[i].baseAttack.ToString()); total1 += BattleStatistic.BlueFactionStatisticData[i].baseAttack; x += width;
-                    // Blue skill damage is added into total1 together with base damage.
-                    GUI.Label(new Rect(x, y, width, height), BattleStatistic.BlueFactionStatisticData[i].skillAttack.ToString()); total1 += BattleStatistic.BlueFactionStatisticData[i].skillAttack; x += width;
+                    // Blue skill damage is added into total2.
+                    GUI.Label(new Rect(x, y, width, height), BattleStatistic.BlueFactionStatisticData[i].skillAttack.ToString()); total2 += BattleStatistic.BlueFactionStatisticData[i].skillAttack; x += width;
                     GUI.Label(new Rect(x, y, width, height), BattleStatistic.BlueFactionStatisticData[i].damaged.ToString()); total3 += BattleStatistic.BlueFactionStatisticData[i].damaged; x += width;
                     GUI.Label(new Rect(x, y, width, height), BattleStatistic.BlueFactionStatisticData[i].timeToLive.ToString());
                 }
