@@ -450,8 +450,17 @@ namespace BattleLogic
 			{
 				//Open file and read:
 				var record = FileHelper.Read(info.FullName);
-				// One unreadable file throws and aborts the whole listing.
-				var replayData = ParseBattleRecord(record);
+				// An unreadable file is skipped so the rest can still be listed.
+				BattleRecord replayData;
+				try
+				{
+					replayData = ParseBattleRecord(record);
+				}
+				catch (Exception e)
+				{
+					Debug.LogWarning(info.FullName + ": " + e.Message);
+					continue;
+				}
 				replayData.FileName = info.FullName;
 				replayDatas.Add(replayData);
 			}
