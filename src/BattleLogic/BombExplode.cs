@@ -106,6 +106,7 @@ namespace BattleLogic {
                 ProcessContactAffect();
                 ObjectPoolManager.DestroyPooled(gameObject, 0.3f);
                 _isReached = true;
+                _isReady = false;
                 return;
             }
 
