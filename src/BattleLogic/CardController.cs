@@ -4,6 +4,7 @@ using UnityEngine;
 using System.Collections;
 using BattleLogic;
 using System;
+using System.Globalization;
 
 namespace BattleLogic
 {
@@ -582,7 +583,7 @@ namespace BattleLogic
             {
                 // Subdue relation scales the incoming damage and rounds half up; for example a
                 // relation of 1.2 on 45 damage gives (int)(54.0 + 0.5) = 54.
-                trueDamage = (int)(_armyManager.GetSubdueRalation(attackerInfo, _model)  * damage + 0.5f);
+                trueDamage = (int)(_armyManager.GetSubdueRalation(attackerInfo, _model)  * trueDamage + 0.5f);
             }
             if (type != DamageType.RealSkillDamage)
             {
@@ -910,8 +911,8 @@ namespace BattleLogic
             if (skillController != null)
             {
                 skillController.OnBattleRenew();
+                skillController.ResetSkillTypeOnce();
             }
-            skillController.ResetSkillTypeOnce();
         }
 
         public void OnStopBattle(bool isVictory)
@@ -1120,15 +1121,15 @@ namespace BattleLogic
                 if (!DicPositionRecords.ContainsKey(_model.PcId)) // add new
                 {
                     List<string> records = new List<string>();
-                    records.Add(BattleFieldController.TimeSinceBattleStart + "," + _model.Position.x + "," 
-                        + _model.Position.y + "," + _model.Position.z);
+                    records.Add(BattleFieldController.TimeSinceBattleStart + "," + _model.Position.x.ToString(CultureInfo.InvariantCulture) + "," 
+                        + _model.Position.y.ToString(CultureInfo.InvariantCulture) + "," + _model.Position.z.ToString(CultureInfo.InvariantCulture));
                     DicPositionRecords.Add(_model.PcId, records);
                 }
                 else // else update
                 {
                     var allRecords = DicPositionRecords[_model.PcId];
-                    allRecords.Add(BattleFieldController.TimeSinceBattleStart + "," + _model.Position.x + "," 
-                        + _model.Position.y + "," + _model.Position.z);
+                    allRecords.Add(BattleFieldController.TimeSinceBattleStart + "," + _model.Position.x.ToString(CultureInfo.InvariantCulture) + "," 
+                        + _model.Position.y.ToString(CultureInfo.InvariantCulture) + "," + _model.Position.z.ToString(CultureInfo.InvariantCulture));
                 }
             }
         }
