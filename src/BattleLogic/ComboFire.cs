@@ -11,12 +11,15 @@ namespace BattleLogic {
         private float _durationTimer;     // 火焰的持续计时器
 
         /// <summary>
-        /// This is declared virtual instead of override, so it hides the base method rather than
-        /// replacing it. The base FixedUpdate calls SummonController.ProcessUpdate, so this version
-        /// only runs when called through a ComboFire reference.
+        /// This overrides the base method, so the base FixedUpdate runs this version for a
+        /// ComboFire.
         /// </summary>
-        public virtual void ProcessUpdate() {
+        public override void ProcessUpdate() {
             if (!_isReady) {
+                return;
+            }
+            if (_target == null) {
+                ObjectPoolManager.DestroyPooled(gameObject, 0.3f);
                 return;
             }
             if (_isReached) {
