@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace BattleLogic
 {
@@ -323,9 +324,9 @@ namespace BattleLogic
                 }
                 FocuseTarget(_targetBounds, _isFocusImmediately);
             }
-            // Without a trace, the player's army is framed every tick. This also runs after a
-            // focus block, so both may move the camera in one tick.
-            if (_isTrace)
+            // Without a focus or a trace, the player's army is framed every tick. This does not
+            // run after a focus block, so only one of them moves the camera in one tick.
+            else if (_isTrace)
             {
                 _targetBounds = GetTargetsBounds(_targets);
                 // When a traced unit has died, releasing empties _targets. TraceTargetBounds then
@@ -717,11 +718,11 @@ namespace BattleLogic
             // parsed again on every call.
             if (_kWidthLimit == 0f)
             {
-                _kWidthLimit = float.Parse(ConfigSystem.GetInstance().GetParamByKey("WidthLimit").ToString());
+                _kWidthLimit = float.Parse(ConfigSystem.GetInstance().GetParamByKey("WidthLimit").ToString(), CultureInfo.InvariantCulture);
             }
             if (_kCenterOffset == 0f)
             {
-                _kCenterOffset = float.Parse(ConfigSystem.GetInstance().GetParamByKey("CenterOffset").ToString());
+                _kCenterOffset = float.Parse(ConfigSystem.GetInstance().GetParamByKey("CenterOffset").ToString(), CultureInfo.InvariantCulture);
             }
             float _x;
             if (IsOldStyle)
