@@ -156,7 +156,7 @@ public class Pawn : MonoBehaviour
     private GameObject _traceTarget = null;
     private GameObject _tempTarget = null;
     /// <summary>
-    /// Reuses one child object as a movable target. It does not set _needTraceTarget, so it only
+    /// Reuses one sibling object as a movable target. It does not set _needTraceTarget, so it only
     /// takes effect if a trace is already active.
     /// </summary>
     public void TracePosition(Vector3 targetPosition)
@@ -164,7 +164,7 @@ public class Pawn : MonoBehaviour
         if (_tempTarget == null)
         {
             _tempTarget = new GameObject("tempTargetForPawn");
-            _tempTarget.transform.parent = transform;
+            _tempTarget.transform.parent = transform.parent;
         }
 
         _tempTarget.transform.position = targetPosition;
@@ -271,9 +271,9 @@ public class Pawn : MonoBehaviour
             if (_traceTarget)
             {
                 Pawn ctrl = _traceTarget.GetComponent<Pawn>();
-                if (ctrl != null)
+                if (ctrl != null || _traceTarget == _tempTarget)
                 {
-                    if (!ctrl.IsDead())
+                    if (ctrl == null || !ctrl.IsDead())
                     {
                         PawnAnimationController anictrl = GetComponent<PawnAnimationController>();
                         float traceSpeedMove = _speedMax * 0.5f;
@@ -306,8 +306,8 @@ public class Pawn : MonoBehaviour
                     }
                     else
                     {
-                        // A dead, non-pawn or destroyed target ends the trace the same way as
-                        // arrival; StopTrace below clears it.
+                        // A dead, destroyed or non-pawn target (other than a traced position) ends
+                        // the trace the same way as arrival; StopTrace below clears it.
                         RaiseOnFinishTraceTarget();
                     }
                 }
@@ -387,6 +387,14 @@ public class Pawn : MonoBehaviour
     #region private variables
     private Vector3 kGravityAcc = new Vector3(0.0f, -2.0f, 0.0f);
     #endregion
+
+    private void OnDestroy()
+    {
+        if (_tempTarget != null)
+        {
+            Destroy(_tempTarget);
+        }
+    }
 
     private void RaiseOnFinishTraceTarget()
     {
