@@ -51,6 +51,7 @@ namespace BattleLogic
             set
             {
                 Vector3 delta = value - transform.position;
+                transform.position = value;
 
                 if (_panel != null)
                 {
