@@ -1267,9 +1267,9 @@ namespace BattleLogic
 
 			if (_sharedCoolDownTimer <= 0.0f && _coolDownTimer <= 0.0f)
 			{
-				// Because && binds tighter than ||, this is true for every Blue unit or any NPC. A
+				// Blue (enemy) units and NPCs always cast; Red units only when auto-skill is on. A
 				// ready skill on such a unit retries every fixed step until a cast succeeds.
-				if(cardModel.Faction == CardFaction.Blue || cardModel.Faction == CardFaction.Blue && this._uiCtrl.IsAutoSkill && _model.IsAutoEnabled || 
+				if(cardModel.Faction == CardFaction.Blue || cardModel.Faction == CardFaction.Red && this._uiCtrl.IsAutoSkill && _model.IsAutoEnabled || 
 				   (cardModel.IsNPC)){
 					StartCoroutine(PreIssueSkill ());
 				}
