@@ -129,6 +129,8 @@ namespace BattleLogic
 
 			this._affectDependsElement = affectDependsElement;
 			this._affeftTrrigerWay = affeftTrrigerWay;
+			this._isNegtiveAffect = false;
+			this._isContinuedDamageAffect = false;
 
 
 			this._newAffectModel = affect;
@@ -1977,6 +1979,10 @@ namespace BattleLogic
 				case 55:
 				case 56:
 				case 135:
+				case 158:
+				case 159:
+				case 160:
+				case 161:
 					_isContinuedDamageAffect = true;
 					break;
 
@@ -2167,6 +2173,7 @@ namespace BattleLogic
 
 			//施加者死亡效果消失
 			if (_casterModel.HealthPoint <= 0 && _affectDependsElement == SkillDependsElement.CasterAlive) {
+				ProcessRemoveContinuousStatus();
 				RemoveChangeTargetAttribute();
 				DestroyThisEffect();
 				return;
@@ -2212,6 +2219,8 @@ namespace BattleLogic
 					ProcessRemoveContinuousStatus();
 					RemoveChangeTargetAttribute();
 					DestroyThisEffect();
+				} else {
+					UpdateContinuousStatus();
 				}
 			}
 			else {
