@@ -21,6 +21,7 @@ namespace BattleLogic {
             Caster = caster;
             SkillModel = model;
             _nearbyTargets.Clear();
+            _pathPoints.Clear();
             _affectFaction = BaseAI.GetOpponentFaction(casterModel.Faction);
             if (casterModel.IsInstigated) { // buff类技能操作
                 _affectFaction = casterModel.Faction;
