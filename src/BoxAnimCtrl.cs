@@ -39,6 +39,7 @@ public class BoxAnimCtrl : MonoBehaviour
             TweenScale.Begin(gameObject, 0, _originScale);//调整到初始大小
             transform.localRotation = Quaternion.Euler(InitVec);
             StopCoroutine("RevertAnim");
+            StopCoroutine("starRotation");
             InitAnim(isPlayAnim);
         }
     }
@@ -76,7 +77,7 @@ public class BoxAnimCtrl : MonoBehaviour
     {
         tSSmall = null;
         Isro = true;
-        StartCoroutine(starRotation());
+        StartCoroutine("starRotation");
     }
 
     IEnumerator starRotation()
