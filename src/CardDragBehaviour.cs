@@ -1265,6 +1265,7 @@ public class CardDragBehaviour : MonoBehaviour
         }
 
         Vector3 targetPos = targetTransform.position;
+        AutoMoveToTarget(targetPos, CardTypeForDrag.RebirthCard, tempName, colliderObject.transform.parent);
         _slideCardsScript.SetRemoveCardAnimCtrl(transform.gameObject);
     }
 
