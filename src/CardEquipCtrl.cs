@@ -534,7 +534,7 @@ public class CardEquipCtrl : MonoBehaviour
     {
         if(_existItmDic != null)
         {
-            if(_existItmDic.ContainsKey(beDevelopequip.peid))
+            if(_existItmDic.ContainsKey(beDevelopequip.peid) && isShowingEquip(_existItmDic[beDevelopequip.peid], beDevelopequip.peid))
             {
                 _existItmDic[beDevelopequip.peid].RefreshUi(beDevelopequip, -1);
             }
@@ -549,7 +549,7 @@ public class CardEquipCtrl : MonoBehaviour
                 {
                     continue;
                 }
-                if(_existItmDic.ContainsKey(model.peid))
+                if(_existItmDic.ContainsKey(model.peid) && isShowingEquip(_existItmDic[model.peid], model.peid))
                 {
                     _existItmDic[model.peid].gameObject.SetActive(false);
                 }
@@ -573,6 +573,16 @@ public class CardEquipCtrl : MonoBehaviour
             }
         }
 
+    }
+
+    private bool isShowingEquip(CardEquipItemCtrl item, int peid)
+    {
+        if (item == null || !item.gameObject.activeSelf)
+        {
+            return false;
+        }
+        EquipModel shown = item.equipItem.GetComponent<EquipItemCtrl>().GetCurrData;
+        return shown != null && shown.peid == peid;
     }
 
     public CardEquipLoadItemCtrl GetCurrFocusItem
