@@ -109,6 +109,21 @@ public class CardGroupModel
 
         //自动刷新副将列表
         RefreshFujiangs();
+
+        // Equipment keys also change identity to the pool instances.
+        Dictionary<CardModel, EquipModel[]> newEquipDic = new Dictionary<CardModel, EquipModel[]>();
+        foreach (var item in dicGroupEquip)
+        {
+            CardModel zhu = item.Key;
+            if (zhu != null && dicCardsPool.ContainsKey(zhu.pcId) && item.Value != null)
+            {
+                newEquipDic[dicCardsPool[zhu.pcId]] = item.Value;
+            }
+        }
+        dicGroupEquip = newEquipDic;
+
+        //自动刷新装备列表
+        RefreshEquips();
     }
 
     /// <summary>
