@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using BattleLogic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DataResource;
@@ -763,7 +764,7 @@ public class CardModel
                 {
                     // The helper bond ratio is read from config once and cached in a static. The
                     // -1 sentinel means not yet loaded.
-                    fj_yuanfen = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant3ratio3"));
+                    fj_yuanfen = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant3ratio3"), CultureInfo.InvariantCulture);
                 }
                 // With a bond, the helper bonus is multiplied by (1 + ratio). For example, ratio
                 // 0.3 turns 40 into 52.
@@ -1079,7 +1080,7 @@ public class CardModel
     {
         this.card_kind_lv = card_kind_lv;
         // 刷新兵种属性
-        this.initWithLocalInfoByCardId(cardId, card_kind_lv,false, false, true);
+        this.initWithLocalInfoByCardId(cardId, card_kind_lv,false, true, true);
     }
 
     /// <summary>
@@ -1143,18 +1144,18 @@ public class CardModel
         _staticBaseForce = int.Parse(ConfigSystem.GetInstance().GetParamByKey("cardbase_force"));
         _staticBaseIntell = int.Parse(ConfigSystem.GetInstance().GetParamByKey("cardbase_intell"));
 
-        _staticBaseRarityInit[0] = float.Parse(ConfigSystem.GetInstance().GetParamByKey("whit_init"));
-        _staticBaseRarityInit[1] = float.Parse(ConfigSystem.GetInstance().GetParamByKey("green_init"));
-        _staticBaseRarityInit[2] = float.Parse(ConfigSystem.GetInstance().GetParamByKey("blue_init"));
-        _staticBaseRarityInit[3] = float.Parse(ConfigSystem.GetInstance().GetParamByKey("purple_init"));
-        _staticBaseRarityInit[4] = float.Parse(ConfigSystem.GetInstance().GetParamByKey("orange_init"));
+        _staticBaseRarityInit[0] = float.Parse(ConfigSystem.GetInstance().GetParamByKey("whit_init"), CultureInfo.InvariantCulture);
+        _staticBaseRarityInit[1] = float.Parse(ConfigSystem.GetInstance().GetParamByKey("green_init"), CultureInfo.InvariantCulture);
+        _staticBaseRarityInit[2] = float.Parse(ConfigSystem.GetInstance().GetParamByKey("blue_init"), CultureInfo.InvariantCulture);
+        _staticBaseRarityInit[3] = float.Parse(ConfigSystem.GetInstance().GetParamByKey("purple_init"), CultureInfo.InvariantCulture);
+        _staticBaseRarityInit[4] = float.Parse(ConfigSystem.GetInstance().GetParamByKey("orange_init"), CultureInfo.InvariantCulture);
 
         _staticBaseFight = int.Parse(ConfigSystem.GetInstance().GetParamByKey("cardbase_fighting_capacity"));
         _staticBaseCost = int.Parse(ConfigSystem.GetInstance().GetParamByKey("cardbase_cost"));
         _staticBaseExpendSoul = int.Parse(ConfigSystem.GetInstance().GetParamByKey("cardbase_expend_soul"));
 
-        _staticBaseJuexingRatio1 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("cardbase_juexing_ratio1"));
-        _staticBaseJuexingRatio2 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("cardbase_juexing_ratio2"));
+        _staticBaseJuexingRatio1 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("cardbase_juexing_ratio1"), CultureInfo.InvariantCulture);
+        _staticBaseJuexingRatio2 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("cardbase_juexing_ratio2"), CultureInfo.InvariantCulture);
 
         _hasConfig = true;
     }
@@ -1236,7 +1237,7 @@ public class CardModel
         this._intell = this.calculateIntell(this.develop_level, this.rebirthTimes);
 
         //兵种属性
-        this._armyAttriBase = CardModel.GetArmyAttri( this.card_kind_small, this.card_kind_lv);
+        this._armyAttriBase = CardModel.GetArmyAttri( this.card_kind_small, card_kind_lv);
         // This must follow the army attributes and passive skills, because the power calculation
         // reads the active skill level, passive skills and raw stats.
         _fightWithoutGroup = CalculateFightWithGroup(null);
