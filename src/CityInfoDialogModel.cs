@@ -146,7 +146,7 @@ public class CityInfoDialogModel : BaseUIModel
         _explore_explain = dic["explore_des"].ToString();
         string story = dic["level_story"].ToString();
         // The story is split as "story#tip", so "A#B" gives story A and tip B. Pieces after a
-        // second '#' are ignored. Without a '#', the tip keeps its previous value.
+        // second '#' are ignored. Without a '#', the tip is empty.
         if (story.IndexOf("#") > -1)
         {
             string[] time = story.Split('#');
@@ -157,6 +157,7 @@ public class CityInfoDialogModel : BaseUIModel
         else
         {
             _level_story = dic["level_story"].ToString();
+            _level_tip = string.Empty;
         }
         _event_image = dic["event_image"].ToString();
         _gain_tongqian = int.Parse(dic["tongqian"].ToString());
