@@ -172,21 +172,21 @@ public class ClearranceStragyCtrl : MonoBehaviour {
 					// a system tip sits at the top; if the list is shorter than that, it goes at
 					// the end.
 					if(_itemDatalist.Count > bestIdIndex){
-						i = bestIdIndex + 1;
+						i = hasSysmess ? bestIdIndex + 1 : bestIdIndex;
 						_itemDatalist.Insert(hasSysmess ? bestIdIndex + 1 : bestIdIndex,data);
 					}else{
 						_itemDatalist.Add(data);
 						i = _itemDatalist.Count + 1;
 					}					
 					
-					// Renumbers rank ids after the insert. Once a system tip has been seen, later
-					// rows shift by one, so with a system tip at 0 the next rows get 1, 2, ...
+					// Renumbers rank ids after the insert. Each rank id follows its list index,
+					// so with a system tip at 0 the next rows get 1, 2, ...
 					for(int z =0;z<_itemDatalist.Count ;z++){
 						
 						if(_itemDatalist[z].isSys){
 							hasSysmess = true;
 						}else{
-							_itemDatalist[z].rankeID = hasSysmess ? z + 1 : z ;
+							_itemDatalist[z].rankeID = z ;
 						}
 					}				
 
