@@ -328,8 +328,8 @@ public class Common {
 		
 		
 		// Each card adds five comma-separated fields: id, HP, rank, alive flag (0 gone, 2
-		// otherwise) and deployed flag, plus a trailing comma, e.g. "101,500,3,2,1,". A null entry
-		// left in the list would throw here.
+		// otherwise) and deployed flag, plus a trailing comma, e.g. "101,500,3,2,1,". Null entries
+		// in the list are skipped.
 		string cardInfostr =null;
 		if(cardInfoDataList.Count == 0) {
 			cardInfostr = string.Empty;
@@ -337,6 +337,9 @@ public class Common {
 			for(int index = 0; index < cardInfoDataList.Count; index++)
 			{
 				EndLessCardData endlessData = cardInfoDataList[index];
+				if(endlessData == null){
+					continue;
+				}
 				int isZhaoJi = endlessData.isChuZhan ? 1 : 0;
 				int isAlive = (endlessData.cardState == EndLessCardState.dead) ? 0 : 2;
 				string s =endlessData.cardId.ToString() + ","  + endlessData.cardHp.ToString()+"," +endlessData.rankId.ToString()+"," +isAlive.ToString()+ ","+ isZhaoJi.ToString()+"";
@@ -925,9 +928,8 @@ public class Common {
 	
 	public static long GetUnixTimeStamp()
 	{
-		// Seconds since 1970 measured in local time rather than UTC, so the result moves with the
-		// device time zone.
-		return (DateTime.Now.Ticks - DateTime.Parse("1970-01-01 00:00:00").Ticks) / 10000000;
+		// Whole seconds since 1970-01-01 00:00:00 UTC, independent of the device time zone.
+		return (DateTime.UtcNow.Ticks - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).Ticks) / 10000000;
 	}
 	
 	public static void DeletImageFromeObject(GameObject gameObj)
