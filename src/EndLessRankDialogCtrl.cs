@@ -179,6 +179,8 @@ public class EndLessRankDialogCtrl : BaseUICtrl
 
     private int Lvtype;
 
+    private int rankRequestId;
+
     private void Init()
     {
         // Start index matches tab 2, the last tab.
@@ -242,12 +244,17 @@ public class EndLessRankDialogCtrl : BaseUICtrl
 
     private void GetRank(int type)
     {
-        // Old rows are removed before every request, so a slow reply does not mix with old rows.
+        // Old rows are removed before every request, and only the reply to the latest request is used.
         DestoryAllRank();
+        int requestId = ++rankRequestId;
         Dictionary<string, object> DataWindow = new Dictionary<string, object>();
         DataWindow.Add("rank_type", type);
         DataHelper.GetInstance().SendDataAsync(7, 710, DataWindow, false, (m, s, rst) =>
         {
+            if (requestId != rankRequestId)
+            {
+                return;
+            }
             if(rst!=null)
             {
                 Default.gameObject.SetActive(false);
