@@ -222,6 +222,7 @@ public class EndLessSetCardCanZhanList : MonoBehaviour
         // If the current page has no cards left it is not redrawn, unless the list is now empty.
         if (currPageMinIndex >= canZhanCount && canZhanCount != 0)
         {
+            informationCtrl.InitInformation();
             return;
         }
         int interval = canZhanCount - currPageMinIndex;
