@@ -313,8 +313,8 @@ public class EndLessSetCardPanelCtrl : MonoBehaviour {
 
 			CardModel model =  CardSystem.GetInstance().GetOwnCardByPCId(int.Parse(netDic["pcard_id"].ToString()));
 			if(model == null){
-				// One unknown card stops the whole load, so later cards and the sort are skipped.
-				return;
+				// A card the player no longer owns is skipped; the remaining cards still load.
+				continue;
 			}
 			canZhanListCtrl.canZhanList.Add(model);
 
