@@ -722,7 +722,7 @@ public class EndlessNewBattleUICtrl : MonoBehaviour
 
             if (ret == null)
             {
-                break;
+                continue;
             }
 
             li.Add(ret);
