@@ -642,6 +642,7 @@ public class EquipHangUpDescCtrl : MonoBehaviour
         {
             _baseExceptList = new List<CardModel>();
         }
+        _baseExceptList.Clear();
         //排除卡片预处理
         if (!string.IsNullOrEmpty(exceptPcids))
         {
@@ -654,7 +655,7 @@ public class EquipHangUpDescCtrl : MonoBehaviour
                 {
                     CardModel m = cInstace.GetOwnCardByPCId(exceptPcId);
                     // GetOwnCardByPCId may yield a card not owned; it is added as returned.
-                    // Repeated refreshes append to this list without clearing it.
+                    // The list is rebuilt from the server result on each refresh.
                     _baseExceptList.Add(m);
                 }
             }
