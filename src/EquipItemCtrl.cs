@@ -126,11 +126,11 @@ public class EquipItemCtrl : MonoBehaviour
 				// slot. With 5 slots and a max of 3, x = 18.
 				int maxDevLevelForEquip = equip.maxDevAndRebirthInfo.maxDevelopLevel;
 
-				for (int i = maxDevLevelForEquip; i < starGoItems.Length; i++)
+				for (int i = 0; i < starGoItems.Length; i++)
 				{
 					if (starGoItems[i] != null)
 					{
-						starGoItems[i].SetActive(false);
+						starGoItems[i].SetActive(i < maxDevLevelForEquip);
 					}
 				}
 				int bombStarCount = starGoItems.Length;
