@@ -30,6 +30,7 @@ public class EquipPropertyItemCtrl : MonoBehaviour
         eqpropertyitemTran.localPosition = Vector3.zero;
         eqpropertyitemTran.localScale = Vector3.one;
         EquipPropertyItemCtrl eqPropertyItemCtrl = eqpropertyitemPanel.GetComponent<EquipPropertyItemCtrl>();
+        eqPropertyItemCtrl.property.text = name + " " + value + " +" + addValue;
 
         // Raises the NGUI depth of the row's children by addDepth so it draws above the parent
         // panel's widgets.
