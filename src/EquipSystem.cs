@@ -535,8 +535,11 @@ public class EquipSystem {
 			shiliCardGroupList.Add(val.groupYuanjun);
 		}
 		
-		// Always empty, so this check never locks anything.
+		// Cross-server lineups.
 		List<CardGroupModel> coldList = new List<CardGroupModel>();
+		foreach(KeyValuePair<int,CardGroupModel> kvp in KuaFuCardSystem.inst.dicKuaFuGroups){
+			coldList.Add(kvp.Value);
+		}
 		
 		//检查装备是否在阵容中使用
 		for(int i=0;i<allCanUsedEquips.Count;i++){
