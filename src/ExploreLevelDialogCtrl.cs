@@ -56,6 +56,7 @@ public class ExploreLevelDialogCtrl : BaseUICtrl
     int Max_explore;
     int refresh_time;
     TimeSystem time;
+    private Timer regainTimer;
     private static int isFree = (int)ExploreFreeState.Success;
     void Awake()
     {
@@ -76,6 +77,11 @@ public class ExploreLevelDialogCtrl : BaseUICtrl
     {
         exploreUISlider = null;
         txtPercent = null;
+        if (regainTimer != null)
+        {
+            regainTimer.Dispose();
+            regainTimer = null;
+        }
     }
 
     /// <summary>
@@ -245,7 +251,11 @@ public class ExploreLevelDialogCtrl : BaseUICtrl
 
         // A threading timer decrements refresh_time once per second from a background thread,
         // while Update reads it on the main thread.
-        Timer timer = new Timer(new TimerCallback(CheckRefresh), 3/*这是要传的参数*/, 0/*延迟0秒后执行*/, 1000/*每隔1000毫秒执行1次*/);
+        if (regainTimer != null)
+        {
+            regainTimer.Dispose();
+        }
+        regainTimer = new Timer(new TimerCallback(CheckRefresh), 3/*这是要传的参数*/, 0/*延迟0秒后执行*/, 1000/*每隔1000毫秒执行1次*/);
     }
 
     private void CheckRefresh(object obj)
