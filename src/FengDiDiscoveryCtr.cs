@@ -24,6 +24,7 @@ public class FengDiDiscoveryCtr : MonoBehaviour
 	public CommonDialogFrameCtrl frameCtrl;
 	public GameObject btnReturn;
 	private int _discoveryNewTime;
+	private Coroutine _refreshTimeRoutine;
 	public static ExploreData CurExpData;
 	/// <summary>
 	/// The guide steps fire only at exactly the level that opens feature 15, so players past that
@@ -292,7 +293,11 @@ public class FengDiDiscoveryCtr : MonoBehaviour
 	{
 		exploreLeftCount.text = Strings._(Strings.ExploreLeftCount).Replace("#",data.leftCount + "/" + data.allCount);
 		_discoveryNewTime = data.discoveryRestoreStartTime+ data.discoveryRestoreInternalTime - TimeSystem.GetInstance().ServerTime;
-		StartCoroutine(SetRefreshTimeBy(data));
+		if (_refreshTimeRoutine != null)
+		{
+			StopCoroutine(_refreshTimeRoutine);
+		}
+		_refreshTimeRoutine = StartCoroutine(SetRefreshTimeBy(data));
 	}
 	
 	private void setRefreshTime()
