@@ -35,17 +35,18 @@ public class TcpEncoding{
 		}
 	}
 	public virtual byte[] GetTextBytes(string datagram) {
-		// The buffer is sized by the UTF8 byte count whatever encoding is chosen, so another
-		// encoding that needs more bytes than UTF8 throws when writing.
+		// The buffer is sized by the UTF8 byte count, except for Unicode which is sized by its
+		// own count, so another encoding that needs more bytes than UTF8 throws when writing.
 		byte[] dataBytes = new byte[Encoding.UTF8.GetBytes(datagram).Length];
 		// This first byte is overwritten by the GetBytes call below whenever the text is not
 		// empty.
-		dataBytes[0] = (byte)'U';
+		if (dataBytes.Length > 0) dataBytes[0] = (byte)'U';
 		switch (this._encodingMothord) {
 		case EncodingMothord.Default :
 			Encoding.Default.GetBytes(datagram, 0, datagram.Length, dataBytes, 0);
 			return dataBytes;
 		case EncodingMothord.Unicode :
+			dataBytes = new byte[Encoding.Unicode.GetByteCount(datagram)];
 			Encoding.Unicode.GetBytes(datagram, 0, datagram.Length, dataBytes, 0);
 			return dataBytes;
 		case EncodingMothord.UTF8 :
