@@ -63,6 +63,7 @@ public class FormationGestureDelegate : MonoBehaviour
     void OnDestroy( )
     {
         _inst = null;
+        UnResgisterGesture();
         Destroy(_goFormParent);
         _goFormParent = null;
     }
