@@ -168,9 +168,9 @@ public class FrameAnimUIModel : BaseUIModel
                 angle = 360 - angle;
             }
             float per = 360.0f / _animImgs.Count;
-            // With 8 sectors, per is 45. For example, angle 100 gives Round(77.5/45)=2, the top
-            // frames. An angle over 337.5 rounds to 8, which is past the end of the list.
-            int animIndex = (int)Mathf.Round((angle - per / 2) / per);
+            // With 8 sectors, per is 45. For example, angle 100 gives Round(100/45)=2, the top
+            // frames. An angle over 337.5 rounds to 8, which wraps around to 0, the right frames.
+            int animIndex = (int)Mathf.Round(angle / per) % _animImgs.Count;
             // Moving left or straight up or down flips the sprite by 180° about Y.
             View.revert = (dir.x > 0) ? false : true;
             View.imgs = _animImgs[animIndex];
