@@ -134,11 +134,12 @@ public class GuardCardCtrl : MonoBehaviour
 
     void saveCardGroup()
     {
-        // Compared by reference to the group shown when the panel opened, so going back to it is
-        // not saved.
+        // Compared by reference to the group last saved, or shown when the panel opened, so
+        // picking that same group is not saved again.
         if (_currGroup != _oldGroup)
         {
             GuardCardground.SetCuardCardGround(_type, _currGroup.num);
+            _oldGroup = _currGroup;
         }
     }
 }
