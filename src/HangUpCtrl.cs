@@ -189,7 +189,7 @@ public class HangUpCtrl : BaseUICtrl
         _state = HangupState.After;
 
         // Example: duration 1800, oneTime 600 and 50 coins per round give 3 rounds and 150 coins.
-        int times = Mathf.FloorToInt(_durationPreset / _config.oneTime);
+        int times = Mathf.FloorToInt(_durationPreset / config.oneTime);
         _tongqianCanAward = times * _config.oneAwardTongqian;
         _expCanAward = times * _config.oneAwardExp;
         
