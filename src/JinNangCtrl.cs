@@ -98,6 +98,8 @@ public class JinNangCtrl : MonoBehaviour
     public float min = 0.08f;
     //最小延时（最快）
     private int cubeIndex = -1;
+    private bool _isInited;
+    //是否已初始化
 
     /// <summary>
     /// 加载图片
@@ -121,7 +123,10 @@ public class JinNangCtrl : MonoBehaviour
         TextureLoader.BeginLoad(texturesBehind[4], "Persons/activity_zgl.png");
         //黑色反面
 
-        InitUI();
+        if (!_isInited)
+        {
+            InitUI();
+        }
     }
     /// <summary>
     /// 初始化Btn和Label，并请求服务器信息
@@ -130,6 +135,7 @@ public class JinNangCtrl : MonoBehaviour
     {
         chk = GetComponentInChildren<UICheckbox>();
         //获得元宝世界的复选框
+        _isInited = true;
         _isFirst = true;
         _isCanBeUse = true;
         //初始化
