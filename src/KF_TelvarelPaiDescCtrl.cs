@@ -141,9 +141,10 @@ public class KF_TelvarelPaiDescCtrl : MonoBehaviour
             Dictionary<string, KuaFuFaceData> pool = OtherPlayerHelper.GetKuaFuPlayerFaceDataPool(rstDic["rolesPool"] as Dictionary<string,object>, gpIdStr);
             
             List<object> ranks = rstDic["ranks"] as List<object>;
+            AwardData costRef = addList.Count > 0 ? addList[0] : (selfList.Count > 0 ? selfList[0] : null);
             // Ranks arrive as a flat list of pairs [gpId, bid, gpId, bid, ...]; an odd count is
             // ignored as a whole. For example, 6 entries give ranks 1 to 3.
-            if (ranks.Count%2 == 0)
+            if (ranks.Count%2 == 0 && costRef != null)
             {
                 for (int i = 0; i < ranks.Count; )
                 {
@@ -165,9 +166,9 @@ public class KF_TelvarelPaiDescCtrl : MonoBehaviour
                         continue;
                     }
                     item.faceData = face;
-                    // The bid reuses the currency type of addBid, so an empty addList throws here
-                    // whenever there are ranks.
-                    item.hasCost = new AwardData(addList[0].type,int.Parse(ranks[i++].ToString()),0);
+                    // The bid reuses the currency type of addBid, or of selfBid when addBid is
+                    // empty.
+                    item.hasCost = new AwardData(costRef.type,int.Parse(ranks[i++].ToString()),0);
                     _dataList.Add(item);
                 }
             }
