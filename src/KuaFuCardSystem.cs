@@ -9,6 +9,7 @@ public class KuaFuCardSystem
 
     private Dictionary<int, CardGroupModel> _dicGroups = new Dictionary<int, CardGroupModel>();
     private Dictionary<int, int> _modifiedGroupNum = new Dictionary<int, int>();
+    private bool _lastSaveSucceeded = false;
 
     private Dictionary<int, CardModel> _dicChoosedCardsPool = new Dictionary<int, CardModel>();
 
@@ -445,7 +446,7 @@ public class KuaFuCardSystem
 
     /// <summary>
     /// The duplicate cleanup runs before the dirty check because it can itself mark groups as
-    /// modified. The dirty set is cleared only in the save callback, which runs on failure too.
+    /// modified. The dirty set is cleared in the save callback, and only when the save succeeded.
     /// </summary>
     public void JudgeAndCommitGroup(string pcidRefreshFight, OnFinishSaveOwnCardList onFinish)
     {
@@ -461,7 +462,10 @@ public class KuaFuCardSystem
             }
             SaveOwnCardList(pcidRefreshFight, modifiedGroups, () =>
             {
-                _modifiedGroupNum.Clear();
+                if (_lastSaveSucceeded)
+                {
+                    _modifiedGroupNum.Clear();
+                }
                 if (onFinish != null)
                 {
                     onFinish();
@@ -1015,6 +1019,7 @@ public class KuaFuCardSystem
 
                 Dictionary<string, object> dic = rst["rst"] as Dictionary<string, object>;
 
+                _lastSaveSucceeded = true;
                 if (dic != null)
                 {
                     if (dic.ContainsKey("errmsg"))
@@ -1023,12 +1028,13 @@ public class KuaFuCardSystem
                         if (!string.IsNullOrEmpty(errmsg))
                         {
                             AlertManager.ShowMini(errmsg);
+                            _lastSaveSucceeded = false;
                         }
                     }
 
                     // is_jingpai is read whenever rst holds a dictionary, even after an error
-                    // message. int.Parse throws if the key is absent.
-                    int isTelvarelPai = int.Parse(dic["is_jingpai"].ToString());
+                    // message. A missing key counts as 0.
+                    int isTelvarelPai = dic.ContainsKey("is_jingpai") ? int.Parse(dic["is_jingpai"].ToString()) : 0;
                     if (isTelvarelPai == 1)
                     {
                         KuaFu_ShouYeCtrl.IsNeedShowTelvarelPaiFrame = true; ;
@@ -1043,6 +1049,7 @@ public class KuaFuCardSystem
 
             }, (string errmsg) =>
             {
+                _lastSaveSucceeded = false;
                 if (onFinishSave != null)
                 {
                     onFinishSave();
