@@ -55,8 +55,7 @@ public class KuaFuFaceData
         this.name = infoDic["name"].ToString();
         this.level = int.Parse(infoDic["level"].ToString());
         this.nowExp = int.Parse(infoDic["nowExp"].ToString());
-        // needExp is always 0 from the server dictionary, so the level slider divides by zero and
-        // gets a non-finite value for such faces.
+        // The server dictionary holds no needExp, so it is 0 here; the level slider allows for that.
         this.needExp = 0;
         this.faceId = int.Parse(infoDic["faceId"].ToString());
         this.vipLevel = int.Parse(infoDic["vipLevel"].ToString());
@@ -177,7 +176,7 @@ public class KuaFuFaceCtrl : MonoBehaviour
         {
             playerName.color = new Color(248f / 255f, 200f / 255f, 132f / 255f, 1);
         }
-        levelSlide.sliderValue = (float)data.nowExp / (float)data.needExp;
+        levelSlide.sliderValue = data.needExp > 0 ? (float)data.nowExp / (float)data.needExp : 0f;
         faceImg.spriteName = "king_hs_" + data.faceId;
         levelLabel.text = data.level + string.Empty;
         setExtraFrame();
