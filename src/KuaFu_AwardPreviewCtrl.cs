@@ -202,7 +202,7 @@ public class KuaFu_AwardPreviewCtrl : UnityEngine.MonoBehaviour
         // a swipe.
         this._moveDistance += delta.x;
         newPosition.x = oldPosition.x + delta.x;
-        this.awardAnchor.transform.localPosition = newPosition;
+        this.go.transform.localPosition = newPosition;
         this.oldPosition = newPosition;
     }
 
