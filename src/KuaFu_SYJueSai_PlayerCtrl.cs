@@ -153,8 +153,9 @@ public class KuaFu_SYJueSai_PlayerCtrl : MonoBehaviour
         //下一阶段倒计时
         while (remaintime >= 0)
         {
-            // Only "#" is replaced here, with the time. Any "@" in the text is left as it is.
-            endTime2.text = _endTimeTip.Replace("#", TimeSystem.ConvertToTime(remaintime));
+            // "#" takes the next stage title and "@" takes the time, as in the first phase.
+            endTime2.text = _endTimeTip.Replace("#", nextStageTitle)
+                                     .Replace("@", TimeSystem.ConvertToTime(remaintime));
             remaintime--;
             yield return new WaitForSeconds(1f);
         }
