@@ -112,8 +112,9 @@ public class KuaFu_SYTiaoZhengCtrl : MonoBehaviour
         //下一阶段倒计时
         while (remaintime >= 0)
         {
-            // Only "#" is replaced here, with the time. "@" stays in the text as it is.
-            endTime2.text = _endTimeTip.Replace("#", TimeSystem.ConvertToTime(remaintime));
+            // "#" takes the next stage title and "@" takes the time.
+            endTime2.text = _endTimeTip.Replace("#", nextStageTitle)
+                                    .Replace("@", TimeSystem.ConvertToTime(remaintime));
             remaintime--;
             yield return new WaitForSeconds(1f);
         }
