@@ -135,8 +135,9 @@ public class KuaFu_SYWaitingFight_PlayerCtrl : MonoBehaviour
         //下一阶段倒计时
         while (remaintime >= 0)
         {
-            // Only "#" is replaced in phase two, and it gets the time.
-            endTime2.text = _endTimeTip.Replace("#", TimeSystem.ConvertToTime(remaintime));
+            // Phase two fills "#" with the next stage title and "@" with the time.
+            endTime2.text = _endTimeTip.Replace("#", nextStageTitle)
+                                    .Replace("@", TimeSystem.ConvertToTime(remaintime));
             remaintime--;
             yield return new WaitForSeconds(1f);
         }
