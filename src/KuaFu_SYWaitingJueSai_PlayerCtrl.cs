@@ -103,7 +103,7 @@ public class KuaFu_SYWaitingJueSai_PlayerCtrl : MonoBehaviour
         // Runs only for the seconds remaintime had left over after the expire countdown ended.
         while (remaintime >= 0)
         {
-            endTime2.text = _endTimeTip.Replace("#", TimeSystem.ConvertToTime(remaintime));
+            endTime2.text = _endTimeTip.Replace("#", nextStageTitle).Replace("@", TimeSystem.ConvertToTime(remaintime));
             remaintime--;
             yield return new WaitForSeconds(1f);
         }
