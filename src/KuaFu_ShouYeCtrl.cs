@@ -220,11 +220,15 @@ public class KuaFu_ShouYeCtrl : MonoBehaviour {
 		if(_rst.ContainsKey("ticket_award"))
 		{
 			GetAwardData jingcaiaward = getData("ticket_award",_rst);
-			// If ticket_award exists but holds no awards, no dialog opens and OnTicketClose is
-			// never called, so the chain stops here and award_get is not shown.
+			// If ticket_award exists but holds no awards, no dialog opens and the chain goes
+			// straight to OnTicketClose.
 			if(jingcaiaward.awardDatas != null && jingcaiaward.awardDatas.Count > 0)
 			{
 				AwardDialogCtrl.Show(jingcaiaward.awardDatas,OnTicketClose,jingcaiaward.awardTitle);
+			}
+			else
+			{
+				OnTicketClose();
 			}
 		}
 		else
@@ -360,13 +364,17 @@ public class KuaFu_ShouYeCtrl : MonoBehaviour {
 		//领取门票与下注
 		_rst = rst;
 		// This is the first link in the prize chain. With no jingcai_award key, the chain goes
-		// straight to the next link. With the key present but no awards, the chain stops.
+		// straight to the next link. With the key present but no awards, it does the same.
 		if(rst.ContainsKey("jingcai_award"))
 		{
 			GetAwardData jingcaiaward = getData("jingcai_award",rst);
 			if(jingcaiaward.awardDatas != null && jingcaiaward.awardDatas.Count > 0)
 			{
 				AwardDialogCtrl.Show(jingcaiaward.awardDatas,OnTelvarelCaiClose,jingcaiaward.awardTitle);
+			}
+			else
+			{
+				OnTelvarelCaiClose();
 			}
 		}
 		else
