@@ -120,6 +120,7 @@ public class KuaFucardGroupEditCtrl : MonoBehaviour
 
 	private void OnEnable()
 	{
+		_inst = this;
 		MiniBoxCardFilter.onFilterResult += RefreshSlideCards;
 	}
 	private void OnDisable()
