@@ -214,8 +214,13 @@ public class Kuafu_BattleRecordCtrl : MonoBehaviour {
 			// group ids come from the server.
 			if(_isFirstIn){
 				_isFirstIn = false;
+				int selectedGroupId = _currGroupId;
 				setBtnTurnData(_currTurnId);
-				setBtnGroupData(_currGroupId);
+				if(_currGroupDatas.ContainsKey(selectedGroupId)){
+					setBtnGroupData(selectedGroupId);
+				}else{
+					setBtnGroupData(_currGroupId);
+				}
 			}
 		},null);
 	}
