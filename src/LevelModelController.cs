@@ -134,6 +134,7 @@ public class LevelModelController : Controller
             Chain0.SetActive(false);
             Chain1.SetActive(false);
             Locked.SetActive(false);
+            transform.Find("Background").GetComponent<UISprite>().color = Color.white;
             GetComponent<BoxCollider>().enabled = true;
             // Each unlocked, not yet passed level overwrites the shared auto-select target, so the
             // last such node built becomes the one auto-selected.
