@@ -81,7 +81,7 @@ public class LevelOpenDialogCtrl : MonoBehaviour {
 	public static void ShowNewSysOpenWhenNeed(int id)
 	{
 		StLevelOpen data = getOpenSystem(true, id, false); // 根据引导开启Id获取新开启系统
-        _isGuideByNst = true;
+        _isGuideByNst = data.hasNewOpen;
         Show (data, null); // 显示功能开启提示框
 	}
 
@@ -313,6 +313,7 @@ public class LevelOpenDialogCtrl : MonoBehaviour {
 	/// </summary>
 	public bool OnClickQueD()
 	{
+		_isGuideByNst = false;
 		if (_onFinishShowAwards != null)
 		{
 			_onFinishShowAwards();
