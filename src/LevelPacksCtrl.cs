@@ -8,6 +8,8 @@ public class LevelPacksCtrl : MonoBehaviour
 	public UIDraggablePanel dragCtrl;
 	
 	static TextureLoader.OnLoadFinished so;
+	
+	private bool dataRequested = false;
 
 	// Use this for initialization
 	void Start ()
@@ -62,6 +64,10 @@ public class LevelPacksCtrl : MonoBehaviour
 	}
 	
 	private void InitData(){
+		if(dataRequested){
+			return;
+		}
+		dataRequested = true;
 		// On reply, builds one row per gift level and scrolls toward the first one not yet
 		// claimed.
 		DataHelper.GetInstance().RequestCommon(CommonReqType.SearchLevelBonus,false,string.Empty,delegate(ushort m, ushort s, Dictionary<string, object> rst) {
