@@ -500,6 +500,10 @@ public class LoadCardGrid : MonoBehaviour
                     {
                         blockList.Add(simpleCard.gameObject);
                     }
+                    else
+                    {
+                        continue;
+                    }
 
                     GameObject cardGo = simpleCard.gameObject;
                     ClickCardBehaviour clickCardScript = cardGo.GetComponent<ClickCardBehaviour>();
