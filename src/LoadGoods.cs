@@ -46,6 +46,7 @@ public class LoadGoods : Controller
     LoadGoodsInfor _shopCtrl;
 
     int refreshTime;                     // 刷新倒计时时间
+    Timer _refreshTimer;
     bool isFreeCard = false;                   // 是否为免费卡牌
     RedPointDialogCtrl _rpFree = null;  // 免费红点
     RedPointDialogCtrl _rpBuy1 = null;  // 1次购买红点
@@ -415,7 +416,7 @@ public class LoadGoods : Controller
         refreshTime = countDown - ming_count_count;
         // The timer fires every 1000 ms after a 3 ms delay and decrements refreshTime off the main
         // thread. Each call creates a new timer.
-        Timer timer = new Timer(CheckRefresh,3,0,1000);
+        _refreshTimer = new Timer(CheckRefresh,3,0,1000);
     }
 
     /// <summary>
@@ -471,7 +472,10 @@ public class LoadGoods : Controller
 
     private void OnDestroy()
     {
-
+        if (_refreshTimer != null)
+        {
+            _refreshTimer.Dispose();
+        }
     }
 
     void OnClickBtnBuy(GameObject go)
