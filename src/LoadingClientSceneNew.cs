@@ -277,6 +277,10 @@ public class LoadingClientSceneNew : MonoBehaviour
                                                            cb();
                                                        }
                                                    }
+                                                   else
+                                                   {
+                                                       handleException(new Exception("init font split error!"), false);
+                                                   }
                                                });
                 }, delegate(string err)
                 {
