@@ -89,7 +89,16 @@ public class LoginUpdateCtrlNew : MonoBehaviour
 
             _countFiles = _filesNeedToUpdate.Count;
 
-            UpdateFileAsync();
+            if (_countFiles > 0)
+            {
+                UpdateFileAsync();
+            }
+            else
+            {
+                // Nothing listed: go straight on to version.json.
+                _curCount = -1;
+                JudgeUpdateNext();
+            }
         }, delegate(string url0, string err)
         {
             ShowNetErrorBox(false, 1001);
