@@ -773,7 +773,7 @@ public class LogonWelleVel : LogonBase
 		string pass = password;
 		pass = pass.ToLower();
         string s3= "&id=YOUR_APP_ID&";
-        string url = svrUrl + WWW.EscapeURL(uname)+ s2 + pass+s3;
+        string url = svrUrl + WWW.EscapeURL(uname)+ s2 + WWW.EscapeURL(pass)+s3;
        
         Downloader.inst.wwwGet_Loading(url,delegate(string json) {
             Dictionary<string,object> jsonAfterDownload = EDJson.Json.Deserialize(json) as Dictionary<string,object>;
