@@ -254,8 +254,8 @@ public class LuckyChouJiangCtrl : MonoBehaviour {
     }
 
     /// <summary>
-    /// Rows are reused in order. A list that grows adds new rows. A list that shrinks leaves every
-    /// row unchanged, so old entries stay on screen.
+    /// Rows are reused in order. A list that grows adds new rows. A list that shrinks hides the
+    /// rows it no longer fills.
     /// </summary>
     private void showAndRefreshItem() {
         Transform gridTran = grid.transform;
@@ -273,9 +273,13 @@ public class LuckyChouJiangCtrl : MonoBehaviour {
                 GameObject go = LuckyChouJiangItemCtrl.show(gridTran, _itemDatas[i]);
                 _itemCtrls.Add(go.GetComponent<LuckyChouJiangItemCtrl>());
             }
-        } else if (_itemDatas.Count >= _itemCtrls.Count) {
+        } else {
             for (int i = 0; i < _itemCtrls.Count; i++) {
-                _itemCtrls[i].InitAndRefresh(_itemDatas[i]);
+                bool used = i < _itemDatas.Count;
+                _itemCtrls[i].gameObject.SetActive(used);
+                if (used) {
+                    _itemCtrls[i].InitAndRefresh(_itemDatas[i]);
+                }
             }
             for (int i = _itemCtrls.Count; i < _itemDatas.Count; i++) {
                 GameObject go = LuckyChouJiangItemCtrl.show(gridTran, _itemDatas[i]);
