@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -142,7 +143,7 @@ public class MeltSlideBarRefresh : MonoBehaviour {
         // The ratio is parsed from config on every change, and float.Parse throws if the value is
         // missing or not a number. The cast truncates: 7 coins at ratio 1.5 gives 10.5, shown as
         // 10.
-        float ratio = float.Parse(ConfigSystem.GetInstance().GetParamByKey("recycle_tongqian_ratio"));
+        float ratio = float.Parse(ConfigSystem.GetInstance().GetParamByKey("recycle_tongqian_ratio"), CultureInfo.InvariantCulture);
         sumTongQian = (int)(sumTongQian * ratio);
 
         soulAward.labelNum.text = sumSoul.ToString();
