@@ -86,9 +86,9 @@ public class MysteryNanHuaCtrl : MonoBehaviour
                     // passed the cost data.
                     AlertManager.ShowMini(Strings._(Strings.MysteryCostNotEnough, true).Replace("#", costDa.name));
                     break;
-                // A successful trade does not reload the list here, so the exchanged mark shows
-                // only after the next successful refresh.
+                // A successful trade reloads the list, so the exchanged mark shows at once.
                 case (int)MysteryResult.TRADE_SUCCESS:
+                    SetRefreshMyStery(1);
                     break;
                 case (int)MysteryResult.REFRESH_LIMIT:
                     break;
