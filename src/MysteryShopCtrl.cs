@@ -124,9 +124,9 @@ public class MysteryShopCtrl : MonoBehaviour
                 case (int)MysteryResult.TRADE_SUCCESS:
                     ifrefresh = true;
                     break;
-                // TIME_OVER reuses the cost-not-enough text and needs a non-null costDa.
+                // TIME_OVER reuses the cost-not-enough text; costDa may be null on timed or initial loads.
                 case (int)MysteryResult.TIME_OVER:
-                    AlertManager.ShowMini(Strings._(Strings.MysteryCostNotEnough, true).Replace("#", costDa.name));
+                    AlertManager.ShowMini(Strings._(Strings.MysteryCostNotEnough, true).Replace("#", costDa != null ? costDa.name : string.Empty));
                     break;
                 case (int)MysteryResult.REFRESH_LIMIT:
                     break;
