@@ -354,7 +354,7 @@ public class OtherPlayerHelper
 				int peid = int.Parse(pair.Key);
 				string sEquip = pair.Value.ToString();
 				string[] infos = sEquip.Split(',');
-				int cid = (infos.Length > 0) ? int.Parse( infos[0]) : 0;
+				int cid = (infos.Length > 0 && infos[0] != string.Empty) ? int.Parse( infos[0]) : 0;
 				int refineLv = (infos.Length > 1) ? int.Parse( infos[1]) : 0;
 				int awakenLv = (infos.Length > 2) ? int.Parse( infos[2]) : 0;
 
