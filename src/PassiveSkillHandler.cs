@@ -46,15 +46,15 @@ public class PassiveSkillHandler : MonoBehaviour
             // Fires only when the victim's broad card kind matches; the other kinds below work the
             // same way.
             case PassiveSkillTrigger.OnAattackingFootman:
-                if (victimModel.cardKindBig == CardKindBig.Foot)
+                if (victimModel != null && victimModel.cardKindBig == CardKindBig.Foot)
                     return true;
                 break;
             case PassiveSkillTrigger.OnAttackingArcher:
-                if (victimModel.cardKindBig == CardKindBig.Archer)
+                if (victimModel != null && victimModel.cardKindBig == CardKindBig.Archer)
                     return true;
                 break;
             case PassiveSkillTrigger.OnAttackingKnight:
-                if (victimModel.cardKindBig == CardKindBig.Knight)
+                if (victimModel != null && victimModel.cardKindBig == CardKindBig.Knight)
                     return true;
                 break;
             case PassiveSkillTrigger.OnAttacking:
@@ -136,11 +136,11 @@ public class PassiveSkillHandler : MonoBehaviour
             {
                 SkillController.SufferByAffect(gameObject, target, affect, SkillDependsElement.None, SkillAffectTriggerWay.Nomal);
             }
+        }
 
-            foreach (var affect in model.SelfAffects)
-            {
-                SkillController.SufferByAffect(gameObject, gameObject, affect, SkillDependsElement.None, SkillAffectTriggerWay.Nomal);
-            }
+        foreach (var affect in model.SelfAffects)
+        {
+            SkillController.SufferByAffect(gameObject, gameObject, affect, SkillDependsElement.None, SkillAffectTriggerWay.Nomal);
         }
     }
 
@@ -340,7 +340,12 @@ public class PassiveSkillHandler : MonoBehaviour
                 // For example, 300 damage with a value of 0.5 and 4 friends gives 50 per friend,
                 // and outValue becomes 150.
                 var damagePerFriend = (int)(inValue * value / (friends.Count - 1));
-                targetController.OnDamageInput(gameObject, damagePerFriend, DamageType.BeatBack, false);
+                foreach (var friend in friends)
+                {
+                    var friendController = friend.GetComponent<CardController>();
+                    if (friendController != targetController)
+                        friendController.OnDamageInput(gameObject, damagePerFriend, DamageType.BeatBack, false);
+                }
                 outValue = (int)(inValue * (1 - value));
                 break;
             case 130:   // Recover self healthpoint
