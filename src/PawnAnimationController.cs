@@ -112,7 +112,7 @@ public class PawnAnimationController : MonoBehaviour
                      }
                      else
                      {
-                         renderers[i].material.SetColor("TintColor", c);
+                         renderers[i].material.SetColor("_TintColor", c);
                      }
                  }
              }
