@@ -86,6 +86,7 @@ public class RavenDialogModel : BaseUIModel {
 		else if( result == 2000 )
 		{
 			AlertManager.ShowMini(Strings._( Strings.PvpSearchFailed , true ) );
+			_data.enemyRole = null;
 			View.NoEnemySearched();
 		}
 
