@@ -172,13 +172,15 @@ public class ReplayBattleUICtrl : MonoBehaviour
 		{
 			speedSprite.spriteName = "video_button_X2";
 			// Changes the global Time.timeScale, affecting everything in the scene until reset.
-			Time.timeScale = 2;
+			if(!_isPause || Time.timeScale != 0f)
+				Time.timeScale = 2;
 			_timeScale = 2;
 		}
 		else
 		{
 			speedSprite.spriteName = "video_button_X1";
-			Time.timeScale = 1;
+			if(!_isPause || Time.timeScale != 0f)
+				Time.timeScale = 1;
 			_timeScale = 1;
 		}
 		
