@@ -99,8 +99,8 @@ public class RevengeRivalUICtrl : BaseUICtrl {
 			return;
 		}
 
-		// Any nonzero protected_time blocks revenge, without checking whether it has expired.
-		if( _data.playerInfo.protected_time != 0 )
+		// A nonzero protected_time blocks revenge only while its protection has time remaining.
+		if( _data.playerInfo.protected_time != 0 && TimeSystem.GetRemainTime( protectTotal, _data.playerInfo.protected_time ) > 0 )
 		{
 			AlertManager.ShowMini( Strings._( Strings.CannotRevengeBecauseProtected , true ) );
 			return;
