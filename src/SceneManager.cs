@@ -194,6 +194,8 @@ public class SceneManager : MonoBehaviour
         }
 
         // 弹出最顶端的场景
+        if (stackScene.Count < 2)
+            return;
         string sceneCmdCurr = stackScene.Pop();
         if(sceneCmdCurr != null)
         {
