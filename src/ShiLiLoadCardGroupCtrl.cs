@@ -71,7 +71,7 @@ public class ShiLiLoadCardGroupCtrl : MonoBehaviour {
     // The reinforcement badge is created only once and destroyed when no longer needed, so
     // repeated loads never stack badges.
     if (ShiLiCardGroupEditCtrl.YuanJunGroupHasRedPoint(
-      _groupM.groupYuanjun, openCount, assist1_lvl, assist2_lvl, assist3_lvl
+      _groupM != null ? _groupM.groupYuanjun : null, openCount, assist1_lvl, assist2_lvl, assist3_lvl
       )
       ) {
       if (_rpYuanJunGroup == null) {
