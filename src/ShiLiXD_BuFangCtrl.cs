@@ -132,11 +132,14 @@ public class ShiliXD_BuFangCtrl : MonoBehaviour {
             DoorNoBg[j].SetActive(true);
         }
 
-        // Assumes at least three groups exist, since group data is indexed by the same i as the
-        // three rows.
+        // Every row is refreshed, then every group is checked for its gate, whatever the group count.
         for (int i = 0; i < CreateDoorOrder.Length; i++)
         {
             _itemCtrlList[i].RefreshUI(_curBuFangDatas);
+        }
+
+        for (int i = 0; i < _curBuFangDatas.Count; i++)
+        {
             int doorOrder = _curBuFangDatas[i].DoorOrder;
             // A group with a gate hides that gate's "empty" marker and adds its power; unassigned
             // groups count for nothing.
