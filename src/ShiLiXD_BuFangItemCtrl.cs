@@ -103,6 +103,8 @@ public class ShiLiXD_BuFangItemCtrl : MonoBehaviour
         }
         else
         {
+            _curBufangData.GuardGroupId = 0;
+            _curBufangData.Group = null;
             BtnChooseGroupLabel.text = Strings._(Strings.NoneArmyInDoor, true);
         }
     }
