@@ -139,14 +139,14 @@ public class ShiLiXD_TaoFaFuChouItemCtrl : MonoBehaviour
         nameK2.text = ":[ffff98]" + data.nk2 + "  " + "Lv." + data.level + "[-]";
         enemyLevel.text = "Lv." + data.level.ToString();
         face.spriteName = "king_hs_" + data.face_id;
-        // The people anchor is hidden for null renkou but never shown again here, so a recycled
-        // row stays hidden for later records too.
+        // The people anchor is hidden for null renkou and shown again for records that have it.
         if (data.renkou == null)
         {
             peopleAnchor.SetActive(false);
         }
         else
         {
+            peopleAnchor.SetActive(true);
             peopleChange.text = "-" + data.renkou.num.ToString();
         }
 
@@ -170,8 +170,8 @@ public class ShiLiXD_TaoFaFuChouItemCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts _protectTime down once per second; at zero it shows the attack button again and
-    /// stops.
+    /// Counts _protectTime down once per second; at zero it shows the attack button again when
+    /// _isNeedBtn is true, and stops.
     /// </summary>
     IEnumerator ProtectTimeCount()
     {
@@ -180,7 +180,7 @@ public class ShiLiXD_TaoFaFuChouItemCtrl : MonoBehaviour
             if (_protectTime <= 0)
             {
                 _protectTime = 0;
-                TaofaBtn.SetActive(true);
+                TaofaBtn.SetActive(_isNeedBtn);
                 protectTimeAnchor.SetActive(false);
                 yield break;
             }
