@@ -180,9 +180,10 @@ public class ShiliNZ_ManageCtrl : MonoBehaviour {
 		for(int i = 0 ; i < datas.Count; i++){
 			ShiliNzManageItemData itemData = datas[i];
 			if(itemData.hasBeenSet){
-				// Dictionary.Add throws if the same player holds two posts in the response, or if
-				// the local player holds a post, since that key is already present.
-				_currManagers.Add(itemData.memberInfo.playerId,itemData.memberInfo);
+				// A player already in the set (the local player, or one holding two posts) is kept once.
+				if(!_currManagers.ContainsKey(itemData.memberInfo.playerId)){
+					_currManagers.Add(itemData.memberInfo.playerId,itemData.memberInfo);
+				}
 			}
 			ShiLiNZManageItemCtrl.Show(this, itemAnchor,itemData,i);
 			itemGrid.repositionNow = true;
