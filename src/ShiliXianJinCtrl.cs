@@ -167,7 +167,7 @@ public class ShiLiXianJinItemCtrl : MonoBehaviour
 							_rstDic = rst;
 							// _costItem and _awardItem are set only when cost and a contribution
 							// reward exist.
-							if(_costItem.awardSpriteGo_cost != null)
+							if(_costItem != null && _costItem.awardSpriteGo_cost != null)
 							{
 								// When the icon flies, the refresh waits for OnFinishFly;
 								// otherwise it runs now.
@@ -178,7 +178,7 @@ public class ShiLiXianJinItemCtrl : MonoBehaviour
 								showSJLGotJustNow();
 							}
 
-							if(_awardItem.awardSpriteGo_cost != null)
+							if(_awardItem != null && _awardItem.awardSpriteGo_cost != null)
 							{
 								copyGameObjectAndFly(_awardItem.awardSpriteGo_cost,_parentCtrl.expGongxianFlyToAnchor);
 							}
