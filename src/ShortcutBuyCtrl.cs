@@ -201,7 +201,7 @@ public class ShortcutBuyCtrl : MonoBehaviour {
                     }else if(this._data.goodsType == 104) {
                         RoleData.Own().qcCount = RoleData.Own().qcCount - this._data.getCountVale;
                     }else if(_data.goodsType == 201) {      //高级人才，直接关闭购买界面
-                        OnClickClose();
+                        _frameCtrl.DestoryDialog();
                     }
                     ShortcuBuyEffectCtrl.Show(700,"    " + this._data.getCountDesc,null,Vector3.zero,buyMultiple);
                 }
