@@ -28,10 +28,10 @@ public class ShowPlotText : MonoBehaviour
     {
         if (!showAll)
         {
-            // timeDuration must not be zero. With 5, the character at index 2 is added at tick 10.
+            // timeDuration must not be zero. With 5, one character is added every fifth tick.
             if (beginShowContent && time % timeDuration == 0 && contentLabel.text.Length < content.Length)
             {
-                var index = time / timeDuration;
+                var index = contentLabel.text.Length;
                 contentLabel.text += content[index];
                 if (index == content.Length - 1)
                 {
