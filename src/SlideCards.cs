@@ -476,7 +476,7 @@ public class SlideCards : MonoBehaviour
 			for (; countCard < childCount; countCard++)
 			{
 				Transform need2Modify = transform.FindChild("card" + countCard.ToString("#0000"));
-				if (need2Modify.gameObject.activeSelf)
+				if (need2Modify.gameObject.activeSelf || need2Modify.gameObject == _removeCardCtrlInfo.tagCard)
 				{
 					//计算真实卡数据位置
 					if (countCard == 0)
