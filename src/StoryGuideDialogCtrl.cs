@@ -1510,7 +1510,10 @@ public class StoryGuideDialogCtrl : MonoBehaviour
             // Only one guide dialog may exist at a time, so an older one is destroyed before the
             // new prefab is created. guideDialog is the static handle that GetExistInstance reads.
             if (guideDialog != null)
-                GameObject.Destroy(guideDialog);
+            {
+                JudgeAndInterruptGuide();
+                guideID = id;
+            }
 
             guideDialog = Instantiate(Resources.Load("ScenePrefabs/guide/StoryGuideDialog")) as GameObject;
             Transform trans = guideDialog.transform;
@@ -2048,6 +2051,8 @@ public class StoryGuideDialogCtrl : MonoBehaviour
         EnableAllColliders();
         ResetGuideCamera();
         audio.Stop();
+        CardDragBehaviour.onCollideSuccess -= OnCollide2DCardSuccess;
+        FormationGestureDelegate.onCollideFormSucces -= OnCollide3DCardSuccess;
         _onContinue = null;
         guideDialog = null;
         Destroy(this.gameObject);
@@ -2061,7 +2066,7 @@ public class StoryGuideDialogCtrl : MonoBehaviour
     /// </summary>
     private void SetGuideCamera(bool is3D)
     {
-        _dicOldCamerMask.Clear();
+        ResetGuideCamera();
         GameObject root = ObjectManage.GetBaseObject("Root");
         if (root == null)
             root = ObjectManage.GetMarkObject("BattleField");
