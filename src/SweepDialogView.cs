@@ -134,9 +134,9 @@ public class SweepDialogView : BaseUIView
             SweepDialogModel sweepModel = LstSweep[j];
             totalAwards.AddRange(sweepModel.allAward);
 
-            // Each pass overwrites these flags, so the shop check uses the last sweep's values.
-            isOpenYY = sweepModel.IsOpenYY;
-            isOpenNH = sweepModel.IsOpenNH;
+            // Each pass keeps any flag an earlier sweep raised, so the shop check covers every sweep.
+            isOpenYY = isOpenYY || sweepModel.IsOpenYY;
+            isOpenNH = isOpenNH || sweepModel.IsOpenNH;
         }
         // The flag is raised only for this one call and lowered straight after it.
         NetLoading.needShowAwardsDialog = true;
