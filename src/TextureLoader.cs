@@ -249,7 +249,7 @@ public class TextureLoader : MonoBehaviour
         if (isExisted(path) == true)
         {
             StTxtLoaded stLoaded = getExisted(path);
-            stLoaded.request.isPermanent = isPermanent;
+            stLoaded.request.isPermanent = stLoaded.request.isPermanent || isPermanent;
             safeCallBack(go, cb, stLoaded);
         }
         else if (isLoading(path))
@@ -313,6 +313,13 @@ public class TextureLoader : MonoBehaviour
                 _queueToLoad.Remove(req);
                 break;
             }
+            else if (req.gameObjects.Contains(go))
+            {
+                int idx = req.gameObjects.IndexOf(go);
+                req.gameObjects.RemoveAt(idx);
+                req.cbs.RemoveAt(idx);
+                break;
+            }
         }
         for (int i = 0; i < _queueLoading.Count; i++)
         {
@@ -320,6 +327,13 @@ public class TextureLoader : MonoBehaviour
             if (req.gameObjects.Contains(go) && req.gameObjects.Count == 1)
             {
                 _queueLoading.Remove(req);
+                break;
+            }
+            else if (req.gameObjects.Contains(go))
+            {
+                int idx = req.gameObjects.IndexOf(go);
+                req.gameObjects.RemoveAt(idx);
+                req.cbs.RemoveAt(idx);
                 break;
             }
         }
