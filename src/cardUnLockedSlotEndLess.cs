@@ -334,8 +334,8 @@ public class cardUnLockedSlotEndLess : MonoBehaviour {
         UIWidget[] widgetList = go.GetComponentsInChildren<UIWidget>(true);
         for (int i = 0; i < widgetList.Length; i++)
         {
-            // Expects depth just raised by 10000, e.g. 10007 gives 10006 % 10000 = 6. That is one
-            // below the depth before lifting, and each press lowers it by one more.
+            // Expects depth just raised by UpDepth's 10001, e.g. 10007 gives 10006 % 10000 = 6, the
+            // depth before lifting.
             widgetList[i].depth = (widgetList[i].depth - 1) % 10000;
 
         }
@@ -549,13 +549,6 @@ public class cardUnLockedSlotEndLess : MonoBehaviour {
                 }
                 else
                 {
-                    if (_bottomCtrl != null)
-                    {
-                        // The card leaves the reserve list before the loop below checks names, so
-                        // the list is already changed when the loop returns null for a duplicate
-                        // name.
-                        _bottomCtrl.CardGroup_IsAccord.Remove(openSlotControl.cardAnchor.GetComponentInChildren<LoadSimpleCard>().cm);
-                    }
                     foreach (GameObject battleSlot in _setCardCtrl.ownCardUnlocked)
                     {
                         cardUnLockedSlotEndLess battleCardSlotCs = battleSlot.GetComponent<cardUnLockedSlotEndLess>();
@@ -575,6 +568,11 @@ public class cardUnLockedSlotEndLess : MonoBehaviour {
                         {
                             // The first empty line-up slot in list order is taken, however near
                             // the drop point was.
+                            if (_bottomCtrl != null)
+                            {
+                                // The card leaves the reserve list only once a slot is found.
+                                _bottomCtrl.CardGroup_IsAccord.Remove(openSlotControl.cardAnchor.GetComponentInChildren<LoadSimpleCard>().cm);
+                            }
                             return battleSlot;
                         }
                     }
