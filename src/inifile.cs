@@ -39,8 +39,9 @@ public class IniFile
                 string key = line.Substring(0, idx);
                 string val = line.Substring(idx + 1);
 
-                // A key before any section header throws, since the empty-string section is never
-                // created.
+                // A key before any section header goes into the empty-string section, created
+                // on first use.
+                if (!configs.ContainsKey(cur_section)) configs[cur_section] = new Dictionary<string, string>();
                 configs[cur_section][key.Trim()] = val.Trim();
             }
         }
