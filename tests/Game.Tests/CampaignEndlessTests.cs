@@ -357,6 +357,19 @@ public class CampaignEndlessTests
             Assert.True(Play.Frames(() => (setCards = Find<EndLessSetCardPanelCtrl>()) != null));
             Settle();
             Assert.Equal(3, setCards.canZhanListCtrl.canZhanCardDatalist.Count);
+
+            // The group's first card (pc 3) no longer owned: the screen opened again keeps the others.
+            play.ChangePlayer(p => ((List<object>)p["cards"]).RemoveAll(c => c.ToString().StartsWith("3,")));
+            bool loaded = false;
+            CardSystem.GetInstance().UpdateCardSystem(() => loaded = true);
+            Assert.True(Play.Frames(() => loaded));
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => (defence = Find<defenseController>()) != null));
+            Settle();
+            defence.SendMessage("OnClkBeginDefenseBtn");
+            Assert.True(Play.Frames(() => (setCards = Find<EndLessSetCardPanelCtrl>()) != null && setCards.ownCardSlotNum == 5));
+            Settle();
+            Assert.Equal(2, setCards.canZhanListCtrl.canZhanCardDatalist.Count);
             HeadFrameBehaviour.GetInstance().OnClickReturn();
             Assert.True(Play.Frames(() => (defence = Find<defenseController>()) != null));
             Settle();
