@@ -440,6 +440,12 @@ public class CampaignEndlessTests
             Assert.Equal(RoleData.Own().NickName, row.EndLess.NickName);
             Assert.Equal(1, row.EndLess.EndLessCount);
             Assert.Equal(1, row.EndLess.Rank);
+            // Two tabs tapped quickly, the player's tier then the first: only the first's list (no
+            // one has passed a gate there) is shown.
+            EndLessRankDialogCtrl.GetInstance().SendMessage("OnClickKunNan", row.gameObject);
+            EndLessRankDialogCtrl.GetInstance().SendMessage("OnClickYiBan", row.gameObject);
+            Settle();
+            Assert.Null(Shown<EndLessRank>());
 
             // The player's record read on a new day has the day's lives, stage 1 and no morale yet.
             play.ChangePlayer(p => { p["endless_day"] = "2000-01-01"; p["endless_life"] = 0L; });
