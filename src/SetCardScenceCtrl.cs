@@ -310,8 +310,8 @@ public class SetCardScenceCtrl : MonoBehaviour {
             CardModel cm = CardSystem.GetInstance().GetOwnCardByPCId(int.Parse(cosubkeyDIC["pcard_id"].ToString()));
             if (cm== null)
             {
-                // An unknown card id stops placement of every later entry, not just this one.
-                return;
+                // A card the player no longer owns is skipped; later entries are still placed.
+                continue;
             }
             
             int cardSeration = int.Parse(cosubkeyDIC["card_seration"].ToString());
