@@ -176,9 +176,8 @@ public class KuaFu_SYTelvarelPaiCtrl : MonoBehaviour
         //下一阶段倒计时
         while (remaintime >= 0)
         {
-            // In phase two only "#" is replaced, and it gets the time rather than the stage title.
-            // "@" stays in the text as it is.
-            endTime2.text = _endTimeTip.Replace("#", TimeSystem.ConvertToTime(remaintime));
+            // "#" takes the next stage title and "@" takes the time, as in the first phase.
+            endTime2.text = _endTimeTip.Replace("#", nextStageTitle).Replace("@", TimeSystem.ConvertToTime(remaintime));
             remaintime--;
             yield return new WaitForSeconds(1f);
         }
