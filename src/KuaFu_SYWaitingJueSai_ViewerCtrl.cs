@@ -107,7 +107,7 @@ public class KuaFu_SYWaitingJueSai_ViewerCtrl : MonoBehaviour
         // Skipped when remaintime is already negative, so RefreshShouYe is called at once.
         while (remaintime >= 0)
         {
-            endTime2.text = _endTimeTip.Replace("#", TimeSystem.ConvertToTime(remaintime));
+            endTime2.text = _endTimeTip.Replace("#", nextStageTitle).Replace("@", TimeSystem.ConvertToTime(remaintime));
             remaintime--;
             yield return new WaitForSeconds(1f);
         }
