@@ -110,9 +110,8 @@ public class KuaFu_SYJueSai_ViewerCtrl : MonoBehaviour
         //下一阶段倒计时
         while (remaintime >= 0)
         {
-            // Only "#" is replaced in phase two, and it gets the time rather than the next stage's
-            // title.
-            endTime2.text = _endTimeTip.Replace("#", TimeSystem.ConvertToTime(remaintime));
+            // "#" takes the next stage title and "@" takes the time, as in the first phase.
+            endTime2.text = _endTimeTip.Replace("#", nextStageTitle).Replace("@", TimeSystem.ConvertToTime(remaintime));
             remaintime--;
             yield return new WaitForSeconds(1f);
         }
