@@ -112,8 +112,7 @@ public class KuaFu_SYWaitingFight_ViewerCtrl : MonoBehaviour
         // refresh happens right away.
         while (remaintime >= 0)
         {
-            // The template gets only "#" here, filled with the time; an "@" in it is left as is.
-            endTime2.text = _endTimeTip.Replace("#", TimeSystem.ConvertToTime(remaintime));
+            endTime2.text = _endTimeTip.Replace("#", nextStageTitle).Replace("@", TimeSystem.ConvertToTime(remaintime));
             remaintime--;
             yield return new WaitForSeconds(1f);
         }
