@@ -12,6 +12,7 @@ public class ShiLiCardSystem
     private Dictionary<int, CardModel> _dicYuanjunToMePool = new Dictionary<int, CardModel>(); //支援给我的卡 从服务器上拿到的(开始是empty，默认存在一个空cm)
     private Dictionary<int, ShiliGroupModel> _dicGroups = new Dictionary<int, ShiliGroupModel>(); //玩家的三个阵，
     private Dictionary<int, int> _modifiedGroupNum = new Dictionary<int, int>();
+    private bool _lastSaveSucceeded = false;
     private Dictionary<int, YuanJunData> _dicYuanJunToOther = new Dictionary<int, YuanJunData>();//我支援给别人 的卡 与主阵group无关的支援情况
     #endregion
 
@@ -441,10 +442,11 @@ public class ShiLiCardSystem
             foreach (KeyValuePair<int, int> item in _modifiedGroupNum) {
                 shiliList.Add(GetGroupByNum(item.Key));
             }
-            // The set is cleared only inside the callback. SaveOwnCardList also calls it on a
-            // non-zero result_out, so a failed save still empties the set.
+            // The set is cleared inside the callback, and only when the save succeeded.
             SaveOwnCardList(pcidRefreshFight, shiliList, delegate() { //保存起来,保存完 置空集合
-                _modifiedGroupNum.Clear();
+                if (_lastSaveSucceeded) {
+                    _modifiedGroupNum.Clear();
+                }
                 if (onFinish != null) {
                     onFinish();
                 }
@@ -1006,6 +1008,7 @@ public class ShiLiCardSystem
             // This throws if result_out is missing or not an integer, and onFinishSave is then
             // never called.
             int result_out = Int32.Parse(rst["result_out"].ToString());
+            _lastSaveSucceeded = result_out == 0;
             if (result_out != 0) {
                 UnityEngine.Debug.LogError("err! Failed code："+ result_out);
                 if (onFinishSave != null) {
