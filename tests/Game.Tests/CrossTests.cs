@@ -203,6 +203,8 @@ public class CrossTests
                 }
             }
             Assert.NotNull(pick);
+            // The faces come without a level's needed experience: their level bars show empty.
+            Assert.Equal(0f, best[0].levelSlide.sliderValue);
             foreach (KuaFuFaceCtrl face in best) UICamera.Notify(face.checkBox.gameObject, "OnClick", null);
             pick.SendMessage("OnClickTelvarelCai");
             Assert.True(Play.Frames(() => RoleData.Own().YuanBao == 70));
