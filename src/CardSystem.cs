@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using BattleLogic;
 
@@ -483,12 +484,12 @@ public class CardSystem
         if (!hasInit)
         {
             hasInit = true;
-            fj0Atk = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant0ratioForAtk"));
-            fj0Hp = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant0ratioForHp"));
-            fj1 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant1ratio"));
-            fj2 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant2ratio"));
-            fj3_1 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant3ratio1"));
-            fj3_2 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant3ratio2"));
+            fj0Atk = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant0ratioForAtk"), CultureInfo.InvariantCulture);
+            fj0Hp = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant0ratioForHp"), CultureInfo.InvariantCulture);
+            fj1 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant1ratio"), CultureInfo.InvariantCulture);
+            fj2 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant2ratio"), CultureInfo.InvariantCulture);
+            fj3_1 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant3ratio1"), CultureInfo.InvariantCulture);
+            fj3_2 = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant3ratio2"), CultureInfo.InvariantCulture);
         }
         float value = 0;
         if (fujiang != null)
@@ -536,7 +537,7 @@ public class CardSystem
             // would be reread on every call.
             if (fj_yuanfen < 0)
             {
-                fj_yuanfen = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant3ratio3"));
+                fj_yuanfen = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant3ratio3"), CultureInfo.InvariantCulture);
             }
             if (fujiangIndex == FujiangCtrlItemEnum.CardThree)
             {
