@@ -1,3 +1,5 @@
+using System.Globalization;
+
 /// <summary>
 /// 缘分数据结构
 /// </summary>
@@ -39,7 +41,7 @@ public class YuanfenData
             fujiangName = cm.name;
 		}
 		if (fj_yuanfen < 0)
-			fj_yuanfen = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant3ratio3"));
+			fj_yuanfen = float.Parse(ConfigSystem.GetInstance().GetParamByKey("assistant3ratio3"), CultureInfo.InvariantCulture);
 
 		// In the localized text, # is replaced by the colored officer name and @ by the ratio as a
 		// percent. Example: a ratio of 0.125 shows as 12.5.
