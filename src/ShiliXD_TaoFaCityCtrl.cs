@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -631,10 +632,10 @@ public class ShiliXD_TaoFaCityCtrl : MonoBehaviour
 
 		
 		// ++++ env
-		float defaultDefendFactor	= float.Parse(ConfigSystem.GetInstance().GetParamByKey("ShiliDefendFactor"));
+		float defaultDefendFactor	= float.Parse(ConfigSystem.GetInstance().GetParamByKey("ShiliDefendFactor"), CultureInfo.InvariantCulture);
 		// Example: Populace 1000, ShiliGuokuRand 200 (rank 10), ShiliDefendFactor 0.01 gives
 		// factor 1, so city HP and attack double.
-		float defaultRank			= float.Parse(ConfigSystem.GetInstance().GetParamByKey("ShiliGuokuRand")) / 20f;
+		float defaultRank			= float.Parse(ConfigSystem.GetInstance().GetParamByKey("ShiliGuokuRand"), CultureInfo.InvariantCulture) / 20f;
 		
 		float defendFactor			= defaultDefendFactor * (_enemyInfo.Populace / defaultRank);
 		
