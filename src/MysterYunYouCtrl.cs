@@ -88,6 +88,7 @@ public class MysterYunYouCtrl : MonoBehaviour
                     AlertManager.ShowMini(Strings._(Strings.MysteryCostNotEnough, true).Replace("#", costDa.name));
                     break;
                 case (int)MysteryResult.TRADE_SUCCESS:
+                    SetRefreshMyStery(1);
                     break;
                 case (int)MysteryResult.REFRESH_LIMIT:
                     break;
