@@ -28,4 +28,16 @@ public class AccountTests
             Assert.Equal(RoleData.Own().UserID, RoleData.Own().PlayerID);
         }
     }
+
+    [Fact]
+    public void PasswordWithAmpersandLogsInAfterRegistering()
+    {
+        using (Play play = new Play())
+        {
+            // The account server gets the whole password, not the part before the "&".
+            string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            play.Register(account, "se&cret1");
+            play.LogIn(account, "se&cret1");
+        }
+    }
 }
