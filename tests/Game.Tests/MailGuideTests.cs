@@ -114,6 +114,29 @@ public class MailGuideTests
         }
     }
 
+    [Fact]
+    public void GuideLeftForHomeMidStepLeavesTheCamerasTouchableWhenItEnds()
+    {
+        using (Play play = new Play())
+        {
+            string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            play.Register(account, "secret1");
+            play.LogInAndCreateRole(account, "secret1", "Hero" + account.Substring(1, 6));
+            StoryGuideDialogCtrl guide = null;
+            Assert.True(Play.Frames(() => (guide = StoryGuideDialogCtrl.GetExistInstance()) != null && guide.guideContent.activeSelf));
+            UICamera.Notify(Find<HomeScene>().btnZhengzhan, "OnClick", null);
+            Assert.True(Play.Frames(() => guide.indexGuide == 1 && guide.guideContent.activeSelf));
+
+            // Back home mid-step, home shows the guide anew; once it ends, no camera is left on the guide's layer.
+            StoryGuideDialogCtrl old = guide;
+            HeadFrameBehaviour.GetInstance().OnClickReturn();
+            Assert.True(Play.Frames(() => (guide = StoryGuideDialogCtrl.GetExistInstance()) != null && guide != old && guide.guideContent.activeSelf));
+            StoryGuideDialogCtrl.JudgeAndInterruptGuide();
+            int guideMask = 1 << LayerMask.NameToLayer("Guide");
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UICamera>(), c => c.eventReceiverMask.value == guideMask);
+        }
+    }
+
     // The typed start's name of a live object: "<name>#<n>", the n-th object of its name in tree order.
     static string Nth(GameObject go)
     {
