@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 using System.Collections;
 
 /// <summary>
@@ -51,7 +52,7 @@ public class SweepDialogCtrl : BaseUICtrl
         // Start runs after ShowDialog has stored _sweepType, so the first sweep uses the type
         // passed to Show.
         StartSweep(_sweepType);
-        sweepTime = float.Parse(ConfigSystem.GetInstance().GetParamByKey("sweeptime"));
+        sweepTime = float.Parse(ConfigSystem.GetInstance().GetParamByKey("sweeptime"), CultureInfo.InvariantCulture);
         // Progress per fixed step; for example, sweeptime 2 with a 0.02 step gives 0.01.
         _sweepSpeed = Time.fixedDeltaTime / sweepTime;
     }
