@@ -30,6 +30,7 @@ public class FengDiCtrl : MonoBehaviour
 
 	private int _ravenCost;
 	private int _discoveryNewTime;
+	private Timer _refreshTimer;
 
 	void Awake()
 	{
@@ -329,7 +330,15 @@ public class FengDiCtrl : MonoBehaviour
 	
 	private void setRefreshTime(ExploreData data)
 	{
-		Timer timer = new Timer(new TimerCallback(CheckRefresh),3,0,1000);
+		_refreshTimer = new Timer(new TimerCallback(CheckRefresh),3,0,1000);
+	}
+
+	private void OnDestroy()
+	{
+		if (_refreshTimer != null)
+		{
+			_refreshTimer.Dispose();
+		}
 	}
 	
 	/// <summary>
