@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Issue 18 as a player goes through it: the mail box (the welcome mail read, its awards taken
+// The mail and guide job as a player goes through it: the mail box (the welcome mail read, its awards taken
 // once, deleted), the new-player guide from the home screen into the first battle with its plot,
 // a daily task chest and home's task red point, a rename the server keeps, and a spar with a
 // ranked player.
