@@ -115,7 +115,7 @@ public class AnnounceSystem
     /// </summary>
     private void AddCircleMsgs(string jsonMsgs)
     {
-        List<object> lsJsonMsgs = CyraTor.Json.Deserialize(jsonMsgs) as List<object>;
+        List<object> lsJsonMsgs = MiniJSON.Json.Deserialize(jsonMsgs) as List<object>;
 
         string concat = string.Empty;
         for (int i = 0; i < lsJsonMsgs.Count; i++)

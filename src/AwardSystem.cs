@@ -59,7 +59,7 @@ public class AwardSystem
                 // The value is a comma-separated run of arrays. Wrapping it in brackets makes one
                 // JSON array whose items are the individual award lists.
                 sAwards = @"[" + sAwards + "]";//根据Json提供，确认这样添加[]
-                List<Object> lsAwards = CyraTor.Json.Deserialize(sAwards) as List<Object>;
+                List<Object> lsAwards = MiniJSON.Json.Deserialize(sAwards) as List<Object>;
                 for (int i = 0; i < lsAwards.Count; i++)
                 {
                     List<Object> inner = lsAwards[i] as List<Object>;

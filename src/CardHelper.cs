@@ -1,5 +1,5 @@
 using BattleLogic;
-using CyraTor;
+using MiniJSON;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

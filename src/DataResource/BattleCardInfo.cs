@@ -231,7 +231,7 @@ namespace DataResource
             {
                 tmp[psm.Id.ToString()] = psm.Lv.ToString();
             }
-            dicSerial.Add("ListPassiveSkills", CyraTor.Json.Serialize(tmp));
+            dicSerial.Add("ListPassiveSkills", MiniJSON.Json.Serialize(tmp));
 
             dicSerial.Add("healthPoint", healthPoint.ToString());
             dicSerial.Add("IsNPC", IsNPC.ToString());
@@ -294,7 +294,7 @@ namespace DataResource
             // The passive skill list comes back in the order of the parsed keys, which need not
             // match the original list order.
             Dictionary<string, object> tmp
-                = CyraTor.Json.Deserialize(dicSerial["ListPassiveSkills"].ToString()) as Dictionary<string, object>;
+                = MiniJSON.Json.Deserialize(dicSerial["ListPassiveSkills"].ToString()) as Dictionary<string, object>;
             bci.ListPassiveSkills = new List<PassiveSkillModel>();
             foreach (string key in tmp.Keys)
             {

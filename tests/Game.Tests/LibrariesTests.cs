@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using DataResource;
 using Xunit;
 
-// The outside libraries as the project's own classes use them: EDJson/CyraTor JSON and the
+// The outside libraries as the project's own classes use them: EDJson/MiniJSON JSON and the
 // AntiCheat obscured values behind CardModel.
 public class LibrariesTests
 {
