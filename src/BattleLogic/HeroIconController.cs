@@ -24,11 +24,11 @@ namespace BattleLogic
 			//颜色对应的文件名
 			rarityHash = new Hashtable ();
 			// Keys are rarity 0 to 4; any other value gives a null entry and ToString then throws.
-			rarityHash [(int)0] = "head_frame_w";
-			rarityHash [(int)1] = "head_frame_g";
-			rarityHash [(int)2] = "head_frame_b";
-			rarityHash [(int)3] = "head_frame_p";
-			rarityHash [(int)4] = "head_frame_o";
+			rarityHash [(int)CardRarity.White] = "head_frame_w";
+			rarityHash [(int)CardRarity.Green] = "head_frame_g";
+			rarityHash [(int)CardRarity.Blue] = "head_frame_b";
+			rarityHash [(int)CardRarity.Purple] = "head_frame_p";
+			rarityHash [(int)CardRarity.Orange] = "head_frame_o";
 		}
 		
 		private void  setFaceBorder(int heroRarity) 
