@@ -117,11 +117,11 @@ namespace NetDemo
             }
 
             // 加入公共参数
-            dicJson["player_id"] = (int)0;
-            dicJson["platform"] = (string)(string.Empty);
-            dicJson["ver"] = (string)(string.Empty);
-            dicJson["ver_data"] = (string)(string.Empty);
-            dicJson["sendid"] = (int)(0);
+            dicJson["player_id"] = 0;
+            dicJson["platform"] = string.Empty;
+            dicJson["ver"] = string.Empty;
+            dicJson["ver_data"] = string.Empty;
+            dicJson["sendid"] = 0;
 
             return true;
         }
