@@ -343,9 +343,9 @@ public class CityDashboardDialog : BaseUICtrl
         crazyNum = int.Parse(ConfigSystem.GetInstance().GetParamByKey("copy_num").ToString()) + roleSystem.vipModel.Copy_add;
 
         // Remaining is clamped at zero: with a max of 5 and 7 used, it shows 0, not -2.
-        int num1 = crazyNum - roleSystem.CopyNum > 0 ? (crazyNum - roleSystem.CopyNum) : 0;
+        int leftNum = crazyNum - roleSystem.CopyNum > 0 ? (crazyNum - roleSystem.CopyNum) : 0;
 
-        ShowNum(btnTransform, num1, crazyNum.ToString());
+        ShowNum(btnTransform, leftNum, crazyNum.ToString());
     }
 
     /// <summary>

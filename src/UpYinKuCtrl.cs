@@ -105,20 +105,20 @@ public class UpYinKuCtrl : MonoBehaviour
 
         // Both gains are clamped at zero so a smaller next-level value never shows as a negative
         // bonus.
-        int num = data.nextSpeed - data.speed;
-        if (num < 0)
+        int speedGain = data.nextSpeed - data.speed;
+        if (speedGain < 0)
         {
-            num = 0;
+            speedGain = 0;
         }
 
-        int num2 = data.nextCapacity - data.capacity;
-        if (num2 < 0)
+        int capacityGain = data.nextCapacity - data.capacity;
+        if (capacityGain < 0)
         {
-            num2 = 0;
+            capacityGain = 0;
         }
 
-        nowSpeed.text = Strings._(Strings.CoinSpeed2, true).Replace("#", data.speed + " + " + "[ADFF94]" + num + "[-]");
-        nowCapacity.text = Strings._(Strings.CoinCapacity2, true).Replace("#", data.capacity + " + " + "[ADFF94]" + num2 + "[-]");
+        nowSpeed.text = Strings._(Strings.CoinSpeed2, true).Replace("#", data.speed + " + " + "[ADFF94]" + speedGain + "[-]");
+        nowCapacity.text = Strings._(Strings.CoinCapacity2, true).Replace("#", data.capacity + " + " + "[ADFF94]" + capacityGain + "[-]");
         // The vault image loads as a png, while the manor image loads as a jpg.
         TextureLoader.BeginLoad(this.nowImg, "FengDi/" + data.img + ".png", (rst) =>
         {

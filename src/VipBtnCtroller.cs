@@ -49,10 +49,10 @@ public class VipBtnCtroller : MonoBehaviour
         // Two-digit ids use two sprites: 12 gives n_vip_1 and n_vip_2. Single digits hide lv2.
         if (VipModel.Id > 9)
         {
-            var num1 = VipModel.Id/10;
-            var num2 = VipModel.Id%10;
-            lv1.GetComponent<UISprite>().spriteName = lvPre + num1;
-            lv2.GetComponent<UISprite>().spriteName = lvPre + num2;
+            var tens = VipModel.Id/10;
+            var ones = VipModel.Id%10;
+            lv1.GetComponent<UISprite>().spriteName = lvPre + tens;
+            lv2.GetComponent<UISprite>().spriteName = lvPre + ones;
         }
         else
         {
