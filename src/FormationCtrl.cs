@@ -317,8 +317,8 @@ public class FormationCtrl : MonoBehaviour
         UIWidget[] childs = go.GetComponentsInChildren<UIWidget>(true);
         for (int i = 0; i < childs.Length; i++)
         {
-            // Strips the added 10000 by modulo; the extra -1 also lowers each depth by one per
-            // release.
+            // Strips the 10001 that UpDepth added (10000 + 1): the -1 and the modulo give back the
+            // depth before lifting.
             childs[i].depth = (childs[i].depth - 1) % 10000;
         }
     }
