@@ -458,10 +458,8 @@ public class AddShiLiCtrl : MonoBehaviour
         {
             print(inputCtrl);
             _IsDiscovery = false;
-            // The page counter is reset while the default list still holds every page loaded so
-            // far.
-            _currentApplyPage = 1;
-
+            // The page counter keeps the last page loaded, as the default list still holds every
+            // page loaded so far.
             _applyType = 1;
 
             _currentShiLiDataList.Clear();
