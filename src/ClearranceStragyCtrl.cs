@@ -170,13 +170,13 @@ public class ClearranceStragyCtrl : MonoBehaviour {
 					
 					// A new post goes right after the top "best" slots, one slot further down when
 					// a system tip sits at the top; if the list is shorter than that, it goes at
-					// the end.
+					// the end, before the "look more" row.
 					if(_itemDatalist.Count > bestIdIndex){
 						i = hasSysmess ? bestIdIndex + 1 : bestIdIndex;
 						_itemDatalist.Insert(hasSysmess ? bestIdIndex + 1 : bestIdIndex,data);
 					}else{
 						_itemDatalist.Add(data);
-						i = _itemDatalist.Count + 1;
+						i = _itemDatalist.Count - 1;
 					}					
 					
 					// Renumbers rank ids after the insert. Each rank id follows its list index,

@@ -227,10 +227,10 @@ public class ClearranceStragyItemCtrl : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Collapses unconditionally, so callers must only use it on expanded rows or the layout drifts
-	/// upward.
+	/// Collapses an expanded row; a collapsed row is left as it is.
 	/// </summary>
 	public void OnCombine(){
+		if(!_hasOpen){ return;}
 		Vector3 oldSize = backGround.transform.localScale;
 		checkMessage(_data);
 		backGround.transform.localScale = new Vector3(oldSize.x,oldSize.y - _overLineNum*changeHeightByLable,oldSize.z);
