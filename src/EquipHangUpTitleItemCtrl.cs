@@ -87,13 +87,13 @@ public class EquipHangUpTitleItemCtrl : MonoBehaviour {
 		typeName.text = string.Empty;
 		// Stops the previous countdown so a refresh does not start a second one on the same label.
 		StopCoroutine("countDownTime");
-		// Order matters: lock first, then start, then countdown. Because canBegin 0 is caught
-		// before canGetAwards, the collect text shows only when canBegin is neither 0 nor 1.
+		// Order matters: lock first, then start, then countdown; a finished task whose awards
+		// can be collected shows the collect text instead of its countdown.
 		if (_currData.isLock == 1) {
 			typeName.text = Strings._(Strings.IsLock, true);
 		} else if (_currData.canBegin == 1) {
 			typeName.text = Strings._(Strings.CanStart, true);
-		} else if (_currData.canBegin == 0) {
+		} else if (_currData.canBegin == 0 && _currData.canGetAwards != 1) {
 			if (_currData.leftTime >= 0) {
 				StartCoroutine("countDownTime", _currData.leftTime);
 			}
