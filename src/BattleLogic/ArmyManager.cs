@@ -321,7 +321,7 @@ public class ArmyManager
         }
 
         //2 计算双方单次损失血量
-        float attackerDemage = attacker.Strength * GetSubdueRalation(host, opponent);
+        float attackerDemage = attacker.Strength * GetSubdueRalation(attacker, target);
         // Damage per hit is scaled by the counter relation and by (HitRate - DodgeRate)/100.
         // HitRate 80 against dodge 20 keeps 60%.
         float attackersHitDamage = attackerDemage * (attacker.HitRate - target.DodgeRate) / 100;
@@ -329,7 +329,7 @@ public class ArmyManager
         // hit damage times Agile.
         float killNeedHitsOfAttakcer = target.HealthPoint / (attackersHitDamage * attacker.Agile);
 
-        float targetDemage = target.Strength * GetSubdueRalation(opponent, host);
+        float targetDemage = target.Strength * GetSubdueRalation(target, attacker);
         attackersHitDamage = targetDemage * (target.HitRate - attacker.DodgeRate) / 100;
         // The attacker's health left after taking the target's damage for the kill time, minus the
         // head start given by approachTime.
@@ -2186,7 +2186,9 @@ public class ArmyManager
                 ret.AddRange(GetFriendsDeadByNation(CardNation.Qun, selfFaction));
                 break;
             case TargetType.EnemisInTargetRange:
-                ret.AddRange(GetEnemyInRange(selfModel.Target.transform.position, baseOfSkill.Radius, selfModel));
+                if (opponent != null) {
+                    ret.AddRange(GetEnemyInRange(opponent.transform.position, baseOfSkill.Radius, selfModel));
+                }
                 break;
             case TargetType.AllEenemies:
                 ret.AddRange(GetEnemiesExcludeInvisible(selfModel));
