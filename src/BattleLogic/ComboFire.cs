@@ -44,8 +44,8 @@ namespace BattleLogic {
             _flyTimer -= Time.fixedDeltaTime;
             if (_flyTimer <= 0) {
                 AffectSkill(_target);
-                // This disables the affects on the shared SkillModel, not on a copy, so any later
-                // use of the same model also lacks its instant affects.
+                // This disables the affects on the shared SkillModel, not on a copy, until the
+                // fire goes back to the pool (OnDisable).
                 RemoveInstantAffect();      // 即时作用已触发一次，之后只保留持续作用
                 ObjectPoolManager.DestroyPooled(gameObject, _skillModel.skillBase.Duration);
                 _isReached = true;
@@ -75,6 +75,17 @@ namespace BattleLogic {
             foreach (NewSkillAffect affect in _skillModel.SkillAffects) {
                 if (affect.duration <= 0) {
                     affect.enabled = false;
+                }
+            }
+        }
+
+        void OnDisable() {
+            // The skill's next cast deals its instant affects again.
+            if (_isReached) {
+                foreach (NewSkillAffect affect in _skillModel.SkillAffects) {
+                    if (affect.duration <= 0) {
+                        affect.enabled = true;
+                    }
                 }
             }
         }
