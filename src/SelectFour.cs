@@ -41,15 +41,11 @@ public class SelectFour : MonoBehaviour
 
     private string[] cardNames = new string[] { "name_hg", "name_zt", "name_yl", "name_dw" };
 
-    /// <summary>
-    /// These three path arrays hold only three entries while there are four choices and four name
-    /// and icon entries, so SetSelectBox(3) indexes past their end.
-    /// </summary>
-    private string[] figurePathsSmall = new string[] { "SelectFour/portrait_dc.png", "SelectFour/portrait_zy.png", "SelectFour/portrait_xq.png" };
+    private string[] figurePathsSmall = new string[] { "SelectFour/portrait_dc.png", "SelectFour/portrait_zy.png", "SelectFour/portrait_xq.png", "SelectFour/portrait_dw.png" };
 
-    private string[] figurePathsBig = new string[] { "SelectFour/person_dc.png", "SelectFour/person_zy.png", "SelectFour/person_xq.png" };
+    private string[] figurePathsBig = new string[] { "SelectFour/person_dc.png", "SelectFour/person_zy.png", "SelectFour/person_xq.png", "SelectFour/person_dw.png" };
     
-    private string[] figurePathsBigBackground = new string[] { "SelectFour/background_wg.png", "SelectFour/background_zy.png", "SelectFour/background_yl.png" };
+    private string[] figurePathsBigBackground = new string[] { "SelectFour/background_wg.png", "SelectFour/background_zy.png", "SelectFour/background_yl.png", "SelectFour/background_dw.png" };
 
     private string selectFramePath = "Persons/portrait_frame.png";
 
@@ -114,7 +110,7 @@ public class SelectFour : MonoBehaviour
             SetSelectBox(index);
 
             // Runs after SetSelectBox, because the preload callback indexes the path lists with
-            // _mSelectIndex and needs it to be 0..2 by then.
+            // _mSelectIndex and needs it to be 0..3 by then.
             PreloadTextures();
         }
         else
