@@ -58,6 +58,76 @@ public class BattleTests
         EngineLoop.Reset();
     }
 
+    // Red (kind 1, range 3) counters blue (kind 2, range 10); blue's longer range makes it the
+    // attacker of the duel estimate, but each side keeps its own counter multiplier.
+    [Fact]
+    public void DuelEstimateAndTargetRangeSkillOnTheField()
+    {
+        ArmyManager manager = StartCounterField(out BattleCardModel red, out BattleCardModel blue);
+        // Blue deals 30 * 0.5 a hit and red 30 * 1.5, so red wins from equal health.
+        Assert.True(manager.IsEasyToSubdue(red, blue));
+        // A card with no target yet: a skill on the enemies around its target picks no one.
+        GameObject idle = new GameObject("Idle", typeof(BattleCardModel));
+        Assert.Empty(manager.GetTargetsByTargetType(idle, new SkillBase { TargetType = TargetType.EnemisInTargetRange, Radius = 100 }));
+        EngineLoop.Reset();
+    }
+
+    // A combo fire from the pool, as SkillController.DelaySummons issues it, turns its skill's
+    // instant affect off on reaching; once back in the pool the skill's next cast has it again.
+    [Fact]
+    public void ComboFireGivesTheInstantAffectBackWhenPooled()
+    {
+        ArmyManager manager = StartCounterField(out BattleCardModel red, out BattleCardModel blue);
+        red.Target = blue.gameObject;
+        SkillModel skill = red.gameObject.AddComponent<SkillModel>();
+        skill.skillBase = new SkillBase { Duration = 1 };
+        NewSkillAffect instant = new NewSkillAffect { duration = 0 };
+        skill.SkillAffects = new List<NewSkillAffect> { instant };
+        GameObject fire = ObjectPoolManager.CreatePooled(new GameObject("Fire", typeof(ComboFire)));
+        fire.GetComponent<ComboFire>().StartIssue(manager, red.gameObject, skill, new List<GameObject> { blue.gameObject });
+        for (int i = 0; i < 60 && fire.activeSelf; i++)
+        {
+            EngineLoop.Frame(0.1f);
+        }
+        Assert.False(fire.activeSelf);
+        Assert.True(instant.enabled);
+        EngineLoop.Reset();
+    }
+
+    static ArmyManager StartCounterField(out BattleCardModel red, out BattleCardModel blue)
+    {
+        EngineLoop.Reset();
+        LoadTables();
+        ConfigSystem.Reset();
+        // Kind 2, made like kind 1; kind 1 counters it by 50%, and it counters no one.
+        var kinds = (Dictionary<string, object>)DataService.LocalJson["army_kind.json"];
+        kinds["2"] = kinds["1"];
+        DataService.LocalJson["army_restrain.json"] = EDJson.Json.Deserialize("""{"1": {"1": "0", "2": "50"}, "2": {"1": "0", "2": "0"}}""");
+        LevelModel level = new LevelModel();
+        level.battleType = LevelModel.BattleType.LeiTai;
+        level.Name = "Test";
+        level.cityInfo.city_hp = 1000;
+        level.BattleEnv = new BattleEnvModel { Win_Kill = 65535, BattleScene = BattleEnvModel.BattleSceneType.Map_jjc };
+        BattleCardInfo blueCard = Card(2, CardFaction.Blue, 2, 400, 30);
+        blueCard.ChildArmyKind = 2;
+        blueCard.attackRange = 10f;
+        level.listCardInfos.Add(Card(1, CardFaction.Red, 2, 400, 30));
+        level.listCardInfos.Add(blueCard);
+        LevelModel.CurrentLevel = level;
+        RoleData.Own().playerBattle = new PlayerBattleModel();
+        RoleData.Own().playerBattle.city_hp = 1000;
+        FillCardPrefabs();
+        LoadBattleScene(level.BattleEnv.BattleScene.ToString());
+        ArmyManager manager = BattleFieldController.inst.Manager;
+        for (int i = 0; i < 50 && manager.GetAllArmies().Count < 2; i++)
+        {
+            EngineLoop.Frame(0.1f);
+        }
+        red = manager.GetArmiesByFacion(CardFaction.Red).Single().GetComponent<BattleCardModel>();
+        blue = manager.GetArmiesByFacion(CardFaction.Blue).Single().GetComponent<BattleCardModel>();
+        return manager;
+    }
+
     static BattleCardInfo Card(int pcId, CardFaction faction, int column, int hp, int strength)
     {
         return new BattleCardInfo
