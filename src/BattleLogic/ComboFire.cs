@@ -81,7 +81,7 @@ namespace BattleLogic {
 
         void OnDisable() {
             // The skill's next cast deals its instant affects again.
-            if (_isReached) {
+            if (_skillModel != null) {
                 foreach (NewSkillAffect affect in _skillModel.SkillAffects) {
                     if (affect.duration <= 0) {
                         affect.enabled = true;
